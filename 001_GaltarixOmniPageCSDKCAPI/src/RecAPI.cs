@@ -1,0 +1,516 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Text;
+using System.Runtime.InteropServices;
+using System.Security;
+using Galtarix.OmniPageCSDK.ArgTypes;
+namespace Galtarix.OmniPageCSDK.CAPI
+{
+    public sealed partial class RecAPI
+    {
+        /// <summary>
+        /// Copies size bytes of native memory into a managed array. The array is pinned so its
+        /// element address stays fixed while bytes are written to it; size is in bytes, not
+        /// elements, and must not exceed the array's byte length.
+        /// </summary>
+        static void MoveMemory([Out] RECT[] dest, IntPtr src, int size)
+        {
+            GCHandle hObject = GCHandle.Alloc(dest, GCHandleType.Pinned);
+            IntPtr pObject = Marshal.UnsafeAddrOfPinnedArrayElement(dest, 0);
+
+            byte[] bRAW = new byte[size];
+            Marshal.Copy(src, bRAW, 0, size);
+            // Writes through the pinned address, bypassing array bounds checks.
+            Marshal.Copy(bRAW, 0, pObject, size);
+            bRAW = null;
+
+            // Unpin after the copy; if a Copy throws, the handle is never freed and the array
+            // stays pinned.
+            hObject.Free();
+        }
+        static void MoveMemory([Out] POINT[] dest, IntPtr src, int size)
+        {
+            GCHandle hObject = GCHandle.Alloc(dest, GCHandleType.Pinned);
+            IntPtr pObject = Marshal.UnsafeAddrOfPinnedArrayElement(dest, 0);
+
+            byte[] bRAW = new byte[size];
+            Marshal.Copy(src, bRAW, 0, size);
+            Marshal.Copy(bRAW, 0, pObject, size);
+            bRAW = null;
+
+            hObject.Free();
+        }
+        static void MoveMemory([Out] uint[] dest, IntPtr src, int size)
+        {
+            GCHandle hObject = GCHandle.Alloc(dest, GCHandleType.Pinned);
+            IntPtr pObject = Marshal.UnsafeAddrOfPinnedArrayElement(dest, 0);
+
+            byte[] bRAW = new byte[size];
+            Marshal.Copy(src, bRAW, 0, size);
+            Marshal.Copy(bRAW, 0, pObject, size);
+            bRAW = null;
+
+            hObject.Free();
+        }
+        static void MoveMemory([Out] KRECMODULEINFO[] dest, IntPtr src, int size)
+        {
+            GCHandle hObject = GCHandle.Alloc(dest, GCHandleType.Pinned);
+            IntPtr pObject = Marshal.UnsafeAddrOfPinnedArrayElement(dest, 0);
+
+            byte[] bRAW = new byte[size];
+            Marshal.Copy(src, bRAW, 0, size);
+            Marshal.Copy(bRAW, 0, pObject, size);
+            bRAW = null;
+
+            hObject.Free();
+        }
+        /// <summary>
+        /// Reverse direction: copies size bytes from a managed RECT array out to native memory at
+        /// dest.
+        /// </summary>
+        static void MoveMemory(IntPtr dest, [In] RECT[] src, int size)
+        {
+            // This pins dest, not src, while the address of src is taken unpinned on the next
+            // line.
+            GCHandle hObject = GCHandle.Alloc(dest, GCHandleType.Pinned);
+            IntPtr pObject = Marshal.UnsafeAddrOfPinnedArrayElement(src, 0);
+
+            byte[] bRAW = new byte[size];
+            Marshal.Copy(pObject, bRAW, 0, size);
+            Marshal.Copy(bRAW, 0, dest, size);
+            bRAW = null;
+
+            hObject.Free();
+        }
+        static void MoveMemory(IntPtr dest, IntPtr src, int size)
+        {
+            byte[] bRAW = new byte[size];
+            Marshal.Copy(src, bRAW, 0, size);
+            Marshal.Copy(bRAW, 0, dest, size);
+            bRAW = null;
+        }
+        /// <summary>
+        /// LETTERINFO packs several fields: engine in bits 5 to 9, filling method in bits 10 to 14,
+        /// barcode type in bits 24 to 29. The getters shift and mask; the setters only shift, so OR
+        /// the results together to build a combined value.
+        /// </summary>
+        public static RECOGNITIONMODULE RH_OCRENGINE(LETTERINFO info) { return (RECOGNITIONMODULE)(((int)info >> 5) & 0x1F); }
+        public static LETTERINFO RH_OCRENGINE_SET(RECOGNITIONMODULE oeng) { return (LETTERINFO)((int)oeng << 5); }
+        public static FILLINGMETHOD RH_OCRTYPE(LETTERINFO info) { return (FILLINGMETHOD)(((int)info >> 10) & 0x1F); }
+        public static LETTERINFO RH_OCRTYPE_SET(FILLINGMETHOD otype) { return (LETTERINFO)((int)otype << 10); }
+        /// <summary>
+        /// Six bits here, not five, so barcode types up to 63 fit.
+        /// </summary>
+        public static BAR_TYPE RH_BARTYPE(LETTERINFO info) { return (BAR_TYPE)(((int)info >> 24) & 0x3F); }
+        public static LETTERINFO RH_BARTYPE_SET(BAR_TYPE btype) { return (LETTERINFO)((int)btype << 24); }
+        /// <summary>
+        /// The module id sits in bits 8 to 15 of the error code, so 0x1234 gives module 0x12.
+        /// </summary>
+        public static MODULEID ERR_GET_MODULEID(RECERR err) { return (MODULEID)(((int)err >> 8) & 0xff); }
+        /// <summary>
+        /// Walks a packed run of length-prefixed strings: stringstart[ndx] holds the length n, the
+        /// n chars follow, and the next entry starts n + 2 further on (prefix, text, one
+        /// separator). Example: lengths 3 then 2 at ndx 0 read chars 1..3, then the prefix at 5 and
+        /// chars 6..7. cnt larger than the entries present runs past the array and throws.
+        /// </summary>
+        public static string[] GETALLALTERNATIVES(char[] stringstart, UInt32 ndx, UInt32 cnt)
+        {
+            string[] result = new string[cnt];
+            for (uint i = 0; i < cnt; i++)
+            {
+                StringBuilder sb = new StringBuilder(stringstart[ndx] + 1);
+                sb.Append(stringstart, (int)(ndx + 1), stringstart[ndx]);
+                result[i] = sb.ToString();
+                // Skip the prefix, the text and the trailing separator; all three are counted in
+                // the + 2.
+                ndx += (uint)(stringstart[ndx] + 2);
+            }
+            return result;
+        }
+        public static RECERR kRecGetThumbnailImgInfo(int sid, out IMG_INFO pThumbnail, out UInt32 color)
+        {
+            pThumbnail = new IMG_INFO();
+            // IMG_INFO is created here because the native call fills the instance passed in.
+            return _kRecGetThumbnailImgInfo(sid, pThumbnail, out color); }
+        public static RECERR kRecGetTrainingFileName(int sid, out String fileName)
+        {
+            StringBuilder sb = new StringBuilder(REC_MAX_PATH); RECERR result = _kRecGetTrainingFileName(sid, sb, sb.Capacity);
+            fileName = sb.ToString();
+            return result;
+        }
+        public static RECERR kRecGetBarTypeName(BAR_TYPE Bartype, out String pBarname)
+        {
+            pBarname = null;
+            // Checked here before the native call; BAR_UNKNOWN is the first value outside the
+            // valid range.
+            if (((int)Bartype >= BAR_UNKNOWN) || ((int)Bartype < 0)) { return (RECERR)RECERRV3.POCRE_PARAMETER; }
+            IntPtr Barname;
+            RECERR result = _kRecGetBarTypeName(Bartype, out Barname);
+            pBarname = Marshal.PtrToStringAnsi(Barname);
+            return result;
+        }
+        public static RECERR kRecGetBarInfo(BAR_TYPE BarType, out BAR_INFO BarInfo)
+        {
+            // The engine fills the interop struct; its fields are then copied into the public
+            // BAR_INFO.
+            _BAR_INFO _barInfo = new _BAR_INFO();
+            RECERR result = _kRecGetBarInfo(BarType, _barInfo);
+            BarInfo.BarFlags = _barInfo.BarFlags;
+            BarInfo.BarID = _barInfo.BarID;
+            BarInfo.BarName = _barInfo.BarName;
+            return result;
+        }
+        public static RECERR kRecSetHnrParams(int sid, HNR_BOXDATA pCharbox, [MarshalAs(UnmanagedType.Bool)] Boolean bSpaceincl) { return _kRecSetHnrParams(sid, ref pCharbox, bSpaceincl); }
+        /// <summary>
+        /// The returned string is native memory; it is copied to a managed string before being
+        /// released with _kRecFree.
+        /// </summary>
+        public static RECERR kRecGetStringSetting(int sid, String setting, out String the_value)
+        {
+            IntPtr value;
+            RECERR result = _kRecGetStringSettingW(sid, setting, out value);
+            the_value = Marshal.PtrToStringUni(value);
+            _kRecFree(value);
+            return result;
+        }
+        /// <summary>
+        /// The native side reads a full table of BAR_UNKNOWN entries, so shorter arrays are refused
+        /// up front.
+        /// </summary>
+        public static RECERR kRecSetBarTypes(int sid, BAR_ENA[] pBarEna)
+        {
+            if (pBarEna.Length < BAR_UNKNOWN)
+                return (RECERR)RECERRV3.POCRE_PARAMETER;
+            return _kRecSetBarTypes(sid, pBarEna);
+        }
+        public static RECERR kRecCheckBarTypes(int sid, [In] BAR_ENA[] pBarEnaIn, [Out] BAR_ENA[] pBarEnaOut, [In] BAR_ENA[] pBarEnaPrev)
+        {
+            // Output and previous-state arrays are optional (null allowed) but, when given, must
+            // also cover the full table.
+            if (pBarEnaIn.Length < BAR_UNKNOWN ||
+                (pBarEnaOut != null && pBarEnaOut.Length < BAR_UNKNOWN) ||
+                (pBarEnaPrev != null && pBarEnaPrev.Length < BAR_UNKNOWN))
+                return (RECERR)RECERRV3.POCRE_PARAMETER;
+            return _kRecCheckBarTypes(sid, pBarEnaIn, pBarEnaOut, pBarEnaPrev);
+        }
+        public static RECERR kRecGetBarTypes(int sid, out BAR_ENA[] pBarEna)
+        {
+            pBarEna = new BAR_ENA[BAR_UNKNOWN];
+            return _kRecGetBarTypes(sid, pBarEna);
+        }
+        /// <summary>
+        /// Registered callbacks are dropped on both init and quit, since handles from an earlier
+        /// session are not carried over. Setting handles are only set up when init reports success
+        /// (result &gt;= 0).
+        /// </summary>
+        public static RECERR kRecInit(String companyName, String productName) { RECERR result = _kRecInit(companyName, productName); progressMonitors.Clear(); checkWordCallBacks.Clear(); if (result >= 0) { Settings.InitHandles(); } return result; }
+        public static RECERR kRecQuit() { RECERR result = _kRecQuit(); progressMonitors.Clear(); checkWordCallBacks.Clear(); return result; }
+        /// <summary>
+        /// Room for four characters, which is all the UI language code gets.
+        /// </summary>
+        public static RECERR kRecGetUILang(out String lang) { StringBuilder sbLang = new StringBuilder(4); RECERR result = _kRecGetUILang(sbLang, 4); lang = sbLang.ToString(); return result; }
+        public static RECERR kRecGetSerialNumber(out String sn) { StringBuilder sbSn = new StringBuilder(MAX_RECSERIALNO); RECERR result = _kRecGetSerialNumber(sbSn, MAX_RECSERIALNO); sn = sbSn.ToString(); return result; }
+        public static RECERR kRecSaveImgArea(int sid, IntPtr hIFile, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, RECT pRect, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
+        { return _kRecSaveImgArea(sid, hIFile, Imgfileformat, hPage, img, ref pRect, bAppend); }
+        /// <summary>
+        /// Overloads without a RECT pass a null rectangle pointer instead of a rectangle.
+        /// </summary>
+        public static RECERR kRecSaveImgArea(int sid, IntPtr hIFile, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
+        { return _kRecSaveImgArea(sid, hIFile, Imgfileformat, hPage, img, IntPtr.Zero, bAppend); }
+        public static RECERR kRecSaveImgAreaF(int sid, String pFilename, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, RECT pRect, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
+        { return _kRecSaveImgAreaF(sid, pFilename, Imgfileformat, hPage, img, ref pRect, bAppend); }
+        public static RECERR kRecSaveImgAreaF(int sid, String pFilename, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
+        { return _kRecSaveImgAreaF(sid, pFilename, Imgfileformat, hPage, img, IntPtr.Zero, bAppend); }
+        public static RECERR kRecGetImgFilePageInfo(int sid, IntPtr hIFile, int nPage, out IMG_INFO pImg, out IMF_FORMAT pFormat) { pImg = new IMG_INFO(); return _kRecGetImgFilePageInfo(sid, hIFile, nPage, pImg, out pFormat); }
+
+        /// <summary>
+        /// The progress monitor kept for this settings collection is dropped first so no callback
+        /// stays registered for a deleted sid.
+        /// </summary>
+        public static RECERR kRecDeleteSettingsCollection(int sid) { if (progressMonitors.ContainsKey(sid)) { PROGMON_CB.CallBackDelegate del; progressMonitors.TryRemove(sid, out del); } return _kRecDeleteSettingsCollection(sid); }
+        /// <summary>
+        /// Buffer lengths here are passed in bytes, two per UTF-16 char, hence the * 2.
+        /// </summary>
+        public static RECERR kRecGetCodePage(int sid, out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePage(sid, sb, (MAXCPNAMELEN - 1) * 2); pCodePageName = sb.ToString(); return result; }
+
+        public static RECERR kRecGetCodePageInfo(String pCodePageName, out String pDesc, out OUTCODEPAGETYPE pCodePageType) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePageInfo(pCodePageName, sb, (MAXCPNAMELEN - 1) * 2, out pCodePageType); pDesc = sb.ToString(); return result; }
+
+        /// <summary>
+        /// The caller chooses the buffer size through the StringBuilder's capacity; the length sent
+        /// is that capacity in bytes.
+        /// </summary>
+        public static RECERR kRecCheckCodePage(int sid, StringBuilder pMissingChrs) { return _kRecCheckCodePage(sid, pMissingChrs, pMissingChrs.Capacity * 2); }
+        public static RECERR kRecGetFirstCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetFirstCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
+        public static RECERR kRecGetNextCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetNextCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
+        public static RECERR kRecGetAllCodePages(out String[] codepages)
+        {
+            List<String> L = new List<string>();
+            codepages = null;
+            String cp;
+            RECERR kRecResult = kRecGetFirstCodePage(out cp);
+            if (kRecResult != RECERR.NOERROR)
+            {
+                return kRecResult;
+            }
+            L.Add(cp.ToString());
+            do
+            {
+                kRecResult = kRecGetNextCodePage(out cp);
+                if ((kRecResult == RECERR.NOERROR))
+                {
+                    L.Add(cp.ToString());
+                }
+            } while (kRecResult == RECERR.NOERROR);
+            // The enumeration ends when the engine reports no more code pages; any other error
+            // ends the loop too, but is passed back with codepages left null.
+            if ((RECERRV4)kRecResult != RECERRV4.OCRCB_PP_NO_CODEPAGE)
+            {
+                return kRecResult;
+            }
+            codepages = L.ToArray();
+
+            return RECERR.NOERROR;
+        }
+
+        /// <summary>
+        /// The incoming pBuffLen is ignored; the whole pChar length is sent, and the value the
+        /// engine writes back is returned in pBuffLen.
+        /// </summary>
+        public static RECERR kRecConvertCodePage2Unicode(int sid, Byte[] pChar, ref UIntPtr pBuffLen, out Char pUniCode)
+        {
+            UIntPtr temp1 = (UIntPtr)pChar.Length;
+            RECERR result = _kRecConvertCodePage2Unicode(sid, pChar, ref temp1, out pUniCode);
+            pBuffLen = temp1;
+            return result;
+        }
+
+        /// <summary>
+        /// A single char converts to at most four bytes; temp1 goes in as the buffer size and comes
+        /// back as the bytes written, and only those are copied out.
+        /// </summary>
+        public static RECERR kRecConvertUnicode2CodePage(int sid, char UniCode, out Byte[] pExport)
+        {
+            UIntPtr temp1 = (UIntPtr)4;
+            Byte[] buff = new byte[4];
+            RECERR result = _kRecConvertUnicode2CodePage(sid, UniCode, buff, ref temp1);
+            pExport = new byte[(UInt32)temp1];
+            Array.Copy(buff, pExport, (UInt32)temp1);
+            return result;
+        }
+
+        public static RECERR kRecGetFilterPlus(int sid, StringBuilder pFilterPlus) { return _kRecGetFilterPlus(sid, pFilterPlus, pFilterPlus.Capacity * 2); }
+        /// <summary>
+        /// Pads a shorter list to the full language table with LANG_DIS so the native side always
+        /// gets _LAST_LANGUAGES_ entries; a longer list is rejected.
+        /// </summary>
+        public static RECERR kRecSetLanguages(int sid, LANG_ENA[] pLanguages)
+        {
+            if (pLanguages.Length > _LAST_LANGUAGES_)
+            {
+                return (RECERR)RECERRV3.POCRE_PARAMETER;
+            }
+            else
+            {
+                LANG_ENA[] temp;
+                temp = new LANG_ENA[_LAST_LANGUAGES_];
+                for (int i = 0; i < _LAST_LANGUAGES_; i++)
+                {
+                    if (i < pLanguages.Length)
+                    {
+                        temp[i] = pLanguages[i];
+                    }
+                    else
+                    {
+                        temp[i] = LANG_ENA.LANG_DIS;
+                    }
+                }
+                return _kRecSetLanguages(sid, temp);
+            }
+        }
+        /// <summary>
+        /// Reads the full table, then copies as much as fits into the caller's array; slots beyond
+        /// the table are set to LANG_DIS.
+        /// </summary>
+        public static RECERR kRecGetLanguages(int sid, LANG_ENA[] pLanguages)
+        {
+            LANG_ENA[] temp;
+            RECERR result;
+
+            temp = new LANG_ENA[_LAST_LANGUAGES_];
+            result = _kRecGetLanguages(sid, temp);
+
+            for (int i = 0; i < pLanguages.Length; i++)
+            {
+                if (i < temp.Length)
+                {
+                    pLanguages[i] = temp[i];
+                }
+                else
+                {
+                    pLanguages[i] = LANG_ENA.LANG_DIS;
+                }
+            }
+
+            return result;
+        }
+        /// <summary>
+        /// Unlike kRecGetLanguages, this fills the caller's array directly, so it must hold the
+        /// whole table.
+        /// </summary>
+        public static RECERR kRecGetPageLanguages(IntPtr hPage, LANG_ENA[] pLanguages)
+        {
+            if (pLanguages.Length < _LAST_LANGUAGES_)
+            {
+                return (RECERR)RECERRV3.POCRE_PARAMETER;
+            }
+            else
+            {
+                return _kRecGetPageLanguages(hPage, pLanguages);
+            }
+        }
+        public static RECERR kRecGetLanguagesPlus(int sid, StringBuilder pOcrLplus) { return _kRecGetLanguagesPlus(sid, pOcrLplus, pOcrLplus.Capacity * 2); }
+
+        public static RECERR kRecGetLanguageInfo(LANGUAGES lang, out LANGUAGE_INFO pInfo) { pInfo = new LANGUAGE_INFO(); return _kRecGetLanguageInfo(lang, pInfo); }
+        public static RECERR kRecFindLanguageEx(LANGUAGE_CODE coding, String pLangName, out LANGUAGES pLanguage) { return _kRecFindLanguageEx(coding, pLangName, out pLanguage, IntPtr.Zero); }
+        public static RECERR kRecFindLanguageEx(LANGUAGE_CODE coding, String pLangName, out LANGUAGES pLanguage, out LANG_ENA[] pLanguages)
+        {
+            pLanguages = new LANG_ENA[(int)_LAST_LANGUAGES_];
+            return _kRecFindLanguageEx(coding, pLangName, out pLanguage, pLanguages);
+        }
+
+        public static RECERR kRecFindLanguages(LANGUAGE_INFO pInfo, out LANG_ENA[] pLanguages)
+        {
+            pLanguages = new LANG_ENA[(int)_LAST_LANGUAGES_];
+            return _kRecFindLanguages(pInfo, pLanguages);
+        }
+
+        public static RECERR kRecGetAllSpellLanguages(out LANGUAGES[] spelllangs)
+        {
+            List<LANGUAGES> L = new List<LANGUAGES>();
+            spelllangs = null;
+            LANGUAGES lng;
+            RECERR kRecResult = kRecGetFirstSpellLanguage(out lng);
+            if (kRecResult != RECERR.NOERROR)
+            {
+                return kRecResult;
+            }
+            L.Add(lng);
+            do
+            {
+                kRecResult = kRecGetNextSpellLanguage(out lng);
+                if ((kRecResult == RECERR.NOERROR))
+                {
+                    L.Add(lng);
+                }
+            } while (kRecResult == RECERR.NOERROR);
+            // Only "language not found" marks a normal end of the list; anything else is returned
+            // as a failure with spelllangs left null.
+            if ((RECERRV4)kRecResult != RECERRV4.OCRCB_PP_LNG_NOT_FOUND)
+            {
+                return kRecResult;
+            }
+            spelllangs = L.ToArray();
+
+            return RECERR.NOERROR;
+        }
+
+        public static RECERR kRecGetFirstVerticalDict(out LANGUAGES pLang, out String name) { StringBuilder sb = new StringBuilder(DICTDESCLEN); RECERR result = _kRecGetFirstVerticalDict(out pLang, sb); name = sb.ToString(); return result; }
+        public static RECERR kRecGetNextVerticalDict(out LANGUAGES pLang, out String name) { StringBuilder sb = new StringBuilder(DICTDESCLEN); RECERR result = _kRecGetNextVerticalDict(out pLang, sb); name = sb.ToString(); return result; }
+        public static RECERR kRecGetAllVerticalDicts(out LANGUAGES[] vertdictlangs, out String[] vertdicts)
+        {
+            List<String> dicts = new List<string>();
+            List<LANGUAGES> L = new List<LANGUAGES>();
+            vertdictlangs = null;
+            vertdicts = null;
+            String name;
+            LANGUAGES lang;
+            RECERR kRecResult = kRecGetFirstVerticalDict(out lang, out name);
+            if (kRecResult != RECERR.NOERROR)
+            {
+                return kRecResult;
+            }
+            dicts.Add(name);
+            L.Add(lang);
+            do
+            {
+                kRecResult = kRecGetNextVerticalDict(out lang, out name);
+                if ((kRecResult == RECERR.NOERROR))
+                {
+                    dicts.Add(name);
+                    L.Add(lang);
+                }
+            } while (kRecResult == RECERR.NOERROR);
+            // Same end marker as the spell language list; on any other error both out arrays stay
+            // null.
+            if ((RECERRV4)kRecResult != RECERRV4.OCRCB_PP_LNG_NOT_FOUND)
+            {
+                return kRecResult;
+            }
+            vertdicts = dicts.ToArray();
+            vertdictlangs = L.ToArray();
+
+            return RECERR.NOERROR;
+        }
+        public static RECERR kRecSetVerticalDictionaries(int sid, String[] name)
+        {
+            if (name != null)
+            {
+                VDICTDESC[] desc = new VDICTDESC[name.Length];
+                for (int i = 0; i < name.Length; i++)
+                {
+                    // Each name plus its terminator must fit DICTDESCLEN; one name too long
+                    // rejects the whole set before anything is passed on.
+                    if (name[i].Length > DICTDESCLEN - 1) { return (RECERR)RECERRV3.POCRE_PARAMETER; }
+                    desc[i].desc = name[i];
+                }
+                return _kRecSetVerticalDictionaries(sid, desc, desc.Length);
+            }
+            // A null list clears the vertical dictionaries by passing zero entries.
+            return _kRecSetVerticalDictionaries(sid, null, 0);
+        }
+        public static RECERR kRecGetVerticalDictionaries(int sid, out String[] names)
+        {
+            names = null;
+            int numberOfDicts;
+            // First call with no buffer only asks for the count; the second call fills an array of
+            // exactly that size.
+            RECERR result = _kRecGetVerticalDictionaries(sid, null, 0, out numberOfDicts);
+            if (result != RECERR.NOERROR) { return result; }
+            VDICTDESC[] desc = new VDICTDESC[numberOfDicts];
+            result = _kRecGetVerticalDictionaries(sid, desc, numberOfDicts, out numberOfDicts);
+            // numberOfDicts now holds what the second call reported, which sizes the result even
+            // if it differs from the first count.
+            names = new String[numberOfDicts];
+            for (int i = 0; i < numberOfDicts; i++) { names[i] = desc[i].desc; }
+            return result;
+        }
+        public static RECERR kRecGetVerticalDictionaries(int sid, out int nNames) { return _kRecGetVerticalDictionaries(sid, null, 0, out nNames); }
+        public static RECERR kRecSetUserDictionary(int sid, String pFilename) { return _kRecSetUserDictionary(sid, pFilename, IntPtr.Zero); }
+        [Obsolete("Deprecated method")]
+        public static RECERR kRecGetUserDictionary(int sid, out String pFilename, out String pDefaultSection)
+        {
+            StringBuilder section = new StringBuilder(MAXSECTNAMELEN);
+            StringBuilder file = new StringBuilder(REC_MAX_PATH);
+            RECERR result = _kRecGetUserDictionary(sid, file, file.Capacity, section, section.Capacity);
+            pFilename = file.ToString();
+            pDefaultSection = section.ToString();
+            return result;
+        }
+
+        /// <summary>
+        /// Passing a null section buffer of length 0 asks only for the file name.
+        /// </summary>
+        public static RECERR kRecGetUserDictionary(int sid, out String pFilename)
+        {
+            StringBuilder file = new StringBuilder(REC_MAX_PATH);
+            RECERR result = _kRecGetUserDictionary(sid, file, file.Capacity, IntPtr.Zero, 0);
+            pFilename = file.ToString();
+            return result;
+        }
+
+        [Obsolete("Deprecated method")]
+        public static RECERR kRecGetFirstSectionUD(int sid, out String pSection) { StringBuilder sb = new StringBuilder(MAXSECTNAMELEN); RECERR result = _kRecGetFirstSectionUD(sid, sb, sb.Capacity * 2); pSection = sb.ToString(); return result; }
+    }
+}

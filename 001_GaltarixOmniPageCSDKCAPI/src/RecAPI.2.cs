@@ -13,6 +13,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
     {
 
         /// <summary>
+        /// kRecRotateImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecRotateImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecRotateImgArea(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pSrcRect, IMG_ROTATE Rotation, [In, Out] IMG_INFO pImg, out IntPtr ppBitmap);
+        /// <summary>
+        /// kRecRotateImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecRotateImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecRotateImgArea(int sid, IntPtr hPage, IMAGEINDEX iiImg, IntPtr pSrcRect, IMG_ROTATE Rotation, [In, Out] IMG_INFO pImg, out IntPtr ppBitmap);
+        /// <summary>
         /// Rotate an image page by specified degrees. This function gets the desired
         /// rotated image part, rotates it to the desired angle and returns the byte[] 
         /// Format: Bitmap Windows Format. 
@@ -233,6 +245,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecInvertImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecInvertImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecInvertImgArea(int sid, IntPtr hPage, ref RECT pRect);
+        /// <summary>
+        /// kRecInvertImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecInvertImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecInvertImgArea(int sid, IntPtr hPage, IntPtr pRect);
+        /// <summary>
         /// Invert an image page
         /// </summary>
         /// <param name="sid">The SCE session handle. Use 0 to specify default settings.</param>
@@ -257,6 +281,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecClearImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecClearImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecClearImgArea(int sid, IntPtr hPage, ref RECT pRect);
+        /// <summary>
+        /// kRecClearImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecClearImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecClearImgArea(int sid, IntPtr hPage, IntPtr pRect);
+        /// <summary>
         /// Clear an image page
         /// (make it white).
         /// </summary>
@@ -279,6 +315,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecClearImgArea(sid, hPage, IntPtr.Zero);
         }
 
+        /// <summary>
+        /// kRecTransformImgByMatrix wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgByMatrix", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgByMatrix(int sid, IntPtr hPage, ref SIZE newsize, double[] pMatrix);
+        /// <summary>
+        /// kRecTransformImgByMatrix wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgByMatrix", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgByMatrix(int sid, IntPtr hPage, IntPtr newsize, double[] pMatrix);
         /// <summary>
         /// Transforms image in specified page. The primary usage is 
         /// mirroring of the image, but any image transform with 3x3 affine matrix above is supported.
@@ -310,6 +358,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecTransformImgByMatrix(sid, hPage, IntPtr.Zero, pMatrix);
         }
 
+        /// <summary>
+        /// kRecTransformImgByPoints wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgByPoints", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgByPoints(int sid, IntPtr hPage, ref SIZE newsize, POINT[] pOriginal, POINT[] pTransformed, int nPoints);
+        /// <summary>
+        /// kRecTransformImgByPoints wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgByPoints", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgByPoints(int sid, IntPtr hPage, IntPtr newsize, POINT[] pOriginal, POINT[] pTransformed, int nPoints);
         /// <summary>
         /// Transforms image in specified page. The primary usage is deskewing image 
         /// aligning content and elements of paper form horizontally or vertically. The points pOriginal and
@@ -359,6 +419,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecSetImgPalette wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetImgPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetImgPalette(IntPtr hPage, byte[] pPal);
+        /// <summary>
         /// Sets new palette for the specified image page. Makes difference between 0 - black and 1 - white 
         /// levels in monochrome image to be recognized.
         /// </summary>
@@ -375,6 +441,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecSetImgPalette(hPage, pPal);
         }
 
+        /// <summary>
+        /// kRecGetImgPalette wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgPalette(int sid, IntPtr hPage, IMAGEINDEX iiImg, [Out] byte[] pPal);
         /// <summary>
         /// Gets palette of the image
         /// </summary>
@@ -394,6 +466,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecGetImgPalette(sid, hPage, iiImg, pPal);
         }
 
+        /// <summary>
+        /// kRecLineRemoval wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecLineRemoval", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecLineRemoval(int sid, IntPtr hPage, ref RECT pRect);
+        /// <summary>
+        /// kRecLineRemoval wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecLineRemoval", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecLineRemoval(int sid, IntPtr hPage, IntPtr pRect);
         public static RECERR kRecLineRemoval(int sid,
                      IntPtr hPage,
                      RECT pRect)
@@ -409,6 +493,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecLineRemoval(sid, hPage, IntPtr.Zero);
         }
 
+        /// <summary>
+        /// kRecGetImgInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgInfo(int sid, IntPtr hPage, IMAGEINDEX iiImg, [In, Out] IMG_INFO pImg);
         /// <summary>
         /// Gets information about image page
         /// </summary>
@@ -427,6 +517,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecGetImgInfo(sid, hPage, iiImg, pImg);
         }
 
+        /// <summary>
+        /// kRecGetLineInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetLineInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetLineInfo(IntPtr hPage, IMAGEINDEX iiImg, [In, Out] RLINE pLine, int nLine);
         /// <summary>
         /// Retrieve information about found image line.
         /// </summary>
@@ -447,6 +543,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecGetFrameInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFrameInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFrameInfo(IntPtr hPage, IMAGEINDEX iiImg, [In, Out] CELL_INFO pFrame, int nFrame);
+        /// <summary>
         /// Reads information of a pRLArea of type RLA_FRAME
         /// </summary>
         /// <param name="hPage">The opened OCR page to work with.</param>
@@ -464,6 +566,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecDetectFillingMethod wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecDetectFillingMethod", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecDetectFillingMethod(int sid, IntPtr hPage, IntPtr pFillingMethod);
+        /// <summary>
         /// Automatically define the appropriate filling method for each zone controlled by Rdr Engine
         /// </summary>
         /// <param name="sid">The SCE session handle. Use 0 to specify default settings.</param>
@@ -477,6 +585,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecDetectFillingMethod(sid, hPage, IntPtr.Zero);
         }
 
+        /// <summary>
+        /// kRecGetOCRZoneInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRZoneInfo(IntPtr hPage, IMAGEINDEX iiImage, [In, Out] _ZONE pZone, int nZone);
         /// <summary>
         /// Find specified OCR zone number on the page and return information about it including 
         /// its coordinates, delimiters etc. You can control the OCR process by changing configuration
@@ -516,6 +630,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// the number of all of the zones.</param>
         /// <returns> </returns>
 
+        /// <summary>
+        /// kRecGetZoneInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneInfo(IntPtr hPage, IMAGEINDEX iiImg, [In, Out] _ZONE pZone, int nZone);
         public static RECERR kRecGetZoneInfo(IntPtr hPage,
                                     IMAGEINDEX iiImg,
                                     out ZONE pZone,
@@ -557,6 +677,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecInsertZone wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecInsertZone", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecInsertZone(IntPtr hPage, IMAGEINDEX iiImg, [In] _ZONE pZone, int nZone);
+        /// <summary>
         /// Inserts the specified ZONE structure into the zone list. kRecInitZone is normally used to populate the ZONE,  
         /// before calling kRecInsertZone. Alternatively you can call kRecAddZoneRect to create and insert a hot zone in one step.
         /// </summary>
@@ -597,6 +723,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecAddZoneRect wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecAddZoneRect", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecAddZoneRect(IntPtr hPage, IMAGEINDEX iiImg, ref RECT pRect, int nZone);
+        /// <summary>
         /// Create a zone with the specified coordinates and insert it into zone list.
         /// </summary>
         /// <param name="hPage">The opened OCR page to work with.</param>
@@ -614,6 +746,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecSubZoneRect wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSubZoneRect", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSubZoneRect(IntPtr hPage, IMAGEINDEX iiImg, ref RECT pRect, int nZone);
+        /// <summary>
         /// Subtracts a zone with the required coordinates from the zone list.
         /// </summary>
         /// <param name="hPage">The opened OCR page to work with.</param>
@@ -630,6 +768,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecSubZoneRect(hPage, iiImg, ref pRect, nZone);
         }
 
+        /// <summary>
+        /// kRecUpdateZone wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecUpdateZone", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecUpdateZone(IntPtr hPage, IMAGEINDEX iiImg, [In] _ZONE pZone, int nZone);
         /// <summary>
         /// Updates the characteristic and processing options used to specify the properties and behavior of the specified zone.
         /// </summary>
@@ -667,6 +811,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecSetZoneLayout wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetZoneLayout", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetZoneLayout(IntPtr hPage, IMAGEINDEX iiImg, RECT[] pRects, int nRects, int nZone);
+        /// <summary>
         /// Prepare an array of your own layout to read from page - rect area(s) which contain characters to be read.
         /// Please note that camera image paths have to be closed and opened again when you change their zone layout.
         /// </summary>
@@ -685,6 +835,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecSetZoneLayout(hPage, iiImg, pRects, pRects.Length, nZone);
         }
 
+        /// <summary>
+        /// kRecGetOCRZoneLayout wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneLayout", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRZoneLayout(IntPtr hPage, IMAGEINDEX iiImg, out IntPtr ppRects, out int nRects, int nZone);
         /// <summary>
         /// Find the user-defined OCR zones on the page and return its layout as an array of rectangles.
         /// </summary>
@@ -712,6 +868,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return err;
         }
 
+        /// <summary>
+        /// kRecUpdateOCRZone wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecUpdateOCRZone", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecUpdateOCRZone(IntPtr hPage, IMAGEINDEX iiImg, [In] _ZONE pZone, int nZone);
         /// <summary>
         /// Adjusts the zone specified, but doesn’t work with all parameters. Specifically, it only supports  
         /// hot zone offset and size adjustment, and zone template properties - fxform, fyform and adaptive.
@@ -749,6 +911,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecLocateHandwriting wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecLocateHandwriting", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecLocateHandwriting(int sid, IntPtr hPage, LOCATEHANDWRITINGMODE mode, ref RECT UserRect);
+        /// <summary>
         /// Check the specified selected area of the page image for the existence of handwriting.
         /// </summary>
         /// <param name="sid">The SCE session handle. Use 0 to specify default settings.</param>
@@ -765,6 +933,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecLocateHandwriting(sid, hPage, mode, ref UserRect);
         }
 
+        /// <summary>
+        /// kRecCreateHandwritingPage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCreateHandwritingPage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCreateHandwritingPage(int sid, IntPtr hPage, out IntPtr phPage, CREATEHANDWRINGPAGEMODE mode, ref RECT UserRect);
         /// <summary>
         /// Create a new page from the specified one using the cropping parameters.
         /// </summary>
@@ -784,6 +958,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecCreateHandwritingPage(sid, hPage, out phPage, mode, ref UserRect);
         }
 
+        /// <summary>
+        /// kRecGetZoneLayout wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneLayout", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneLayout(IntPtr hPage, IMAGEINDEX iiImg, out IntPtr ppRects, out int nRects, int nZone);
         /// <summary>
         /// Find the specified SDK zone on the page and return its layout as an array of rectangles.
         /// </summary>
@@ -811,6 +991,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return err;
         }
 
+        /// <summary>
+        /// kRecGetZoneNodeArray wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneNodeArray", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneNodeArray(IntPtr hPage, IMAGEINDEX iiImg, out IntPtr ppPoints, out int nPoints, int nZone);
         public static RECERR kRecGetZoneNodeArray(IntPtr hPage,
                                       IMAGEINDEX iiImg,
                                       out POINT[] ppPoints,
@@ -830,6 +1016,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return err;
         }
 
+        /// <summary>
+        /// kRecGetOCRZoneNodeArray wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneNodeArray", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRZoneNodeArray(IntPtr hPage, IMAGEINDEX iiImg, out IntPtr ppPoints, out int nPoints, int nZone);
         public static RECERR kRecGetOCRZoneNodeArray(IntPtr hPage, IMAGEINDEX iiImg, out POINT[] ppPoints, int nZone)
         {
             int nNoOfRects = 0;
@@ -843,6 +1035,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return err;
         }
 
+        /// <summary>
+        /// kRecGetZoneFormFieldName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneFormFieldName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneFormFieldName(IntPtr hPage, int nZone, out IntPtr ppFormFieldName);
         public static RECERR kRecGetZoneFormFieldName(IntPtr hPage,
                                      int nZone,
                                      out string ppFormFieldName)
@@ -857,6 +1055,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return res;
         }
 
+        /// <summary>
+        /// kRecGetZoneNameW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneNameW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneNameW(IntPtr hPage, int nZone, out IntPtr ppName);
         public static RECERR kRecGetZoneName(IntPtr hPage,
                                      int nZone,
                                      out string ppName)
@@ -869,6 +1073,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return res;
         }
 
+        /// <summary>
+        /// kRecGetOCRZoneFormFieldName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneFormFieldName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRZoneFormFieldName(IntPtr hPage, int nZone, out IntPtr ppFormFieldName);
         public static RECERR kRecGetOCRZoneFormFieldName(IntPtr hPage,
                                                 int nZone,
                                                 out string ppFormFieldName)
@@ -881,6 +1091,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return res;
         }
 
+        /// <summary>
+        /// kRecGetOCRZoneNameW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneNameW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRZoneNameW(IntPtr hPage, int nZone, out IntPtr ppName);
         public static RECERR kRecGetOCRZoneName(IntPtr hPage,
                                                 int nZone,
                                                 out string ppName)
@@ -894,6 +1110,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecUpdateAnchorZone wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecUpdateAnchorZone", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecUpdateAnchorZone(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pRect, int nZone);
         public static RECERR kRecUpdateAnchorZone(int sid,
                                                   IntPtr hPage,
                                                   IMAGEINDEX iiImg,
@@ -904,6 +1126,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetAnchorText wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetAnchorText", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetAnchorText(IntPtr hPage, int nZone, out IntPtr pText);
         public static RECERR kRecGetAnchorText(IntPtr hPage, int nZone, out string Text)
         {
             IntPtr text;
@@ -915,6 +1143,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetAnchorRegExp wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetAnchorRegExp", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetAnchorRegExp(IntPtr hPage, int nZone, out IntPtr pRegExp);
         public static RECERR kRecGetAnchorRegExp(IntPtr hPage, int nZone, out string RegExp)
         {
             IntPtr expression;
@@ -925,11 +1159,23 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return res;
         }
 
+        /// <summary>
+        /// kRecGetAnchorDrift wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetAnchorDrift", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetAnchorDrift(IntPtr hPage, IMAGEINDEX iiImg, int nZone, out SIZE drift);
         public static RECERR kRecGetAnchorDrift(IntPtr hPage, IMAGEINDEX iiImg, int nZone, out SIZE drift)
         {
             return _kRecGetAnchorDrift(hPage, iiImg, nZone, out drift);
         }
 
+        /// <summary>
+        /// kRecSetZoneBarTypes wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetZoneBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetZoneBarTypes(IntPtr hPage, int nZone, [In] BAR_ENA[] pBarEna, [MarshalAs(UnmanagedType.Bool)] bool BarBinary);
         /// <summary>
         /// Sets enabled 1D barcodes for a specified zone. The parameter BarBinary is used only for CRM_PDF_BARCODE modules.
         /// </summary>
@@ -947,6 +1193,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecSetZoneBarTypes(hPage, nZone, pBarEna, BarBinary);
         }
 
+        /// <summary>
+        /// kRecGetZoneBarTypes wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneBarTypes(int sid, IntPtr hPage, int nZone, [Out] BAR_ENA[] pBarEna, [MarshalAs(UnmanagedType.Bool)] out bool BarBinary, [MarshalAs(UnmanagedType.Bool)] out bool bZonelevel);
         /// <summary>
         /// Gets enabled 1D barcodes for a specified zone
         /// </summary>
@@ -970,6 +1222,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetOCRZoneBarTypes wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRZoneBarTypes(int sid, IntPtr hPage, int nZone, [Out] BAR_ENA[] pBarEna, [MarshalAs(UnmanagedType.Bool)] out bool BarBinary, [MarshalAs(UnmanagedType.Bool)] out bool bZonelevel);
         public static RECERR kRecGetOCRZoneBarTypes(int sid, IntPtr hPage, int nZone, out BAR_ENA[] pBarEna, out bool BarBinary, out bool bZonelevel)
         {
             // Same BECount sizing as kRecGetZoneBarTypes.
@@ -977,6 +1235,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecGetOCRZoneBarTypes(sid, hPage, nZone, pBarEna, out BarBinary, out bZonelevel);
         }
 	
+        /// <summary>
+        /// kRecSetZoneRefAnchors wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetZoneRefAnchors", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetZoneRefAnchors(IntPtr hPage, int nZone, REF_ANCHOR_MODE mode, [In] int[] refAnchors);
  	public static RECERR kRecSetZoneRefAnchors(IntPtr hPage, int nZone, [In] int[] refAnchors)
         {
             REF_ANCHOR_MODE mode;
@@ -993,6 +1257,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecSetZoneRefAnchors(hPage, nZone, mode, refAnchors);
         }
 
+        /// <summary>
+        /// kRecGetZoneRefAnchors wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetZoneRefAnchors", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetZoneRefAnchors(IntPtr hPage, int nZone, out REF_ANCHOR_MODE mode, [Out] int[] refAnchors);
         public static RECERR kRecGetZoneRefAnchors(IntPtr hPage, int nZone, out int[] refAnchors)
         {
             // refAnchors stays null when the native call fails.
@@ -1036,6 +1306,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return RECERR.RECERR_OK;
         }
 
+        /// <summary>
+        /// kRecGetTemplateAttributeW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetTemplateAttributeW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetTemplateAttributeW(IntPtr hPage, string key, out IntPtr value);
         public static RECERR kRecGetTemplateAttribute(IntPtr hPage,
                                          string key,
                                          out string value)

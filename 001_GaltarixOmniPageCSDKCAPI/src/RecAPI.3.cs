@@ -12,6 +12,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
   /// </summary>
   public sealed partial class RecAPI
   {
+    /// <summary>
+    /// kRecGetNextTemplateAttributeW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetNextTemplateAttributeW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetNextTemplateAttributeW(IntPtr hPage, string prevkey, out IntPtr key, out IntPtr value);
     //-- Miscellaneous functions
     /// <summary>
     /// Acquires a template attribute name and value pair for the given page handle.
@@ -40,6 +46,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetZoneAttributeW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetZoneAttributeW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetZoneAttributeW(IntPtr hPage, int nZone, string key, out IntPtr value);
+    /// <summary>
     /// Gets template attribute value for specified attribute name.
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed.</param>
@@ -58,6 +70,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetOCRZoneAttributeW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneAttributeW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRZoneAttributeW(IntPtr hPage, int nZone, string key, out IntPtr value);
+    /// <summary>
     /// Gets template attribute value for specified attribute name.
     /// </summary>
     /// <param name="hPage">A page handle for which the operation is to be performed</param>
@@ -75,6 +93,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecGetNextZoneAttributeW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetNextZoneAttributeW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetNextZoneAttributeW(IntPtr hPage, int nZone, string prevkey, out IntPtr key, out IntPtr value);
     /// <summary>
     /// Acquire attribute lists from Table and OCR Zones of the document defined by the given page handle. 
     /// </summary>
@@ -98,6 +122,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
     
     /// <summary>
+    /// kRecGetNextOCRZoneAttributeW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetNextOCRZoneAttributeW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetNextOCRZoneAttributeW(IntPtr hPage, int nZone, string prevkey, out IntPtr key, out IntPtr value);
+    /// <summary>
     /// Acquire attribute lists from OCR Zones of the document defined by the given page handle.
     /// </summary>
     /// <param name="hPage">A page handle for which the operation is to be performed.</param>
@@ -119,6 +149,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecGetOCRZoneText wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneText", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRZoneText(int sid, IntPtr hPage, int nZone, out IntPtr Buffer, out int pnChars);
     /// <summary>
     /// Gets the OCR text for a given OCR zone.
     /// </summary>
@@ -145,6 +181,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecLoadFormTemplateLibraryW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecLoadFormTemplateLibraryW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecLoadFormTemplateLibraryW(int sid, string pTmplLib, [MarshalAs(UnmanagedType.Bool)] bool bLoadSTS, out IntPtr pphFormTmplArray, out int count);
     /// <summary>
     /// Loads a library of templates to be used by others template APIs.
     /// </summary>
@@ -183,6 +225,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
     
     /// <summary>
+    /// kRecFreeFormTemplateArray wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecFreeFormTemplateArray", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecFreeFormTemplateArray([In, Out] IntPtr[] hFormTmplArray, int nFormTmpl, [MarshalAs(UnmanagedType.Bool)] bool bFreeArray);
+    /// <summary>
     /// Frees a form template array.
     /// </summary>
     /// <param name="hFormTmplArray">An array of form template handles.</param>
@@ -195,6 +243,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
 
     }
 
+    /// <summary>
+    /// kRecGetFormTemplateInfoW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetFormTemplateInfoW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetFormTemplateInfoW(IntPtr hFormTmpl, out IntPtr FullName, out IntPtr FormPath, out int FormPage);
     /// <summary>
     /// Gets relevant template information.
     /// </summary>
@@ -220,6 +274,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
     
     /// <summary>
+    /// kRecGetFormTemplateNameW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetFormTemplateNameW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetFormTemplateNameW(IntPtr hPage, out IntPtr ppName);
+    /// <summary>
     /// Find and return a template for a given recognition results structure.
     /// </summary>
     /// <param name="hPage">A recognition results structure</param>
@@ -236,6 +296,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecFindFormTemplateW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecFindFormTemplateW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecFindFormTemplateW(int sid, IntPtr hPage, [In] IntPtr[] hFormTmplArray, int nFormTmpl, string FormPath, int FirstPage, int LastPage, out IntPtr hFormTmplCollection, out IntPtr BestMatchingId, out int Confidence, out int nMatching);
     /// <summary>
     /// Recognizes and identifies, based on templates, a recognition results structure as recognized from the information contained in a given OS template structure.
     /// For template identification, the function can be used, for example, in Figure Recognition, Barcode Recognition, or Forms Processing.
@@ -280,6 +346,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetFindFormTemplateInfoW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetFindFormTemplateInfoW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetFindFormTemplateInfoW(IntPtr hFormTmplCollection, out IntPtr pInfo);
+    /// <summary>
     /// Gets information regarding the match instances associated with a particular form template collection, obtained by running kRecFindForm .
     /// </summary>
     /// <param name="hFormTmplCollection">A form template collection handle.</param>
@@ -296,6 +368,24 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecGetMatchingInfoW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetMatchingInfoW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetMatchingInfoW(IntPtr MatchId, out IntPtr FullName, out IntPtr FormPath, out int FormPage, out int PageCount);
+    /// <summary>
+    /// kRecGetMatchingInfoW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetMatchingInfoW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetMatchingInfoW(IntPtr MatchId, out IntPtr FullName, out IntPtr FormPath, out int FormPage, IntPtr PageCount);
+    /// <summary>
+    /// kRecGetMatchingInfoW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetMatchingInfoW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetMatchingInfoW(IntPtr MatchId, out IntPtr FullName, IntPtr FormPath, IntPtr FormPage, IntPtr PageCount);
     /// <summary>
     /// Gets relevant template information for a particular match instance.
     /// </summary>
@@ -362,6 +452,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecSetCombCells wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecSetCombCells", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecSetCombCells(IntPtr hPage, IMAGEINDEX iiImg, int xZone, IntPtr pCells, int nCells);
+    /// <summary>
     /// Sets cell information for the specified space pane zone.
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed </param>
@@ -413,6 +509,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
     
     /// <summary>
+    /// kRecGetCombCells wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetCombCells", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetCombCells(IntPtr hPage, IMAGEINDEX iiImg, int xZone, out IntPtr pCells, out int nCells);
+    /// <summary>
     /// Get cell info for given paramters
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed </param>
@@ -453,6 +555,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecSetUserZoneFTEState wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecSetUserZoneFTEState", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecSetUserZoneFTEState(IntPtr hPage, int nZone, FTE_ZONE_STATE state);
+    /// <summary>
     /// Clear the user-defined status of the zone as a form template field.
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed </param>
@@ -465,6 +573,24 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return _kRecSetUserZoneFTEState(hPage, nZone, FTE_ZONE_STATE.FTE_ZONE_STATE_NONE);
     }
 
+    /// <summary>
+    /// kRecGetOCRZoneFormRecognitionState wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneFormRecognitionState", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRZoneFormRecognitionState(IntPtr hPage, int xZone, out FORMRECOGNITIONSTATE pInfo, out int pNumModChar, out IntPtr ppDataRuleName);
+    /// <summary>
+    /// kRecGetOCRZoneFormRecognitionState wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneFormRecognitionState", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRZoneFormRecognitionState(IntPtr hPage, int xZone, out FORMRECOGNITIONSTATE pInfo, out int pNumModChar, IntPtr ppDataRuleName);
+    /// <summary>
+    /// kRecGetOCRZoneFormRecognitionState wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRZoneFormRecognitionState", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRZoneFormRecognitionState(IntPtr hPage, int xZone, out FORMRECOGNITIONSTATE pInfo, IntPtr pNumModChar, IntPtr ppDataRuleName);
     /// <summary>
     /// This function gets the Forms Recognition-related statistics for an OCR zone. 
     /// This function is normally used only with an automated zoning document view 
@@ -540,6 +666,42 @@ namespace Galtarix.OmniPageCSDK.CAPI {
 
     //-- Error related functions
 
+    /// <summary>
+    /// kRecGetLastErrorExW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLastErrorExW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLastErrorExW(out int ErrExt, out IntPtr ErrStr, IntPtr ErrXml);
+    /// <summary>
+    /// kRecGetLastErrorExW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLastErrorExW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLastErrorExW(out int ErrExt, out IntPtr ErrStr, out IntPtr ErrXml);
+    /// <summary>
+    /// kRecGetLastErrorExW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLastErrorExW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLastErrorExW(IntPtr ErrExt, out IntPtr ErrStr, IntPtr ErrXml);
+    /// <summary>
+    /// kRecGetLastErrorExW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLastErrorExW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLastErrorExW(out int ErrExt, IntPtr ErrStr, IntPtr ErrXml);
+    /// <summary>
+    /// kRecGetLastErrorExW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLastErrorExW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLastErrorExW(IntPtr ErrExt, IntPtr ErrStr, IntPtr ErrXml);
+    /// <summary>
+    /// kRecGetLastErrorExW wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLastErrorExW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLastErrorExW(IntPtr ErrExt, IntPtr ErrStr, out IntPtr ErrXml);
     /// <summary>
     /// Acquire error code information After kRecRecvImage failure.
     /// The function can be used when you need to acquire an error code string after an image recognition attempt fails. The error code string is stored in a buffer, the size of which is specified by the Size argument. The optional size of the error string is returned in lpdwActualSize.
@@ -647,6 +809,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetErrorInfo wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetErrorInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RETCODEINFO _kRecGetErrorInfo(RECERR re, out IntPtr pErrSym);
+    /// <summary>
     /// Returns information about an error code
     /// </summary>
     /// <param name="re">An error code whose properties are to be acquired.</param>
@@ -663,6 +831,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return ret;
     }
 
+    /// <summary>
+    /// kRecGetErrorUIText wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetErrorUIText", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetErrorUIText(RECERR errCode, int errLong, string errStr, [Out] StringBuilder errUIText, ref int size);
     /// <summary>
     /// This function returns an error string that corresponds to the error code specified. It also takes OCR Server XML error string as an input parameter.
     /// </summary>
@@ -693,6 +867,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetCellInfo wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetCellInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetCellInfo(IntPtr hPage, IMAGEINDEX iiImg, int xZone, int CellIndex, [In, Out] CELL_INFO pCellInfo);
+    /// <summary>
     /// Get cell info for given paramters
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed</param>
@@ -709,6 +889,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return _kRecGetCellInfo(hPage, iiImg, xZone, CellIndex, pCellInfo);
     }
     
+    /// <summary>
+    /// kRecSplitCells wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecSplitCells", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecSplitCells(IntPtr hPage, IMAGEINDEX iiImg, int xZone, [MarshalAs(UnmanagedType.Bool)] bool bVertical, ref RECT pRect, POINT Position, int LineWidth, RLSTYLE LineStyle, int lineColor);
     /// <summary>
     /// Allows you to split one or more cells in a space pane
     /// </summary>
@@ -730,6 +916,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
         
     /// <summary>
+    /// kRecMergeCells wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecMergeCells", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecMergeCells(IntPtr hPage, IMAGEINDEX iiImg, int xZone, ref RECT pRect);
+    /// <summary>
     /// Allows you to merge one or more cells in a space pane
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed</param>
@@ -745,6 +937,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
 
    
     
+    /// <summary>
+    /// kRecGetCellName wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetCellName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetCellName(IntPtr hPage, int xZone, int cellIndex, out IntPtr pName);
     /// <summary>
     /// Acquire the space pane cell name or coordinates of the given zone in a page
     /// </summary>
@@ -764,6 +962,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetOCRCellName wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRCellName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRCellName(IntPtr hPage, int xZone, int cellIndex, out IntPtr pName);
+    /// <summary>
     /// Acquire the space pane cell row and column name of the given zone in a page
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed</param>
@@ -781,6 +985,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecGetOCRTableCellText wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetOCRTableCellText", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetOCRTableCellText(int sid, IntPtr hPage, int nZone, int nCell, out IntPtr pCellText, out int nMaxChars);
     /// <summary>
     /// This function gets the text for the given table OCR cell.
     /// </summary>
@@ -804,6 +1014,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
   
 
     /// <summary>
+    /// kRecSetCells wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecSetCells", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecSetCells(IntPtr hPage, IMAGEINDEX iiImg, int xZone, CELL_INFO_Internal[] pCells, int nCells);
+    /// <summary>
     /// Allows you to set configurable attributes of an individual cell in space pane zone
     /// </summary>
     /// <param name="hPage">A page handle for which the zone is to be processed</param>
@@ -822,6 +1038,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return _kRecSetCells(hPage, iiImg, xZone, cells, cells.Length);
     }
     
+    /// <summary>
+    /// kRecGetHSplitters wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetHSplitters", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetHSplitters(IntPtr hPage, IMAGEINDEX iiImg, int xZone, out IntPtr splitters, out int count);
     /// <summary>
     /// This function gets the coordinates of the horizontal splitter lines in a space pane.
     /// </summary>
@@ -850,6 +1072,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecGetVSplitters wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetVSplitters", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetVSplitters(IntPtr hPage, IMAGEINDEX iiImg, int xZone, out IntPtr splitters, out int count);
     /// <summary>
     /// This function gets the coordinates of the vertical splitter lines in a space pane.
     /// </summary>
@@ -890,6 +1118,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
     
     /// <summary>
+    /// kRecGetLetters wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLetters", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLetters(IntPtr hPage, IMAGEINDEX iiImage, out IntPtr ppLetter, out int count);
+    /// <summary>
     /// This function extracts the origin information of every bitmap from a recognized bitmap. 
     /// </summary>
     /// <param name="hPage">A page header handle for which the zone is to be processed</param>
@@ -918,6 +1152,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecSetLetters wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecSetLetters", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecSetLetters(LETTERSTRENGTH towhere, IntPtr hPage, IMAGEINDEX iiImg, IntPtr lpLetter, int nLetters);
     /// <summary>
     /// This function returns a recognition results structure containing only updated bitmap information.
     /// </summary>
@@ -967,6 +1207,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetLetterPalette wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetLetterPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetLetterPalette(IntPtr hPage, out IntPtr ppColours, out int count);
+    /// <summary>
     /// This function gets the palette of a letter image in a OmniPage Document.
     /// </summary>
     /// <param name="hPage">A page from which the colours are to be acquired.</param>
@@ -984,6 +1230,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return toRet;
     }
     
+    /// <summary>
+    /// kRecConvert2DTXT wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecConvert2DTXT", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecConvert2DTXT(int sid, [In] IntPtr[] ahPage, int nPage, string pFilename);
     /// <summary>
     /// Convert letter bitmaps of given pages in memory as given by corresponding kRecRecvImage() calls into a text file in text format
     /// A pointer to an array of recognition results structure/handle. Each element in the array is the recognition results structure of a page
@@ -1015,6 +1267,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecConvert2DTXTEx wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecConvert2DTXTEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecConvert2DTXTEx(int sid, [In] IntPtr[] ahPage, int nPage, IMAGEINDEX iiImg, string pFilename);
+    /// <summary>
     /// Convert letter bitmaps of given pages page-by-page in memory as given by corresponding kRecRecvImage() calls or file on disk into a text file in text format
     /// </summary>
     /// <param name="sid">FTAPI session identifier</param>
@@ -1041,6 +1299,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return _kRecConvert2DTXTEx(sid, new IntPtr[] { ahPage }, 1, iiImg, pFilename);
     }
     
+    /// <summary>
+    /// kRecGetChoiceStr wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetChoiceStr", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetChoiceStr(IntPtr hPage, out IntPtr ppChoices, out int nLen);
     /// <summary>
     /// Get tie around characters of zone.
     /// This should only be called when the application produces its own image of a results document, to avoid problemns with sizes, formats etc
@@ -1071,6 +1335,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetSuggestionStr wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetSuggestionStr", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetSuggestionStr(IntPtr hPage, out IntPtr ppSuggestions, out int nLen);
+    /// <summary>
     /// Get suggestion mode characters of zone.
     /// This should only be called when the application produces its own image of a results document, to avoid problemns with sizes, formats etc
     /// </summary>
@@ -1098,6 +1368,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
     
     /// <summary>
+    /// kRecGetFontFaceStr wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetFontFaceStr", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetFontFaceStr(IntPtr hPage, out IntPtr ppFontFaces, out int nLen);
+    /// <summary>
     /// Get fonts of zone
     ///This should only be called when the application produces its own image of a results document, to avoid problems with sizes, formats, etc
     /// </summary>
@@ -1120,6 +1396,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     }
 
     /// <summary>
+    /// kRecGetModulesInfo wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecGetModulesInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecGetModulesInfo(out IntPtr ppModules, out UIntPtr count);
+    /// <summary>
     /// Total number of OmniPage Build-in recognition Modules(OCR, FT, OTP)
     /// </summary>
     /// <param name="ppModules">Returns module list.</param>
@@ -1137,6 +1419,12 @@ namespace Galtarix.OmniPageCSDK.CAPI {
       return re;
     }
 
+    /// <summary>
+    /// kRecSetIOStreamCB wrapper method.
+    /// </summary>
+    [DllImport("kernelapi", EntryPoint="kRecSetIOStreamCB", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+    [SuppressUnmanagedCodeSecurity]
+    private static extern RECERR _kRecSetIOStreamCB(_IOSTREAM_CB api);
     /// <summary>
     /// Sets host environment specific handler functions for I/O operations.
     /// </summary>

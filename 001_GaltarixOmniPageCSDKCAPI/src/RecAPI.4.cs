@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Collections.Generic;
 using Galtarix.OmniPageCSDK.ArgTypes;
 
@@ -8,6 +9,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
 {
     public sealed partial class RecAPI
     {
+        /// <summary>
+        /// kRecSetCBProgMon wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetCBProgMon", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetCBProgMon(int sid, IntPtr callback, IntPtr pContext);
+        /// <summary>
+        /// kRecSetCBProgMon wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetCBProgMon", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetCBProgMon(int sid, PROGMON_CB.CallBackDelegate callback, IntPtr pContext);
         /// <summary>
         /// Install the callback function; called regularly during time consuming OCR activity.
         /// </summary>
@@ -35,6 +48,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecGetStatistics wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetStatistics", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetStatistics(int sid, [In, Out] STATISTIC pStat);
+        /// <summary>
         /// Requests statistical information following processing
         /// </summary>
         /// <param name="sid"></param>
@@ -47,6 +66,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecGetStatistics(sid, pStat);
         }
 
+        /// <summary>
+        /// kRecProcessPages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
+        /// kRecProcessPages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
+        /// kRecProcessPages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
+        /// kRecProcessPages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
         /// <summary>
         /// Processes an array of images using a template, produces a single file output in a specified format.
         /// </summary>
@@ -121,6 +164,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecProcessPagesEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
+        /// kRecProcessPagesEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
+        /// kRecProcessPagesEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
+        /// kRecProcessPagesEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        /// <summary>
         /// Processes an array of images using a template, produces a specified number of output files in a specified format.
         /// </summary>
         /// <param name="sid"></param>
@@ -179,6 +246,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecGetRPPErrorList wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetRPPErrorList", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetRPPErrorList(ref IntPtr ppRPPErrs);
+        /// <summary>
         /// Returns the list of all nonfatal errors that have been encountered while executing Recognition
         /// module functions.
         /// </summary>
@@ -206,6 +279,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecMakePagesSearchable wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecMakePagesSearchable", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecMakePagesSearchable(int sid, string pFilename, int fromPage, [In] IntPtr[] ahPage, int nPage, IMAGEINDEX iiImg);
         /// <summary>
         /// Makes pages in the existing OmniPage document file searchable by storing the recognized text in the file.
         /// </summary>
@@ -254,6 +333,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return kRecRemoveRedEye(page, ref pRect);
         }
 
+        /// <summary>
+        /// kRecLockBitmap wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecLockBitmap", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecLockBitmap(IntPtr page, IMAGEINDEX iiImg, [MarshalAs(UnmanagedType.Bool)] bool forWrite, [In, Out] IMG_INFO Img, out IntPtr pBitmap);
         public static RECERR kRecLockBitmap(IntPtr page
             , IMAGEINDEX iiImg
             , [MarshalAs(UnmanagedType.Bool)] bool forWrite
@@ -267,6 +352,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecLockBitmap(page, iiImg, forWrite, Img, out pBitmap);
         }
 
+        /// <summary>
+        /// kRecGetImgAreaEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgAreaEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgAreaEx(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, ref RECT pSrcRect, ref SIZE pDstSize, IMG_STRETCHMODE StretchMode, IMG_LINEORDER LineOrder, IMG_RGBORDER RGBOrder, [MarshalAs(UnmanagedType.Bool)] bool strict, IMG_PADDING Padding, [In, Out] IMG_INFO Img, out IntPtr pBitmap);
+        /// <summary>
+        /// kRecGetImgAreaEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgAreaEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgAreaEx(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, IntPtr pSrcRect, ref SIZE pDstSize, IMG_STRETCHMODE StretchMode, IMG_LINEORDER LineOrder, IMG_RGBORDER RGBOrder, [MarshalAs(UnmanagedType.Bool)] bool strict, IMG_PADDING Padding, [In, Out] IMG_INFO Img, out IntPtr pBitmap);
+        /// <summary>
+        /// kRecGetImgAreaEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgAreaEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgAreaEx(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, ref RECT pSrcRect, IntPtr pDstSize, IMG_STRETCHMODE StretchMode, IMG_LINEORDER LineOrder, IMG_RGBORDER RGBOrder, [MarshalAs(UnmanagedType.Bool)] bool strict, IMG_PADDING Padding, [In, Out] IMG_INFO Img, out IntPtr pBitmap);
+        /// <summary>
+        /// kRecGetImgAreaEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgAreaEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgAreaEx(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, IntPtr pSrcRect, IntPtr pDstSize, IMG_STRETCHMODE StretchMode, IMG_LINEORDER LineOrder, IMG_RGBORDER RGBOrder, [MarshalAs(UnmanagedType.Bool)] bool strict, IMG_PADDING Padding, [In, Out] IMG_INFO Img, out IntPtr pBitmap);
         /// <summary>
         /// Returns pointer to the image in memory, transforms the image if necessary and converts it to a
         /// requested color space and byte alignment.
@@ -668,6 +777,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecForceDespeckleImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecForceDespeckleImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecForceDespeckleImg(int sid, IntPtr hPage, ref RECT pRect, DESPECKLE_METHOD method, int level);
+        /// <summary>
+        /// kRecForceDespeckleImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecForceDespeckleImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecForceDespeckleImg(int sid, IntPtr hPage, IntPtr pRect, DESPECKLE_METHOD method, int level);
+        /// <summary>
         /// Removes small black spots and/or horizontal and vertical lines,
         /// leaving all other black areas intact.
         /// </summary>
@@ -722,6 +843,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
         public static byte REC_GetGValue(uint argb) { return (byte)(((argb) >> 8) & 0xFF); }
         public static byte REC_GetBValue(uint argb) { return (byte)(((argb) >> 16) & 0xFF); }
 
+        /// <summary>
+        /// kRecFillImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFillImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFillImgArea(int sid, IntPtr hPage, ref RECT lpRect, uint color, FILLAREA_FLAGS flags);
+        /// <summary>
+        /// kRecFillImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFillImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFillImgArea(int sid, IntPtr hPage, IntPtr lpRect, uint color, FILLAREA_FLAGS flags);
         public static RECERR kRecFillImgArea(int sid, IntPtr hPage, RECT lpRect, uint color, FILLAREA_FLAGS flags)
         {
             return _kRecFillImgArea(sid, hPage, ref lpRect, color, flags);
@@ -733,6 +866,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecFillImgArea(sid, hPage, IntPtr.Zero, color, flags);
         }
 
+        /// <summary>
+        /// kRecCopyImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCopyImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCopyImgArea(int sid, IntPtr hPageDst, ref RECT rectDst, IntPtr hPageSrc, ref RECT rectSrc);
+        /// <summary>
+        /// kRecCopyImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCopyImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCopyImgArea(int sid, IntPtr hPageDst, IntPtr rectDst, IntPtr hPageSrc, ref RECT rectSrc);
+        /// <summary>
+        /// kRecCopyImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCopyImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCopyImgArea(int sid, IntPtr hPageDst, ref RECT rectDst, IntPtr hPageSrc, IntPtr rectSrc);
+        /// <summary>
+        /// kRecCopyImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCopyImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCopyImgArea(int sid, IntPtr hPageDst, IntPtr rectDst, IntPtr hPageSrc, IntPtr rectSrc);
         public static RECERR kRecCopyImgArea(int sid, IntPtr hPageDst, RECT rectDst, IntPtr hPageSrc, RECT rectSrc)
         {
             return _kRecCopyImgArea(sid, hPageDst, ref rectDst, hPageSrc, ref rectSrc);
@@ -756,6 +913,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecCopyImgArea(sid, hPageDst, IntPtr.Zero, hPageSrc, IntPtr.Zero);
         }
 
+        /// <summary>
+        /// kRecMergeImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecMergeImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecMergeImgArea(int sid, IntPtr hPageDst, ref RECT rectDst, IntPtr hPageSrc, ref RECT rectSrc, uint color);
+        /// <summary>
+        /// kRecMergeImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecMergeImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecMergeImgArea(int sid, IntPtr hPageDst, IntPtr rectDst, IntPtr hPageSrc, ref RECT rectSrc, uint color);
+        /// <summary>
+        /// kRecMergeImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecMergeImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecMergeImgArea(int sid, IntPtr hPageDst, ref RECT rectDst, IntPtr hPageSrc, IntPtr rectSrc, uint color);
+        /// <summary>
+        /// kRecMergeImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecMergeImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecMergeImgArea(int sid, IntPtr hPageDst, IntPtr rectDst, IntPtr hPageSrc, IntPtr rectSrc, uint color);
         public static RECERR kRecMergeImgArea(int sid, IntPtr hPageDst, RECT rectDst, IntPtr hPageSrc, RECT rectSrc, uint color)
         {
             return _kRecMergeImgArea(sid, hPageDst, ref rectDst, hPageSrc, ref rectSrc, color);
@@ -779,6 +960,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecMergeImgArea(sid, hPageDst, IntPtr.Zero, hPageSrc, IntPtr.Zero, color);
         }
 
+        /// <summary>
+        /// kRecRemovePunchHoles wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecRemovePunchHoles", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecRemovePunchHoles(int sid, IntPtr hPage, [In] RECT[] ROIs, int nROIs, ref IntPtr pHoles, ref int nHoles, PHOLE_FLAGS flags, uint minDiameter, uint maxDiameter);
+        /// <summary>
+        /// kRecRemovePunchHoles wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecRemovePunchHoles", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecRemovePunchHoles(int sid, IntPtr hPage, IntPtr ROIs, int nROIs, ref IntPtr pHoles, ref int nHoles, PHOLE_FLAGS flags, uint minDiameter, uint maxDiameter);
         /// <summary>
         /// Removes punch holes from the image.
         /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security;
 using Galtarix.OmniPageCSDK.ArgTypes;  // CAPI belongs to namespace Galtarix.OmniPageCSDK
 
 namespace Galtarix.OmniPageCSDK.CAPI
@@ -152,6 +153,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 
         // C# specification of _kRecClassifyPage(int, nint, nint, out nint, out uint, out nint, out int, out bool)
+        /// <summary>
+        /// kRecClassifyPage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecClassifyPage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecClassifyPage(int sid, IntPtr hDCProject, IntPtr hPage, out IntPtr bestClass, out uint confidence, out IntPtr pClassifyInfo, out int nMatches, [MarshalAs(UnmanagedType.Bool)] out bool isClassfied);
         public static RECERR kRecClassifyPage(int sid, System.IntPtr hDCProject, System.IntPtr hPage,
             out IntPtr bestClass, out uint confidence, out CLASSIFY_INFO[] pClassifyInfos, out Boolean isClassfied)
         {
@@ -188,6 +195,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return retCode;
         }
 
+        /// <summary>
+        /// kRecGetDCTextProcessorResultW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCTextProcessorResultW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCTextProcessorResultW(IntPtr hDCProject, string pFileName, int nPage, int phase, out IntPtr pResult);
         // convert string out params to managed code
         internal static RECERR kRecGetDCTextProcessorResult(IntPtr hDCProject, String pFileName, Int32 nPage, Int32 phase, out String pResult)
         {
@@ -206,6 +219,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         */
 
         // C# specification of _kRecClassifyDocument(int, nint, String, int, out nint, out uint, out nint, out int, out bool)
+        /// <summary>
+        /// kRecClassifyDocument wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecClassifyDocument", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecClassifyDocument(int sid, IntPtr hDCProject, string pFileName, int nPage, out IntPtr phDCBestClass, out uint confidence, out IntPtr pClassifyInfo, out int nClasses, [MarshalAs(UnmanagedType.Bool)] out bool isConfident);
         public static RECERR kRecClassifyDocument(int sid, System.IntPtr hDCProject, System.String pFileName,
             Int32 nPage, out IntPtr phDCBestClass, out uint confidence, out CLASSIFY_INFO[] pClassifyInfo, out Boolean isConfident)
         {
@@ -241,6 +260,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         // C# specification of _kRecClassifyText(int, nint, String, out nint, out uint, out nint, out int, out bool)
+        /// <summary>
+        /// kRecClassifyText wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecClassifyText", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecClassifyText(int sid, IntPtr hDCProject, string pText, out IntPtr phDCBestClass, out uint confidence, out IntPtr pClassifyInfo, out int nClasses, [MarshalAs(UnmanagedType.Bool)] out bool isConfident);
         public static RECERR kRecClassifyText(int sid, System.IntPtr hDCProject, System.String pText,
             out IntPtr phDCBestClass, out uint confidence, out CLASSIFY_INFO[] pClassifyInfo, out Boolean isConfident)
         {
@@ -274,6 +299,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetDCClassName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCClassName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCClassName(IntPtr hDCClass, out IntPtr ppName);
         // convert string out params to managed code
         public static RECERR kRecGetDCClassName(System.IntPtr hDCClass, out System.String ppName)
         {
@@ -284,6 +315,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCClassFolder wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCClassFolder", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCClassFolder(IntPtr hDCClass, out IntPtr ppFolder);
         public static RECERR kRecGetDCClassFolder(System.IntPtr hDCClass, out System.String ppFolder)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -293,6 +330,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCClassAttribute wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCClassAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCClassAttribute(IntPtr hDCClass, [MarshalAs(UnmanagedType.LPWStr)] string pKey, out IntPtr ppValue);
         public static RECERR kRecGetDCClassAttribute(System.IntPtr hDCClass, System.String pKey, out System.String ppValue)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -302,6 +345,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetNextDCClassAttribute wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetNextDCClassAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetNextDCClassAttribute(IntPtr hDCClass, [MarshalAs(UnmanagedType.LPWStr)] string pprevKey, out IntPtr ppKey, out IntPtr ppValue);
         public static RECERR kRecGetNextDCClassAttribute(System.IntPtr hDCClass, System.String pprevKey, out System.String ppKey, out System.String ppValue)
         {
             System.IntPtr pStr = IntPtr.Zero;
@@ -318,6 +367,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCDocumentOriginalPath wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCDocumentOriginalPath", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCDocumentOriginalPath(IntPtr hDCDocument, out IntPtr ppPath, out int nPage);
         public static RECERR kRecGetDCDocumentOriginalPath(System.IntPtr hDCDocument, out System.String ppPath, out Int32 nPage)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -327,6 +382,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCDocumentAttribute wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCDocumentAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCDocumentAttribute(IntPtr hDCDocument, [MarshalAs(UnmanagedType.LPWStr)] string Key, out IntPtr Value);
         public static RECERR kRecGetDCDocumentAttribute(System.IntPtr hDCDocument, System.String Key, out System.String Value)
         {
             System.IntPtr pStr = IntPtr.Zero;
@@ -336,6 +397,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetNextDCDocumentAttribute wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetNextDCDocumentAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetNextDCDocumentAttribute(IntPtr hDCDocument, [MarshalAs(UnmanagedType.LPWStr)] string prevKey, out IntPtr ppKey, out IntPtr ppValue);
         public static RECERR kRecGetNextDCDocumentAttribute(System.IntPtr hDCDocument, System.String prevKey, out System.String ppKey, out System.String ppValue)
         {
             System.IntPtr pStr = IntPtr.Zero;
@@ -348,6 +415,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCDocumentWarningsW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCDocumentWarningsW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCDocumentWarningsW(IntPtr hDCDocument, out IntPtr text);
         public static RECERR kRecGetDCDocumentWarnings(System.IntPtr hDCDocument, out System.String text)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -358,6 +431,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetDCClassWarningsW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCClassWarningsW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCClassWarningsW(IntPtr hDCClass, out IntPtr text);
         public static RECERR kRecGetDCClassWarnings(System.IntPtr hDCClass, out System.String text)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -368,6 +447,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetDCProjectWarningsW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCProjectWarningsW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCProjectWarningsW(IntPtr hDCProject, out IntPtr text);
         public static RECERR kRecGetDCProjectWarnings(System.IntPtr hDCProject, out System.String text)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -377,6 +462,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCLogFileName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCLogFileName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCLogFileName(IntPtr hDCProject, string pFileName, int nPage, out IntPtr pLogFileName);
         internal static RECERR kRecGetDCLogFileName(IntPtr hDCProject, String pFileName, Int32 nPage, out String pLogFileName)
         {
             IntPtr pStr;
@@ -386,6 +477,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetImgFileExtensions wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgFileExtensions", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgFileExtensions(IMF_FORMAT format, out IntPtr extensions);
         public static RECERR kRecGetImgFileExtensions(IMF_FORMAT format, out String extensions)
         {
             IntPtr pStr;
@@ -395,6 +492,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetDCMetaWords wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCMetaWords", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCMetaWords(IntPtr hDCProject, LANGUAGES lang, out IntPtr pMetaWordsXml);
         public static RECERR kRecGetDCMetaWords(System.IntPtr hDCProject, LANGUAGES lang, out System.String pMetaWordsXml)
         {
             pMetaWordsXml = String.Empty;
@@ -406,6 +509,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             _kRecFree(pStr);
             return ret;
         }
+        /// <summary>
+        /// kRecGetDCStopWords wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCStopWords", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCStopWords(IntPtr hDCProject, LANGUAGES lang, out IntPtr pStopWords);
         public static RECERR kRecGetDCStopWords(System.IntPtr hDCProject, LANGUAGES lang, out System.String pStopWords)
         {
             pStopWords = String.Empty;
@@ -415,6 +524,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             _kRecFree(pStr);
             return ret;
         }
+        /// <summary>
+        /// kRecGetDCClassNGrams wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetDCClassNGrams", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetDCClassNGrams(IntPtr hDCClass, LANGUAGES lang, out IntPtr pNGramsXml);
         public static RECERR kRecGetDCClassNGrams(System.IntPtr hDCClass, LANGUAGES lang, out System.String pNGramsXml)
         {
             pNGramsXml = String.Empty;
@@ -424,6 +539,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             _kRecFree(pStr);
             return ret;
         }
+        /// <summary>
+        /// kRecCheckDCProject wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCheckDCProject", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCheckDCProject(int sid, IntPtr hDCProject, out IntPtr pInfo);
         public static RECERR kRecCheckDCProject(Int32 sid, System.IntPtr hDCProject, out System.String pInfo)
         {
             pInfo = String.Empty;
@@ -434,6 +555,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// ClassifyPageT wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="ClassifyPageT", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _ClassifyPageT(string pLibraryPath, string pFileName, [Out] StringBuilder pMatch, int nMatchLen);
         /*
         // [Platform Interface]
         */
@@ -451,6 +578,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 
 
+        /// <summary>
+        /// kRecGetOCRCellInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetOCRCellInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetOCRCellInfo(IntPtr hPage, IMAGEINDEX iiImg, int xZone, int CellIndex, [In, Out] CELL_INFO pCellInfo);
         // [OCR Analysis] - custom marhsaling forced manual marshaling
         public static RECERR kRecGetOCRCellInfo(System.IntPtr hPage, IMAGEINDEX iiImg, Int32 xZone, Int32 CellIndex, out CELL_INFO pCellInfo)
         {
@@ -470,6 +603,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
         */
 
 
+        /// <summary>
+        /// kRecGetAllScanners wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetAllScanners", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetAllScanners(out int nScanners, out IntPtr pScanners);
+        /// <summary>
+        /// kRecDeleteScannerNames wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecDeleteScannerNames", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecDeleteScannerNames(IntPtr pScanners);
         // kRecGetScannerNames/[in sid]
         //     The array of strings is private and managed by the OmniPage API. This wrapper will
         //     allocate and pass the result as C# array.
@@ -511,6 +656,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetScanners wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScanners", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetScanners(int sid, out int nScanners, out IntPtr pScanners);
         public static RECERR kRecGetScanners(int sid, out string[] pScanners)
         {
             IntPtr Str = IntPtr.Zero;
@@ -542,6 +693,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecScanInit wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecScanInit", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecScanInit(IntPtr hWnd, string pScanIni, SCAN_INI iniLoc, string pISIScustID);
         public static RECERR kRecScanInit(
             IntPtr hWnd,
             String pScanIni ,
@@ -573,6 +730,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 
 
+        /// <summary>
+        /// kRecSetScannerSelected wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetScannerSelected", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetScannerSelected(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pScanner, IntPtr pbNotAvailable);
         public static RECERR kRecSetScannerSelected(Int32 sid, System.String pScanner)
         {
             // The third argument is passed as IntPtr.Zero.
@@ -580,6 +743,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecGetScannerSelected wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScannerSelected", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetScannerSelected(int sid, out IntPtr pScanner);
         public static RECERR kRecGetScannerSelected(Int32 sid, out System.String pScanner)
         {
             IntPtr pStr = IntPtr.Zero;
@@ -588,6 +757,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetScanner wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScanner", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetScanner(int sid, out IntPtr pScanner);
         /// <summary>Identical to kRecGetScannerSelected.</summary>
         public static RECERR kRecGetScanner(Int32 sid, out System.String pScanner)
         {
@@ -597,6 +772,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetScannerManufacturer wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScannerManufacturer", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetScannerManufacturer(int sid, [Out] StringBuilder pManufacturer, int buflen);
         public static RECERR kRecGetScannerManufacturer(Int32 sid, out System.String pManufacturer)
         {
             // 256 is both the buffer capacity and the length passed to the engine. Longer text
@@ -607,6 +788,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetScannerModel wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScannerModel", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetScannerModel(int sid, [Out] StringBuilder pModel, int buflen);
         public static RECERR kRecGetScannerModel(Int32 sid, out System.String pModel)
         {
             StringBuilder sb = new StringBuilder(256);
@@ -615,6 +802,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetScannerVersion wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScannerVersion", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetScannerVersion(int sid, [Out] StringBuilder pVersion, int buflen);
         public static RECERR kRecGetScannerVersion(Int32 sid, out System.String pVersion)
         {
             StringBuilder sb = new StringBuilder(256);
@@ -623,6 +816,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecGetScannerSizesSupported wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetScannerSizesSupported", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR kRecGetScannerSizesSupported_(int sid, ref UIntPtr size, [Out] RSDPP[] PaperSizes, [Out] RSDPO[] Orientations, RSDPS PaperSource);
         //! Returns the values supported by the scanner.
         /*! Returns the values supported by the scanner.
             \param sid [in]         Session id.
@@ -703,6 +902,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecSetScanPaperSize wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetScanPaperSize", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetScanPaperSize(int sid, ref SIZE pPaperSize);
         public static RECERR kRecSetScanPaperSize(Int32 sid, SIZE pPaperSize)
         {
             // The struct is passed by reference as a copy, so the caller's value does not change.
@@ -710,6 +915,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
 
+        /// <summary>
+        /// kRecSetScanArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetScanArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetScanArea(int sid, ref RECT pRect);
         public static RECERR kRecSetScanArea(Int32 sid, RECT pRect)
         {
             return _kRecSetScanArea(sid, ref pRect);
@@ -717,6 +928,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 
 
+        /// <summary>
+        /// kRecScanPages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecScanPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecScanPages(int sid, string pImgFile, IMF_FORMAT ImgFileFormat, ONETOUCH_CB.CallBackDelegate pfnCallBack, IntPtr pContext);
         public static RECERR kRecScanPages(Int32 sid, String pImgFile, IMF_FORMAT ImgFileFormat, ONETOUCH_CB callback)
         {
             // This value is returned only if no assignment from the native call happens.
@@ -741,6 +958,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         // [Settings API]
         */
 
+        /// <summary>
+        /// kRecSettingGetHandle wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetHandle", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetHandle(IntPtr root_of_query, string symb_name, out IntPtr ret_handle, IntPtr has_setting);
         public static RECERR kRecSettingGetHandle(nint root_of_query, String symb_name, out nint ret_handle)
         {
             // The trailing IntPtr.Zero passes no has-setting output.
@@ -758,6 +981,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecSettingGetHandle(IntPtr.Zero, symb_name, out ret_handle, IntPtr.Zero );
         }
 
+        /// <summary>
+        /// kRecSettingGetName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetName(IntPtr node, out IntPtr the_name);
         public static RECERR kRecSettingGetName(nint node,out String the_name)
         {
 			IntPtr _the_name;
@@ -773,6 +1002,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // A zero previous child asks the next-child walk for the first child.
             return kRecSettingGetNextChild(the_parent, IntPtr.Zero, out the_child);
         }
+        /// <summary>
+        /// kRecSettingGetString wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetString", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetString(int sid, IntPtr sett, out IntPtr the_value);
         public static RECERR kRecSettingGetString(Int32 sid, nint sett, out System.String the_value)
         {
             IntPtr _the_value;
@@ -783,6 +1018,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			return ret;
 			
 		}
+        /// <summary>
+        /// kRecSettingGetUString wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetUString", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetUString(int sid, IntPtr sett, out IntPtr the_value);
         public static RECERR kRecSettingGetUString(Int32 sid, nint sett, out System.String the_value)
         {
             IntPtr _the_value;
@@ -793,6 +1034,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
         
 
+        /// <summary>
+        /// kRecSettingGetIntArray wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetIntArray", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetIntArray(int sid, IntPtr sett, out IntPtr the_value);
         public static RECERR kRecSettingGetIntArray(Int32 sid, nint sett, out int[] the_value)
         {
             IntPtr arr = IntPtr.Zero;
@@ -811,6 +1058,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 the_value = null;
             return ret;
         }
+        /// <summary>
+        /// kRecSettingGetDoubleArray wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetDoubleArray", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetDoubleArray(int sid, IntPtr sett, out IntPtr the_value);
         public static RECERR kRecSettingGetDoubleArray(Int32 sid, nint sett, out double[] the_value)
         {
             IntPtr arr = IntPtr.Zero;
@@ -832,6 +1085,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 
 
+        /// <summary>
+        /// kRecSettingGetStringDefault wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetStringDefault", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetStringDefault(IntPtr sett, out IntPtr the_default);
         public static RECERR kRecSettingGetStringDefault(nint sett, out String the_default)
         {
             IntPtr _the_default = IntPtr.Zero; ;
@@ -840,6 +1099,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return ret;
         }
 
+        /// <summary>
+        /// kRecSettingGetUStringDefault wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSettingGetUStringDefault", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSettingGetUStringDefault(IntPtr sett, out IntPtr the_default);
         public static RECERR kRecSettingGetUStringDefault(nint sett, out String the_default)
         {
             IntPtr _the_default = IntPtr.Zero;

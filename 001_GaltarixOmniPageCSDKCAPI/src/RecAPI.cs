@@ -129,17 +129,35 @@ namespace Galtarix.OmniPageCSDK.CAPI
             }
             return result;
         }
+        /// <summary>
+        /// kRecGetThumbnailImgInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetThumbnailImgInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetThumbnailImgInfo(int sid, [In, Out] IMG_INFO pThumbnail, out uint color);
         public static RECERR kRecGetThumbnailImgInfo(int sid, out IMG_INFO pThumbnail, out UInt32 color)
         {
             pThumbnail = new IMG_INFO();
             // IMG_INFO is created here because the native call fills the instance passed in.
             return _kRecGetThumbnailImgInfo(sid, pThumbnail, out color); }
+        /// <summary>
+        /// kRecGetTrainingFileName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetTrainingFileName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetTrainingFileName(int sid, [Out] StringBuilder fileName, int buflen);
         public static RECERR kRecGetTrainingFileName(int sid, out String fileName)
         {
             StringBuilder sb = new StringBuilder(REC_MAX_PATH); RECERR result = _kRecGetTrainingFileName(sid, sb, sb.Capacity);
             fileName = sb.ToString();
             return result;
         }
+        /// <summary>
+        /// kRecGetBarTypeName wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetBarTypeName", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetBarTypeName(BAR_TYPE Bartype, out IntPtr pBarname);
         public static RECERR kRecGetBarTypeName(BAR_TYPE Bartype, out String pBarname)
         {
             pBarname = null;
@@ -151,6 +169,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             pBarname = Marshal.PtrToStringAnsi(Barname);
             return result;
         }
+        /// <summary>
+        /// kRecGetBarInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetBarInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetBarInfo(BAR_TYPE BarType, [In, Out] _BAR_INFO pBarInfo);
         public static RECERR kRecGetBarInfo(BAR_TYPE BarType, out BAR_INFO BarInfo)
         {
             // The engine fills the interop struct; its fields are then copied into the public
@@ -162,7 +186,25 @@ namespace Galtarix.OmniPageCSDK.CAPI
             BarInfo.BarName = _barInfo.BarName;
             return result;
         }
+        /// <summary>
+        /// kRecSetHnrParams wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetHnrParams", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetHnrParams(int sid, ref HNR_BOXDATA pCharbox, [MarshalAs(UnmanagedType.Bool)] bool bSpaceincl);
         public static RECERR kRecSetHnrParams(int sid, HNR_BOXDATA pCharbox, [MarshalAs(UnmanagedType.Bool)] Boolean bSpaceincl) { return _kRecSetHnrParams(sid, ref pCharbox, bSpaceincl); }
+        /// <summary>
+        /// kRecGetStringSettingW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetStringSettingW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetStringSettingW(int sid, string setting, out IntPtr the_value);
+        /// <summary>
+        /// kRecFree wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFree", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFree(IntPtr p);
         /// <summary>
         /// The returned string is native memory; it is copied to a managed string before being
         /// released with _kRecFree.
@@ -176,6 +218,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return result;
         }
         /// <summary>
+        /// kRecSetBarTypes wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetBarTypes(int sid, BAR_ENA[] pBarEna);
+        /// <summary>
         /// The native side reads a full table of BAR_UNKNOWN entries, so shorter arrays are refused
         /// up front.
         /// </summary>
@@ -185,6 +233,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 return (RECERR)RECERRV3.POCRE_PARAMETER;
             return _kRecSetBarTypes(sid, pBarEna);
         }
+        /// <summary>
+        /// kRecCheckBarTypes wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCheckBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCheckBarTypes(int sid, [In] BAR_ENA[] pBarEnaIn, [Out] BAR_ENA[] pBarEnaOut, [In] BAR_ENA[] pBarEnaPrev);
         public static RECERR kRecCheckBarTypes(int sid, [In] BAR_ENA[] pBarEnaIn, [Out] BAR_ENA[] pBarEnaOut, [In] BAR_ENA[] pBarEnaPrev)
         {
             // Output and previous-state arrays are optional (null allowed) but, when given, must
@@ -195,23 +249,65 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 return (RECERR)RECERRV3.POCRE_PARAMETER;
             return _kRecCheckBarTypes(sid, pBarEnaIn, pBarEnaOut, pBarEnaPrev);
         }
+        /// <summary>
+        /// kRecGetBarTypes wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetBarTypes(int sid, [Out] BAR_ENA[] pBarEna);
         public static RECERR kRecGetBarTypes(int sid, out BAR_ENA[] pBarEna)
         {
             pBarEna = new BAR_ENA[BAR_UNKNOWN];
             return _kRecGetBarTypes(sid, pBarEna);
         }
         /// <summary>
+        /// kRecInit wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecInit", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecInit(string companyName, string productName);
+        /// <summary>
         /// Registered callbacks are dropped on both init and quit, since handles from an earlier
         /// session are not carried over. Setting handles are only set up when init reports success
         /// (result &gt;= 0).
         /// </summary>
         public static RECERR kRecInit(String companyName, String productName) { RECERR result = _kRecInit(companyName, productName); progressMonitors.Clear(); checkWordCallBacks.Clear(); if (result >= 0) { Settings.InitHandles(); } return result; }
+        /// <summary>
+        /// kRecQuit wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecQuit", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecQuit();
         public static RECERR kRecQuit() { RECERR result = _kRecQuit(); progressMonitors.Clear(); checkWordCallBacks.Clear(); return result; }
+        /// <summary>
+        /// kRecGetUILang wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetUILang", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetUILang([Out] StringBuilder lang, int buflen);
         /// <summary>
         /// Room for four characters, which is all the UI language code gets.
         /// </summary>
         public static RECERR kRecGetUILang(out String lang) { StringBuilder sbLang = new StringBuilder(4); RECERR result = _kRecGetUILang(sbLang, 4); lang = sbLang.ToString(); return result; }
+        /// <summary>
+        /// kRecGetSerialNumber wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetSerialNumber", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetSerialNumber([Out] StringBuilder sn, int buflen);
         public static RECERR kRecGetSerialNumber(out String sn) { StringBuilder sbSn = new StringBuilder(MAX_RECSERIALNO); RECERR result = _kRecGetSerialNumber(sbSn, MAX_RECSERIALNO); sn = sbSn.ToString(); return result; }
+        /// <summary>
+        /// kRecSaveImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSaveImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSaveImgArea(int sid, IntPtr hIFile, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, ref RECT pRect, [MarshalAs(UnmanagedType.Bool)] bool bAppend);
+        /// <summary>
+        /// kRecSaveImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSaveImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSaveImgArea(int sid, IntPtr hIFile, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, IntPtr pRect, [MarshalAs(UnmanagedType.Bool)] bool bAppend);
         public static RECERR kRecSaveImgArea(int sid, IntPtr hIFile, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, RECT pRect, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
         { return _kRecSaveImgArea(sid, hIFile, Imgfileformat, hPage, img, ref pRect, bAppend); }
         /// <summary>
@@ -219,30 +315,84 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// </summary>
         public static RECERR kRecSaveImgArea(int sid, IntPtr hIFile, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
         { return _kRecSaveImgArea(sid, hIFile, Imgfileformat, hPage, img, IntPtr.Zero, bAppend); }
+        /// <summary>
+        /// kRecSaveImgAreaF wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSaveImgAreaF", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSaveImgAreaF(int sid, string pFilename, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, ref RECT pRect, [MarshalAs(UnmanagedType.Bool)] bool bAppend);
+        /// <summary>
+        /// kRecSaveImgAreaF wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSaveImgAreaF", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSaveImgAreaF(int sid, string pFilename, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, IntPtr pRect, [MarshalAs(UnmanagedType.Bool)] bool bAppend);
         public static RECERR kRecSaveImgAreaF(int sid, String pFilename, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, RECT pRect, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
         { return _kRecSaveImgAreaF(sid, pFilename, Imgfileformat, hPage, img, ref pRect, bAppend); }
         public static RECERR kRecSaveImgAreaF(int sid, String pFilename, IMF_FORMAT Imgfileformat, IntPtr hPage, IMAGEINDEX img, [MarshalAs(UnmanagedType.Bool)] Boolean bAppend)
         { return _kRecSaveImgAreaF(sid, pFilename, Imgfileformat, hPage, img, IntPtr.Zero, bAppend); }
+        /// <summary>
+        /// kRecGetImgFilePageInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgFilePageInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgFilePageInfo(int sid, IntPtr hIFile, int nPage, [In, Out] IMG_INFO pImg, out IMF_FORMAT pFormat);
         public static RECERR kRecGetImgFilePageInfo(int sid, IntPtr hIFile, int nPage, out IMG_INFO pImg, out IMF_FORMAT pFormat) { pImg = new IMG_INFO(); return _kRecGetImgFilePageInfo(sid, hIFile, nPage, pImg, out pFormat); }
 
+        /// <summary>
+        /// kRecDeleteSettingsCollection wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecDeleteSettingsCollection", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecDeleteSettingsCollection(int sid);
         /// <summary>
         /// The progress monitor kept for this settings collection is dropped first so no callback
         /// stays registered for a deleted sid.
         /// </summary>
         public static RECERR kRecDeleteSettingsCollection(int sid) { if (progressMonitors.ContainsKey(sid)) { PROGMON_CB.CallBackDelegate del; progressMonitors.TryRemove(sid, out del); } return _kRecDeleteSettingsCollection(sid); }
         /// <summary>
+        /// kRecGetCodePage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetCodePage(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pCodePageName, int buflen);
+        /// <summary>
         /// Buffer lengths here are passed in bytes, two per UTF-16 char, hence the * 2.
         /// </summary>
         public static RECERR kRecGetCodePage(int sid, out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePage(sid, sb, (MAXCPNAMELEN - 1) * 2); pCodePageName = sb.ToString(); return result; }
 
+        /// <summary>
+        /// kRecGetCodePageInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetCodePageInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetCodePageInfo([MarshalAs(UnmanagedType.LPWStr)] string pCodePageName, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pDesc, int buflen, out OUTCODEPAGETYPE pCodePageType);
         public static RECERR kRecGetCodePageInfo(String pCodePageName, out String pDesc, out OUTCODEPAGETYPE pCodePageType) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePageInfo(pCodePageName, sb, (MAXCPNAMELEN - 1) * 2, out pCodePageType); pDesc = sb.ToString(); return result; }
 
+        /// <summary>
+        /// kRecCheckCodePage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecCheckCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecCheckCodePage(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pMissingChrs, int buflen);
         /// <summary>
         /// The caller chooses the buffer size through the StringBuilder's capacity; the length sent
         /// is that capacity in bytes.
         /// </summary>
         public static RECERR kRecCheckCodePage(int sid, StringBuilder pMissingChrs) { return _kRecCheckCodePage(sid, pMissingChrs, pMissingChrs.Capacity * 2); }
+        /// <summary>
+        /// kRecGetFirstCodePage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFirstCodePage([MarshalAs(UnmanagedType.LPWStr)] StringBuilder pCodePageName, int buflen);
         public static RECERR kRecGetFirstCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetFirstCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
+        /// <summary>
+        /// kRecGetNextCodePage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetNextCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetNextCodePage([MarshalAs(UnmanagedType.LPWStr)] StringBuilder pCodePageName, int buflen);
         public static RECERR kRecGetNextCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetNextCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
         public static RECERR kRecGetAllCodePages(out String[] codepages)
         {
@@ -275,6 +425,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecConvertCodePage2Unicode wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecConvertCodePage2Unicode", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecConvertCodePage2Unicode(int sid, byte[] pChar, ref UIntPtr pBuffLen, [MarshalAs(UnmanagedType.U2)] out char pUniCode);
+        /// <summary>
         /// The incoming pBuffLen is ignored; the whole pChar length is sent, and the value the
         /// engine writes back is returned in pBuffLen.
         /// </summary>
@@ -286,6 +442,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return result;
         }
 
+        /// <summary>
+        /// kRecConvertUnicode2CodePage wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecConvertUnicode2CodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecConvertUnicode2CodePage(int sid, [MarshalAs(UnmanagedType.U2)] char UniCode, [Out] byte[] pExport, ref UIntPtr pBuffLen);
         /// <summary>
         /// A single char converts to at most four bytes; temp1 goes in as the buffer size and comes
         /// back as the bytes written, and only those are copied out.
@@ -300,7 +462,19 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return result;
         }
 
+        /// <summary>
+        /// kRecGetFilterPlus wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFilterPlus", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFilterPlus(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pFilterPlus, int buflen);
         public static RECERR kRecGetFilterPlus(int sid, StringBuilder pFilterPlus) { return _kRecGetFilterPlus(sid, pFilterPlus, pFilterPlus.Capacity * 2); }
+        /// <summary>
+        /// kRecSetLanguages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetLanguages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetLanguages(int sid, LANG_ENA[] pLanguages);
         /// <summary>
         /// Pads a shorter list to the full language table with LANG_DIS so the native side always
         /// gets _LAST_LANGUAGES_ entries; a longer list is rejected.
@@ -330,6 +504,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             }
         }
         /// <summary>
+        /// kRecGetLanguages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetLanguages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetLanguages(int sid, [Out] LANG_ENA[] pLanguages);
+        /// <summary>
         /// Reads the full table, then copies as much as fits into the caller's array; slots beyond
         /// the table are set to LANG_DIS.
         /// </summary>
@@ -356,6 +536,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return result;
         }
         /// <summary>
+        /// kRecGetPageLanguages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetPageLanguages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetPageLanguages(IntPtr hPage, [Out] LANG_ENA[] pLanguages);
+        /// <summary>
         /// Unlike kRecGetLanguages, this fills the caller's array directly, so it must hold the
         /// whole table.
         /// </summary>
@@ -370,9 +556,33 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 return _kRecGetPageLanguages(hPage, pLanguages);
             }
         }
+        /// <summary>
+        /// kRecGetLanguagesPlus wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetLanguagesPlus", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetLanguagesPlus(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pOcrLplus, int buflen);
         public static RECERR kRecGetLanguagesPlus(int sid, StringBuilder pOcrLplus) { return _kRecGetLanguagesPlus(sid, pOcrLplus, pOcrLplus.Capacity * 2); }
 
+        /// <summary>
+        /// kRecGetLanguageInfo wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetLanguageInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetLanguageInfo(LANGUAGES lang, [In, Out] LANGUAGE_INFO pInfo);
         public static RECERR kRecGetLanguageInfo(LANGUAGES lang, out LANGUAGE_INFO pInfo) { pInfo = new LANGUAGE_INFO(); return _kRecGetLanguageInfo(lang, pInfo); }
+        /// <summary>
+        /// kRecFindLanguageEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFindLanguageEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFindLanguageEx(LANGUAGE_CODE coding, string pLangName, out LANGUAGES pLanguage, IntPtr pLanguages);
+        /// <summary>
+        /// kRecFindLanguageEx wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFindLanguageEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFindLanguageEx(LANGUAGE_CODE coding, string pLangName, out LANGUAGES pLanguage, [Out] LANG_ENA[] pLanguages);
         public static RECERR kRecFindLanguageEx(LANGUAGE_CODE coding, String pLangName, out LANGUAGES pLanguage) { return _kRecFindLanguageEx(coding, pLangName, out pLanguage, IntPtr.Zero); }
         public static RECERR kRecFindLanguageEx(LANGUAGE_CODE coding, String pLangName, out LANGUAGES pLanguage, out LANG_ENA[] pLanguages)
         {
@@ -380,6 +590,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecFindLanguageEx(coding, pLangName, out pLanguage, pLanguages);
         }
 
+        /// <summary>
+        /// kRecFindLanguages wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFindLanguages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFindLanguages([In] LANGUAGE_INFO pInfo, [Out] LANG_ENA[] pLanguages);
         public static RECERR kRecFindLanguages(LANGUAGE_INFO pInfo, out LANG_ENA[] pLanguages)
         {
             pLanguages = new LANG_ENA[(int)_LAST_LANGUAGES_];
@@ -416,7 +632,19 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return RECERR.NOERROR;
         }
 
+        /// <summary>
+        /// kRecGetFirstVerticalDict wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstVerticalDict", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFirstVerticalDict(out LANGUAGES pLang, [Out] StringBuilder name);
         public static RECERR kRecGetFirstVerticalDict(out LANGUAGES pLang, out String name) { StringBuilder sb = new StringBuilder(DICTDESCLEN); RECERR result = _kRecGetFirstVerticalDict(out pLang, sb); name = sb.ToString(); return result; }
+        /// <summary>
+        /// kRecGetNextVerticalDict wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetNextVerticalDict", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetNextVerticalDict(out LANGUAGES pLang, [Out] StringBuilder name);
         public static RECERR kRecGetNextVerticalDict(out LANGUAGES pLang, out String name) { StringBuilder sb = new StringBuilder(DICTDESCLEN); RECERR result = _kRecGetNextVerticalDict(out pLang, sb); name = sb.ToString(); return result; }
         public static RECERR kRecGetAllVerticalDicts(out LANGUAGES[] vertdictlangs, out String[] vertdicts)
         {
@@ -453,6 +681,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
             return RECERR.NOERROR;
         }
+        /// <summary>
+        /// kRecSetVerticalDictionaries wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetVerticalDictionaries", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetVerticalDictionaries(int sid, VDICTDESC[] desc, int nDesc);
         public static RECERR kRecSetVerticalDictionaries(int sid, String[] name)
         {
             if (name != null)
@@ -470,6 +704,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // A null list clears the vertical dictionaries by passing zero entries.
             return _kRecSetVerticalDictionaries(sid, null, 0);
         }
+        /// <summary>
+        /// kRecGetVerticalDictionaries wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetVerticalDictionaries", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetVerticalDictionaries(int sid, [Out] VDICTDESC[] desc, int nDesc, out int numberOfDicts);
         public static RECERR kRecGetVerticalDictionaries(int sid, out String[] names)
         {
             names = null;
@@ -487,7 +727,25 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return result;
         }
         public static RECERR kRecGetVerticalDictionaries(int sid, out int nNames) { return _kRecGetVerticalDictionaries(sid, null, 0, out nNames); }
+        /// <summary>
+        /// kRecSetUserDictionary wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecSetUserDictionary", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecSetUserDictionary(int sid, string pFilename, IntPtr pDefaultSection);
         public static RECERR kRecSetUserDictionary(int sid, String pFilename) { return _kRecSetUserDictionary(sid, pFilename, IntPtr.Zero); }
+        /// <summary>
+        /// kRecGetUserDictionary wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetUserDictionary", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetUserDictionary(int sid, [Out] StringBuilder pFilename, int filebuflen, [Out] StringBuilder pDefaultSection, int sectionbuflen);
+        /// <summary>
+        /// kRecGetUserDictionary wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetUserDictionary", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetUserDictionary(int sid, [Out] StringBuilder pFilename, int filebuflen, IntPtr pDefaultSection, int sectionbuflen);
         [Obsolete("Deprecated method")]
         public static RECERR kRecGetUserDictionary(int sid, out String pFilename, out String pDefaultSection)
         {
@@ -510,6 +768,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return result;
         }
 
+        /// <summary>
+        /// kRecGetFirstSectionUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstSectionUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFirstSectionUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pSection, int buflen);
         [Obsolete("Deprecated method")]
         public static RECERR kRecGetFirstSectionUD(int sid, out String pSection) { StringBuilder sb = new StringBuilder(MAXSECTNAMELEN); RECERR result = _kRecGetFirstSectionUD(sid, sb, sb.Capacity * 2); pSection = sb.ToString(); return result; }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using System.Text;
@@ -14,6 +15,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
     /// </summary>
     public sealed partial class RecAPI
     {
+        /// <summary>
+        /// kRecGetNextSectionUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetNextSectionUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetNextSectionUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pSection, int buflen);
         /// <summary>
         /// Retrieves the name of the next sub-section in the user word-dictionary.
         /// </summary>
@@ -75,6 +82,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecGetFirstItemUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFirstItemUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pSection, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pUDitem, int buflen, out uint pitemattrib);
+        /// <summary>
+        /// kRecGetFirstItemUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetFirstItemUD(int sid, IntPtr pSection, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pUDitem, int buflen, out uint pitemattrib);
+        /// <summary>
         /// Retrieves the first item with the named section of the user word-dictionary.
         /// </summary>
         /// <param name="sid">Engine settings [in] </param>
@@ -112,6 +131,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return errcode;
         }
 
+        /// <summary>
+        /// kRecGetNextItemUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetNextItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetNextItemUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pUDitem, int buflen, out uint pitemattrib);
         /// <summary>
         /// Retrieves the next item of the user word-dictionary.
         /// </summary>
@@ -207,6 +232,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecAddItemUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecAddItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecAddItemUD(int sid, IntPtr pSection, [MarshalAs(UnmanagedType.LPWStr)] string pUDitem, uint itemattrib);
+        /// <summary>
         /// Adds the entry into the iMAGEnEERUserDic.bin.
         /// </summary>
         /// <param name="sid">Engine settings [in] </param>
@@ -220,6 +251,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecAddItemUD(sid, IntPtr.Zero, pUDitem, itemattrib);
         }
 
+        /// <summary>
+        /// kRecAddListUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecAddListUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecAddListUDKeep(int sid, [MarshalAs(UnmanagedType.LPWStr)] string filename, IntPtr section);
+        /// <summary>
+        /// kRecAddListUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecAddListUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecAddListUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] string filename, [MarshalAs(UnmanagedType.LPWStr)] string section);
         /// <summary>
         /// Adds back the contents of the user word 
         /// list file into the UD.
@@ -235,6 +278,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecDeleteItemUD wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecDeleteItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecDeleteItemUD(int sid, IntPtr pSection, [MarshalAs(UnmanagedType.LPWStr)] string pUDitem, uint itemattrib);
+        /// <summary>
         /// Delete item from the user word dictionary.
         /// </summary>
         /// <param name="sid">Engine settings [in] </param>
@@ -249,6 +298,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecDeleteItemUD(sid, IntPtr.Zero, pUDitem, itemattrib);
         }
 
+        /// <summary>
+        /// kRecGetSection wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetSection", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetSection(int sid, int nSectIndex, [Out] StringBuilder pSectName, int buflen);
         /// <summary>
         /// Gets the section whose index is specified in UD dictionary.
         /// </summary>
@@ -280,6 +335,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecGetSectItem wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetSectItem", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetSectItem(int sid, uint nSectIndex, uint nItemIndex, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pItem, int buflen, out uint pFlag);
+        /// <summary>
         /// Retrieves the section name and the items within a section.
         /// </summary>
         /// <param name="sid">Engine settings [in] </param>
@@ -300,6 +361,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecGetSectionContentW wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetSectionContentW", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetSectionContentW(int sid, string section, out IntPtr pString, out uint pAttrib);
+        /// <summary>
         /// Get the contents of the user word list for a specified section.
         /// </summary>
         public static RECERR kRecGetSectionContent(int sid, string section, out string pString, out uint pAttrib)
@@ -314,6 +381,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return errcode;
         }
 
+        /// <summary>
+        /// kRecFreeImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecFreeImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecFreeImg(IntPtr hPage);
         /// <summary>
         /// Releases a previously retrieved image. []
         /// </summary>
@@ -332,6 +405,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecTransformCoordinates wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformCoordinates", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformCoordinates(IntPtr hPage, IMAGEINDEX iiDst, IMAGEINDEX iiSrc, int nPoints, [In, Out] POINT[] pPoint);
+        /// <summary>
         /// Transforms points from one coordinate system to another coordinate system in an input image.
         /// </summary>
         /// <param name="hPage">page handle [in] </param>
@@ -346,6 +425,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecTransformCoordinates(hPage, iiDst, iiSrc, pPoint.Length, pPoint);
         }
 
+        /// <summary>
+        /// kRecTransformImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImg(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pSrcRect, ref SIZE pDstSize, ushort BitsPerPixel, out IntPtr phPageOut);
+        /// <summary>
+        /// kRecTransformImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImg(int sid, IntPtr hPage, IMAGEINDEX iiImg, IntPtr pSrcRect, ref SIZE pDstSize, ushort BitsPerPixel, out IntPtr phPageOut);
+        /// <summary>
+        /// kRecTransformImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImg(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pSrcRect, IntPtr pDstSize, ushort BitsPerPixel, out IntPtr phPageOut);
+        /// <summary>
+        /// kRecTransformImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImg(int sid, IntPtr hPage, IMAGEINDEX iiImg, IntPtr pSrcRect, IntPtr pDstSize, ushort BitsPerPixel, out IntPtr phPageOut);
         /// <summary>
         /// Transforms image/zone from input image to the base image defined by source rectangle coordinates and destination image dimension. []
         /// </summary>
@@ -409,6 +512,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecTransformImgPalette wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgPalette(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pSrcRect, ref SIZE pDstSize, out IntPtr phPageOut);
+        /// <summary>
+        /// kRecTransformImgPalette wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgPalette(int sid, IntPtr hPage, IMAGEINDEX iiImg, IntPtr pSrcRect, ref SIZE pDstSize, out IntPtr phPageOut);
+        /// <summary>
+        /// kRecTransformImgPalette wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgPalette(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pSrcRect, IntPtr pDstSize, out IntPtr phPageOut);
+        /// <summary>
+        /// kRecTransformImgPalette wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecTransformImgPalette", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecTransformImgPalette(int sid, IntPtr hPage, IMAGEINDEX iiImg, IntPtr pSrcRect, IntPtr pDstSize, out IntPtr phPageOut);
+        /// <summary>
         /// Transforms a zone from the source image to image referred as palette with/without rectangle given. []
         /// </summary>
         /// <param name="sid">enginne settings [in] </param>
@@ -465,6 +592,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         }
 
         /// <summary>
+        /// kRecDetectBook wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecDetectBook", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecDetectBook(int sid, IntPtr hPage, [In, Out] CUT_INFO info);
+        /// <summary>
         /// Finds the area to remove for a book or magazine page.
         /// </summary>
         /// <param name="sid">Engine settings [in] </param>
@@ -479,6 +612,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecDetectBook(sid, hPage, info);
         }
 
+        /// <summary>
+        /// kRecPutImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecPutImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecPutImgArea(int sid, [In] IMG_INFO pImg, byte[] pBitmap, IntPtr hPage, int xDst, int yDst, ref SIZE pDstSize);
+        /// <summary>
+        /// kRecPutImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecPutImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecPutImgArea(int sid, [In] IMG_INFO pImg, byte[] pBitmap, IntPtr hPage, int xDst, int yDst, IntPtr pDstSize);
+        /// <summary>
+        /// kRecPutImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecPutImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecPutImgArea(int sid, [In] IMG_INFO pImg, IntPtr pBitmap, IntPtr hPage, int xDst, int yDst, ref SIZE pDstSize);
+        /// <summary>
+        /// kRecPutImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecPutImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecPutImgArea(int sid, [In] IMG_INFO pImg, IntPtr pBitmap, IntPtr hPage, int xDst, int yDst, IntPtr pDstSize);
         /// <summary>
         /// Processes an input bitmap/scan image for further processing. This function also transforms from one coordinate system to another.
         /// </summary>
@@ -538,23 +695,23 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 pImg.BytesPerLine = (UInt32)bd.Stride;
                 if (pBitmap.PixelFormat == PixelFormat.Format1bppIndexed)
                 {
-                    pImg.BitsPerPixel = (UInt32)(1);
+                    pImg.BitsPerPixel = (ushort)(1);
                 }
                 else if (pBitmap.PixelFormat == PixelFormat.Format4bppIndexed)
                 {
-                    pImg.BitsPerPixel = (UInt32)(4);
+                    pImg.BitsPerPixel = (ushort)(4);
                 }
                 else if (pBitmap.PixelFormat == PixelFormat.Format8bppIndexed)
                 {
-                    pImg.BitsPerPixel = (UInt32)(8);
+                    pImg.BitsPerPixel = (ushort)(8);
                 }
                 else if (pBitmap.PixelFormat == PixelFormat.Format24bppRgb)
                 {
-                    pImg.BitsPerPixel = (UInt32)(24);
+                    pImg.BitsPerPixel = (ushort)(24);
                 }
                 else if (pBitmap.PixelFormat == PixelFormat.Format32bppArgb)
                 {
-                    pImg.BitsPerPixel = (UInt32)(32);
+                    pImg.BitsPerPixel = (ushort)(32);
                 }
                 else
                 {
@@ -650,6 +807,30 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return kRecPutImgArea(sid, pBitmap, hPage, xDst, yDst, false, new SIZE());
         }
 
+        /// <summary>
+        /// kRecGetImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgArea(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, ref RECT pSrcRect, ref SIZE pDstSize, [In, Out] IMG_INFO pImg, out IntPtr pBitmap);
+        /// <summary>
+        /// kRecGetImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgArea(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, IntPtr pSrcRect, ref SIZE pDstSize, [In, Out] IMG_INFO pImg, out IntPtr pBitmap);
+        /// <summary>
+        /// kRecGetImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgArea(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, ref RECT pSrcRect, IntPtr pDstSize, [In, Out] IMG_INFO pImg, out IntPtr pBitmap);
+        /// <summary>
+        /// kRecGetImgArea wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecGetImgArea", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetImgArea(int sid, IntPtr hPageIn, IMAGEINDEX iiImg, IntPtr pSrcRect, IntPtr pDstSize, [In, Out] IMG_INFO pImg, out IntPtr pBitmap);
         /// <summary>
         /// Converts an OmniPage Bitmap into a .NET bitmap.
         /// </summary>
@@ -986,6 +1167,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return GetImgArea(sid, hPageIn, iiImg, false, new RECT(), false, new SIZE(), out pImg, out bmp);
         }
 
+        /// <summary>
+        /// kRecStartReadImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecStartReadImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecStartReadImg(int sid, IntPtr hPage, IMAGEINDEX iiImg, ref RECT pRect, IMG_ROTATE imgRotation, out ushort pBytes);
+        /// <summary>
+        /// kRecStartReadImg wrapper method.
+        /// </summary>
+        [DllImport("kernelapi", EntryPoint="kRecStartReadImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecStartReadImg(int sid, IntPtr hPage, IMAGEINDEX iiImg, IntPtr pRect, IMG_ROTATE imgRotation, out ushort pBytes);
         /// <summary>
         /// Provides a quick way of getting image information and starts reading an image into a buffer in memory. []
         /// </summary>

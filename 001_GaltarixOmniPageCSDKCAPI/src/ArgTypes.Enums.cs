@@ -1,0 +1,1002 @@
+using System;
+
+namespace Galtarix.OmniPageCSDK.ArgTypes
+{
+	#region Error codes
+
+	/// <summary>
+	/// Result code of the engine calls.
+	/// </summary>
+	/// <remarks>
+	/// Zero is success and every success name is an alias of it. An error code has the severity bit
+	/// (ERR_SEV_ERROR, 0x80000000) set, so it is negative; a warning code has it clear, so it is
+	/// positive. Both carry ERR_FAC_ITF (0x00040000) and the module id in bits 8 to 15.
+	/// </remarks>
+	public enum RECERR : int
+	{
+		/// <summary>
+		/// The call succeeded.
+		/// </summary>
+		RECERR_OK = 0,
+		/// <summary>
+		/// Same as RECERR_OK.
+		/// </summary>
+		REC_OK = RECERR_OK,
+		/// <summary>
+		/// Same as RECERR_OK.
+		/// </summary>
+		NOERROR = RECERR_OK,
+		/// <summary>
+		/// Same as RECERR_OK.
+		/// </summary>
+		SUCCESS = RECERR_OK,
+		/// <summary>
+		/// Same as RECERR_OK.
+		/// </summary>
+		RCOK = RECERR_OK,
+		/// <summary>
+		/// Same as RECERR_OK.
+		/// </summary>
+		RECERR_None = RECERR_OK,
+		/// <summary>
+		/// Same as RECERR_OK.
+		/// </summary>
+		OK = RECERR_OK,
+		/// <summary>
+		/// An argument is out of range or otherwise not acceptable.
+		/// </summary>
+		RECERR_InvalidArgument = unchecked((int)0x8004C001),
+		/// <summary>
+		/// Memory could not be allocated.
+		/// </summary>
+		RECERR_OutOfMemoryError = unchecked((int)0x8004C002),
+		/// <summary>
+		/// The buffer given for a setting value is too small.
+		/// </summary>
+		SE_BUFFER_TOO_SMALL = unchecked((int)0x8004C101),
+		/// <summary>
+		/// The setting type does not fit the request.
+		/// </summary>
+		SE_INVALID_PARAMETER_TYPE = unchecked((int)0x8004C102),
+		/// <summary>
+		/// The data has not been initialized.
+		/// </summary>
+		SE_UNINITIALIZED_DATA = unchecked((int)0x8004C103),
+		/// <summary>
+		/// The bits per pixel and palette combination of the image is not supported.
+		/// </summary>
+		RECERR_UnsupportedBitsPerPixel = unchecked((int)0x8004C40D),
+		/// <summary>
+		/// Image processing error 217: there was nothing to process.
+		/// </summary>
+		RECERR_IP217 = unchecked((int)0x8004C4D9),
+		/// <summary>
+		/// The scanner is not available.
+		/// </summary>
+		RCSCANNER_NOTAVAILABLE = unchecked((int)0x8004C501),
+		/// <summary>
+		/// The scanner interface is not ready.
+		/// </summary>
+		RCSCANNER_INTERFACE_NOTREADY = unchecked((int)0x8004C51B),
+		/// <summary>
+		/// The scanner is not ready.
+		/// </summary>
+		RCSCANNER_NOTREADY = unchecked((int)0x8004C549),
+		/// <summary>
+		/// The PDF file has no restrictions set.
+		/// </summary>
+		RecRestrictionsNotSetErr = unchecked((int)0x8004C601),
+		/// <summary>
+		/// The pixel format of the bitmap is not supported.
+		/// </summary>
+		RECERR_UnsupportedPixelFormat = unchecked((int)0x8004C708),
+		/// <summary>
+		/// Warning: the end of the user dictionary section or item list was reached.
+		/// </summary>
+		RECERR_UDEndOfList = 0x0004D00B,
+		/// <summary>
+		/// Warning: no more occurrence of the searched words was found.
+		/// </summary>
+		RecWordNotFound = 0x0004E001,
+	}
+
+	/// <summary>
+	/// Older names of result codes; each value is the RECERR code of the same meaning.
+	/// </summary>
+	public enum RECERRV3 : int
+	{
+		/// <summary>
+		/// Wrong parameter; same code as RECERR.RECERR_InvalidArgument.
+		/// </summary>
+		POCRE_PARAMETER = (int)RECERR.RECERR_InvalidArgument,
+	}
+
+	/// <summary>
+	/// Result codes that end an enumeration; each value is a RECERR warning code.
+	/// </summary>
+	public enum RECERRV4 : int
+	{
+		/// <summary>
+		/// There is no more code page to list.
+		/// </summary>
+		OCRCB_PP_NO_CODEPAGE = 0x0004C801,
+		/// <summary>
+		/// There is no more language to list.
+		/// </summary>
+		OCRCB_PP_LNG_NOT_FOUND = 0x0004C802,
+	}
+
+	/// <summary>
+	/// Module id held in bits 8 to 15 of a RECERR code.
+	/// </summary>
+	public enum MODULEID
+	{
+	}
+
+	/// <summary>
+	/// Additional information to a recognition or image cleanup error.
+	/// </summary>
+	public enum RETCODEINFO
+	{
+	}
+
+	#endregion Error codes
+
+	#region Settings
+
+	/// <summary>
+	/// Type of a setting.
+	/// </summary>
+	/// <remarks>
+	/// Four families of names are in use: STSTYPES_*, STS_*, RCST_* and kSTS*. A name of one family
+	/// is an alias of the name of another family that stands for the same type, so one type code
+	/// of the engine matches all of them.
+	/// </remarks>
+	public enum STSTYPES
+	{
+		/// <summary>
+		/// Integer setting.
+		/// </summary>
+		STSTYPES_INT = 1,
+		/// <summary>
+		/// Boolean setting.
+		/// </summary>
+		STSTYPES_BOOL = 2,
+		/// <summary>
+		/// Integer setting whose values are the elements of an enumeration.
+		/// </summary>
+		STSTYPES_ENUM = 3,
+		/// <summary>
+		/// Double setting.
+		/// </summary>
+		STSTYPES_DOUBLE = 4,
+		/// <summary>
+		/// Narrow string setting.
+		/// </summary>
+		STSTYPES_STRING = 5,
+		/// <summary>
+		/// Unicode string setting.
+		/// </summary>
+		STSTYPES_USTRING = 6,
+		/// <summary>
+		/// Integer array setting.
+		/// </summary>
+		STSTYPES_INT_ARRAY = 7,
+		/// <summary>
+		/// Boolean array setting.
+		/// </summary>
+		STSTYPES_BOOL_ARRAY = 8,
+		/// <summary>
+		/// Set: a boolean for each element of an enumeration.
+		/// </summary>
+		STSTYPES_SET = 9,
+		/// <summary>
+		/// Array setting whose values are the elements of an enumeration.
+		/// </summary>
+		STSTYPES_ENUM_ARRAY = 10,
+		/// <summary>
+		/// Double array setting.
+		/// </summary>
+		STSTYPES_DOUBLE_ARRAY = 11,
+
+		/// <summary>
+		/// Same as STSTYPES_ENUM.
+		/// </summary>
+		STS_I2 = STSTYPES_ENUM,
+		/// <summary>
+		/// Same as STSTYPES_INT.
+		/// </summary>
+		STS_I4 = STSTYPES_INT,
+		/// <summary>
+		/// Same as STSTYPES_BOOL.
+		/// </summary>
+		STS_BOOL = STSTYPES_BOOL,
+		/// <summary>
+		/// Same as STSTYPES_DOUBLE.
+		/// </summary>
+		STS_R8 = STSTYPES_DOUBLE,
+		/// <summary>
+		/// Same as STSTYPES_STRING.
+		/// </summary>
+		STS_STR = STSTYPES_STRING,
+		/// <summary>
+		/// Same as STSTYPES_USTRING.
+		/// </summary>
+		STS_STRW = STSTYPES_USTRING,
+		/// <summary>
+		/// Same as STSTYPES_BOOL_ARRAY.
+		/// </summary>
+		STS_BOOLARR = STSTYPES_BOOL_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_SET.
+		/// </summary>
+		STS_BOOLARREXT = STSTYPES_SET,
+		/// <summary>
+		/// Same as STSTYPES_DOUBLE_ARRAY.
+		/// </summary>
+		STS_R8ARR = STSTYPES_DOUBLE_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_ENUM_ARRAY.
+		/// </summary>
+		STS_I2ARR = STSTYPES_ENUM_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_INT_ARRAY.
+		/// </summary>
+		STS_I4ARR = STSTYPES_INT_ARRAY,
+
+		/// <summary>
+		/// Same as STSTYPES_ENUM.
+		/// </summary>
+		RCST_INT_ENUM = STSTYPES_ENUM,
+		/// <summary>
+		/// Same as STSTYPES_ENUM_ARRAY.
+		/// </summary>
+		RCST_INT_ARRAY_ENUM = STSTYPES_ENUM_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_SET.
+		/// </summary>
+		RCST_INT_ENUM_ARRAY = STSTYPES_SET,
+
+		/// <summary>
+		/// Same as STSTYPES_INT.
+		/// </summary>
+		kSTSIntType = STSTYPES_INT,
+		/// <summary>
+		/// Same as STSTYPES_BOOL.
+		/// </summary>
+		kSTSBoolType = STSTYPES_BOOL,
+		/// <summary>
+		/// Same as STSTYPES_ENUM.
+		/// </summary>
+		kSTSOptionType = STSTYPES_ENUM,
+		/// <summary>
+		/// Same as STSTYPES_STRING.
+		/// </summary>
+		kSTSStringType = STSTYPES_STRING,
+		/// <summary>
+		/// Same as STSTYPES_INT_ARRAY.
+		/// </summary>
+		kSTSIntArrayType = STSTYPES_INT_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_BOOL_ARRAY.
+		/// </summary>
+		kSTSBoolArrayType = STSTYPES_BOOL_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_ENUM_ARRAY.
+		/// </summary>
+		kSTSOptionArrayType = STSTYPES_ENUM_ARRAY,
+		/// <summary>
+		/// Same as STSTYPES_SET.
+		/// </summary>
+		kSTSSetOptionArrayType = STSTYPES_SET,
+	}
+
+	/// <summary>
+	/// Flags of a setting; 0 means no flag.
+	/// </summary>
+	[Flags]
+	public enum STSFLAGS
+	{
+	}
+
+	#endregion Settings
+
+	#region Images
+
+	/// <summary>
+	/// Selects one of the images a page holds.
+	/// </summary>
+	public enum IMAGEINDEX
+	{
+		/// <summary>
+		/// The black-and-white image of the page.
+		/// </summary>
+		II_BW = 0,
+	}
+
+	/// <summary>
+	/// Order of the image lines in memory.
+	/// </summary>
+	public enum IMG_LINEORDER
+	{
+		/// <summary>
+		/// The first line in memory is the top line of the image.
+		/// </summary>
+		TOP_DOWN = 0,
+	}
+
+	/// <summary>
+	/// Padding at the end of the image lines in memory.
+	/// </summary>
+	public enum IMG_PADDING
+	{
+		/// <summary>
+		/// Each line is padded to a 4-byte boundary.
+		/// </summary>
+		PAD_DWORDBOUNDARY = 0,
+	}
+
+	/// <summary>
+	/// Order of the color components of a pixel in memory.
+	/// </summary>
+	public enum IMG_RGBORDER
+	{
+		/// <summary>
+		/// Blue, green, red.
+		/// </summary>
+		COLOR_BGR = 0,
+	}
+
+	/// <summary>
+	/// Rotation of an image.
+	/// </summary>
+	public enum IMG_ROTATE
+	{
+	}
+
+	/// <summary>
+	/// Conversion of an image to black-and-white or to another depth.
+	/// </summary>
+	public enum IMG_CONVERSION
+	{
+	}
+
+	/// <summary>
+	/// Inversion mode of the image.
+	/// </summary>
+	public enum IMG_INVERT
+	{
+	}
+
+	/// <summary>
+	/// Deskew mode of the image.
+	/// </summary>
+	public enum IMG_DESKEW
+	{
+	}
+
+	/// <summary>
+	/// Stretch mode used when an image area is resized.
+	/// </summary>
+	public enum IMG_STRETCHMODE
+	{
+	}
+
+	/// <summary>
+	/// Resolution enhancement mode.
+	/// </summary>
+	public enum IMG_RESENH
+	{
+	}
+
+	/// <summary>
+	/// Image decomposition mode.
+	/// </summary>
+	public enum IMG_DECOMP
+	{
+	}
+
+	/// <summary>
+	/// Flags of an image.
+	/// </summary>
+	[Flags]
+	public enum IMG_FLAGS
+	{
+	}
+
+	/// <summary>
+	/// Image file format.
+	/// </summary>
+	public enum IMF_FORMAT
+	{
+	}
+
+	/// <summary>
+	/// Flags for starting to write an image line by line.
+	/// </summary>
+	public enum START_CONV
+	{
+	}
+
+	/// <summary>
+	/// Flags of the image conversion.
+	/// </summary>
+	[Flags]
+	public enum CONVIMG_FLAGS
+	{
+	}
+
+	/// <summary>
+	/// Flags of the automatic cropping.
+	/// </summary>
+	[Flags]
+	public enum CROP_FLAGS
+	{
+	}
+
+	/// <summary>
+	/// Flags of the area filling.
+	/// </summary>
+	[Flags]
+	public enum FILLAREA_FLAGS
+	{
+	}
+
+	/// <summary>
+	/// Structuring element of the erosion and dilation.
+	/// </summary>
+	public enum ERO_DIL_TYPE
+	{
+	}
+
+	/// <summary>
+	/// Despeckle method.
+	/// </summary>
+	public enum DESPECKLE_METHOD
+	{
+	}
+
+	/// <summary>
+	/// Punch hole detection and removal mode.
+	/// </summary>
+	[Flags]
+	public enum PHOLE_FLAGS
+	{
+		/// <summary>
+		/// Detect the punch holes.
+		/// </summary>
+		PHOLE_DETECT = 1,
+		/// <summary>
+		/// Remove the punch holes.
+		/// </summary>
+		PHOLE_REMOVE = 2,
+		/// <summary>
+		/// Remove the punch holes at the locations given.
+		/// </summary>
+		SPP_GET_PH_LOC = 4,
+	}
+
+	/// <summary>
+	/// Mode of creating a page from handwriting; a combination of flags.
+	/// </summary>
+	[Flags]
+	public enum CREATEHANDWRINGPAGEMODE
+	{
+	}
+
+	/// <summary>
+	/// Mode of locating handwriting.
+	/// </summary>
+	public enum LOCATEHANDWRITINGMODE
+	{
+	}
+
+	/// <summary>
+	/// Flags for JPEG encoding; a sum of the following constants.
+	/// </summary>
+	[Flags]
+	public enum JPG_CODING_FLAGS
+	{
+		/// <summary>
+		/// Creates regular JPEG (instead of progressive).
+		/// </summary>
+		JPG_FLAG_FORCEBASE = 1,
+		/// <summary>
+		/// Optimizes Huffman tables (smaller files but slower execution).
+		/// </summary>
+		JPG_FLAG_OPTIMIZE = 2,
+		/// <summary>
+		/// Creates a smooth image (minor changes in color).
+		/// </summary>
+		JPG_FLAG_SMOOTH = 4,
+		/// <summary>
+		/// Better smoothing than JPG_FLAG_SMOOTH.
+		/// </summary>
+		JPG_FLAG_SMOOTH2 = 8,
+	}
+
+	/// <summary>
+	/// Encryption of PDF output.
+	/// </summary>
+	public enum IMF_PDFENCRYPTION
+	{
+	}
+
+	/// <summary>
+	/// Image quality of the output.
+	/// </summary>
+	public enum IMF_IMAGEQUALITY
+	{
+	}
+
+	/// <summary>
+	/// MRC compression level of the output.
+	/// </summary>
+	public enum IMF_MRCLEVEL
+	{
+	}
+
+	/// <summary>
+	/// PDF compatibility level of the output.
+	/// </summary>
+	public enum IMF_PDFCOMPATIBILITY
+	{
+	}
+
+	/// <summary>
+	/// Encryption level of a PDF file.
+	/// </summary>
+	public enum ENCRYPT_LEVEL
+	{
+	}
+
+	/// <summary>
+	/// Which password of a PDF file is meant.
+	/// </summary>
+	public enum PDF_PASSWORD_MODE
+	{
+	}
+
+	/// <summary>
+	/// Restrictions of a PDF file.
+	/// </summary>
+	public enum PDF_RESTRICTIONS
+	{
+		/// <summary>
+		/// Everything is allowed.
+		/// </summary>
+		PDF_PERMISSIONS_ALLOWED_ALL = 0,
+	}
+
+	/// <summary>
+	/// Recognition mode for PDF input.
+	/// </summary>
+	public enum PDF_REC_MODE
+	{
+	}
+
+	/// <summary>
+	/// Processing mode for PDF input.
+	/// </summary>
+	public enum PDF_PROC_MODE
+	{
+	}
+
+	/// <summary>
+	/// Open mode of an image file.
+	/// </summary>
+	public enum FILEOPENMODE
+	{
+	}
+
+	#endregion Images
+
+	#region Recognition
+
+	/// <summary>
+	/// Page description mode.
+	/// </summary>
+	public enum PAGEDESCRIPTION
+	{
+	}
+
+	/// <summary>
+	/// Recognition module.
+	/// </summary>
+	/// <remarks>Values fit in 5 bits, as LETTERINFO holds them there.</remarks>
+	public enum RECOGNITIONMODULE
+	{
+	}
+
+	/// <summary>
+	/// Filling method of the text.
+	/// </summary>
+	/// <remarks>Values fit in 5 bits, as LETTERINFO holds them there.</remarks>
+	public enum FILLINGMETHOD
+	{
+	}
+
+	/// <summary>
+	/// Trade-off between recognition speed and accuracy.
+	/// </summary>
+	public enum RMTRADEOFF
+	{
+	}
+
+	/// <summary>
+	/// Retaining of the colors.
+	/// </summary>
+	public enum RETAINCOLOR
+	{
+	}
+
+	/// <summary>
+	/// Character filter.
+	/// </summary>
+	public enum CHR_FILTER
+	{
+	}
+
+	/// <summary>
+	/// Frame type of the OMR zones.
+	/// </summary>
+	public enum OMR_FRAME
+	{
+	}
+
+	/// <summary>
+	/// Sensitivity of the OMR recognition.
+	/// </summary>
+	public enum OMR_SENSE
+	{
+	}
+
+	/// <summary>
+	/// Handprint recognition style.
+	/// </summary>
+	public enum HNR_STYLE
+	{
+	}
+
+	/// <summary>
+	/// Packed information of a letter.
+	/// </summary>
+	/// <remarks>
+	/// The recognition module is in bits 5 to 9, the filling method in bits 10 to 14 and the barcode
+	/// type in bits 24 to 29; see RecAPI.RH_OCRENGINE, RH_OCRTYPE and RH_BARTYPE.
+	/// </remarks>
+	public enum LETTERINFO
+	{
+	}
+
+	/// <summary>
+	/// How letters are set on a page.
+	/// </summary>
+	public enum LETTERSTRENGTH
+	{
+	}
+
+	/// <summary>
+	/// Barcode type; the valid values are 0 to 40.
+	/// </summary>
+	public enum BAR_TYPE
+	{
+	}
+
+	/// <summary>
+	/// Enabled state of a barcode type; the default value means disabled.
+	/// </summary>
+	public enum BAR_ENA
+	{
+		/// <summary>
+		/// The barcode type is enabled.
+		/// </summary>
+		Enabled = 1,
+	}
+
+	/// <summary>
+	/// Sizes of the barcode type tables.
+	/// </summary>
+	public enum BAR_ENA_TYPE
+	{
+		/// <summary>
+		/// Number of entries of a barcode table: one per barcode type.
+		/// </summary>
+		BECount = 41,
+	}
+
+	/// <summary>
+	/// Language; the values 0 to 126 index the language tables.
+	/// </summary>
+	public enum LANGUAGES
+	{
+	}
+
+	/// <summary>
+	/// Enabled state of a language.
+	/// </summary>
+	public enum LANG_ENA
+	{
+		/// <summary>
+		/// The language is disabled.
+		/// </summary>
+		LANG_DIS = 0,
+	}
+
+	/// <summary>
+	/// Coding of a language name.
+	/// </summary>
+	public enum LANGUAGE_CODE
+	{
+	}
+
+	/// <summary>
+	/// Type of a code page.
+	/// </summary>
+	public enum OUTCODEPAGETYPE
+	{
+	}
+
+	/// <summary>
+	/// Style of a ruling line.
+	/// </summary>
+	public enum RLSTYLE
+	{
+	}
+
+	#endregion Recognition
+
+	#region Zones
+
+	/// <summary>
+	/// Number of reference anchors of a zone.
+	/// </summary>
+	public enum REF_ANCHOR_MODE
+	{
+		/// <summary>
+		/// No anchor.
+		/// </summary>
+		REF_ANCHOR_NONE = 0,
+		/// <summary>
+		/// One anchor.
+		/// </summary>
+		REF_ANCHOR_1 = 1,
+		/// <summary>
+		/// Two anchors.
+		/// </summary>
+		REF_ANCHOR_2 = 2,
+		/// <summary>
+		/// Four anchors.
+		/// </summary>
+		REF_ANCHOR_4 = 3,
+	}
+
+	/// <summary>
+	/// Form template state of a zone.
+	/// </summary>
+	public enum FTE_ZONE_STATE
+	{
+		/// <summary>
+		/// The state has not been read.
+		/// </summary>
+		uninitialized = 0,
+		/// <summary>
+		/// The zone is not a form template field.
+		/// </summary>
+		FTE_ZONE_STATE_NONE = 1,
+	}
+
+	/// <summary>
+	/// Form recognition state of an OCR zone.
+	/// </summary>
+	public enum FORMRECOGNITIONSTATE
+	{
+		/// <summary>
+		/// The zone content is not readable.
+		/// </summary>
+		FORMRECOGNITIONSTATE_NOTREADABLE = 0,
+	}
+
+	/// <summary>
+	/// Content type of an anchor zone.
+	/// </summary>
+	public enum ANCHORCONTENT
+	{
+		/// <summary>
+		/// 64-bit integer content; a zone with this content is an input zone.
+		/// </summary>
+		ANCHORCONTENT_INT64 = 0,
+	}
+
+	/// <summary>
+	/// Type of an anchor zone.
+	/// </summary>
+	public enum ANCHORTYPE
+	{
+		/// <summary>
+		/// Simple objects.
+		/// </summary>
+		ANCHOR_SIMPLEOBJECTS = 0,
+	}
+
+	/// <summary>
+	/// Flag of an anchor zone.
+	/// </summary>
+	public enum ANCHORFLAG
+	{
+	}
+
+	/// <summary>
+	/// Reference point of an anchor zone.
+	/// </summary>
+	public enum ANCHOR_REF_POINT
+	{
+	}
+
+	/// <summary>
+	/// Border of a table cell.
+	/// </summary>
+	public enum BORDERINDEX
+	{
+	}
+
+	/// <summary>
+	/// Height of the splitters of a comb.
+	/// </summary>
+	public enum COMB_SPLITTER_HEIGHT
+	{
+	}
+
+	#endregion Zones
+
+	#region Output
+
+	/// <summary>
+	/// Level of the output.
+	/// </summary>
+	public enum OUTPUTLEVEL
+	{
+	}
+
+	/// <summary>
+	/// Format of the DTXT output.
+	/// </summary>
+	public enum DTXTOUTPUTFORMATS
+	{
+	}
+
+	/// <summary>
+	/// Flags of saving a page.
+	/// </summary>
+	[Flags]
+	public enum HPAGESaveFlags
+	{
+	}
+
+	/// <summary>
+	/// Mode of the document formatter.
+	/// </summary>
+	public enum DocFormatter_Mode
+	{
+	}
+
+	/// <summary>
+	/// Open mode of a document.
+	/// </summary>
+	public enum DOCOPENMODE
+	{
+	}
+
+	/// <summary>
+	/// Flags of a text search.
+	/// </summary>
+	[Flags]
+	public enum FindTextFlags
+	{
+	}
+
+	/// <summary>
+	/// Action applied to a found text.
+	/// </summary>
+	[Flags]
+	public enum FindTextAction
+	{
+	}
+
+	/// <summary>
+	/// Document classifier.
+	/// </summary>
+	public enum DOCCLASSIFIER
+	{
+	}
+
+	#endregion Output
+
+	#region Scanner
+
+	/// <summary>
+	/// Location of the scanner initialization file.
+	/// </summary>
+	public enum SCAN_INI
+	{
+	}
+
+	/// <summary>
+	/// Paper size of the scanner.
+	/// </summary>
+	public enum RSDPP
+	{
+	}
+
+	/// <summary>
+	/// Paper orientation of the scanner.
+	/// </summary>
+	public enum RSDPO
+	{
+	}
+
+	/// <summary>
+	/// Paper source of the scanner.
+	/// </summary>
+	public enum RSDPS
+	{
+	}
+
+	/// <summary>
+	/// Start mode of the scanning operation.
+	/// </summary>
+	public enum RSDST
+	{
+	}
+
+	/// <summary>
+	/// Duplex mode of the scanner.
+	/// </summary>
+	public enum RSDDX
+	{
+	}
+
+	/// <summary>
+	/// Resolution mode of the scanner.
+	/// </summary>
+	public enum RSDRS
+	{
+	}
+
+	/// <summary>
+	/// Orientation of the scanner.
+	/// </summary>
+	public enum RSDOR
+	{
+	}
+
+	/// <summary>
+	/// Image type (bits per sample) of the scanner.
+	/// </summary>
+	public enum RSDII
+	{
+	}
+
+	/// <summary>
+	/// Dropout color of the scanner.
+	/// </summary>
+	public enum RSDLC
+	{
+	}
+
+	/// <summary>
+	/// Adjustment capability of the scanner.
+	/// </summary>
+	public enum RSDAD
+	{
+	}
+
+	/// <summary>
+	/// ADF mode of the scanner.
+	/// </summary>
+	public enum RSDAS
+	{
+	}
+
+	#endregion Scanner
+}

@@ -98,6 +98,58 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// Warning: no more occurrence of the searched words was found.
 		/// </summary>
 		RecWordNotFound = 0x0004E001,
+		/// <summary>
+		/// The engine has not been started with kRecInit.
+		/// </summary>
+		RECERR_NotInitialized = unchecked((int)0x8004C003),
+		/// <summary>
+		/// The engine was already started.
+		/// </summary>
+		RECERR_AlreadyInitialized = 0x0004C004,
+		/// <summary>
+		/// There is no settings collection with this id.
+		/// </summary>
+		RECERR_InvalidSID = unchecked((int)0x8004C005),
+		/// <summary>
+		/// No more settings collection can be created.
+		/// </summary>
+		RECERR_NoMoreSID = unchecked((int)0x8004C006),
+		/// <summary>
+		/// The handle is not valid.
+		/// </summary>
+		RECERR_InvalidHandle = unchecked((int)0x8004C007),
+		/// <summary>
+		/// The file does not exist.
+		/// </summary>
+		RECERR_FileNotFound = unchecked((int)0x8004C008),
+		/// <summary>
+		/// The file could not be read or written.
+		/// </summary>
+		RECERR_FileIOError = unchecked((int)0x8004C009),
+		/// <summary>
+		/// There is no setting with this name.
+		/// </summary>
+		SE_NOT_FOUND = unchecked((int)0x8004C104),
+		/// <summary>
+		/// The setting handle is not valid.
+		/// </summary>
+		SE_INVALID_HANDLE = unchecked((int)0x8004C105),
+		/// <summary>
+		/// The index is outside the setting's array or element list.
+		/// </summary>
+		SE_INDEX_OUT_OF_RANGE = unchecked((int)0x8004C106),
+		/// <summary>
+		/// A setting with this name already exists.
+		/// </summary>
+		SE_ALREADY_EXISTS = unchecked((int)0x8004C107),
+		/// <summary>
+		/// A built-in setting cannot be deleted.
+		/// </summary>
+		SE_READ_ONLY = unchecked((int)0x8004C108),
+		/// <summary>
+		/// The settings file has a line the engine cannot read.
+		/// </summary>
+		SE_FILE_SYNTAX = unchecked((int)0x8004C109),
 	}
 
 	/// <summary>
@@ -297,6 +349,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	[Flags]
 	public enum STSFLAGS
 	{
+		/// <summary>
+		/// A mark of the caller's own, kept with the setting it was created with.
+		/// </summary>
+		STSF_USER1 = 1,
+		/// <summary>
+		/// A second mark of the caller's own, kept with the setting it was created with.
+		/// </summary>
+		STSF_USER2 = 2,
 	}
 
 	#endregion Settings

@@ -69,27 +69,27 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecProcessPages wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPages(int sid, string pDocFile, [In] IntPtr[] pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// kRecProcessPages wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPages(int sid, string pDocFile, [In] IntPtr[] pImageFiles, IntPtr callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// kRecProcessPages wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPages(int sid, string pDocFile, IntPtr pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// kRecProcessPages wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPages", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPages(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPages(int sid, string pDocFile, IntPtr pImageFiles, IntPtr callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// Processes an array of images using a template, produces a single file output in a specified format.
         /// </summary>
@@ -166,27 +166,27 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecProcessPagesEx wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPagesEx(int sid, string pDocFile, [In] IntPtr[] pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// kRecProcessPagesEx wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, [In] IntPtr[] pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPagesEx(int sid, string pDocFile, [In] IntPtr[] pImageFiles, IntPtr callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// kRecProcessPagesEx wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPagesEx(int sid, string pDocFile, IntPtr pImageFiles, ONETOUCH_CB.CallBackDelegate callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// kRecProcessPagesEx wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecProcessPagesEx", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecProcessPagesEx(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pDocFile, IntPtr pImageFiles, IntPtr callback, IntPtr pContext, [MarshalAs(UnmanagedType.LPWStr)] string pTemplate);
+        private static extern RECERR _kRecProcessPagesEx(int sid, string pDocFile, IntPtr pImageFiles, IntPtr callback, IntPtr pContext, string pTemplate);
         /// <summary>
         /// Processes an array of images using a template, produces a specified number of output files in a specified format.
         /// </summary>

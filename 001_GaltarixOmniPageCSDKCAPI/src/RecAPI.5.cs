@@ -333,9 +333,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetDCClassAttribute wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetDCClassAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetDCClassAttribute", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetDCClassAttribute(IntPtr hDCClass, [MarshalAs(UnmanagedType.LPWStr)] string pKey, out IntPtr ppValue);
+        private static extern RECERR _kRecGetDCClassAttribute(IntPtr hDCClass, string pKey, out IntPtr ppValue);
         public static RECERR kRecGetDCClassAttribute(System.IntPtr hDCClass, System.String pKey, out System.String ppValue)
         {
             System.IntPtr pStr = System.IntPtr.Zero;
@@ -348,9 +348,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetNextDCClassAttribute wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetNextDCClassAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetNextDCClassAttribute", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetNextDCClassAttribute(IntPtr hDCClass, [MarshalAs(UnmanagedType.LPWStr)] string pprevKey, out IntPtr ppKey, out IntPtr ppValue);
+        private static extern RECERR _kRecGetNextDCClassAttribute(IntPtr hDCClass, string pprevKey, out IntPtr ppKey, out IntPtr ppValue);
         public static RECERR kRecGetNextDCClassAttribute(System.IntPtr hDCClass, System.String pprevKey, out System.String ppKey, out System.String ppValue)
         {
             System.IntPtr pStr = IntPtr.Zero;
@@ -385,9 +385,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetDCDocumentAttribute wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetDCDocumentAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetDCDocumentAttribute", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetDCDocumentAttribute(IntPtr hDCDocument, [MarshalAs(UnmanagedType.LPWStr)] string Key, out IntPtr Value);
+        private static extern RECERR _kRecGetDCDocumentAttribute(IntPtr hDCDocument, string Key, out IntPtr Value);
         public static RECERR kRecGetDCDocumentAttribute(System.IntPtr hDCDocument, System.String Key, out System.String Value)
         {
             System.IntPtr pStr = IntPtr.Zero;
@@ -400,9 +400,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetNextDCDocumentAttribute wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetNextDCDocumentAttribute", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetNextDCDocumentAttribute", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetNextDCDocumentAttribute(IntPtr hDCDocument, [MarshalAs(UnmanagedType.LPWStr)] string prevKey, out IntPtr ppKey, out IntPtr ppValue);
+        private static extern RECERR _kRecGetNextDCDocumentAttribute(IntPtr hDCDocument, string prevKey, out IntPtr ppKey, out IntPtr ppValue);
         public static RECERR kRecGetNextDCDocumentAttribute(System.IntPtr hDCDocument, System.String prevKey, out System.String ppKey, out System.String ppValue)
         {
             System.IntPtr pStr = IntPtr.Zero;
@@ -733,9 +733,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecSetScannerSelected wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecSetScannerSelected", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecSetScannerSelected", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecSetScannerSelected(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pScanner, IntPtr pbNotAvailable);
+        private static extern RECERR _kRecSetScannerSelected(int sid, string pScanner, IntPtr pbNotAvailable);
         public static RECERR kRecSetScannerSelected(Int32 sid, System.String pScanner)
         {
             // The third argument is passed as IntPtr.Zero.

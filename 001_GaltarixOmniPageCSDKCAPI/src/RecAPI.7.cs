@@ -98,6 +98,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		[DllImport("kernelapi", EntryPoint="kRecRemoveRedEye", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern RECERR kRecRemoveRedEye(IntPtr page, ref RECT pRect);
+		/// <summary>
+		/// kRecDetectFillingMethod wrapper method.
+		/// </summary>
+		[DllImport("kernelapi", EntryPoint="kRecDetectFillingMethod", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+		[SuppressUnmanagedCodeSecurity]
+		public static extern RECERR kRecDetectFillingMethod(int sid, IntPtr hPage, out FILLINGMETHOD pFillingMethod);
 		#endregion Image format
 
 		#region Recognition and languages
@@ -122,9 +128,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		/// <summary>
 		/// kRecSetCodePage wrapper method.
 		/// </summary>
-		[DllImport("kernelapi", EntryPoint="kRecSetCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+		[DllImport("kernelapi", EntryPoint="kRecSetCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern RECERR kRecSetCodePage(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pCodePageName);
+		public static extern RECERR kRecSetCodePage(int sid, string pCodePageName);
 		/// <summary>
 		/// kRecGetFirstSpellLanguage wrapper method.
 		/// </summary>
@@ -179,9 +185,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		/// <summary>
 		/// kRecSetScannerSelected wrapper method.
 		/// </summary>
-		[DllImport("kernelapi", EntryPoint="kRecSetScannerSelected", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+		[DllImport("kernelapi", EntryPoint="kRecSetScannerSelected", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern RECERR kRecSetScannerSelected(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pScanner, [MarshalAs(UnmanagedType.Bool)] out bool pbNotAvailable);
+		public static extern RECERR kRecSetScannerSelected(int sid, string pScanner, [MarshalAs(UnmanagedType.Bool)] out bool pbNotAvailable);
 		/// <summary>
 		/// kRecSetScanDefaults wrapper method.
 		/// </summary>
@@ -632,9 +638,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		/// <summary>
 		/// kRecSettingSetUString wrapper method.
 		/// </summary>
-		[DllImport("kernelapi", EntryPoint="kRecSettingSetUString", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+		[DllImport("kernelapi", EntryPoint="kRecSettingSetUString", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern RECERR kRecSettingSetUString(int sid, IntPtr sett, [MarshalAs(UnmanagedType.LPWStr)] string new_value);
+		public static extern RECERR kRecSettingSetUString(int sid, IntPtr sett, string new_value);
 		/// <summary>
 		/// kRecSettingGetIntArrayAt wrapper method.
 		/// </summary>

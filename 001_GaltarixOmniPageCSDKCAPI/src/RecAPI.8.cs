@@ -414,6 +414,21 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			// The rectangle count is pRects.Length, so pRects must not be null.
 			return _kRecEraseOuterObjects(sid, hPage, pRects, pRects.Length);
 		}
+		/// <summary>
+		/// Gets the result of the preprocessing of the image of a page.
+		/// </summary>
+		[DllImport("kernelapi", EntryPoint="kRecGetPreprocessInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+		[SuppressUnmanagedCodeSecurity]
+		private static extern RECERR _kRecGetPreprocessInfo(IntPtr hPage, [Out] PREPROC_INFO pInfo);
+		/// <summary>
+		/// Gets the result of the preprocessing of the image of a page.
+		/// </summary>
+		public static RECERR kRecGetPreprocessInfo(IntPtr hPage, out PREPROC_INFO pInfo)
+		{
+			// Created before the call so the native side has an object to fill in.
+			pInfo = new PREPROC_INFO();
+			return _kRecGetPreprocessInfo(hPage, pInfo);
+		}
 		#endregion Image processing
 
 		#region Zones
@@ -521,12 +536,6 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		[SuppressUnmanagedCodeSecurity]
 		public static extern RECERR kRecSetZoneAttribute(IntPtr hPage, int nZone, string key, string value);
 		/// <summary>
-		/// Gets the data of an OCR zone.
-		/// </summary>
-		[DllImport("kernelapi", EntryPoint="kRecGetOCRZoneData", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
-		[SuppressUnmanagedCodeSecurity]
-		public static extern RECERR kRecGetOCRZoneData(IntPtr hPage, IMAGEINDEX iiImg, out ZONEDATA pData, int nZone);
-		/// <summary>
 		/// Gets the FTE state of a user zone.
 		/// </summary>
 		[DllImport("kernelapi", EntryPoint="kRecGetUserZoneFTEState", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
@@ -550,6 +559,21 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		[DllImport("kernelapi", EntryPoint="kRecInsertDropOutColorZone", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
 		public static extern RECERR kRecInsertDropOutColorZone(IntPtr hPage, IMAGEINDEX iiImg, ref RECT pRect, int nZone);
+		/// <summary>
+		/// Gets the data of an OCR zone.
+		/// </summary>
+		[DllImport("kernelapi", EntryPoint="kRecGetOCRZoneData", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+		[SuppressUnmanagedCodeSecurity]
+		private static extern RECERR _kRecGetOCRZoneData(IntPtr hPage, IMAGEINDEX iiImg, [Out] ZONEDATA pData, int nZone);
+		/// <summary>
+		/// Gets the data of an OCR zone.
+		/// </summary>
+		public static RECERR kRecGetOCRZoneData(IntPtr hPage, IMAGEINDEX iiImg, out ZONEDATA pData, int nZone)
+		{
+			// Created before the call so the native side has an object to fill in.
+			pData = new ZONEDATA();
+			return _kRecGetOCRZoneData(hPage, iiImg, pData, nZone);
+		}
 		#endregion Zones
 
 		#region Anchor zones

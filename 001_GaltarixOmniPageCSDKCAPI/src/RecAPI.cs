@@ -271,7 +271,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// session are not carried over. Setting handles are only set up when init reports success
         /// (result &gt;= 0).
         /// </summary>
-        public static RECERR kRecInit(String companyName, String productName) { RECERR result = _kRecInit(companyName, productName); progressMonitors.Clear(); checkWordCallBacks.Clear(); if (result >= 0) { Settings.InitHandles(); } return result; }
+        public static RECERR kRecInit(String companyName, String productName) { RECERR result = _kRecInit(companyName, productName); progressMonitors.Clear(); checkWordCallBacks.Clear(); if (result >= 0) { Settings.InitHandles(); Settings.InitHandlesPlus(); } return result; }
         /// <summary>
         /// kRecQuit wrapper method.
         /// </summary>
@@ -353,9 +353,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetCodePage wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetCodePage(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pCodePageName, int buflen);
+        private static extern RECERR _kRecGetCodePage(int sid, StringBuilder pCodePageName, int buflen);
         /// <summary>
         /// Buffer lengths here are passed in bytes, two per UTF-16 char, hence the * 2.
         /// </summary>
@@ -364,17 +364,17 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetCodePageInfo wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetCodePageInfo", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetCodePageInfo", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetCodePageInfo([MarshalAs(UnmanagedType.LPWStr)] string pCodePageName, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pDesc, int buflen, out OUTCODEPAGETYPE pCodePageType);
+        private static extern RECERR _kRecGetCodePageInfo(string pCodePageName, StringBuilder pDesc, int buflen, out OUTCODEPAGETYPE pCodePageType);
         public static RECERR kRecGetCodePageInfo(String pCodePageName, out String pDesc, out OUTCODEPAGETYPE pCodePageType) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePageInfo(pCodePageName, sb, (MAXCPNAMELEN - 1) * 2, out pCodePageType); pDesc = sb.ToString(); return result; }
 
         /// <summary>
         /// kRecCheckCodePage wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecCheckCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecCheckCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecCheckCodePage(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pMissingChrs, int buflen);
+        private static extern RECERR _kRecCheckCodePage(int sid, StringBuilder pMissingChrs, int buflen);
         /// <summary>
         /// The caller chooses the buffer size through the StringBuilder's capacity; the length sent
         /// is that capacity in bytes.
@@ -383,16 +383,16 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetFirstCodePage wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetFirstCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetFirstCodePage([MarshalAs(UnmanagedType.LPWStr)] StringBuilder pCodePageName, int buflen);
+        private static extern RECERR _kRecGetFirstCodePage(StringBuilder pCodePageName, int buflen);
         public static RECERR kRecGetFirstCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetFirstCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
         /// <summary>
         /// kRecGetNextCodePage wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetNextCodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetNextCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetNextCodePage([MarshalAs(UnmanagedType.LPWStr)] StringBuilder pCodePageName, int buflen);
+        private static extern RECERR _kRecGetNextCodePage(StringBuilder pCodePageName, int buflen);
         public static RECERR kRecGetNextCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetNextCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
         public static RECERR kRecGetAllCodePages(out String[] codepages)
         {
@@ -427,9 +427,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecConvertCodePage2Unicode wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecConvertCodePage2Unicode", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecConvertCodePage2Unicode", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecConvertCodePage2Unicode(int sid, byte[] pChar, ref UIntPtr pBuffLen, [MarshalAs(UnmanagedType.U2)] out char pUniCode);
+        private static extern RECERR _kRecConvertCodePage2Unicode(int sid, byte[] pChar, ref UIntPtr pBuffLen, out char pUniCode);
         /// <summary>
         /// The incoming pBuffLen is ignored; the whole pChar length is sent, and the value the
         /// engine writes back is returned in pBuffLen.
@@ -445,9 +445,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecConvertUnicode2CodePage wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecConvertUnicode2CodePage", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecConvertUnicode2CodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecConvertUnicode2CodePage(int sid, [MarshalAs(UnmanagedType.U2)] char UniCode, [Out] byte[] pExport, ref UIntPtr pBuffLen);
+        private static extern RECERR _kRecConvertUnicode2CodePage(int sid, char UniCode, [Out] byte[] pExport, ref UIntPtr pBuffLen);
         /// <summary>
         /// A single char converts to at most four bytes; temp1 goes in as the buffer size and comes
         /// back as the bytes written, and only those are copied out.
@@ -465,9 +465,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetFilterPlus wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetFilterPlus", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetFilterPlus", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetFilterPlus(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pFilterPlus, int buflen);
+        private static extern RECERR _kRecGetFilterPlus(int sid, StringBuilder pFilterPlus, int buflen);
         public static RECERR kRecGetFilterPlus(int sid, StringBuilder pFilterPlus) { return _kRecGetFilterPlus(sid, pFilterPlus, pFilterPlus.Capacity * 2); }
         /// <summary>
         /// kRecSetLanguages wrapper method.
@@ -559,9 +559,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetLanguagesPlus wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetLanguagesPlus", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetLanguagesPlus", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetLanguagesPlus(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pOcrLplus, int buflen);
+        private static extern RECERR _kRecGetLanguagesPlus(int sid, StringBuilder pOcrLplus, int buflen);
         public static RECERR kRecGetLanguagesPlus(int sid, StringBuilder pOcrLplus) { return _kRecGetLanguagesPlus(sid, pOcrLplus, pOcrLplus.Capacity * 2); }
 
         /// <summary>
@@ -771,9 +771,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetFirstSectionUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetFirstSectionUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstSectionUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetFirstSectionUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pSection, int buflen);
+        private static extern RECERR _kRecGetFirstSectionUD(int sid, StringBuilder pSection, int buflen);
         [Obsolete("Deprecated method")]
         public static RECERR kRecGetFirstSectionUD(int sid, out String pSection) { StringBuilder sb = new StringBuilder(MAXSECTNAMELEN); RECERR result = _kRecGetFirstSectionUD(sid, sb, sb.Capacity * 2); pSection = sb.ToString(); return result; }
     }

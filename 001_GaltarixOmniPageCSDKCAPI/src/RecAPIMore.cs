@@ -18,9 +18,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetNextSectionUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetNextSectionUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetNextSectionUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetNextSectionUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pSection, int buflen);
+        private static extern RECERR _kRecGetNextSectionUD(int sid, StringBuilder pSection, int buflen);
         /// <summary>
         /// Retrieves the name of the next sub-section in the user word-dictionary.
         /// </summary>
@@ -84,15 +84,15 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetFirstItemUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetFirstItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstItemUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetFirstItemUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] string pSection, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pUDitem, int buflen, out uint pitemattrib);
+        private static extern RECERR _kRecGetFirstItemUD(int sid, string pSection, StringBuilder pUDitem, int buflen, out uint pitemattrib);
         /// <summary>
         /// kRecGetFirstItemUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetFirstItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetFirstItemUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetFirstItemUD(int sid, IntPtr pSection, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pUDitem, int buflen, out uint pitemattrib);
+        private static extern RECERR _kRecGetFirstItemUD(int sid, IntPtr pSection, StringBuilder pUDitem, int buflen, out uint pitemattrib);
         /// <summary>
         /// Retrieves the first item with the named section of the user word-dictionary.
         /// </summary>
@@ -134,9 +134,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetNextItemUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetNextItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetNextItemUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetNextItemUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pUDitem, int buflen, out uint pitemattrib);
+        private static extern RECERR _kRecGetNextItemUD(int sid, StringBuilder pUDitem, int buflen, out uint pitemattrib);
         /// <summary>
         /// Retrieves the next item of the user word-dictionary.
         /// </summary>
@@ -234,9 +234,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecAddItemUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecAddItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecAddItemUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecAddItemUD(int sid, IntPtr pSection, [MarshalAs(UnmanagedType.LPWStr)] string pUDitem, uint itemattrib);
+        private static extern RECERR _kRecAddItemUD(int sid, IntPtr pSection, string pUDitem, uint itemattrib);
         /// <summary>
         /// Adds the entry into the iMAGEnEERUserDic.bin.
         /// </summary>
@@ -254,15 +254,15 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecAddListUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecAddListUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecAddListUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecAddListUDKeep(int sid, [MarshalAs(UnmanagedType.LPWStr)] string filename, IntPtr section);
+        private static extern RECERR _kRecAddListUDKeep(int sid, string filename, IntPtr section);
         /// <summary>
         /// kRecAddListUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecAddListUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecAddListUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecAddListUD(int sid, [MarshalAs(UnmanagedType.LPWStr)] string filename, [MarshalAs(UnmanagedType.LPWStr)] string section);
+        private static extern RECERR _kRecAddListUD(int sid, string filename, string section);
         /// <summary>
         /// Adds back the contents of the user word 
         /// list file into the UD.
@@ -280,9 +280,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecDeleteItemUD wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecDeleteItemUD", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecDeleteItemUD", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecDeleteItemUD(int sid, IntPtr pSection, [MarshalAs(UnmanagedType.LPWStr)] string pUDitem, uint itemattrib);
+        private static extern RECERR _kRecDeleteItemUD(int sid, IntPtr pSection, string pUDitem, uint itemattrib);
         /// <summary>
         /// Delete item from the user word dictionary.
         /// </summary>
@@ -337,9 +337,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// kRecGetSectItem wrapper method.
         /// </summary>
-        [DllImport("kernelapi", EntryPoint="kRecGetSectItem", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [DllImport("kernelapi", EntryPoint="kRecGetSectItem", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecGetSectItem(int sid, uint nSectIndex, uint nItemIndex, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pItem, int buflen, out uint pFlag);
+        private static extern RECERR _kRecGetSectItem(int sid, uint nSectIndex, uint nItemIndex, StringBuilder pItem, int buflen, out uint pFlag);
         /// <summary>
         /// Retrieves the section name and the items within a section.
         /// </summary>

@@ -2590,7 +2590,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 			lock( this )
 			{
 				Bitmap bitmap = null;
-				CSDKException.Check( RecAPI.kRecGetImgArea( Settings.settingID, Handle, imageindex, rect, ref info, ref bitmap ), true );
+				CSDKException.Check( RecAPI.kRecGetImgArea( Settings.settingID, Handle, imageindex, rect, out info, out bitmap ), true );
 				return bitmap;
 			}
 		}
@@ -2634,7 +2634,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 			lock( this )
 			{
 				Bitmap bitmap = null;
-				CSDKException.Check( RecAPI.kRecGetImgAreaEx( Settings.settingID, Handle, imageindex, rect, stretchmode, lineorder, rgborder, strict, padding, ref info, ref bitmap ), true );
+				CSDKException.Check( RecAPI.kRecGetImgAreaEx( Settings.settingID, Handle, imageindex, rect, stretchmode, lineorder, rgborder, strict, padding, out info, out bitmap ), true );
 				return bitmap;
 			}
 		}
@@ -2862,7 +2862,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 			lock( this )
 			{
 				IntPtr htransform = IntPtr.Zero;
-				CSDKException.Check( RecAPI.kRecTransformImg( Settings.settingID, Handle, imageindex, sourcerect, bitsperpixel, ref htransform ), true );
+				CSDKException.Check( RecAPI.kRecTransformImg( Settings.settingID, Handle, imageindex, sourcerect, bitsperpixel, out htransform ), true );
 				return new Page( htransform, Settings );
 			}
 		}
@@ -2906,7 +2906,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 			lock( this )
 			{
 				IntPtr htransform = IntPtr.Zero;
-				CSDKException.Check( RecAPI.kRecTransformImgPalette( Settings.settingID, Handle, imageindex, sourcerect, ref htransform ), true );
+				CSDKException.Check( RecAPI.kRecTransformImgPalette( Settings.settingID, Handle, imageindex, sourcerect, out htransform ), true );
 				return new Page( htransform, Settings );
 			}
 		}

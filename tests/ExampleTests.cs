@@ -1,0 +1,36 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Galtarix.OmniPageCSDK.CAPI;
+using Xunit;
+
+namespace Galtarix.OmniPageCSDK.Tests
+{
+	/// <summary>
+	/// Runs the example program in its own process, as the README says.
+	/// </summary>
+	public class ExampleTests
+	{
+		static string RunExample( params string[] args )
+		{
+			string folder = Path.GetDirectoryName( typeof( ExampleTests ).Assembly.Location );
+			ProcessStartInfo start = new ProcessStartInfo( "mono", "Example.exe " + string.Join( " ", args ) );
+			start.WorkingDirectory = folder;
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			using( Process process = Process.Start( start ) )
+			{
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				Assert.Equal( 0, process.ExitCode );
+				return output;
+			}
+		}
+
+		[Fact]
+		public void ExamplePrintsTheEngineVersion()
+		{
+			Assert.Contains( "Engine version: " + RecAPI.RECAPI_VERSION, RunExample() );
+		}
+	}
+}

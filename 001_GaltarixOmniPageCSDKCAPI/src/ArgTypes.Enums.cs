@@ -986,6 +986,30 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum RSDPP
 	{
+		/// <summary>
+		/// The paper has the size of the scanned page.
+		/// </summary>
+		RSDPP_AUTO = 0,
+		/// <summary>
+		/// ISO A3, 297 x 420 mm.
+		/// </summary>
+		RSDPP_A3 = 1,
+		/// <summary>
+		/// ISO A4, 210 x 297 mm.
+		/// </summary>
+		RSDPP_A4 = 2,
+		/// <summary>
+		/// ISO A5, 148 x 210 mm.
+		/// </summary>
+		RSDPP_A5 = 3,
+		/// <summary>
+		/// US Letter, 8.5 x 11 inches.
+		/// </summary>
+		RSDPP_LETTER = 4,
+		/// <summary>
+		/// US Legal, 8.5 x 14 inches.
+		/// </summary>
+		RSDPP_LEGAL = 5,
 	}
 
 	/// <summary>
@@ -993,62 +1017,166 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum RSDPO
 	{
+		/// <summary>
+		/// The short edge of the paper is horizontal.
+		/// </summary>
+		RSDPO_PORTRAIT = 0,
+		/// <summary>
+		/// The long edge of the paper is horizontal.
+		/// </summary>
+		RSDPO_LANDSCAPE = 1,
 	}
 
 	/// <summary>
 	/// Paper source of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDPS
 	{
+		/// <summary>
+		/// The flatbed: one page per scan.
+		/// </summary>
+		RSDPS_FLATBED = 1,
+		/// <summary>
+		/// The automatic document feeder: every page it holds per scan.
+		/// </summary>
+		RSDPS_ADF = 2,
 	}
 
 	/// <summary>
 	/// Start mode of the scanning operation.
 	/// </summary>
+	[Flags]
 	public enum RSDST
 	{
+		/// <summary>
+		/// Scanning starts when the scan is called.
+		/// </summary>
+		RSDST_IMMEDIATE = 1,
 	}
 
 	/// <summary>
 	/// Duplex mode of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDDX
 	{
+		/// <summary>
+		/// One side of each sheet.
+		/// </summary>
+		RSDDX_SIMPLEX = 1,
+		/// <summary>
+		/// Both sides of each sheet (with the feeder).
+		/// </summary>
+		RSDDX_DUPLEX = 2,
 	}
 
 	/// <summary>
 	/// Resolution mode of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDRS
 	{
+		/// <summary>
+		/// 100 dpi.
+		/// </summary>
+		RSDRS_100 = 1,
+		/// <summary>
+		/// 150 dpi.
+		/// </summary>
+		RSDRS_150 = 2,
+		/// <summary>
+		/// 200 dpi.
+		/// </summary>
+		RSDRS_200 = 4,
+		/// <summary>
+		/// 300 dpi.
+		/// </summary>
+		RSDRS_300 = 8,
+		/// <summary>
+		/// 400 dpi.
+		/// </summary>
+		RSDRS_400 = 16,
+		/// <summary>
+		/// 600 dpi.
+		/// </summary>
+		RSDRS_600 = 32,
 	}
 
 	/// <summary>
 	/// Orientation of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDOR
 	{
+		/// <summary>
+		/// The page is scanned upright.
+		/// </summary>
+		RSDOR_PORTRAIT = 1,
+		/// <summary>
+		/// The page is scanned turned by 90 degrees.
+		/// </summary>
+		RSDOR_LANDSCAPE = 2,
 	}
 
 	/// <summary>
 	/// Image type (bits per sample) of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDII
 	{
+		/// <summary>
+		/// Black and white, 1 bit per pixel.
+		/// </summary>
+		RSDII_BW = 1,
+		/// <summary>
+		/// Grayscale, 8 bits per pixel.
+		/// </summary>
+		RSDII_GRAY = 2,
+		/// <summary>
+		/// Colour, 24 bits per pixel.
+		/// </summary>
+		RSDII_COLOR = 4,
 	}
 
 	/// <summary>
 	/// Dropout color of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDLC
 	{
+		/// <summary>
+		/// No colour is dropped.
+		/// </summary>
+		RSDLC_NONE = 0,
+		/// <summary>
+		/// Red is dropped: the gray image is the red channel.
+		/// </summary>
+		RSDLC_RED = 1,
+		/// <summary>
+		/// Green is dropped: the gray image is the green channel.
+		/// </summary>
+		RSDLC_GREEN = 2,
+		/// <summary>
+		/// Blue is dropped: the gray image is the blue channel.
+		/// </summary>
+		RSDLC_BLUE = 4,
 	}
 
 	/// <summary>
 	/// Adjustment capability of the scanner.
 	/// </summary>
+	[Flags]
 	public enum RSDAD
 	{
+		/// <summary>
+		/// The brightness can be adjusted.
+		/// </summary>
+		RSDAD_BRIGHTNESS = 1,
+		/// <summary>
+		/// The contrast can be adjusted.
+		/// </summary>
+		RSDAD_CONTRAST = 2,
 	}
 
 	/// <summary>
@@ -1056,6 +1184,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum RSDAS
 	{
+		/// <summary>
+		/// The feeder holds no page.
+		/// </summary>
+		RSDAS_EMPTY = 0,
+		/// <summary>
+		/// The feeder holds a page to scan.
+		/// </summary>
+		RSDAS_LOADED = 1,
 	}
 
 	#endregion Scanner

@@ -354,6 +354,7 @@ static void session_delete(int sid)
 	g_sessions[sid] = NULL;
 	g_live_sessions--;
 	kapi_settings_session_free(s->values);
+	kapi_scanner_session_free(sid);
 	free(s);
 }
 

@@ -232,4 +232,8 @@ RECERR kapi_setting_ustring(int sid, const char *name, const WCHR **value);    /
 RECERR kapi_setting_int_array(int sid, const char *name, const int **values, int *count);
 RECERR kapi_setting_set_int(int sid, const char *name, int value);
 
+/* --- scanner.c --- */
+/* Drops the scan parameters of a settings collection that is deleted. */
+void kapi_scanner_session_free(int sid);
+
 #endif /* KERNELAPI_H */

@@ -2,8 +2,8 @@
  * scanner.c - stand-in for the closed kernelapi OCR engine library, built for this project's
  * tests and example (see kernelapi.h): one stand-in scanner whose pages come from an image file.
  *
- * The file the scanner "scans" is named by the environment variable KAPI_SOURCE_ENV, read at
- * each call; without it the scanner is not available. Its pages (several for a multi-page TIFF)
+ * The file the scanner "scans" is named by the environment variable KERNELAPI_SCANNER_SOURCE,
+ * read at each call; without it the scanner is not available. Its pages (several for a multi-page TIFF)
  * feed the scanner in order, one page per flatbed scan, all that are left per ADF scan. Scan
  * parameters are kept per settings collection; sizes and areas are in 1/1000 inch.
  */
@@ -273,14 +273,14 @@ KAPI_EXPORT RECERR kRecScanPages(int32_t sid, const char *file, int32_t format, 
 		p = s->from_settings ? s->cur : s->dev;
 		n = p[P_SOURCE] == RSDPS_ADF && pixaGetCount(src) - g_next > 1 ? pixaGetCount(src) - g_next : 1;
 		out = pixaCreate(n);
-		for (i = 0; i < n && rc == RECERR_OK; i++)
+		for (i = 0; i < n; i++)
 		{
-			rc = scan_page("kRecScanPages", src, p, &pix);
-			if (rc == RECERR_OK)
+			RECERR page_rc = scan_page("kRecScanPages", src, p, &pix);
+			if (page_rc == RECERR_OK)
 				pixaAddPix(out, pix, L_INSERT);
-			else if (s->ignore_errors && rc != RCSCANNER_NOTREADY)
-				rc = RECERR_OK;
-			if ((cb != NULL && !cb(i, rc, ctx)) || !kapi_progress(sid, (i + 1) * 100 / n))
+			else if (!s->ignore_errors || page_rc == RCSCANNER_NOTREADY)
+				rc = page_rc;
+			if ((cb != NULL && !cb(i, page_rc, ctx)) || rc != RECERR_OK || !kapi_progress(sid, (i + 1) * 100 / n))
 				break;
 		}
 		if (rc == RECERR_OK && pixaGetCount(out) == 0)

@@ -70,6 +70,7 @@ typedef void *HKRECFILE;    /* an engine file opened by kRecOpenW */
 	X(RECERR_InvalidHandle,           0x8004C007, "The handle is not valid.") \
 	X(RECERR_FileNotFound,            0x8004C008, "The file does not exist.") \
 	X(RECERR_FileIOError,             0x8004C009, "The file could not be read or written.") \
+	X(RECERR_DCNotTrained,            0x8004CD01, "The document classification project is not trained.") \
 	X(SE_NOT_FOUND,                   0x8004C104, "There is no setting with this name.") \
 	X(SE_INVALID_HANDLE,              0x8004C105, "The setting handle is not valid.") \
 	X(SE_INDEX_OUT_OF_RANGE,          0x8004C106, "The index is outside the setting's array or element list.") \

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using Galtarix.OmniPageCSDK.ArgTypes;
+using Galtarix.OmniPageCSDK.Objects;
+using Xunit;
+
+namespace Galtarix.OmniPageCSDK.Tests
+{
+	/// <summary>
+	/// Document classification projects: classes, documents, attributes, vocabulary and their rules.
+	/// </summary>
+	[Collection( "Engine" )]
+	public class ClassificationTests : IDisposable
+	{
+		private readonly string folder = Path.Combine( Path.GetTempPath(), "dc-" + Guid.NewGuid().ToString( "N" ) );
+
+		public ClassificationTests()
+		{
+			Directory.CreateDirectory( folder );
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete( folder, true );
+		}
+
+		private string DrawPage( string name, string text )
+		{
+			string file = Path.Combine( folder, name );
+			using( Bitmap bitmap = new Bitmap( 600, 120 ) )
+			using( Graphics g = Graphics.FromImage( bitmap ) )
+			using( Font font = new Font( "DejaVu Sans", 24 ) )
+			{
+				g.Clear( Color.White );
+				g.DrawString( text, font, Brushes.Black, 10, 30 );
+				bitmap.Save( file, ImageFormat.Png );
+			}
+			return file;
+		}
+
+		[Fact]
+		public void ProjectIsSavedAndOpenedAgain()
+		{
+			string invoice = DrawPage( "invoice.png", "INVOICE Total amount due" );
+			string letter = DrawPage( "letter.png", "Dear Sir, kind regards" );
+			string file = Path.Combine( folder, "project.dcp" );
+			using( DCProject project = new DCProject( file, 0 ) )
+			{
+				DCClass invoices = project.AddClass( "Invoices" );
+				DCClass letters = project.AddClass( "Letters" );
+				invoices.SetAttribute( "kind", "bill" );
+				invoices.SetAttribute( "tax", "19%" );
+				project.AddDocument( invoices, invoice, 0 ).SetAttribute( "source", "scan\t1" );
+				project.AddDocument( letters, letter, 0 );
+				letters.IsHidden = true;
+				Assert.True( project.IsChanged() );
+				project.Save();
+				Assert.False( project.IsChanged() );
+			}
+			using( DCProject project = DCProject.Open( file, 0 ) )
+			{
+				List<DCClass> classes = project.Classes;
+				Assert.Equal( new[] { "Invoices", "Letters" }, classes.Select( c => c.Name ) );
+				Assert.Equal( new Dictionary<string, string> { { "kind", "bill" }, { "tax", "19%" } }, classes[0].Attributes );
+				Assert.Equal( new[] { false, true }, classes.Select( c => c.IsHidden ) );
+				DCDocument doc = Assert.Single( classes[0].Documents );
+				Assert.Equal( invoice, doc.OriginalPath );
+				Assert.Equal( 0, doc.Page );
+				Assert.Equal( "scan\t1", doc.GetAttribute( "source" ) );
+				Assert.Equal( "", doc.Warnings );
+				Assert.Equal( letter, Assert.Single( classes[1].Documents ).OriginalPath );
+				Assert.False( project.IsChanged() );
+				Assert.False( project.IsTrained() );
+			}
+		}
+
+		[Fact]
+		public void VocabularyIsSetReadAndCleared()
+		{
+			LANGUAGES lang = (LANGUAGES)1, other = (LANGUAGES)2;
+			using( DCProject project = new DCProject( "*vocabulary.dcp", 0 ) )
+			{
+				DCClass cls = project.AddClass( "Invoices" );
+				project.SetMetaWords( lang, new List<DCMetaWord> { new DCMetaWord { Value = "<AMOUNT & \"sum\">", Pattern = "[0-9]+\n\t" } } );
+				project.SetStopWords( lang, new[] { "the", "für" }.Select( w => new DCStopWord { Word = w } ).ToList() );
+				cls.SetNGrams( lang, new List<DCClassNGram> { new DCClassNGram { Words = "Total,Amount", Value = "total amount", Weight = (DCNGramWeight)2, GroupId = 3,
+					Left = 10, Top = 20, Right = 300, Bottom = 40, DriftCX = -5, DriftCY = 7 } } );
+
+				DCMetaWord meta = Assert.Single( project.GetMetaWords( lang ) );
+				Assert.Equal( ( "<AMOUNT & \"sum\">", "[0-9]+\n\t" ), ( meta.Value, meta.Pattern ) );
+				Assert.Equal( new[] { "the", "für" }, project.GetStopWords( lang ).Select( w => w.Word ) );
+				DCClassNGram ngram = Assert.Single( cls.GetNGrams( lang ) );
+				Assert.Equal( ( "Total,Amount", "total amount", (DCNGramWeight)2, 3 ), ( ngram.Words, ngram.Value, ngram.Weight, ngram.GroupId ) );
+				Assert.Equal( new long[] { 10, 20, 300, 40, -5, 7 }, new[] { ngram.Left, ngram.Top, ngram.Right, ngram.Bottom, ngram.DriftCX, ngram.DriftCY } );
+				Assert.Empty( project.GetStopWords( other ) );
+
+				project.ClearMetaWords( lang );
+				project.ClearStopWords( lang );
+				cls.ClearNGram( lang );
+				Assert.Empty( project.GetMetaWords( lang ) );
+				Assert.Empty( project.GetStopWords( lang ) );
+				Assert.Empty( cls.GetNGrams( lang ) );
+			}
+		}
+
+		[Fact]
+		public void ClassifyingBeforeTrainingFails()
+		{
+			using( DCProject project = new DCProject( "*untrained.dcp", 0 ) )
+			{
+				project.AddClass( "Invoices" );
+				CSDKException e = Assert.Throws<CSDKException>( () => project.ClassifyText( "INVOICE", out _, out _, out _ ) );
+				Assert.Equal( unchecked((RECERR)0x8004CD01), e.RECERR );
+				Assert.Throws<InvalidOperationException>( () => project.CalculateBestConfidence( 1, 1, 1 ) );
+			}
+		}
+
+		[Fact]
+		public void ProjectRulesHold()
+		{
+			string invoice = DrawPage( "invoice.png", "INVOICE" );
+			string file = Path.Combine( folder, "rules.dcp" );
+			using( DCProject project = new DCProject( file, 0 ) )
+			{
+				DCClass a = project.AddClass( "A" ), b = project.AddClass( "B" );
+				Assert.Throws<CSDKException>( () => project.AddClass( "A" ) );
+				Assert.DoesNotContain( project.Classes, c => c == project.AlienClass );
+				Assert.Throws<CSDKException>( () => project.DeleteClass( project.AlienClass ) );
+				Assert.Throws<CSDKException>( () => project.AddDocument( a, invoice, 1 ) );
+
+				DCDocument doc = project.AddDocument( a, invoice, 0 );
+				Assert.Contains( "1 classes", project.Warnings );
+				Assert.NotEqual( "", b.Warnings );
+				project.MoveDocument( doc, b );
+				Assert.Empty( a.Documents );
+				Assert.Empty( Directory.GetFiles( a.Folder ) );
+				Assert.Single( Directory.GetFiles( b.Folder ) );
+				project.AddDocument( a, invoice, 0 );
+				Assert.Equal( "", project.Warnings );
+				project.Save();
+				project.Export( "*exported.dcp" );
+				File.Delete( invoice );
+				Assert.Equal( "", b.Documents[0].Warnings );
+			}
+			Assert.Throws<CSDKException>( () => new DCProject( file, 0 ) );
+			using( DCProject exported = DCProject.Open( "*exported.dcp", 0 ) )
+			{
+				Assert.Equal( new[] { "A", "B" }, exported.Classes.Select( c => c.Name ) );
+				Assert.Equal( "", exported.Classes[1].Documents[0].Warnings );
+			}
+			using( DCProject replaced = new DCProject( file, 1 ) )
+				Assert.Empty( replaced.Classes );
+		}
+	}
+}

@@ -925,21 +925,14 @@ KAPI_EXPORT RECERR kRecAddDCDocument(int32_t sid, void *cls, const char *file, i
 	WITH(dcclass, c, find_class, cls,
 		unsigned char *data = NULL;
 		size_t size = 0;
-		int format = IFF_UNKNOWN, pages = 1;
+		int format = IFF_UNKNOWN, width;
 		dcdoc *d = NULL;
 		if ((rc = kapi_check_sid(sid, __func__)) == RECERR_OK)
 			rc = kapi_file_read_all(file, &data, &size);
 		if (rc == RECERR_OK && size >= 12)
 			findFileFormatBuffer(data, &format);
-		if (rc == RECERR_OK && L_FORMAT_IS_TIFF(format))
-		{
-			FILE *m = fmemopen(data, size, "rb");
-			if (m == NULL || tiffGetCount(m, &pages) != 0)
-				pages = 0;
-			if (m != NULL)
-				fclose(m);
-		}
-		if (rc == RECERR_OK && (format == IFF_UNKNOWN || page < 0 || page >= pages))
+		if (rc == RECERR_OK && (format == IFF_UNKNOWN || page < 0 || (L_FORMAT_IS_TIFF(format)
+				? readHeaderMemTiff(data, size, page, &width, NULL, NULL, NULL, NULL, NULL, NULL) != 0 : page > 0)))
 			rc = kapi_error(RECERR_InvalidArgument, "%s: '%s' is not an image file with a page %d", __func__, file, page);
 		if (rc == RECERR_OK && ((d = calloc(1, sizeof(dcdoc))) == NULL || (d->orig = kapi_strdup(file)) == NULL))
 			rc = kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", __func__);

@@ -114,7 +114,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 			{
 				project.AddClass( "Invoices" );
 				CSDKException e = Assert.Throws<CSDKException>( () => project.ClassifyText( "INVOICE", out _, out _, out _ ) );
-				Assert.Equal( unchecked((RECERR)0x8004CD01), e.RECERR );
+				Assert.Equal( RECERR.RECERR_DCNotTrained, e.RECERR );
 				Assert.Throws<InvalidOperationException>( () => project.CalculateBestConfidence( 1, 1, 1 ) );
 			}
 		}

@@ -127,6 +127,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// </summary>
 		RECERR_FileIOError = unchecked((int)0x8004C009),
 		/// <summary>
+		/// The document classification project is not trained.
+		/// </summary>
+		RECERR_DCNotTrained = unchecked((int)0x8004CD01),
+		/// <summary>
 		/// There is no setting with this name.
 		/// </summary>
 		SE_NOT_FOUND = unchecked((int)0x8004C104),

@@ -127,6 +127,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// </summary>
 		RECERR_FileIOError = unchecked((int)0x8004C009),
 		/// <summary>
+		/// Warning: some of the barcode types print the same symbols; only one of them can be read.
+		/// </summary>
+		RECERR_BarTypesConflict = 0x0004C901,
+		/// <summary>
 		/// There is no setting with this name.
 		/// </summary>
 		SE_NOT_FOUND = unchecked((int)0x8004C104),
@@ -741,6 +745,170 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum BAR_TYPE
 	{
+		/// <summary>
+		/// Code 39.
+		/// </summary>
+		BAR_CODE39 = 0,
+		/// <summary>
+		/// Code 39 Full ASCII.
+		/// </summary>
+		BAR_CODE39_EXTENDED = 1,
+		/// <summary>
+		/// Code 93.
+		/// </summary>
+		BAR_CODE93 = 2,
+		/// <summary>
+		/// Code 128.
+		/// </summary>
+		BAR_CODE128 = 3,
+		/// <summary>
+		/// GS1-128.
+		/// </summary>
+		BAR_GS1_128 = 4,
+		/// <summary>
+		/// Codabar.
+		/// </summary>
+		BAR_CODABAR = 5,
+		/// <summary>
+		/// Interleaved 2 of 5.
+		/// </summary>
+		BAR_INTERLEAVED2OF5 = 6,
+		/// <summary>
+		/// ITF-14.
+		/// </summary>
+		BAR_ITF14 = 7,
+		/// <summary>
+		/// Industrial 2 of 5.
+		/// </summary>
+		BAR_INDUSTRIAL2OF5 = 8,
+		/// <summary>
+		/// Matrix 2 of 5.
+		/// </summary>
+		BAR_MATRIX2OF5 = 9,
+		/// <summary>
+		/// IATA 2 of 5.
+		/// </summary>
+		BAR_IATA2OF5 = 10,
+		/// <summary>
+		/// EAN-13.
+		/// </summary>
+		BAR_EAN13 = 11,
+		/// <summary>
+		/// EAN-8.
+		/// </summary>
+		BAR_EAN8 = 12,
+		/// <summary>
+		/// UPC-A.
+		/// </summary>
+		BAR_UPCA = 13,
+		/// <summary>
+		/// UPC-E.
+		/// </summary>
+		BAR_UPCE = 14,
+		/// <summary>
+		/// EAN/UPC 2-digit add-on.
+		/// </summary>
+		BAR_ADDON2 = 15,
+		/// <summary>
+		/// EAN/UPC 5-digit add-on.
+		/// </summary>
+		BAR_ADDON5 = 16,
+		/// <summary>
+		/// Code 11.
+		/// </summary>
+		BAR_CODE11 = 17,
+		/// <summary>
+		/// MSI Plessey.
+		/// </summary>
+		BAR_MSI = 18,
+		/// <summary>
+		/// Plessey.
+		/// </summary>
+		BAR_PLESSEY = 19,
+		/// <summary>
+		/// Telepen.
+		/// </summary>
+		BAR_TELEPEN = 20,
+		/// <summary>
+		/// Pharmacode.
+		/// </summary>
+		BAR_PHARMACODE = 21,
+		/// <summary>
+		/// PZN.
+		/// </summary>
+		BAR_PZN = 22,
+		/// <summary>
+		/// Code 32.
+		/// </summary>
+		BAR_CODE32 = 23,
+		/// <summary>
+		/// GS1 DataBar.
+		/// </summary>
+		BAR_DATABAR = 24,
+		/// <summary>
+		/// GS1 DataBar Limited.
+		/// </summary>
+		BAR_DATABAR_LIMITED = 25,
+		/// <summary>
+		/// GS1 DataBar Expanded.
+		/// </summary>
+		BAR_DATABAR_EXPANDED = 26,
+		/// <summary>
+		/// POSTNET.
+		/// </summary>
+		BAR_POSTNET = 27,
+		/// <summary>
+		/// PLANET.
+		/// </summary>
+		BAR_PLANET = 28,
+		/// <summary>
+		/// Intelligent Mail.
+		/// </summary>
+		BAR_IMB = 29,
+		/// <summary>
+		/// RM4SCC.
+		/// </summary>
+		BAR_RM4SCC = 30,
+		/// <summary>
+		/// KIX.
+		/// </summary>
+		BAR_KIX = 31,
+		/// <summary>
+		/// Australia Post.
+		/// </summary>
+		BAR_AUSPOST = 32,
+		/// <summary>
+		/// Japan Post.
+		/// </summary>
+		BAR_JAPANPOST = 33,
+		/// <summary>
+		/// PDF417.
+		/// </summary>
+		BAR_PDF417 = 34,
+		/// <summary>
+		/// MicroPDF417.
+		/// </summary>
+		BAR_MICROPDF417 = 35,
+		/// <summary>
+		/// QR Code.
+		/// </summary>
+		BAR_QRCODE = 36,
+		/// <summary>
+		/// Micro QR Code.
+		/// </summary>
+		BAR_MICROQR = 37,
+		/// <summary>
+		/// Data Matrix.
+		/// </summary>
+		BAR_DATAMATRIX = 38,
+		/// <summary>
+		/// Aztec Code.
+		/// </summary>
+		BAR_AZTEC = 39,
+		/// <summary>
+		/// MaxiCode.
+		/// </summary>
+		BAR_MAXICODE = 40,
 	}
 
 	/// <summary>
@@ -770,6 +938,118 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum LANGUAGES
 	{
+		/// <summary>
+		/// English (ISO 639-1 "en").
+		/// </summary>
+		ENG = 0,
+		/// <summary>
+		/// German (ISO 639-1 "de").
+		/// </summary>
+		DEU = 1,
+		/// <summary>
+		/// French (ISO 639-1 "fr").
+		/// </summary>
+		FRA = 2,
+		/// <summary>
+		/// Italian (ISO 639-1 "it").
+		/// </summary>
+		ITA = 3,
+		/// <summary>
+		/// Spanish (ISO 639-1 "es").
+		/// </summary>
+		SPA = 4,
+		/// <summary>
+		/// Portuguese (ISO 639-1 "pt").
+		/// </summary>
+		POR = 5,
+		/// <summary>
+		/// Dutch (ISO 639-1 "nl").
+		/// </summary>
+		NLD = 6,
+		/// <summary>
+		/// Danish (ISO 639-1 "da").
+		/// </summary>
+		DAN = 7,
+		/// <summary>
+		/// Norwegian (ISO 639-1 "no").
+		/// </summary>
+		NOR = 8,
+		/// <summary>
+		/// Swedish (ISO 639-1 "sv").
+		/// </summary>
+		SWE = 9,
+		/// <summary>
+		/// Finnish (ISO 639-1 "fi").
+		/// </summary>
+		FIN = 10,
+		/// <summary>
+		/// Icelandic (ISO 639-1 "is").
+		/// </summary>
+		ISL = 11,
+		/// <summary>
+		/// Polish (ISO 639-1 "pl").
+		/// </summary>
+		POL = 12,
+		/// <summary>
+		/// Czech (ISO 639-1 "cs").
+		/// </summary>
+		CES = 13,
+		/// <summary>
+		/// Slovak (ISO 639-1 "sk").
+		/// </summary>
+		SLK = 14,
+		/// <summary>
+		/// Hungarian (ISO 639-1 "hu").
+		/// </summary>
+		HUN = 15,
+		/// <summary>
+		/// Slovenian (ISO 639-1 "sl").
+		/// </summary>
+		SLV = 16,
+		/// <summary>
+		/// Croatian (ISO 639-1 "hr").
+		/// </summary>
+		HRV = 17,
+		/// <summary>
+		/// Romanian (ISO 639-1 "ro").
+		/// </summary>
+		RON = 18,
+		/// <summary>
+		/// Turkish (ISO 639-1 "tr").
+		/// </summary>
+		TUR = 19,
+		/// <summary>
+		/// Estonian (ISO 639-1 "et").
+		/// </summary>
+		EST = 20,
+		/// <summary>
+		/// Latvian (ISO 639-1 "lv").
+		/// </summary>
+		LAV = 21,
+		/// <summary>
+		/// Lithuanian (ISO 639-1 "lt").
+		/// </summary>
+		LIT = 22,
+		/// <summary>
+		/// Catalan (ISO 639-1 "ca").
+		/// </summary>
+		CAT = 23,
+		/// <summary>
+		/// Russian (ISO 639-1 "ru").
+		/// </summary>
+		RUS = 24,
+		/// <summary>
+		/// Ukrainian (ISO 639-1 "uk").
+		/// </summary>
+		UKR = 25,
+		/// <summary>
+		/// Bulgarian (ISO 639-1 "bg").
+		/// </summary>
+		BUL = 26,
+		/// <summary>
+		/// Greek (ISO 639-1 "el").
+		/// </summary>
+		ELL = 27,
 	}
 
 	/// <summary>
@@ -781,6 +1061,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The language is disabled.
 		/// </summary>
 		LANG_DIS = 0,
+		/// <summary>
+		/// The language is enabled.
+		/// </summary>
+		LANG_ENABLED = 1,
 	}
 
 	/// <summary>
@@ -788,6 +1072,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum LANGUAGE_CODE
 	{
+		/// <summary>
+		/// The two-letter ISO 639-1 code, such as "de".
+		/// </summary>
+		LANGCODE_ISO639_1 = 0,
+		/// <summary>
+		/// The three-letter ISO 639-2 code, such as "deu".
+		/// </summary>
+		LANGCODE_ISO639_2 = 1,
+		/// <summary>
+		/// The English name, such as "German".
+		/// </summary>
+		LANGCODE_NAME = 2,
 	}
 
 	/// <summary>
@@ -795,6 +1091,26 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum OUTCODEPAGETYPE
 	{
+		/// <summary>
+		/// A Windows code page.
+		/// </summary>
+		CODEPAGE_WINDOWS = 0,
+		/// <summary>
+		/// A DOS code page.
+		/// </summary>
+		CODEPAGE_DOS = 1,
+		/// <summary>
+		/// An ISO 8859 code page.
+		/// </summary>
+		CODEPAGE_ISO = 2,
+		/// <summary>
+		/// A Macintosh code page.
+		/// </summary>
+		CODEPAGE_MAC = 3,
+		/// <summary>
+		/// A Unicode encoding.
+		/// </summary>
+		CODEPAGE_UNICODE = 4,
 	}
 
 	/// <summary>

@@ -592,10 +592,13 @@ namespace Galtarix.OmniPageCSDK.CAPI
             return _kRecGetOCRCellInfo(hPage, iiImg, xZone, CellIndex, pCellInfo);
         }
 
+        [DllImport("kernelapi", EntryPoint="kRecGetAutoBarTypes", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        private static extern RECERR _kRecGetAutoBarTypes(int sid, [Out] BAR_ENA[] pBarEna);
         public static RECERR kRecGetAutoBarTypes(Int32 sid, out BAR_ENA[] pBarEna)
         {
             pBarEna = new BAR_ENA[41];
-            return _kRecSetBarTypes(sid, pBarEna);
+            return _kRecGetAutoBarTypes(sid, pBarEna);
         }
 
         /*

@@ -70,6 +70,7 @@ typedef void *HKRECFILE;    /* an engine file opened by kRecOpenW */
 	X(RECERR_InvalidHandle,           0x8004C007, "The handle is not valid.") \
 	X(RECERR_FileNotFound,            0x8004C008, "The file does not exist.") \
 	X(RECERR_FileIOError,             0x8004C009, "The file could not be read or written.") \
+	X(RECERR_BarTypesConflict,        0x0004C901, "Some of the barcode types print the same symbols; only one of them can be read.") \
 	X(SE_NOT_FOUND,                   0x8004C104, "There is no setting with this name.") \
 	X(SE_INVALID_HANDLE,              0x8004C105, "The setting handle is not valid.") \
 	X(SE_INDEX_OUT_OF_RANGE,          0x8004C106, "The index is outside the setting's array or element list.") \
@@ -231,5 +232,7 @@ RECERR kapi_setting_string(int sid, const char *name, const char **value);     /
 RECERR kapi_setting_ustring(int sid, const char *name, const WCHR **value);    /* USTRING */
 RECERR kapi_setting_int_array(int sid, const char *name, const int **values, int *count);
 RECERR kapi_setting_set_int(int sid, const char *name, int value);
+
+#include "langs.h"
 
 #endif /* KERNELAPI_H */

@@ -651,6 +651,10 @@ static const builtin g_builtins[] =
 	{ "Kernel.Languages", STSTYPES_BOOL_ARRAY, 0, 0, NULL, 127, NULL },               /* _LAST_LANGUAGES_ entries */
 	{ "Kernel.Chr.LanguagesPlus", STSTYPES_USTRING, 0, 0, "", 0, NULL },
 	{ "Kernel.Chr.FilterPlus", STSTYPES_USTRING, 0, 0, "", 0, NULL },
+	{ "Kernel.Chr.CodePage", STSTYPES_STRING, 0, 0, "Windows-1252", 0, NULL },       /* kRecSetCodePage */
+	{ "Kernel.OcrMgr.UD.FileName", STSTYPES_STRING, 0, 0, "", 0, NULL },              /* kRecSetUserDictionary */
+	{ "Kernel.OcrMgr.UD.DefaultSection", STSTYPES_STRING, 0, 0, "Default", 0, NULL },
+	{ "Kernel.OcrMgr.VerticalDictionaries", STSTYPES_STRING, 0, 0, "", 0, NULL },     /* names, one a line */
 	{ "Kernel.DTXT.DirectTxtFormat", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },
 	{ "Kernel.Chr.Rejected", STSTYPES_INT, 0xFFFD, 0, NULL, 0, NULL },                /* RecAPI.UNICODE_REJECTED */
 	{ "Kernel.Chr.Missing", STSTYPES_INT, 0xFFFF, 0, NULL, 0, NULL },                 /* RecAPI.UNICODE_MISSING */

@@ -74,14 +74,19 @@ static int ud_add(section *s, const char *text, uint32_t attr)
    unless keep_sections, go to section into. */
 static RECERR ud_read(const char *func, const char *file, const char *into, int keep_sections, udict *d)
 {
-	unsigned char *data;
+	unsigned char *data, *grown;
 	size_t size;
 	char *line, *save = NULL;
 	const char *cur = into;
 	RECERR rc = kapi_file_read_all(file, &data, &size);
 	if (rc != RECERR_OK)
 		return rc;
-	data = realloc(data, size + 1);
+	if ((grown = realloc(data, size + 1)) == NULL)
+	{
+		free(data);
+		return kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", func);
+	}
+	data = grown;
 	data[size] = 0;
 	for (line = strtok_r((char *)data, "\r\n", &save); line != NULL && rc == RECERR_OK; line = strtok_r(NULL, "\r\n", &save))
 	{

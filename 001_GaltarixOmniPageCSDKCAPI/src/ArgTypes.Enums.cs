@@ -372,6 +372,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The black-and-white image of the page.
 		/// </summary>
 		II_BW = 0,
+		/// <summary>
+		/// The image of the page as it is now, in its own depth.
+		/// </summary>
+		II_CURRENT = 1,
+		/// <summary>
+		/// The image as it was loaded, before any change.
+		/// </summary>
+		II_ORIGINAL = 2,
 	}
 
 	/// <summary>
@@ -383,6 +391,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The first line in memory is the top line of the image.
 		/// </summary>
 		TOP_DOWN = 0,
+		/// <summary>
+		/// The first line in memory is the bottom line of the image.
+		/// </summary>
+		BOTTOM_UP = 1,
 	}
 
 	/// <summary>
@@ -394,6 +406,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// Each line is padded to a 4-byte boundary.
 		/// </summary>
 		PAD_DWORDBOUNDARY = 0,
+		/// <summary>
+		/// Each line is padded to a byte boundary only.
+		/// </summary>
+		PAD_BYTEBOUNDARY = 1,
 	}
 
 	/// <summary>
@@ -405,6 +421,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// Blue, green, red.
 		/// </summary>
 		COLOR_BGR = 0,
+		/// <summary>
+		/// Red, green, blue.
+		/// </summary>
+		COLOR_RGB = 1,
 	}
 
 	/// <summary>
@@ -440,6 +460,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_STRETCHMODE
 	{
+		/// <summary>
+		/// Each target pixel takes the nearest source pixel.
+		/// </summary>
+		STRETCH_DELETE = 0,
+		/// <summary>
+		/// Each target pixel averages the source pixels it covers.
+		/// </summary>
+		STRETCH_AVG = 1,
 	}
 
 	/// <summary>
@@ -462,6 +490,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	[Flags]
 	public enum IMG_FLAGS
 	{
+		/// <summary>
+		/// The image was changed since it was loaded; the engine sets it, a caller may clear it.
+		/// </summary>
+		IF_MODIFIED = 1,
 	}
 
 	/// <summary>
@@ -469,6 +501,34 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMF_FORMAT
 	{
+		/// <summary>
+		/// TIFF, uncompressed (or a compression with no name of its own here); multi-page.
+		/// </summary>
+		FF_TIF = 0,
+		/// <summary>
+		/// TIFF with LZW compression; multi-page.
+		/// </summary>
+		FF_TIF_LZW = 1,
+		/// <summary>
+		/// TIFF with CCITT group 4 compression, black-and-white only; multi-page.
+		/// </summary>
+		FF_TIF_G4 = 2,
+		/// <summary>
+		/// Windows bitmap.
+		/// </summary>
+		FF_BMP = 3,
+		/// <summary>
+		/// PNG.
+		/// </summary>
+		FF_PNG = 4,
+		/// <summary>
+		/// JPEG, greyscale or 24-bit color only.
+		/// </summary>
+		FF_JPG = 5,
+		/// <summary>
+		/// Portable anymap (PBM, PGM, PPM).
+		/// </summary>
+		FF_PNM = 6,
 	}
 
 	/// <summary>
@@ -647,6 +707,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum FILEOPENMODE
 	{
+		/// <summary>
+		/// Opens an existing file for reading.
+		/// </summary>
+		IMGF_READ = 0,
+		/// <summary>
+		/// Opens a file to change it, creating it when it does not exist.
+		/// </summary>
+		IMGF_RDWR = 1,
+		/// <summary>
+		/// Creates the file anew, replacing any existing one.
+		/// </summary>
+		IMGF_REWRITE = 2,
 	}
 
 	#endregion Images

@@ -1,0 +1,155 @@
+/*
+ * page.h - part of the stand-in for the closed kernelapi engine, built for this project's tests
+ * and example: the page (HIMG), its images (Leptonica PIX per IMAGEINDEX), zones, letters and
+ * page files, and the helpers the image, zone and recognition parts share.
+ */
+#ifndef KAPI_PAGE_H
+#define KAPI_PAGE_H
+
+#include <leptonica/allheaders.h>
+#include "kernelapi.h"
+
+#ifndef LOCKED
+#define LOCKED(expr) \
+	do { RECERR locked_rc_; kapi_lock(); locked_rc_ = (expr); kapi_unlock(); return locked_rc_; } while (0)
+#endif
+
+/* C# ArgTypes.IMAGEINDEX: the images a page keeps. */
+enum { II_BW = 0, II_CURRENT = 1, II_ORIGINAL = 2, KAPI_II_COUNT = 3 };
+/* C# ArgTypes.IMG_LINEORDER, IMG_PADDING, IMG_RGBORDER, IMG_STRETCHMODE. */
+enum { TOP_DOWN = 0, BOTTOM_UP = 1 };
+enum { PAD_DWORDBOUNDARY = 0, PAD_BYTEBOUNDARY = 1 };
+enum { COLOR_BGR = 0, COLOR_RGB = 1 };
+enum { STRETCH_DELETE = 0, STRETCH_AVG = 1 };
+/* C# ArgTypes.IMG_FLAGS. */
+enum { IF_MODIFIED = 1 };
+/* C# Objects.Engine.PAGE_SFLAGS. */
+enum { SFLAGS_SAVELETTERS = 1, SFLAGS_SAVEFRAMES = 2 };
+
+#pragma pack(push, 2)
+typedef struct RECT { int32_t left, top, right, bottom; } RECT;
+typedef struct SIZE { int32_t cx, cy; } SIZE;
+typedef struct POINT { int32_t x, y; } POINT;
+
+/* C# ArgTypes.IMG_INFO. */
+typedef struct IMG_INFO
+{
+	SIZE Size;
+	SIZE DPI;
+	uint16_t BitsPerPixel;
+	uint32_t BytesPerLine;
+	BOOL IsPalette;
+	void *DummyS;
+} IMG_INFO;
+
+/* C# ArgTypes._ZONE (the engine layout of a zone). */
+typedef struct _ZONE
+{
+	int32_t type;
+	RECT rectBBox;
+	int32_t filter;
+	int32_t fm;
+	int32_t rm;
+	uint32_t chk_control;
+	void *chk_fn;
+	char chk_sect[16];
+	int32_t userdata;
+} _ZONE;
+
+/* C# ArgTypes.LETTER. */
+typedef struct LETTER
+{
+	RECT rect;
+	int32_t zone;
+	uint16_t code;
+	uint32_t err;
+	int32_t info;
+	uint32_t ndxChoice, cntChoice, ndxSuggestion, cntSuggestion;
+} LETTER;
+
+/* C# ArgTypes.PREPROC_INFO and CUT_INFO. */
+typedef struct PREPROC_INFO { int32_t rotation; int32_t slope; } PREPROC_INFO;
+typedef struct CUT_INFO { RECT rectLeft; RECT rectRight; } CUT_INFO;
+#pragma pack(pop)
+
+/* A key/value list (UTF-16 strings, malloc'd). */
+typedef struct kapi_attr { WCHR *key, *value; } kapi_attr;
+typedef struct kapi_attrs { kapi_attr *items; int count; } kapi_attrs;
+
+/* A user zone or an OCR zone. Later parts add their fields at the end. */
+typedef struct kapi_zone
+{
+	_ZONE z;
+	WCHR *name;
+	WCHR *formfield;
+	kapi_attrs attrs;
+} kapi_zone;
+
+typedef struct kapi_zones { kapi_zone *items; int count, cap; } kapi_zones;
+
+/* A page (HIMG). img[II_CURRENT] is always set; img[II_BW] is derived from it on demand unless
+   the current image is 1 bpp, and dropped when the current image changes. */
+typedef struct kapi_page
+{
+	PIX *img[KAPI_II_COUNT];
+	double xf[6];               /* original -> current: x' = xf0 x + xf1 y + xf2, y' = xf3 x + xf4 y + xf5 */
+	int flags;                  /* IMG_FLAGS */
+	int locked[KAPI_II_COUNT];  /* kRecLockBitmap: 1 read, 2 write */
+	unsigned char *lockbuf[KAPI_II_COUNT];
+	unsigned char *stream;      /* the compressed data of a data-stream page */
+	size_t stream_size;
+	char *pagefile;             /* bound by kRecCreatePageFile */
+	int sflags;                 /* PAGE_SFLAGS */
+	PREPROC_INFO preproc;
+	kapi_zones zones, ocrzones;
+	LETTER *letters;
+	int nletters;
+	kapi_attrs attrs;           /* page-level template attributes */
+} kapi_page;
+
+/* A new page holding pix as its current image (takes it). NULL when out of memory. */
+kapi_page *kapi_page_new(PIX *pix);
+void kapi_page_free(kapi_page *p);
+/* The live page of handle h, or NULL with the error recorded in *rc. */
+kapi_page *kapi_page_get(void *h, const char *func, RECERR *rc);
+/* The image at ii, derived on demand; NULL with the error recorded. The page keeps it. */
+PIX *kapi_page_pix(kapi_page *p, int ii, const char *func, RECERR *rc);
+/* Replaces the image at ii with pix (takes it) and marks the page modified. t (may be NULL)
+   maps old current coordinates to new ones for kRecTransformCoordinates. */
+void kapi_page_set(kapi_page *p, int ii, PIX *pix, const double *t);
+/* A new handle for pix (takes it), for exports that return a page. */
+RECERR kapi_page_out(PIX *pix, void **out, const char *func);
+
+/* Zone and letter sections of a page file; later parts extend them. */
+void kapi_write_zones(FILE *f, const kapi_page *p);
+int kapi_read_zones(FILE *f, kapi_page *p);
+void kapi_write_letters(FILE *f, const kapi_page *p);
+int kapi_read_letters(FILE *f, kapi_page *p);
+/* Small binary helpers for those sections. */
+void kapi_put_int(FILE *f, int32_t v);
+int kapi_get_int(FILE *f, int32_t *v);
+void kapi_put_wstr(FILE *f, const WCHR *s);
+int kapi_get_wstr(FILE *f, WCHR **s);
+void kapi_zone_clear(kapi_zone *z);
+void kapi_attrs_clear(kapi_attrs *a);
+
+/* Pixels to and from memory in the caller's layout (image.c). */
+uint32_t kapi_stride(int width, int bpp, int padding);
+int kapi_pix_bpp(PIX *pix);
+void kapi_pix_info(PIX *pix, int padding, IMG_INFO *info);
+unsigned char *kapi_pix_to_bits(PIX *pix, int lineorder, int padding, int rgborder, IMG_INFO *info);
+PIX *kapi_bits_to_pix(const IMG_INFO *info, const unsigned char *bits, const unsigned char *pal, int palstep,
+                      int lineorder, int padding, int rgborder);
+void kapi_img_format(int sid, int *lineorder, int *padding, int *rgborder);
+/* pix read from a file or memory as a page: 1 bpp made 1 = black, odd depths made 8 or 32. */
+PIX *kapi_pix_normalize(PIX *pix);
+/* The 8-bit grey and the 1-bit image of pix (threshold 0: automatic). New PIX. */
+PIX *kapi_pix_gray(PIX *pix);
+PIX *kapi_pix_binarize(PIX *pix, int threshold);
+/* A Leptonica box for rect (NULL rect: the whole image), clipped; NULL when empty. */
+BOX *kapi_box(PIX *pix, const RECT *rect);
+
+/* Scanner part: the next page of the scanner of session sid (RECERR). */
+int kapi_scanner_next_page(int sid, PIX **pix) __attribute__((weak));
+
+#endif /* KAPI_PAGE_H */

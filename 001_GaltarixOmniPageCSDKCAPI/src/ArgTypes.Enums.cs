@@ -432,6 +432,22 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_ROTATE
 	{
+		/// <summary>
+		/// No rotation.
+		/// </summary>
+		ROT_NO = 0,
+		/// <summary>
+		/// A quarter turn clockwise.
+		/// </summary>
+		ROT_RIGHT = 1,
+		/// <summary>
+		/// A half turn.
+		/// </summary>
+		ROT_DOWN = 2,
+		/// <summary>
+		/// A quarter turn counterclockwise.
+		/// </summary>
+		ROT_LEFT = 3,
 	}
 
 	/// <summary>

@@ -144,9 +144,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
             IMG_PADDING padding;
             IMG_RGBORDER rgbOrder;
 
-            // The current image format is read first; the Bitmap built below expects bottom-to-top
-            // lines, 32-bit padding and normal RGB order, so any other format is replaced in a
-            // temporary settings collection.
+            // The current image format is read first; the Bitmap built below expects the layout
+            // the Guids stand for (top-down lines, 4-byte padding, BGR order), so any other format
+            // is replaced in a temporary settings collection.
             RECERR rErr = kRecGetImgFormat(sid, out lineOrder, out padding, out rgbOrder);
             bool bCreated = false;
             // nSID starts as the caller's session and is replaced only when a temporary collection
@@ -205,8 +205,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             IMG_PADDING padding;
             IMG_RGBORDER rgbOrder;
 
-            // The format is checked against the Bitmap layout, bottom-to-top, 32-bit padding and
-            // normal RGB order, before rotating.
+            // The format is checked against the Bitmap layout the Guids stand for before rotating.
             RECERR rErr = kRecGetImgFormat(sid, out lineOrder, out padding, out rgbOrder);
             bool bCreated = false;
             int nSID = sid;

@@ -33,7 +33,7 @@ kapi_page *kapi_page_new(PIX *pix)
 	g_pages[g_npages++] = p;
 	p->img[II_CURRENT] = pix;
 	p->img[II_ORIGINAL] = pixCopy(NULL, pix);
-	p->xf[0] = p->xf[4] = 1;
+	p->xf[0] = p->xf[4] = p->xf[8] = 1;
 	return p;
 }
 
@@ -111,19 +111,18 @@ void kapi_page_set(kapi_page *p, int ii, PIX *pix, const double *t)
 {
 	if (ii == II_BW && p->img[II_BW] == NULL && pixGetDepth(p->img[II_CURRENT]) == 1)
 		ii = II_CURRENT;
-	if (ii == II_CURRENT)
+	if (ii == II_CURRENT && p->img[II_BW] != pix)
 		pixDestroy(&p->img[II_BW]);
-	pixDestroy(&p->img[ii]);
+	if (p->img[ii] != pix)
+		pixDestroy(&p->img[ii]);
 	p->img[ii] = pix;
 	p->flags |= IF_MODIFIED;
 	if (t != NULL)
 	{
-		double *x = p->xf, n[6] =
-		{
-			t[0] * x[0] + t[1] * x[3], t[0] * x[1] + t[1] * x[4], t[0] * x[2] + t[1] * x[5] + t[2],
-			t[3] * x[0] + t[4] * x[3], t[3] * x[1] + t[4] * x[4], t[3] * x[2] + t[4] * x[5] + t[5]
-		};
-		memcpy(x, n, sizeof(n));
+		double n[9];
+		for (int i = 0; i < 9; i++)
+			n[i] = t[i / 3 * 3] * p->xf[i % 3] + t[i / 3 * 3 + 1] * p->xf[3 + i % 3] + t[i / 3 * 3 + 2] * p->xf[6 + i % 3];
+		memcpy(p->xf, n, sizeof(n));
 	}
 }
 
@@ -794,7 +793,7 @@ static RECERR read_pagefile(const char *name, kapi_page **out)
 	ok = fread(magic, 1, 8, f) == 8 && memcmp(magic, g_magic, 8) == 0 && kapi_get_int(f, &sflags) && kapi_get_int(f, &flags);
 	if (ok)
 	{
-		double xf[6];
+		double xf[9];
 		PREPROC_INFO pi;
 		ok = fread(xf, sizeof(xf), 1, f) == 1 && fread(&pi, sizeof(pi), 1, f) == 1;
 		for (int i = 0; ok && i < KAPI_II_COUNT; i++)

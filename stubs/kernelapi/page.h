@@ -23,6 +23,8 @@ enum { COLOR_BGR = 0, COLOR_RGB = 1 };
 enum { STRETCH_DELETE = 0, STRETCH_AVG = 1 };
 /* C# ArgTypes.IMG_FLAGS. */
 enum { IF_MODIFIED = 1 };
+/* C# ArgTypes.IMG_ROTATE: clockwise quarter turns. */
+enum { ROT_NO = 0, ROT_RIGHT = 1, ROT_DOWN = 2, ROT_LEFT = 3 };
 /* C# Objects.Engine.PAGE_SFLAGS. */
 enum { SFLAGS_SAVELETTERS = 1, SFLAGS_SAVEFRAMES = 2 };
 
@@ -92,7 +94,7 @@ typedef struct kapi_zones { kapi_zone *items; int count, cap; } kapi_zones;
 typedef struct kapi_page
 {
 	PIX *img[KAPI_II_COUNT];
-	double xf[6];               /* original -> current: x' = xf0 x + xf1 y + xf2, y' = xf3 x + xf4 y + xf5 */
+	double xf[9];               /* original -> current coordinates: a 3 x 3 projective matrix */
 	int flags;                  /* IMG_FLAGS */
 	int locked[KAPI_II_COUNT];  /* kRecLockBitmap: 1 read, 2 write */
 	unsigned char *lockbuf[KAPI_II_COUNT];
@@ -114,9 +116,13 @@ void kapi_page_free(kapi_page *p);
 kapi_page *kapi_page_get(void *h, const char *func, RECERR *rc);
 /* The image at ii, derived on demand; NULL with the error recorded. The page keeps it. */
 PIX *kapi_page_pix(kapi_page *p, int ii, const char *func, RECERR *rc);
-/* Replaces the image at ii with pix (takes it) and marks the page modified. t (may be NULL)
-   maps old current coordinates to new ones for kRecTransformCoordinates. */
+/* Replaces the image at ii with pix (takes it; it may be the image itself, changed in place) and
+   marks the page modified. t (a 3 x 3 matrix, may be NULL) maps old current coordinates to new
+   ones for kRecTransformCoordinates. */
 void kapi_page_set(kapi_page *p, int ii, PIX *pix, const double *t);
+/* The page of handle h (in *page when not NULL) and its image ii; sid < 0 skips the session
+   check. NULL with the error recorded. */
+PIX *kapi_page_image(int sid, void *h, int ii, kapi_page **page, const char *func, RECERR *rc);
 /* A new handle for pix (takes it), for exports that return a page. */
 RECERR kapi_page_out(PIX *pix, void **out, const char *func);
 
@@ -146,6 +152,16 @@ PIX *kapi_pix_normalize(PIX *pix);
 /* The 8-bit grey and the 1-bit image of pix (threshold 0: automatic). New PIX. */
 PIX *kapi_pix_gray(PIX *pix);
 PIX *kapi_pix_binarize(PIX *pix, int threshold);
+/* The area rect (NULL: all) of pix scaled to size (NULL or 0 x 0: unchanged); keep_aspect fits
+   it within size. A new PIX, NULL with the error recorded. */
+PIX *kapi_area(PIX *pix, const RECT *rect, const SIZE *size, int stretch, int keep_aspect, const char *func, RECERR *rc);
+/* The matrix of a clockwise quarter-turn rotation of a w x h image, for kapi_page_set; a point
+   mapped through a matrix; the inverse of a matrix (FALSE when it has none). */
+void kapi_rotation_xf(int quads, int w, int h, double *t);
+void kapi_xf_apply(const double *m, double x, double y, double *tx, double *ty);
+int kapi_xf_invert(const double *m, double *inv);
+/* src converted to the depth and palette of dst (a new PIX). */
+PIX *kapi_pix_like(PIX *src, PIX *dst);
 /* A Leptonica box for rect (NULL rect: the whole image), clipped; NULL when empty. */
 BOX *kapi_box(PIX *pix, const RECT *rect);
 

@@ -210,6 +210,116 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 
+		static Bitmap Text( int width, int height, float angle, params int[] columns )
+		{
+			Bitmap bitmap = new Bitmap( width, height, PixelFormat.Format24bppRgb );
+			bitmap.SetResolution( 150, 150 );
+			using( Graphics g = Graphics.FromImage( bitmap ) )
+			using( Font font = new Font( "DejaVu Sans", 11, FontStyle.Bold, GraphicsUnit.Pixel ) )
+			{
+				g.Clear( Color.White );
+				g.RotateTransform( angle );
+				foreach( int x in columns )
+				{
+					for( int y = 30; y < height - 40; y += 18 )
+					{
+						g.DrawString( "Pack my box with five dozen jugs", font, Brushes.Black, x, y );
+					}
+				}
+			}
+			return bitmap;
+		}
+
+		static Page Load( Bitmap bitmap )
+		{
+			return new Page( bitmap, new IMG_INFO { Size = new SIZE { cx = bitmap.Width, cy = bitmap.Height }, DPI = new SIZE { cx = 150, cy = 150 }, BitsPerPixel = 24 } );
+		}
+
+		static int Black( Page page )
+		{
+			using( Bitmap bitmap = Whole( page, IMAGEINDEX.II_BW ) )
+			{
+				return Enumerable.Range( 0, bitmap.Width * bitmap.Height ).Count( i => bitmap.GetPixel( i % bitmap.Width, i / bitmap.Width ).R == 0 );
+			}
+		}
+
+		[Fact]
+		public void ProcessingChangesThePageAsTheInputSays()
+		{
+			int slope;
+			IMG_ROTATE rotate;
+			using( Page text = Load( Text( 500, 400, 3, 40 ) ) )
+			{
+				text.DetectSkew( out slope, out rotate );
+				Assert.InRange( slope, 40, 65 );
+				text.Deskew( slope );
+				text.DetectSkew( out slope, out rotate );
+				Assert.InRange( slope, -8, 8 );
+				Assert.False( text.IsBlank );
+			}
+
+			using( Page page = Load( Drawing() ) )
+			{
+				page.Rotate( IMG_ROTATE.ROT_RIGHT );
+				POINT[] corner = { new POINT { x = 6, y = 5 } };
+				page[IMAGEINDEX.II_ORIGINAL].TransformCoordinates( IMAGEINDEX.II_CURRENT, corner );
+				Assert.Equal( new[] { 24, 6 }, new[] { corner[0].x, corner[0].y } );
+				using( Bitmap bitmap = Whole( page ) )
+				{
+					Assert.Equal( new Size( 30, 40 ), bitmap.Size );
+					Assert.Equal( Color.Black.ToArgb(), Argb( bitmap, 24, 6 ) );
+				}
+				page.Rotate( IMG_ROTATE.ROT_LEFT );
+				page.InvertImageArea( new RECT { left = 0, top = 0, right = 10, bottom = 10 } );
+				page.AutoCrop( 2, 2, 0 );
+				using( Bitmap bitmap = Whole( page ) )
+				{
+					// The content is the inverted (0, 0)-(10, 10) and the box up to (15, 12); the red
+					// square falls on the white side of the automatic threshold. 2 pixel margins.
+					Assert.Equal( new Size( 17, 14 ), bitmap.Size );
+					Assert.Equal( Color.White.ToArgb(), Argb( bitmap, 6, 5 ) );
+					Assert.Equal( Color.Black.ToArgb(), Argb( bitmap, 1, 1 ) );
+				}
+				using( Page bw = page.ConvertToBW( IMG_CONVERSION.CNV_AUTO, 0, 0, IMG_RESENH.RE_NO ) )
+				using( Page small = page[IMAGEINDEX.II_CURRENT].Transform( new SIZE { cx = 13, cy = 14 }, 8 ) )
+				using( Page palette = page[IMAGEINDEX.II_CURRENT].TransformPalette() )
+				{
+					Assert.Equal( 1, bw[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel );
+					Assert.Equal( 24, page[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel );
+					Assert.Equal( new[] { 13, 14, 8 }, new[] { small[IMAGEINDEX.II_CURRENT].Info.Size.cx, small[IMAGEINDEX.II_CURRENT].Info.Size.cy, small[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel } );
+					Assert.True( palette[IMAGEINDEX.II_CURRENT].IsPalette );
+					Assert.Same( page.Settings, bw.Settings );
+				}
+			}
+
+			// Black-and-white: a dot goes with despeckling, a 10 x 10 box grows and shrinks by a pixel each side.
+			using( Page bw = new Page( 40, 30, 150, 150, 1 ) )
+			{
+				bw.Fill( new RECT { left = 10, top = 10, right = 20, bottom = 20 }, 0, 0 );
+				bw.Fill( new RECT { left = 30, top = 5, right = 31, bottom = 6 }, 0, 0 );
+				bw.Despeckle();
+				Assert.Equal( 100, Black( bw ) );
+				bw.Dilate( ERO_DIL_TYPE.ED_SQUARE );
+				Assert.Equal( 144, Black( bw ) );
+				bw.Erode( ERO_DIL_TYPE.ED_HORZ );
+				Assert.Equal( 120, Black( bw ) );
+				bw.TransformByMatrix( new double[] { 1, 0, 5, 0, 1, 3, 0, 0 } );
+				Assert.Equal( Color.Black.ToArgb(), Argb( Whole( bw ), 10 + 5, 9 + 3 ) );
+				Assert.Equal( Color.White.ToArgb(), Argb( Whole( bw ), 10, 9 ) );
+			}
+
+			using( Page book = Load( Text( 600, 300, 0, 10, 320 ) ) )
+			{
+				CUT_INFO cut = book.DetectBook();
+				Assert.InRange( cut.rectLeft.right, 240, 320 );
+				Page left, right;
+				book.CreateBookPages( out left, out right, cut );
+				Assert.Equal( 600, left[IMAGEINDEX.II_CURRENT].Info.Size.cx + right[IMAGEINDEX.II_CURRENT].Info.Size.cx );
+				left.Dispose();
+				right.Dispose();
+			}
+		}
+
 		[Fact]
 		public void LoadingMistakesThrowAndLeaveNoPageFile()
 		{

@@ -455,6 +455,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_CONVERSION
 	{
+		/// <summary>
+		/// The threshold is found from the image; the brightness lowers it.
+		/// </summary>
+		CNV_AUTO = 0,
+		/// <summary>
+		/// The threshold given is used: darker grey levels become black.
+		/// </summary>
+		CNV_GLOBAL = 1,
 	}
 
 	/// <summary>
@@ -491,6 +499,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_RESENH
 	{
+		/// <summary>
+		/// The resolution is kept.
+		/// </summary>
+		RE_NO = 0,
+		/// <summary>
+		/// The resolution is doubled.
+		/// </summary>
+		RE_DOUBLE = 1,
 	}
 
 	/// <summary>
@@ -583,6 +599,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum ERO_DIL_TYPE
 	{
+		/// <summary>
+		/// One pixel in every direction (3 x 3).
+		/// </summary>
+		ED_SQUARE = 0,
+		/// <summary>
+		/// One pixel left and right (3 x 1).
+		/// </summary>
+		ED_HORZ = 1,
+		/// <summary>
+		/// One pixel up and down (1 x 3).
+		/// </summary>
+		ED_VERT = 2,
 	}
 
 	/// <summary>

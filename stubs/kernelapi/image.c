@@ -146,6 +146,21 @@ PIX *kapi_pix_gray(PIX *pix)
 	return g;
 }
 
+int kapi_auto_threshold(PIX *gray)
+{
+	NUMA *hist = pixGetGrayHistogram(gray, 1);
+	l_int32 split = 127, lo = 0, hi = 255;
+	l_float32 v = 0;
+	while (lo < 255 && (numaGetFValue(hist, lo, &v), v == 0))
+		lo++;
+	while (hi > 0 && (numaGetFValue(hist, hi, &v), v == 0))
+		hi--;
+	if (hi - lo >= 48)
+		numaSplitDistribution(hist, 0.1f, &split, NULL, NULL, NULL, NULL, NULL);
+	numaDestroy(&hist);
+	return split + 1;
+}
+
 PIX *kapi_pix_binarize(PIX *pix, int threshold)
 {
 	PIX *g, *bw;
@@ -153,21 +168,7 @@ PIX *kapi_pix_binarize(PIX *pix, int threshold)
 		return pixCopy(NULL, pix);
 	if ((g = kapi_pix_gray(pix)) == NULL)
 		return NULL;
-	if (threshold <= 0)
-	{
-		NUMA *hist = pixGetGrayHistogram(g, 1);
-		l_int32 split = 127, lo = 0, hi = 255;
-		l_float32 v = 0;
-		while (lo < 255 && (numaGetFValue(hist, lo, &v), v == 0))
-			lo++;
-		while (hi > 0 && (numaGetFValue(hist, hi, &v), v == 0))
-			hi--;
-		if (hi - lo >= 48)
-			numaSplitDistribution(hist, 0.1f, &split, NULL, NULL, NULL, NULL, NULL);
-		numaDestroy(&hist);
-		threshold = split + 1;
-	}
-	bw = pixThresholdToBinary(g, threshold);
+	bw = pixThresholdToBinary(g, threshold > 0 ? threshold : kapi_auto_threshold(g));
 	pixDestroy(&g);
 	if (bw != NULL)
 		pixCopyResolution(bw, pix);

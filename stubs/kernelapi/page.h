@@ -152,6 +152,9 @@ PIX *kapi_pix_normalize(PIX *pix);
 /* The 8-bit grey and the 1-bit image of pix (threshold 0: automatic). New PIX. */
 PIX *kapi_pix_gray(PIX *pix);
 PIX *kapi_pix_binarize(PIX *pix, int threshold);
+/* The automatic threshold of a grey image: Otsu's split of its histogram, 128 when its levels
+   span too little to split. */
+int kapi_auto_threshold(PIX *gray);
 /* The area rect (NULL: all) of pix scaled to size (NULL or 0 x 0: unchanged); keep_aspect fits
    it within size. A new PIX, NULL with the error recorded. */
 PIX *kapi_area(PIX *pix, const RECT *rect, const SIZE *size, int stretch, int keep_aspect, const char *func, RECERR *rc);

@@ -320,6 +320,115 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 
+		static int[] Widths( string name )
+		{
+			using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_TIF ) )
+			{
+				return Enumerable.Range( 0, file.PageCount ).Select( i => { IMG_INFO info; IMF_FORMAT format; file.GetPageInfo( i, out info, out format ); return info.Size.cx; } ).ToArray();
+			}
+		}
+
+		[Fact]
+		public void PageImagesSaveToFilesAndImageFiles()
+		{
+			string tif = Temp( ".tif" ), png = Temp( ".png" ), g4 = Temp( ".tif" );
+			try
+			{
+				using( Page page = Load( Drawing() ) )
+				{
+					Image image = page[IMAGEINDEX.II_CURRENT];
+					image.Save( tif, IMF_FORMAT.FF_TIF, false, false );
+					image.Save( tif, IMF_FORMAT.FF_TIF_LZW, true, false );
+					image.SaveArea( png, new RECT { left = 5, top = 4, right = 15, bottom = 12 }, IMF_FORMAT.FF_PNG, false );
+					Assert.False( image.MatchFileFormat( IMF_FORMAT.FF_TIF_G4 ) );
+					CSDKException error = Assert.Throws<CSDKException>( () => image.Save( g4, IMF_FORMAT.FF_TIF_G4, false, false ) );
+					Assert.Equal( RECERR.RECERR_UnsupportedBitsPerPixel, error.RECERR );
+					image.Save( g4, IMF_FORMAT.FF_TIF_G4, false, true );
+					using( ImageFile file = new ImageFile( tif, FILEOPENMODE.IMGF_RDWR, IMF_FORMAT.FF_TIF ) )
+					{
+						image.Save( file, IMF_FORMAT.FF_TIF, true, false );
+						image.SaveArea( file, new RECT { left = 0, top = 0, right = 7, bottom = 9 }, IMF_FORMAT.FF_TIF, true );
+					}
+				}
+				Assert.Equal( new[] { 40, 40, 40, 7 }, Widths( tif ) );
+				using( Page saved = new Page( tif, 1 ) )
+				using( Page area = new Page( png, 0 ) )
+				using( Page bw = new Page( g4, 0 ) )
+				{
+					AssertDrawing( saved );
+					Assert.Equal( Color.Black.ToArgb(), Argb( Whole( area ), 0, 0 ) );
+					Assert.Equal( new Size( 10, 8 ), Whole( area ).Size );
+					Assert.Equal( 1, bw[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel );
+				}
+			}
+			finally
+			{
+				File.Delete( tif );
+				File.Delete( png );
+				File.Delete( g4 );
+			}
+		}
+
+		[Fact]
+		public void MultipageImageFilesKeepTheirPageEdits()
+		{
+			string name = Temp( ".tif" ), other = Temp( ".tif" );
+			Page[] pages = { new Page( 10, 5, 100, 100, 1 ), new Page( 20, 5, 100, 100, 8 ), new Page( 30, 5, 100, 100, 24 ) };
+			try
+			{
+				using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_REWRITE, IMF_FORMAT.FF_TIF ) )
+				using( ImageFile copy = new ImageFile( other, FILEOPENMODE.IMGF_REWRITE, IMF_FORMAT.FF_TIF ) )
+				{
+					for( int i = 0; i < 3; i++ )
+					{
+						file.InsertImage( pages[2 - i][IMAGEINDEX.II_CURRENT], 0, IMF_FORMAT.FF_TIF );
+						copy.InsertImage( pages[i][IMAGEINDEX.II_CURRENT], i, IMF_FORMAT.FF_TIF_LZW );
+					}
+					Assert.Equal( 3, file.PageCount );
+					IMG_INFO info;
+					IMF_FORMAT format;
+					copy.GetPageInfo( 2, out info, out format );
+					Assert.Equal( new[] { 30, 24 }, new[] { info.Size.cx, (int)info.BitsPerPixel } );
+					Assert.Equal( IMF_FORMAT.FF_TIF_LZW, format );
+					// The harmless mistake: a page index past the end.
+					Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => file.GetPageInfo( 3, out info, out format ) ).RECERR );
+				}
+				Assert.Equal( new[] { 10, 20, 30 }, Widths( name ) );
+				using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_RDWR, IMF_FORMAT.FF_TIF ) )
+				using( ImageFile copy = new ImageFile( other, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_TIF ) )
+				{
+					file.DeletePage( 0 );
+					file.CopyPage( 2, copy, 0 );
+					file.ReplacePage( 0, copy, 2 );
+					file.ReplaceImage( pages[0][IMAGEINDEX.II_CURRENT], 1, IMF_FORMAT.FF_TIF );
+					using( Page second = new Page( copy, 1 ) )
+					{
+						Assert.Equal( 20, second[IMAGEINDEX.II_CURRENT].Info.Size.cx );
+						Assert.Equal( 2, copy.PageIndex );
+					}
+					PDF_RESTRICTIONS restrictions = copy.GetPDFRestrictions( 0 );
+					Assert.Equal( PDF_RESTRICTIONS.PDF_PERMISSIONS_ALLOWED_ALL, restrictions );
+					Assert.Equal( RECERR.RecRestrictionsNotSetErr, Engine.RECERR );
+				}
+				ImageFile.Pack( name );
+				Assert.Equal( new[] { 30, 10, 10 }, Widths( name ) );
+				Assert.True( ImageFile.IsMultipageFormat( IMF_FORMAT.FF_TIF_G4 ) );
+				Assert.False( ImageFile.IsMultipageFormat( IMF_FORMAT.FF_PNG ) );
+				var extensions = DCProject.GetSupportedExtension();
+				Assert.Equal( extensions.Distinct().OrderBy( e => e, StringComparer.Ordinal ), extensions );
+				Assert.Contains( "tiff", extensions );
+			}
+			finally
+			{
+				File.Delete( name );
+				File.Delete( other );
+				foreach( Page page in pages )
+				{
+					page.Dispose();
+				}
+			}
+		}
+
 		[Fact]
 		public void LoadingMistakesThrowAndLeaveNoPageFile()
 		{

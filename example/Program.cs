@@ -1,11 +1,13 @@
 using System;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
+using Galtarix.OmniPageCSDK.Objects;
 
 namespace Galtarix.OmniPageCSDK.Example
 {
 	/// <summary>
-	/// Starts the engine, prints its version and stops it again.
+	/// Starts the engine, prints its version, loads the image file named on the command line (if
+	/// any) into a Page and prints its size and resolution, and stops the engine again.
 	/// </summary>
 	public static class Program
 	{
@@ -20,7 +22,20 @@ namespace Galtarix.OmniPageCSDK.Example
 			try
 			{
 				Console.WriteLine( "Engine version: " + Settings.Version );
+				if( args.Length > 0 )
+				{
+					using( Page page = new Page( args[0], 0 ) )
+					{
+						IMG_INFO info = page[IMAGEINDEX.II_CURRENT].Info;
+						Console.WriteLine( "Image: {0} x {1} pixels, {2} x {3} dpi, {4} bits per pixel", info.Size.cx, info.Size.cy, info.DPI.cx, info.DPI.cy, info.BitsPerPixel );
+					}
+				}
 				return 0;
+			}
+			catch( CSDKException error )
+			{
+				Console.Error.WriteLine( "The image did not load: " + error.RECERR );
+				return 1;
 			}
 			finally
 			{

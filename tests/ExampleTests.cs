@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
+using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
 
 namespace Galtarix.OmniPageCSDK.Tests
@@ -9,6 +11,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 	/// <summary>
 	/// Runs the example program in its own process, as the README says.
 	/// </summary>
+	[Collection( "Engine" )]
 	public class ExampleTests
 	{
 		static string RunExample( params string[] args )
@@ -31,6 +34,24 @@ namespace Galtarix.OmniPageCSDK.Tests
 		public void ExamplePrintsTheEngineVersion()
 		{
 			Assert.Contains( "Engine version: " + RecAPI.RECAPI_VERSION, RunExample() );
+		}
+
+		[Fact]
+		public void ExamplePrintsTheSizeAndResolutionOfTheImageNamed()
+		{
+			string name = Path.Combine( Path.GetTempPath(), "example" + Guid.NewGuid().ToString( "N" ) + ".tif" );
+			using( Page page = new Page( 64, 48, 200, 100, 8 ) )
+			{
+				page[IMAGEINDEX.II_CURRENT].Save( name, IMF_FORMAT.FF_TIF, false, false );
+			}
+			try
+			{
+				Assert.Contains( "Image: 64 x 48 pixels, 200 x 100 dpi, 8 bits per pixel", RunExample( name ) );
+			}
+			finally
+			{
+				File.Delete( name );
+			}
 		}
 	}
 }

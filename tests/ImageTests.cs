@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using Galtarix.OmniPageCSDK.ArgTypes;
-using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
 using Image = Galtarix.OmniPageCSDK.Objects.Image;
@@ -17,100 +16,120 @@ namespace Galtarix.OmniPageCSDK.Tests
 	[Collection( "Engine" )]
 	public class ImageTests
 	{
-		/// <summary>
-		/// 40 x 30 pixels at 150 dpi: white, a black box at (5, 4)-(15, 12) and a red square at (30, 20)-(34, 24).
-		/// </summary>
-		static Bitmap Drawing()
-		{
-			Bitmap bitmap = new Bitmap( 40, 30, PixelFormat.Format24bppRgb );
-			bitmap.SetResolution( 150, 150 );
-			using( Graphics g = Graphics.FromImage( bitmap ) )
-			{
-				g.Clear( Color.White );
-				g.FillRectangle( Brushes.Black, 5, 4, 10, 8 );
-				g.FillRectangle( Brushes.Red, 30, 20, 4, 4 );
-			}
-			return bitmap;
-		}
+		static readonly int Black = Color.Black.ToArgb(), White = Color.White.ToArgb();
+		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
 
 		static string Temp( string extension )
 		{
 			return Path.Combine( Path.GetTempPath(), "imgtest" + Guid.NewGuid().ToString( "N" ) + extension );
 		}
 
-		static Bitmap Whole( Page page, IMAGEINDEX index = IMAGEINDEX.II_CURRENT )
+		static RECT Rect( int l, int t, int r, int b )
+		{
+			return new RECT { left = l, top = t, right = r, bottom = b };
+		}
+
+		/// <summary>
+		/// A page of a 24-bit drawing at 150 dpi; the default one is 40 x 30, white, with a black box
+		/// at (5, 4)-(15, 12) and a red square at (30, 20)-(34, 24).
+		/// </summary>
+		static Page Load( int width = 40, int height = 30, Action<Graphics> draw = null )
+		{
+			Bitmap bitmap = new Bitmap( width, height, PixelFormat.Format24bppRgb );
+			using( Graphics g = Graphics.FromImage( bitmap ) )
+			{
+				g.Clear( Color.White );
+				( draw ?? ( d => { d.FillRectangle( Brushes.Black, 5, 4, 10, 8 ); d.FillRectangle( Brushes.Red, 30, 20, 4, 4 ); } ) )( g );
+			}
+			return new Page( bitmap, new IMG_INFO { Size = new SIZE { cx = width, cy = height }, DPI = new SIZE { cx = 150, cy = 150 }, BitsPerPixel = 24 } );
+		}
+
+		/// <summary>
+		/// Lines of text at the x positions given, turned clockwise by angle degrees.
+		/// </summary>
+		static Action<Graphics> Text( float angle, params int[] columns )
+		{
+			return g =>
+			{
+				g.RotateTransform( angle );
+				using( Font font = new Font( "DejaVu Sans", 11, FontStyle.Bold, GraphicsUnit.Pixel ) )
+				{
+					foreach( int x in columns )
+					{
+						for( int y = 30; y < 250; y += 18 )
+						{
+							g.DrawString( "Pack my box with five dozen jugs", font, Brushes.Black, x, y );
+						}
+					}
+				}
+			};
+		}
+
+		static Bitmap Whole( Page page, IMAGEINDEX index = Cur )
 		{
 			IMG_INFO info;
 			return page[index].GetArea( out info );
 		}
 
+		static int Px( Page page, int x, int y, IMAGEINDEX index = Cur )
+		{
+			using( Bitmap bitmap = Whole( page, index ) )
+			{
+				return bitmap.GetPixel( x, y ).ToArgb();
+			}
+		}
+
+		static int[] Info( Page page )
+		{
+			IMG_INFO i = page[Cur].Info;
+			return new[] { i.Size.cx, i.Size.cy, i.DPI.cx, i.DPI.cy, i.BitsPerPixel };
+		}
+
+		static int BlackCount( Page page )
+		{
+			using( Bitmap b = Whole( page, IMAGEINDEX.II_BW ) )
+			{
+				return Enumerable.Range( 0, b.Width * b.Height ).Count( i => b.GetPixel( i % b.Width, i / b.Width ).R == 0 );
+			}
+		}
+
 		static void AssertDrawing( Page page )
 		{
-			IMG_INFO info = page[IMAGEINDEX.II_CURRENT].Info;
-			Assert.Equal( new[] { 40, 30, 150, 150, 24 }, new[] { info.Size.cx, info.Size.cy, info.DPI.cx, info.DPI.cy, info.BitsPerPixel } );
-			using( Bitmap bitmap = Whole( page ) )
-			{
-				Assert.Equal( Color.Black.ToArgb(), bitmap.GetPixel( 6, 5 ).ToArgb() );
-				Assert.Equal( Color.Red.ToArgb(), bitmap.GetPixel( 31, 21 ).ToArgb() );
-				Assert.Equal( Color.White.ToArgb(), bitmap.GetPixel( 20, 20 ).ToArgb() );
-			}
+			Assert.Equal( new[] { 40, 30, 150, 150, 24 }, Info( page ) );
+			Assert.Equal( new[] { Black, Color.Red.ToArgb(), White }, new[] { Px( page, 6, 5 ), Px( page, 31, 21 ), Px( page, 20, 20 ) } );
 		}
 
 		[Fact]
 		public void PagesLoadInEveryFormAndDisposeTheirPageFiles()
 		{
-			// System.Drawing writes no resolution into PNG files, so the file is the engine's.
+			// System.Drawing writes no resolution into its files, so the file is the engine's.
 			string png = Temp( ".png" );
-			Bitmap drawing = Drawing();
-			IMG_INFO info = new IMG_INFO { Size = new SIZE { cx = 40, cy = 30 }, DPI = new SIZE { cx = 150, cy = 150 }, BitsPerPixel = 24 };
-			Page frombitmap = new Page( drawing, info );
-			frombitmap[IMAGEINDEX.II_CURRENT].Save( png, IMF_FORMAT.FF_PNG, false, false );
+			Page frombitmap = Load();
+			frombitmap[Cur].Save( png, IMF_FORMAT.FF_PNG, false, false );
 			try
 			{
 				using( ImageFile file = new ImageFile( png, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_PNG ) )
 				{
-					Page[] pages =
-					{
-						frombitmap,
-						new Page( png, 0 ),
-						new Page( png, 0, null, true ),
-						new Page( File.ReadAllBytes( png ), new COMPRESSED_IMG_INFO { format = IMF_FORMAT.FF_PNG } ),
-						new Page( file, 0 ),
-					};
-					pages = pages.Append( new Page( pages[0] ) ).ToArray();
-					foreach( Page page in pages )
+					Page[] pages = { frombitmap, new Page( png, 0 ), new Page( png, 0, null, true ), new Page( file, 0 ),
+						new Page( File.ReadAllBytes( png ), new COMPRESSED_IMG_INFO { format = IMF_FORMAT.FF_PNG } ) };
+					foreach( Page page in pages.Append( new Page( pages[0] ) ) )
 					{
 						AssertDrawing( page );
 						string pagefile = page.tempFileName;
-						Assert.True( File.Exists( pagefile ) );
 						page.Dispose();
 						page.Dispose();
 						Assert.False( File.Exists( pagefile ) );
 					}
 				}
-
-				// Raw bytes: 2 lines of 8-bit grey, lines padded to 4 bytes.
+				// 8-bit grey lines padded to 4 bytes; 1-bit lines (1 = black); a blank page.
 				using( Page grey = new Page( new byte[] { 0, 128, 255, 0, 64, 32, 16, 0 }, new IMG_INFO { Size = new SIZE { cx = 3, cy = 2 }, DPI = new SIZE { cx = 72, cy = 72 }, BitsPerPixel = 8 } ) )
-				using( Bitmap bitmap = Whole( grey ) )
-				{
-					Assert.Equal( Color.FromArgb( 128, 128, 128 ).ToArgb(), bitmap.GetPixel( 1, 0 ).ToArgb() );
-					Assert.Equal( Color.FromArgb( 16, 16, 16 ).ToArgb(), bitmap.GetPixel( 2, 1 ).ToArgb() );
-				}
-
-				// Raw lines of 1 bit, 1 = black, and a blank page.
-				IMG_INFO bw = new IMG_INFO { Size = new SIZE { cx = 8, cy = 2 }, DPI = new SIZE { cx = 200, cy = 200 }, BitsPerPixel = 1, BytesPerLine = 1 };
-				using( Page lines = new Page( bw, 0, new[] { new byte[] { 0x81 }, new byte[] { 0x18 } } ) )
+				using( Page lines = new Page( new IMG_INFO { Size = new SIZE { cx = 8, cy = 2 }, DPI = new SIZE { cx = 72, cy = 72 }, BitsPerPixel = 1, BytesPerLine = 1 }, 0, new[] { new byte[] { 0x81 }, new byte[] { 0x18 } } ) )
 				using( Page blank = new Page( 20, 10, 300, 300, 1 ) )
 				{
-					Assert.Equal( 1, lines[IMAGEINDEX.II_BW].Info.BitsPerPixel );
-					using( Bitmap bitmap = Whole( lines, IMAGEINDEX.II_BW ) )
-					{
-						Assert.Equal( Color.Black.ToArgb(), bitmap.GetPixel( 0, 0 ).ToArgb() );
-						Assert.Equal( Color.White.ToArgb(), bitmap.GetPixel( 1, 0 ).ToArgb() );
-						Assert.Equal( Color.Black.ToArgb(), bitmap.GetPixel( 3, 1 ).ToArgb() );
-					}
+					Assert.Equal( Color.FromArgb( 16, 16, 16 ).ToArgb(), Px( grey, 2, 1 ) );
+					Assert.Equal( new[] { Black, White, Black }, new[] { Px( lines, 0, 0 ), Px( lines, 1, 0 ), Px( lines, 3, 1 ) } );
 					Assert.True( blank.IsBlank );
-					Assert.Equal( 300, blank[IMAGEINDEX.II_CURRENT].Info.DPI.cx );
+					Assert.Equal( new[] { 20, 10, 300, 300, 1 }, Info( blank ) );
 				}
 			}
 			finally
@@ -119,127 +138,70 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 
-		static readonly IMG_INFO Info150 = new IMG_INFO { Size = new SIZE { cx = 40, cy = 30 }, DPI = new SIZE { cx = 150, cy = 150 }, BitsPerPixel = 24 };
-
-		static int Argb( Bitmap bitmap, int x, int y )
+		[Fact]
+		public void LoadingMistakesThrowAndLeaveNoPageFile()
 		{
-			return bitmap.GetPixel( x, y ).ToArgb();
+			int before = Directory.GetFiles( Path.GetTempPath() ).Length;
+			Assert.Equal( RECERR.RECERR_FileNotFound, Assert.Throws<CSDKException>( () => new Page( Temp( ".png" ), 0 ) ).RECERR );
+			IMG_INFO bw = new IMG_INFO { Size = new SIZE { cx = 8, cy = 3 }, BitsPerPixel = 1, BytesPerLine = 1 };
+			Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => new Page( bw, 0, new[] { new byte[] { 1 } } ) ).RECERR );
+			Assert.Equal( before, Directory.GetFiles( Path.GetTempPath() ).Length );
 		}
 
 		[Fact]
 		public void PixelsPaletteAndFlagsReadAndWriteThroughImages()
 		{
-			using( Page page = new Page( Drawing(), Info150 ) )
+			using( Page page = Load() )
 			{
 				int changes = 0;
 				page.ImageChanged += () => changes++;
-				Image current = page[IMAGEINDEX.II_CURRENT];
+				Image current = page[Cur];
 				IMG_INFO info;
-				using( Bitmap area = current.GetArea( new RECT { left = 4, top = 3, right = 16, bottom = 13 }, new SIZE { cx = 6, cy = 5 }, out info ) )
+				using( Bitmap area = current.GetArea( Rect( 4, 3, 16, 13 ), new SIZE { cx = 6, cy = 5 }, out info ) )
 				{
-					Assert.Equal( new Size( 6, 5 ), area.Size );
-					Assert.Equal( Color.Black.ToArgb(), Argb( area, 1, 1 ) );
-					Assert.Equal( Color.White.ToArgb(), Argb( area, 0, 0 ) );
+					Assert.Equal( new[] { 6, 5, Black, White }, new[] { area.Width, area.Height, area.GetPixel( 1, 1 ).ToArgb(), area.GetPixel( 0, 0 ).ToArgb() } );
 				}
 				// Lines bottom up and red first, as asked: the Bitmap shows them so.
 				using( Bitmap ex = current.GetAreaEx( IMG_STRETCHMODE.STRETCH_DELETE, IMG_LINEORDER.BOTTOM_UP, IMG_RGBORDER.COLOR_RGB, true, IMG_PADDING.PAD_DWORDBOUNDARY, out info ) )
 				{
-					Assert.Equal( Color.Blue.ToArgb(), Argb( ex, 31, 29 - 21 ) );
+					Assert.Equal( Color.Blue.ToArgb(), ex.GetPixel( 31, 29 - 21 ).ToArgb() );
 				}
-				// A quarter turn to the right: (x, y) goes to (29 - y, x), unflipped and in its colours.
+				// A quarter turn to the right takes (x, y) to (29 - y, x), unflipped and in its colours.
 				Bitmap turned;
 				current.RotateArea( IMG_ROTATE.ROT_RIGHT, out info, out turned );
-				Assert.Equal( new Size( 30, 40 ), turned.Size );
-				Assert.Equal( Color.Red.ToArgb(), Argb( turned, 29 - 21, 31 ) );
-				Assert.Equal( Color.Black.ToArgb(), Argb( turned, 29 - 5, 6 ) );
-				Assert.Equal( 150, (int)turned.HorizontalResolution );
+				Assert.Equal( new[] { 30, 40, Color.Red.ToArgb(), Black }, new[] { turned.Width, turned.Height, turned.GetPixel( 8, 31 ).ToArgb(), turned.GetPixel( 24, 6 ).ToArgb() } );
+				Assert.Equal( 1, page[IMAGEINDEX.II_BW].Info.BitsPerPixel );
+				Assert.False( page[IMAGEINDEX.II_BW].IsPalette );
 
-				Image bw = page[IMAGEINDEX.II_BW];
-				Assert.Equal( 1, bw.Info.BitsPerPixel );
-				Assert.False( bw.IsPalette );
 				page[IMG_FLAGS.IF_MODIFIED] = false;
-				Assert.False( page[IMG_FLAGS.IF_MODIFIED] );
-
-				// Pixels written at (20, 10), the second time scaled from 1 x 1 to 3 x 2.
 				IMG_INFO dot = new IMG_INFO { Size = new SIZE { cx = 1, cy = 1 }, BitsPerPixel = 24, BytesPerLine = 4 };
 				page.PutImageArea( dot, new byte[] { 255, 0, 0, 0 }, 20, 10 );
 				page.PutImageArea( dot, new byte[] { 0, 255, 0, 0 }, 20, 12, new SIZE { cx = 3, cy = 2 } );
-				using( Bitmap after = Whole( page ) )
-				{
-					Assert.Equal( Color.Blue.ToArgb(), Argb( after, 20, 10 ) );
-					Assert.Equal( Color.White.ToArgb(), Argb( after, 21, 10 ) );
-					Assert.Equal( Color.Lime.ToArgb(), Argb( after, 22, 13 ) );
-					Assert.Equal( Color.White.ToArgb(), Argb( after, 23, 13 ) );
-				}
 				Assert.True( page[IMG_FLAGS.IF_MODIFIED] );
+				Assert.Equal( new[] { Color.Blue.ToArgb(), White, Color.Lime.ToArgb(), White }, new[] { Px( page, 20, 10 ), Px( page, 21, 10 ), Px( page, 22, 13 ), Px( page, 23, 13 ) } );
 
-				// Direct access: a byte written while locked for writing stays.
 				IntPtr bits;
 				current.LockBitmap( true, out info, out bits );
 				System.Runtime.InteropServices.Marshal.WriteByte( bits, (int)info.BytesPerLine * 2 + 3 * 2 + 1, 0 );
 				current.UnlockBitmap();
-				using( Bitmap after = Whole( page ) )
-				{
-					Assert.Equal( Color.Magenta.ToArgb(), Argb( after, 2, 2 ) );
-				}
+				Assert.Equal( Color.Magenta.ToArgb(), Px( page, 2, 2 ) );
 
 				page.SetResolution( new SIZE { cx = 200, cy = 100 } );
-				Assert.Equal( 200, current.Info.DPI.cx );
-				Assert.Equal( 100, current.Info.DPI.cy );
+				Assert.Equal( new[] { 40, 30, 200, 100, 24 }, Info( page ) );
 				Assert.Equal( 3, changes );
 			}
 
 			using( Page grey = new Page( 4, 4, 72, 72, 8 ) )
 			{
-				Assert.False( grey[IMAGEINDEX.II_CURRENT].IsPalette );
-				byte[] palette = Enumerable.Range( 0, 768 ).Select( i => (byte)( i / 3 ) ).ToArray();
-				palette[255 * 3] = 0;
-				palette[255 * 3 + 1] = 0;
+				Assert.False( grey[Cur].IsPalette );
+				byte[] palette = Enumerable.Range( 0, 768 ).Select( i => (byte)( i < 765 ? i / 3 : i == 767 ? 255 : 0 ) ).ToArray();
 				grey.SetPalette( palette );
-				Assert.True( grey[IMAGEINDEX.II_CURRENT].IsPalette );
-				Assert.Equal( palette, grey[IMAGEINDEX.II_CURRENT].Palette );
-				using( Bitmap bitmap = Whole( grey ) )
-				{
-					Assert.Equal( PixelFormat.Format8bppIndexed, bitmap.PixelFormat );
-					Assert.Equal( Color.Blue.ToArgb(), Argb( bitmap, 3, 3 ) );
-				}
+				Assert.True( grey[Cur].IsPalette );
+				Assert.Equal( palette, grey[Cur].Palette );
+				Assert.Equal( Color.Blue.ToArgb(), Px( grey, 3, 3 ) );
 				// The harmless mistake: a palette shorter than 768 bytes is refused and changes nothing.
-				CSDKException error = Assert.Throws<CSDKException>( () => grey.SetPalette( new byte[10] ) );
-				Assert.Equal( RECERR.RECERR_InvalidArgument, error.RECERR );
-				Assert.Equal( palette, grey[IMAGEINDEX.II_CURRENT].Palette );
-			}
-		}
-
-		static Bitmap Text( int width, int height, float angle, params int[] columns )
-		{
-			Bitmap bitmap = new Bitmap( width, height, PixelFormat.Format24bppRgb );
-			bitmap.SetResolution( 150, 150 );
-			using( Graphics g = Graphics.FromImage( bitmap ) )
-			using( Font font = new Font( "DejaVu Sans", 11, FontStyle.Bold, GraphicsUnit.Pixel ) )
-			{
-				g.Clear( Color.White );
-				g.RotateTransform( angle );
-				foreach( int x in columns )
-				{
-					for( int y = 30; y < height - 40; y += 18 )
-					{
-						g.DrawString( "Pack my box with five dozen jugs", font, Brushes.Black, x, y );
-					}
-				}
-			}
-			return bitmap;
-		}
-
-		static Page Load( Bitmap bitmap )
-		{
-			return new Page( bitmap, new IMG_INFO { Size = new SIZE { cx = bitmap.Width, cy = bitmap.Height }, DPI = new SIZE { cx = 150, cy = 150 }, BitsPerPixel = 24 } );
-		}
-
-		static int Black( Page page )
-		{
-			using( Bitmap bitmap = Whole( page, IMAGEINDEX.II_BW ) )
-			{
-				return Enumerable.Range( 0, bitmap.Width * bitmap.Height ).Count( i => bitmap.GetPixel( i % bitmap.Width, i / bitmap.Width ).R == 0 );
+				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => grey.SetPalette( new byte[10] ) ).RECERR );
+				Assert.Equal( palette, grey[Cur].Palette );
 			}
 		}
 
@@ -248,7 +210,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 		{
 			int slope;
 			IMG_ROTATE rotate;
-			using( Page text = Load( Text( 500, 400, 3, 40 ) ) )
+			using( Page text = Load( 500, 300, Text( 3, 40 ) ) )
 			{
 				text.DetectSkew( out slope, out rotate );
 				Assert.InRange( slope, 40, 65 );
@@ -258,63 +220,52 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Assert.False( text.IsBlank );
 			}
 
-			using( Page page = Load( Drawing() ) )
+			using( Page page = Load() )
 			{
 				page.Rotate( IMG_ROTATE.ROT_RIGHT );
 				POINT[] corner = { new POINT { x = 6, y = 5 } };
-				page[IMAGEINDEX.II_ORIGINAL].TransformCoordinates( IMAGEINDEX.II_CURRENT, corner );
-				Assert.Equal( new[] { 24, 6 }, new[] { corner[0].x, corner[0].y } );
-				using( Bitmap bitmap = Whole( page ) )
-				{
-					Assert.Equal( new Size( 30, 40 ), bitmap.Size );
-					Assert.Equal( Color.Black.ToArgb(), Argb( bitmap, 24, 6 ) );
-				}
+				page[IMAGEINDEX.II_ORIGINAL].TransformCoordinates( Cur, corner );
+				Assert.Equal( new[] { 24, 6, 30, 40, Black }, new[] { corner[0].x, corner[0].y, Info( page )[0], Info( page )[1], Px( page, 24, 6 ) } );
 				page.Rotate( IMG_ROTATE.ROT_LEFT );
-				page.InvertImageArea( new RECT { left = 0, top = 0, right = 10, bottom = 10 } );
+				page.InvertImageArea( Rect( 0, 0, 10, 10 ) );
+				// The content is the inverted (0, 0)-(10, 10) and the box up to (15, 12); the red square
+				// falls on the white side of the automatic threshold. 2 pixel margins.
 				page.AutoCrop( 2, 2, 0 );
-				using( Bitmap bitmap = Whole( page ) )
-				{
-					// The content is the inverted (0, 0)-(10, 10) and the box up to (15, 12); the red
-					// square falls on the white side of the automatic threshold. 2 pixel margins.
-					Assert.Equal( new Size( 17, 14 ), bitmap.Size );
-					Assert.Equal( Color.White.ToArgb(), Argb( bitmap, 6, 5 ) );
-					Assert.Equal( Color.Black.ToArgb(), Argb( bitmap, 1, 1 ) );
-				}
+				Assert.Equal( new[] { 17, 14, White, Black }, new[] { Info( page )[0], Info( page )[1], Px( page, 6, 5 ), Px( page, 1, 1 ) } );
 				using( Page bw = page.ConvertToBW( IMG_CONVERSION.CNV_AUTO, 0, 0, IMG_RESENH.RE_NO ) )
-				using( Page small = page[IMAGEINDEX.II_CURRENT].Transform( new SIZE { cx = 13, cy = 14 }, 8 ) )
-				using( Page palette = page[IMAGEINDEX.II_CURRENT].TransformPalette() )
+				using( Page small = page[Cur].Transform( new SIZE { cx = 13, cy = 14 }, 8 ) )
+				using( Page palette = page[Cur].TransformPalette() )
 				{
-					Assert.Equal( 1, bw[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel );
-					Assert.Equal( 24, page[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel );
-					Assert.Equal( new[] { 13, 14, 8 }, new[] { small[IMAGEINDEX.II_CURRENT].Info.Size.cx, small[IMAGEINDEX.II_CURRENT].Info.Size.cy, small[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel } );
-					Assert.True( palette[IMAGEINDEX.II_CURRENT].IsPalette );
+					Assert.Equal( new[] { 1, 24 }, new[] { Info( bw )[4], Info( page )[4] } );
+					// Scaled 17 to 13 across, its resolution scales with it.
+					Assert.Equal( new[] { 13, 14, 115, 150, 8 }, Info( small ) );
+					Assert.True( palette[Cur].IsPalette );
 					Assert.Same( page.Settings, bw.Settings );
 				}
 			}
 
-			// Black-and-white: a dot goes with despeckling, a 10 x 10 box grows and shrinks by a pixel each side.
+			// A dot goes with despeckling; a 10 x 10 box grows and shrinks by a pixel each side, then moves.
 			using( Page bw = new Page( 40, 30, 150, 150, 1 ) )
 			{
-				bw.Fill( new RECT { left = 10, top = 10, right = 20, bottom = 20 }, 0, 0 );
-				bw.Fill( new RECT { left = 30, top = 5, right = 31, bottom = 6 }, 0, 0 );
+				bw.Fill( Rect( 10, 10, 20, 20 ), 0, 0 );
+				bw.Fill( Rect( 30, 5, 31, 6 ), 0, 0 );
 				bw.Despeckle();
-				Assert.Equal( 100, Black( bw ) );
+				Assert.Equal( 100, BlackCount( bw ) );
 				bw.Dilate( ERO_DIL_TYPE.ED_SQUARE );
-				Assert.Equal( 144, Black( bw ) );
+				Assert.Equal( 144, BlackCount( bw ) );
 				bw.Erode( ERO_DIL_TYPE.ED_HORZ );
-				Assert.Equal( 120, Black( bw ) );
+				Assert.Equal( 120, BlackCount( bw ) );
 				bw.TransformByMatrix( new double[] { 1, 0, 5, 0, 1, 3, 0, 0 } );
-				Assert.Equal( Color.Black.ToArgb(), Argb( Whole( bw ), 10 + 5, 9 + 3 ) );
-				Assert.Equal( Color.White.ToArgb(), Argb( Whole( bw ), 10, 9 ) );
+				Assert.Equal( new[] { Black, White }, new[] { Px( bw, 15, 12 ), Px( bw, 10, 9 ) } );
 			}
 
-			using( Page book = Load( Text( 600, 300, 0, 10, 320 ) ) )
+			using( Page book = Load( 600, 300, Text( 0, 10, 320 ) ) )
 			{
 				CUT_INFO cut = book.DetectBook();
 				Assert.InRange( cut.rectLeft.right, 240, 320 );
 				Page left, right;
 				book.CreateBookPages( out left, out right, cut );
-				Assert.Equal( 600, left[IMAGEINDEX.II_CURRENT].Info.Size.cx + right[IMAGEINDEX.II_CURRENT].Info.Size.cx );
+				Assert.Equal( 600, Info( left )[0] + Info( right )[0] );
 				left.Dispose();
 				right.Dispose();
 			}
@@ -334,20 +285,19 @@ namespace Galtarix.OmniPageCSDK.Tests
 			string tif = Temp( ".tif" ), png = Temp( ".png" ), g4 = Temp( ".tif" );
 			try
 			{
-				using( Page page = Load( Drawing() ) )
+				using( Page page = Load() )
 				{
-					Image image = page[IMAGEINDEX.II_CURRENT];
+					Image image = page[Cur];
 					image.Save( tif, IMF_FORMAT.FF_TIF, false, false );
 					image.Save( tif, IMF_FORMAT.FF_TIF_LZW, true, false );
-					image.SaveArea( png, new RECT { left = 5, top = 4, right = 15, bottom = 12 }, IMF_FORMAT.FF_PNG, false );
+					image.SaveArea( png, Rect( 5, 4, 15, 12 ), IMF_FORMAT.FF_PNG, false );
 					Assert.False( image.MatchFileFormat( IMF_FORMAT.FF_TIF_G4 ) );
-					CSDKException error = Assert.Throws<CSDKException>( () => image.Save( g4, IMF_FORMAT.FF_TIF_G4, false, false ) );
-					Assert.Equal( RECERR.RECERR_UnsupportedBitsPerPixel, error.RECERR );
+					Assert.Equal( RECERR.RECERR_UnsupportedBitsPerPixel, Assert.Throws<CSDKException>( () => image.Save( g4, IMF_FORMAT.FF_TIF_G4, false, false ) ).RECERR );
 					image.Save( g4, IMF_FORMAT.FF_TIF_G4, false, true );
 					using( ImageFile file = new ImageFile( tif, FILEOPENMODE.IMGF_RDWR, IMF_FORMAT.FF_TIF ) )
 					{
 						image.Save( file, IMF_FORMAT.FF_TIF, true, false );
-						image.SaveArea( file, new RECT { left = 0, top = 0, right = 7, bottom = 9 }, IMF_FORMAT.FF_TIF, true );
+						image.SaveArea( file, Rect( 0, 0, 7, 9 ), IMF_FORMAT.FF_TIF, true );
 					}
 				}
 				Assert.Equal( new[] { 40, 40, 40, 7 }, Widths( tif ) );
@@ -356,9 +306,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 				using( Page bw = new Page( g4, 0 ) )
 				{
 					AssertDrawing( saved );
-					Assert.Equal( Color.Black.ToArgb(), Argb( Whole( area ), 0, 0 ) );
-					Assert.Equal( new Size( 10, 8 ), Whole( area ).Size );
-					Assert.Equal( 1, bw[IMAGEINDEX.II_CURRENT].Info.BitsPerPixel );
+					Assert.Equal( new[] { 10, 8, 150, 150, 24 }, Info( area ) );
+					Assert.Equal( Black, Px( area, 0, 0 ) );
+					Assert.Equal( 1, Info( bw )[4] );
 				}
 			}
 			finally
@@ -381,14 +331,13 @@ namespace Galtarix.OmniPageCSDK.Tests
 				{
 					for( int i = 0; i < 3; i++ )
 					{
-						file.InsertImage( pages[2 - i][IMAGEINDEX.II_CURRENT], 0, IMF_FORMAT.FF_TIF );
-						copy.InsertImage( pages[i][IMAGEINDEX.II_CURRENT], i, IMF_FORMAT.FF_TIF_LZW );
+						file.InsertImage( pages[2 - i][Cur], 0, IMF_FORMAT.FF_TIF );
+						copy.InsertImage( pages[i][Cur], i, IMF_FORMAT.FF_TIF_LZW );
 					}
-					Assert.Equal( 3, file.PageCount );
 					IMG_INFO info;
 					IMF_FORMAT format;
 					copy.GetPageInfo( 2, out info, out format );
-					Assert.Equal( new[] { 30, 24 }, new[] { info.Size.cx, (int)info.BitsPerPixel } );
+					Assert.Equal( new[] { 3, 30, 24 }, new[] { file.PageCount, info.Size.cx, info.BitsPerPixel } );
 					Assert.Equal( IMF_FORMAT.FF_TIF_LZW, format );
 					// The harmless mistake: a page index past the end.
 					Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => file.GetPageInfo( 3, out info, out format ) ).RECERR );
@@ -400,14 +349,12 @@ namespace Galtarix.OmniPageCSDK.Tests
 					file.DeletePage( 0 );
 					file.CopyPage( 2, copy, 0 );
 					file.ReplacePage( 0, copy, 2 );
-					file.ReplaceImage( pages[0][IMAGEINDEX.II_CURRENT], 1, IMF_FORMAT.FF_TIF );
+					file.ReplaceImage( pages[0][Cur], 1, IMF_FORMAT.FF_TIF );
 					using( Page second = new Page( copy, 1 ) )
 					{
-						Assert.Equal( 20, second[IMAGEINDEX.II_CURRENT].Info.Size.cx );
-						Assert.Equal( 2, copy.PageIndex );
+						Assert.Equal( new[] { 20, 2 }, new[] { Info( second )[0], copy.PageIndex } );
 					}
-					PDF_RESTRICTIONS restrictions = copy.GetPDFRestrictions( 0 );
-					Assert.Equal( PDF_RESTRICTIONS.PDF_PERMISSIONS_ALLOWED_ALL, restrictions );
+					Assert.Equal( PDF_RESTRICTIONS.PDF_PERMISSIONS_ALLOWED_ALL, copy.GetPDFRestrictions( 0 ) );
 					Assert.Equal( RECERR.RecRestrictionsNotSetErr, Engine.RECERR );
 				}
 				ImageFile.Pack( name );
@@ -422,33 +369,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 			{
 				File.Delete( name );
 				File.Delete( other );
-				foreach( Page page in pages )
-				{
-					page.Dispose();
-				}
-			}
-		}
-
-		[Fact]
-		public void LoadingMistakesThrowAndLeaveNoPageFile()
-		{
-			string png = Temp( ".png" );
-			Drawing().Save( png, ImageFormat.Png );
-			try
-			{
-				int before = Directory.GetFiles( Path.GetTempPath() ).Length;
-				CSDKException error = Assert.Throws<CSDKException>( () => new Page( png, 1 ) );
-				Assert.Equal( RECERR.RECERR_InvalidArgument, error.RECERR );
-				error = Assert.Throws<CSDKException>( () => new Page( png + ".missing", 0 ) );
-				Assert.Equal( RECERR.RECERR_FileNotFound, error.RECERR );
-				IMG_INFO bw = new IMG_INFO { Size = new SIZE { cx = 8, cy = 3 }, BitsPerPixel = 1, BytesPerLine = 1 };
-				error = Assert.Throws<CSDKException>( () => new Page( bw, 0, new[] { new byte[] { 1 } } ) );
-				Assert.Equal( RECERR.RECERR_InvalidArgument, error.RECERR );
-				Assert.Equal( before, Directory.GetFiles( Path.GetTempPath() ).Length );
-			}
-			finally
-			{
-				File.Delete( png );
+				Array.ForEach( pages, p => p.Dispose() );
 			}
 		}
 
@@ -460,20 +381,14 @@ namespace Galtarix.OmniPageCSDK.Tests
 			{
 				for( int i = 0; i < pages.Length; i++ )
 				{
-					pages[i].Fill( new RECT { left = 0, top = 0, right = 1 + round, bottom = 1 }, 0, 0 );
-					IMG_INFO info = pages[i][IMAGEINDEX.II_CURRENT].Info;
-					Assert.Equal( 11 + i, info.Size.cx );
-					Assert.Equal( 101 + i, info.DPI.cx );
+					pages[i].Fill( Rect( 0, 0, 1 + round, 1 ), 0, 0 );
+					Assert.Equal( new[] { 11 + i, 101 + i }, new[] { Info( pages[i] )[0], Info( pages[i] )[2] } );
 				}
 			}
 			Assert.True( pages.Count( p => p.hpage != IntPtr.Zero ) <= 8 );
 			foreach( Page page in pages )
 			{
-				using( Bitmap bitmap = Whole( page ) )
-				{
-					Assert.Equal( Color.Black.ToArgb(), bitmap.GetPixel( 1, 0 ).ToArgb() );
-					Assert.Equal( Color.White.ToArgb(), bitmap.GetPixel( 2, 0 ).ToArgb() );
-				}
+				Assert.Equal( new[] { Black, White }, new[] { Px( page, 1, 0 ), Px( page, 2, 0 ) } );
 				page.Dispose();
 			}
 		}

@@ -580,9 +580,9 @@ typedef struct builtin_enum
 } builtin_enum;
 
 /* The element lists of the built-in enumeration settings whose C# enum names its values. */
-static const builtin_enum e_lineorder[] = { { "TOP_DOWN", 0 }, { NULL, 0 } };
-static const builtin_enum e_padding[] = { { "PAD_DWORDBOUNDARY", 0 }, { NULL, 0 } };
-static const builtin_enum e_rgborder[] = { { "COLOR_BGR", 0 }, { NULL, 0 } };
+static const builtin_enum e_lineorder[] = { { "TOP_DOWN", 0 }, { "BOTTOM_UP", 1 }, { NULL, 0 } };
+static const builtin_enum e_padding[] = { { "PAD_DWORDBOUNDARY", 0 }, { "PAD_BYTEBOUNDARY", 1 }, { NULL, 0 } };
+static const builtin_enum e_rgborder[] = { { "COLOR_BGR", 0 }, { "COLOR_RGB", 1 }, { NULL, 0 } };
 
 typedef struct builtin
 {

@@ -415,8 +415,8 @@ static RECERR start_write(int sid, const IMG_INFO *info, int flags, const unsign
 	*out = NULL;
 	if (rc != RECERR_OK)
 		return rc;
-	if (info == NULL || info->Size.cx <= 0 || info->Size.cy <= 0)
-		return kapi_error(RECERR_InvalidArgument, "kRecStartWriteImgEx: no image size given");
+	if (info == NULL || info->Size.cx <= 0 || info->Size.cy <= 0 || flags != 0)
+		return kapi_error(RECERR_InvalidArgument, "kRecStartWriteImgEx: no image size given, or conversion flags %d (the stand-in knows none)", flags);
 	if ((w = calloc(1, sizeof(*w))) == NULL)
 		return kapi_error(RECERR_OutOfMemoryError, "kRecStartWriteImgEx: no memory");
 	w->info = *info;

@@ -99,7 +99,7 @@ static RECERR next_codepage(int first, WCHR *buf, int bytes)
 		g_cp_next = 0;
 	if (g_cp_next >= NCODEPAGES)
 		return OCRCB_PP_NO_CODEPAGE;
-	rc = kapi_put_wstr(func, buf, bytes, g_codepages[g_cp_next].name);
+	rc = kapi_copy_wstr(func, buf, bytes, g_codepages[g_cp_next].name);
 	if (rc == RECERR_OK)
 		g_cp_next++;
 	return rc;
@@ -128,7 +128,7 @@ static RECERR codepage_info(const WCHR *name, WCHR *desc, int bytes, int32_t *ty
 		return kapi_error(RECERR_InvalidArgument, "kRecGetCodePageInfo: there is no such code page");
 	if (type != NULL)
 		*type = cp->type;
-	return kapi_put_wstr("kRecGetCodePageInfo", desc, bytes, cp->desc);
+	return kapi_copy_wstr("kRecGetCodePageInfo", desc, bytes, cp->desc);
 }
 
 /* RECERR kRecGetCodePageInfo(LPCWSTR name, LPWSTR desc, int bytes, OUTCODEPAGETYPE *type) */
@@ -159,7 +159,7 @@ static RECERR get_codepage(int sid, WCHR *buf, int bytes)
 {
 	const codepage *cp;
 	RECERR rc = current_codepage(sid, "kRecGetCodePage", &cp);
-	return rc != RECERR_OK ? rc : kapi_put_wstr("kRecGetCodePage", buf, bytes, cp->name);
+	return rc != RECERR_OK ? rc : kapi_copy_wstr("kRecGetCodePage", buf, bytes, cp->name);
 }
 
 /* RECERR kRecGetCodePage(int sid, LPWSTR buf, int bytes) */

@@ -377,7 +377,7 @@ static RECERR list_next(int sid, int kind, int first, const WCHR *wsect, WCHR *b
 	if (rc == RECERR_OK && c->pos >= c->n)
 		rc = RECERR_UDEndOfList;
 	if (rc == RECERR_OK)
-		rc = kapi_put_wstr(func, buf, bytes, c->texts[c->pos]);
+		rc = kapi_copy_wstr(func, buf, bytes, c->texts[c->pos]);
 	if (rc == RECERR_OK)
 	{
 		if (attr != NULL)
@@ -424,7 +424,7 @@ static RECERR by_index(int sid, uint32_t si, int64_t ii, char *name, int chars, 
 		rc = kapi_put_str(func, name, chars, d.s[si].name);
 	else if (rc == RECERR_OK)
 	{
-		rc = kapi_put_wstr(func, buf, bytes, d.s[si].items[ii].text);
+		rc = kapi_copy_wstr(func, buf, bytes, d.s[si].items[ii].text);
 		if (flag != NULL)
 			*flag = d.s[si].items[ii].attr;
 	}

@@ -14,7 +14,7 @@
 const kapi_language kapi_languages[KAPI_LANG_COUNT] = { KAPI_LANGUAGE_LIST(KAPI_LANG_TABLE_ITEM) };
 #undef KAPI_LANG_TABLE_ITEM
 
-RECERR kapi_put_wstr(const char *func, WCHR *buf, int bytes, const char *utf8)
+RECERR kapi_copy_wstr(const char *func, WCHR *buf, int bytes, const char *utf8)
 {
 	WCHR *w = kapi_utf8_to_utf16(utf8);
 	size_t n;
@@ -200,7 +200,7 @@ static RECERR get_languages_plus(int sid, WCHR *buf, int bytes)
 				strcat(names, ",");
 			strcat(names, kapi_languages[i].name);
 		}
-	return rc != RECERR_OK ? rc : kapi_put_wstr("kRecGetLanguagesPlus", buf, bytes, names);
+	return rc != RECERR_OK ? rc : kapi_copy_wstr("kRecGetLanguagesPlus", buf, bytes, names);
 }
 
 /* RECERR kRecGetLanguagesPlus(int sid, LPWSTR buf, int bytes): the English names of all the
@@ -220,7 +220,7 @@ static RECERR get_filter_plus(int sid, WCHR *buf, int bytes)
 	if (rc != RECERR_OK)
 		return rc;
 	s = kapi_utf16_to_utf8(filter);
-	rc = s == NULL ? kapi_error(RECERR_OutOfMemoryError, "kRecGetFilterPlus: out of memory") : kapi_put_wstr("kRecGetFilterPlus", buf, bytes, s);
+	rc = s == NULL ? kapi_error(RECERR_OutOfMemoryError, "kRecGetFilterPlus: out of memory") : kapi_copy_wstr("kRecGetFilterPlus", buf, bytes, s);
 	free(s);
 	return rc;
 }

@@ -127,6 +127,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// </summary>
 		RECERR_FileIOError = unchecked((int)0x8004C009),
 		/// <summary>
+		/// The document classification project is not trained.
+		/// </summary>
+		RECERR_DCNotTrained = unchecked((int)0x8004CD01),
+		/// <summary>
+		/// Warning: some of the barcode types print the same symbols; only one of them can be read.
+		/// </summary>
+		RECERR_BarTypesConflict = 0x0004C901,
+		/// <summary>
 		/// There is no setting with this name.
 		/// </summary>
 		SE_NOT_FOUND = unchecked((int)0x8004C104),
@@ -372,6 +380,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The black-and-white image of the page.
 		/// </summary>
 		II_BW = 0,
+		/// <summary>
+		/// The image of the page as it is now, in its own depth.
+		/// </summary>
+		II_CURRENT = 1,
+		/// <summary>
+		/// The image as it was loaded, before any change.
+		/// </summary>
+		II_ORIGINAL = 2,
 	}
 
 	/// <summary>
@@ -383,6 +399,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The first line in memory is the top line of the image.
 		/// </summary>
 		TOP_DOWN = 0,
+		/// <summary>
+		/// The first line in memory is the bottom line of the image.
+		/// </summary>
+		BOTTOM_UP = 1,
 	}
 
 	/// <summary>
@@ -394,6 +414,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// Each line is padded to a 4-byte boundary.
 		/// </summary>
 		PAD_DWORDBOUNDARY = 0,
+		/// <summary>
+		/// Each line is padded to a byte boundary only.
+		/// </summary>
+		PAD_BYTEBOUNDARY = 1,
 	}
 
 	/// <summary>
@@ -405,6 +429,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// Blue, green, red.
 		/// </summary>
 		COLOR_BGR = 0,
+		/// <summary>
+		/// Red, green, blue.
+		/// </summary>
+		COLOR_RGB = 1,
 	}
 
 	/// <summary>
@@ -412,6 +440,22 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_ROTATE
 	{
+		/// <summary>
+		/// No rotation.
+		/// </summary>
+		ROT_NO = 0,
+		/// <summary>
+		/// A quarter turn clockwise.
+		/// </summary>
+		ROT_RIGHT = 1,
+		/// <summary>
+		/// A half turn.
+		/// </summary>
+		ROT_DOWN = 2,
+		/// <summary>
+		/// A quarter turn counterclockwise.
+		/// </summary>
+		ROT_LEFT = 3,
 	}
 
 	/// <summary>
@@ -419,6 +463,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_CONVERSION
 	{
+		/// <summary>
+		/// The threshold is found from the image; the brightness lowers it.
+		/// </summary>
+		CNV_AUTO = 0,
+		/// <summary>
+		/// The threshold given is used: darker grey levels become black.
+		/// </summary>
+		CNV_GLOBAL = 1,
 	}
 
 	/// <summary>
@@ -440,6 +492,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_STRETCHMODE
 	{
+		/// <summary>
+		/// Each target pixel takes the nearest source pixel.
+		/// </summary>
+		STRETCH_DELETE = 0,
+		/// <summary>
+		/// Each target pixel averages the source pixels it covers.
+		/// </summary>
+		STRETCH_AVG = 1,
 	}
 
 	/// <summary>
@@ -447,6 +507,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_RESENH
 	{
+		/// <summary>
+		/// The resolution is kept.
+		/// </summary>
+		RE_NO = 0,
+		/// <summary>
+		/// The resolution is doubled.
+		/// </summary>
+		RE_DOUBLE = 1,
 	}
 
 	/// <summary>
@@ -462,6 +530,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	[Flags]
 	public enum IMG_FLAGS
 	{
+		/// <summary>
+		/// The image was changed since it was loaded; the engine sets it, a caller may clear it.
+		/// </summary>
+		IF_MODIFIED = 1,
 	}
 
 	/// <summary>
@@ -469,6 +541,34 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMF_FORMAT
 	{
+		/// <summary>
+		/// TIFF, uncompressed (or a compression with no name of its own here); multi-page.
+		/// </summary>
+		FF_TIF = 0,
+		/// <summary>
+		/// TIFF with LZW compression; multi-page.
+		/// </summary>
+		FF_TIF_LZW = 1,
+		/// <summary>
+		/// TIFF with CCITT group 4 compression, black-and-white only; multi-page.
+		/// </summary>
+		FF_TIF_G4 = 2,
+		/// <summary>
+		/// Windows bitmap.
+		/// </summary>
+		FF_BMP = 3,
+		/// <summary>
+		/// PNG.
+		/// </summary>
+		FF_PNG = 4,
+		/// <summary>
+		/// JPEG, greyscale or 24-bit color only.
+		/// </summary>
+		FF_JPG = 5,
+		/// <summary>
+		/// Portable anymap (PBM, PGM, PPM).
+		/// </summary>
+		FF_PNM = 6,
 	}
 
 	/// <summary>
@@ -507,6 +607,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum ERO_DIL_TYPE
 	{
+		/// <summary>
+		/// One pixel in every direction (3 x 3).
+		/// </summary>
+		ED_SQUARE = 0,
+		/// <summary>
+		/// One pixel left and right (3 x 1).
+		/// </summary>
+		ED_HORZ = 1,
+		/// <summary>
+		/// One pixel up and down (1 x 3).
+		/// </summary>
+		ED_VERT = 2,
 	}
 
 	/// <summary>
@@ -647,6 +759,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum FILEOPENMODE
 	{
+		/// <summary>
+		/// Opens an existing file for reading.
+		/// </summary>
+		IMGF_READ = 0,
+		/// <summary>
+		/// Opens a file to change it, creating it when it does not exist.
+		/// </summary>
+		IMGF_RDWR = 1,
+		/// <summary>
+		/// Creates the file anew, replacing any existing one.
+		/// </summary>
+		IMGF_REWRITE = 2,
 	}
 
 	#endregion Images
@@ -741,6 +865,170 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum BAR_TYPE
 	{
+		/// <summary>
+		/// Code 39.
+		/// </summary>
+		BAR_CODE39 = 0,
+		/// <summary>
+		/// Code 39 Full ASCII.
+		/// </summary>
+		BAR_CODE39_EXTENDED = 1,
+		/// <summary>
+		/// Code 93.
+		/// </summary>
+		BAR_CODE93 = 2,
+		/// <summary>
+		/// Code 128.
+		/// </summary>
+		BAR_CODE128 = 3,
+		/// <summary>
+		/// GS1-128.
+		/// </summary>
+		BAR_GS1_128 = 4,
+		/// <summary>
+		/// Codabar.
+		/// </summary>
+		BAR_CODABAR = 5,
+		/// <summary>
+		/// Interleaved 2 of 5.
+		/// </summary>
+		BAR_INTERLEAVED2OF5 = 6,
+		/// <summary>
+		/// ITF-14.
+		/// </summary>
+		BAR_ITF14 = 7,
+		/// <summary>
+		/// Industrial 2 of 5.
+		/// </summary>
+		BAR_INDUSTRIAL2OF5 = 8,
+		/// <summary>
+		/// Matrix 2 of 5.
+		/// </summary>
+		BAR_MATRIX2OF5 = 9,
+		/// <summary>
+		/// IATA 2 of 5.
+		/// </summary>
+		BAR_IATA2OF5 = 10,
+		/// <summary>
+		/// EAN-13.
+		/// </summary>
+		BAR_EAN13 = 11,
+		/// <summary>
+		/// EAN-8.
+		/// </summary>
+		BAR_EAN8 = 12,
+		/// <summary>
+		/// UPC-A.
+		/// </summary>
+		BAR_UPCA = 13,
+		/// <summary>
+		/// UPC-E.
+		/// </summary>
+		BAR_UPCE = 14,
+		/// <summary>
+		/// EAN/UPC 2-digit add-on.
+		/// </summary>
+		BAR_ADDON2 = 15,
+		/// <summary>
+		/// EAN/UPC 5-digit add-on.
+		/// </summary>
+		BAR_ADDON5 = 16,
+		/// <summary>
+		/// Code 11.
+		/// </summary>
+		BAR_CODE11 = 17,
+		/// <summary>
+		/// MSI Plessey.
+		/// </summary>
+		BAR_MSI = 18,
+		/// <summary>
+		/// Plessey.
+		/// </summary>
+		BAR_PLESSEY = 19,
+		/// <summary>
+		/// Telepen.
+		/// </summary>
+		BAR_TELEPEN = 20,
+		/// <summary>
+		/// Pharmacode.
+		/// </summary>
+		BAR_PHARMACODE = 21,
+		/// <summary>
+		/// PZN.
+		/// </summary>
+		BAR_PZN = 22,
+		/// <summary>
+		/// Code 32.
+		/// </summary>
+		BAR_CODE32 = 23,
+		/// <summary>
+		/// GS1 DataBar.
+		/// </summary>
+		BAR_DATABAR = 24,
+		/// <summary>
+		/// GS1 DataBar Limited.
+		/// </summary>
+		BAR_DATABAR_LIMITED = 25,
+		/// <summary>
+		/// GS1 DataBar Expanded.
+		/// </summary>
+		BAR_DATABAR_EXPANDED = 26,
+		/// <summary>
+		/// POSTNET.
+		/// </summary>
+		BAR_POSTNET = 27,
+		/// <summary>
+		/// PLANET.
+		/// </summary>
+		BAR_PLANET = 28,
+		/// <summary>
+		/// Intelligent Mail.
+		/// </summary>
+		BAR_IMB = 29,
+		/// <summary>
+		/// RM4SCC.
+		/// </summary>
+		BAR_RM4SCC = 30,
+		/// <summary>
+		/// KIX.
+		/// </summary>
+		BAR_KIX = 31,
+		/// <summary>
+		/// Australia Post.
+		/// </summary>
+		BAR_AUSPOST = 32,
+		/// <summary>
+		/// Japan Post.
+		/// </summary>
+		BAR_JAPANPOST = 33,
+		/// <summary>
+		/// PDF417.
+		/// </summary>
+		BAR_PDF417 = 34,
+		/// <summary>
+		/// MicroPDF417.
+		/// </summary>
+		BAR_MICROPDF417 = 35,
+		/// <summary>
+		/// QR Code.
+		/// </summary>
+		BAR_QRCODE = 36,
+		/// <summary>
+		/// Micro QR Code.
+		/// </summary>
+		BAR_MICROQR = 37,
+		/// <summary>
+		/// Data Matrix.
+		/// </summary>
+		BAR_DATAMATRIX = 38,
+		/// <summary>
+		/// Aztec Code.
+		/// </summary>
+		BAR_AZTEC = 39,
+		/// <summary>
+		/// MaxiCode.
+		/// </summary>
+		BAR_MAXICODE = 40,
 	}
 
 	/// <summary>
@@ -770,6 +1058,118 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum LANGUAGES
 	{
+		/// <summary>
+		/// English (ISO 639-1 "en").
+		/// </summary>
+		ENG = 0,
+		/// <summary>
+		/// German (ISO 639-1 "de").
+		/// </summary>
+		DEU = 1,
+		/// <summary>
+		/// French (ISO 639-1 "fr").
+		/// </summary>
+		FRA = 2,
+		/// <summary>
+		/// Italian (ISO 639-1 "it").
+		/// </summary>
+		ITA = 3,
+		/// <summary>
+		/// Spanish (ISO 639-1 "es").
+		/// </summary>
+		SPA = 4,
+		/// <summary>
+		/// Portuguese (ISO 639-1 "pt").
+		/// </summary>
+		POR = 5,
+		/// <summary>
+		/// Dutch (ISO 639-1 "nl").
+		/// </summary>
+		NLD = 6,
+		/// <summary>
+		/// Danish (ISO 639-1 "da").
+		/// </summary>
+		DAN = 7,
+		/// <summary>
+		/// Norwegian (ISO 639-1 "no").
+		/// </summary>
+		NOR = 8,
+		/// <summary>
+		/// Swedish (ISO 639-1 "sv").
+		/// </summary>
+		SWE = 9,
+		/// <summary>
+		/// Finnish (ISO 639-1 "fi").
+		/// </summary>
+		FIN = 10,
+		/// <summary>
+		/// Icelandic (ISO 639-1 "is").
+		/// </summary>
+		ISL = 11,
+		/// <summary>
+		/// Polish (ISO 639-1 "pl").
+		/// </summary>
+		POL = 12,
+		/// <summary>
+		/// Czech (ISO 639-1 "cs").
+		/// </summary>
+		CES = 13,
+		/// <summary>
+		/// Slovak (ISO 639-1 "sk").
+		/// </summary>
+		SLK = 14,
+		/// <summary>
+		/// Hungarian (ISO 639-1 "hu").
+		/// </summary>
+		HUN = 15,
+		/// <summary>
+		/// Slovenian (ISO 639-1 "sl").
+		/// </summary>
+		SLV = 16,
+		/// <summary>
+		/// Croatian (ISO 639-1 "hr").
+		/// </summary>
+		HRV = 17,
+		/// <summary>
+		/// Romanian (ISO 639-1 "ro").
+		/// </summary>
+		RON = 18,
+		/// <summary>
+		/// Turkish (ISO 639-1 "tr").
+		/// </summary>
+		TUR = 19,
+		/// <summary>
+		/// Estonian (ISO 639-1 "et").
+		/// </summary>
+		EST = 20,
+		/// <summary>
+		/// Latvian (ISO 639-1 "lv").
+		/// </summary>
+		LAV = 21,
+		/// <summary>
+		/// Lithuanian (ISO 639-1 "lt").
+		/// </summary>
+		LIT = 22,
+		/// <summary>
+		/// Catalan (ISO 639-1 "ca").
+		/// </summary>
+		CAT = 23,
+		/// <summary>
+		/// Russian (ISO 639-1 "ru").
+		/// </summary>
+		RUS = 24,
+		/// <summary>
+		/// Ukrainian (ISO 639-1 "uk").
+		/// </summary>
+		UKR = 25,
+		/// <summary>
+		/// Bulgarian (ISO 639-1 "bg").
+		/// </summary>
+		BUL = 26,
+		/// <summary>
+		/// Greek (ISO 639-1 "el").
+		/// </summary>
+		ELL = 27,
 	}
 
 	/// <summary>
@@ -781,6 +1181,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The language is disabled.
 		/// </summary>
 		LANG_DIS = 0,
+		/// <summary>
+		/// The language is enabled.
+		/// </summary>
+		LANG_ENABLED = 1,
 	}
 
 	/// <summary>
@@ -788,6 +1192,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum LANGUAGE_CODE
 	{
+		/// <summary>
+		/// The two-letter ISO 639-1 code, such as "de".
+		/// </summary>
+		LANGCODE_ISO639_1 = 0,
+		/// <summary>
+		/// The three-letter ISO 639-2 code, such as "deu".
+		/// </summary>
+		LANGCODE_ISO639_2 = 1,
+		/// <summary>
+		/// The English name, such as "German".
+		/// </summary>
+		LANGCODE_NAME = 2,
 	}
 
 	/// <summary>
@@ -795,6 +1211,26 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum OUTCODEPAGETYPE
 	{
+		/// <summary>
+		/// A Windows code page.
+		/// </summary>
+		CODEPAGE_WINDOWS = 0,
+		/// <summary>
+		/// A DOS code page.
+		/// </summary>
+		CODEPAGE_DOS = 1,
+		/// <summary>
+		/// An ISO 8859 code page.
+		/// </summary>
+		CODEPAGE_ISO = 2,
+		/// <summary>
+		/// A Macintosh code page.
+		/// </summary>
+		CODEPAGE_MAC = 3,
+		/// <summary>
+		/// A Unicode encoding.
+		/// </summary>
+		CODEPAGE_UNICODE = 4,
 	}
 
 	/// <summary>

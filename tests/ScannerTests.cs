@@ -135,11 +135,35 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 
+		static int[] Widths( string name )
+		{
+			using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_TIF ) )
+			{
+				return Enumerable.Range( 0, file.PageCount ).Select( i => { file.GetPageInfo( i, out IMG_INFO info, out IMF_FORMAT format ); return info.Size.cx; } ).ToArray();
+			}
+		}
+
+		[Fact]
+		public void ScansPagesIntoPages()
+		{
+			NameSource( 100, 150 );
+			Scanner scanner = new Scanner( Name );
+			using( Page first = new Page( scanner ) )
+			using( Page second = new Page( scanner ) )
+			{
+				// the defaults: 300 dpi, black and white
+				IMG_INFO info = first[IMAGEINDEX.II_CURRENT].Info;
+				Assert.Equal( new[] { 300, 150, 300, 1 }, new[] { info.Size.cx, info.Size.cy, info.DPI.cx, (int)info.BitsPerPixel } );
+				Assert.Equal( 450, second[IMAGEINDEX.II_CURRENT].Info.Size.cx );
+			}
+			Assert.Equal( RECERR.RCSCANNER_NOTREADY, Assert.Throws<CSDKException>( () => new Page( scanner ) ).RECERR );
+		}
+
 		[Fact]
 		public void ScansPagesToAFile()
 		{
 			NameSource( 100, 150, 200 );
-			string output = Path.GetTempFileName();
+			string output = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString( "N" ) + ".tif" );
 			using( Settings settings = new Settings( Settings.Base ) )
 			{
 				settings.ScannerSelected = Name;
@@ -147,36 +171,32 @@ namespace Galtarix.OmniPageCSDK.Tests
 				settings.ScannerBitsPerSample = RSDII.RSDII_GRAY;
 
 				// the flatbed takes one page, the feeder the rest, each at the scanner's resolution
-				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, default( IMF_FORMAT ), null ) );
+				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, IMF_FORMAT.FF_TIF, null ) );
+				Assert.Equal( new[] { 200 }, Widths( output ) );
 				using( Bitmap scanned = new Bitmap( output ) )
 				{
-					Assert.Equal( 200, scanned.Width );
-					Assert.Equal( 200, (int)scanned.HorizontalResolution );
 					Assert.True( scanned.GetPixel( 10, 10 ).GetBrightness() < 0.1 );
 					Assert.True( scanned.GetPixel( 190, 10 ).GetBrightness() > 0.9 );
 				}
 				settings.ScannerPaperSource = RSDPS.RSDPS_ADF;
 				Assert.Equal( RSDAS.RSDAS_LOADED, settings.ScannerADF );
 				Pages pages = new Pages();
-				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, default( IMF_FORMAT ), pages ) );
+				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, IMF_FORMAT.FF_TIF_LZW, pages ) );
 				Assert.Equal( new[] { 0, 1 }, pages.done );
-				using( Bitmap scanned = new Bitmap( output ) )
-				{
-					Assert.Equal( 2, scanned.GetFrameCount( FrameDimension.Page ) );
-					Assert.Equal( 300, scanned.Width );
-				}
+				Assert.Equal( new[] { 300, 400 }, Widths( output ) );
 
 				// the feeder is empty now
 				Assert.Equal( RSDAS.RSDAS_EMPTY, settings.ScannerADF );
 				Assert.False( settings.ScannerIsReady );
-				Assert.Equal( RECERR.RCSCANNER_NOTREADY, RecAPI.kRecScanPages( settings.SID, output, default( IMF_FORMAT ), null ) );
+				Assert.Equal( RECERR.RCSCANNER_NOTREADY, RecAPI.kRecScanPages( settings.SID, output, IMF_FORMAT.FF_TIF, null ) );
 
 				// scans take the scanner's own values, set from the collection's when asked
-				NameSource( 100 );
+				NameSource( 100, 100 );
 				settings.ScannerParamSource = false;
 				settings.ScannerSetBySettings();
 				settings.ScannerResolution = 100;
-				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, default( IMF_FORMAT ), null ) );
+				// a PNG file holds one page
+				Assert.Equal( RECERR.RECERR_InvalidArgument, RecAPI.kRecScanPages( settings.SID, output, IMF_FORMAT.FF_PNG, null ) );
 				using( Bitmap scanned = new Bitmap( output ) )
 				{
 					Assert.Equal( 200, scanned.Width );
@@ -194,8 +214,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Assert.Throws<ScannerNotAvailable>( () => settings.ScannerSelected = Name );
 				Assert.Equal( Name, settings.ScannerSelected );
 				Assert.False( settings.ScannerIsInterfaceReady );
-				Assert.Equal( RECERR.RCSCANNER_NOTAVAILABLE, RecAPI.kRecScanPages( settings.SID, Path.Combine( Path.GetTempPath(), "none.tif" ), default( IMF_FORMAT ), null ) );
+				Assert.Equal( RECERR.RCSCANNER_NOTAVAILABLE, RecAPI.kRecScanPages( settings.SID, Path.Combine( Path.GetTempPath(), "none.tif" ), IMF_FORMAT.FF_TIF, null ) );
 			}
+			Assert.Equal( RECERR.RCSCANNER_NOTAVAILABLE, Assert.Throws<CSDKException>( () => new Page( new Scanner( Name ) ) ).RECERR );
 		}
 	}
 }

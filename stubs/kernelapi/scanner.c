@@ -9,14 +9,14 @@
  */
 #include <stdlib.h>
 #include <string.h>
-#include <allheaders.h>
 
-#include "kernelapi.h"
+#include "imgfile.h"
 
 #define KAPI_SOURCE_ENV "KERNELAPI_SCANNER_SOURCE"
 
-typedef struct { int32_t cx, cy; } KSIZE;
-typedef struct { int32_t left, top, right, bottom; } KRECT;
+/* Exports of the image part (page.c, imgfile.c) the scanner writes its pages with. */
+RECERR kRecSaveImgForceF(int32_t sid, const char *name, int32_t imf, void *h, int32_t ii, BOOL append);
+RECERR kRecFreeImg(void *h);
 
 /* Values of the C# ArgTypes scanner enums. */
 enum { RSDPP_AUTO, RSDPP_A3, RSDPP_A4, RSDPP_A5, RSDPP_LETTER, RSDPP_LEGAL, RSDPP_COUNT };
@@ -39,9 +39,9 @@ static const int32_t g_dpis[] = { 100, 150, 200, 300, 400, 600 };
 #define MAXVAL 255
 
 /* Standard paper sizes (portrait) by RSDPP, and the units of the scanner by paper source. */
-static const KSIZE g_papers[RSDPP_COUNT] = { { 0, 0 }, { 11693, 16535 }, { 8268, 11693 },
+static const SIZE g_papers[RSDPP_COUNT] = { { 0, 0 }, { 11693, 16535 }, { 8268, 11693 },
 	{ 5827, 8268 }, { 8500, 11000 }, { 8500, 14000 } };
-static const KSIZE g_flatbed = { 8500, 11693 }, g_adf = { 8500, 14000 };
+static const SIZE g_flatbed = { 8500, 11693 }, g_adf = { 8500, 14000 };
 
 static const uint16_t g_name[] = u"Stand-in scanner";
 
@@ -57,9 +57,6 @@ static int g_ss_cap = 0;
 /* The feeder: the source file last scanned and the index of its next page. */
 static char *g_src = NULL;
 static int g_next = 0;
-
-#define LOCKED(expr) \
-	do { RECERR locked_rc_; kapi_lock(); locked_rc_ = (expr); kapi_unlock(); return locked_rc_; } while (0)
 
 void kapi_scanner_session_free(int sid)
 {
@@ -111,15 +108,14 @@ static const char *source_name(void)
 	return s != NULL && *s != 0 ? s : NULL;
 }
 
-/* Every page of the source file; the feeder starts again when another file is named. */
-static RECERR source_pages(const char *func, PIXA **out)
+/* The source file's data and page count; the feeder starts again when another file is named. */
+typedef struct { unsigned char *data; size_t size; int count; } source;
+
+static RECERR source_open(const char *func, source *src)
 {
 	const char *name = source_name();
-	unsigned char *data = NULL;
-	size_t size = 0;
-	l_int32 format = IFF_UNKNOWN;
 	RECERR rc;
-	*out = NULL;
+	memset(src, 0, sizeof(*src));
 	if (name == NULL)
 		return kapi_error(RCSCANNER_NOTAVAILABLE, "%s: the scanner is not available: %s names no image file", func, KAPI_SOURCE_ENV);
 	if (g_src == NULL || strcmp(g_src, name) != 0)
@@ -128,29 +124,15 @@ static RECERR source_pages(const char *func, PIXA **out)
 		g_src = kapi_strdup(name);
 		g_next = 0;
 	}
-	rc = kapi_file_read_all(name, &data, &size);
-	if (rc != RECERR_OK)
-		return rc;
-	findFileFormatBuffer(data, &format);
-	if (L_FORMAT_IS_TIFF(format))
-		*out = pixaReadMemMultipageTiff(data, size);
-	else
-	{
-		PIX *pix = pixReadMem(data, size);
-		if (pix != NULL && (*out = pixaCreate(1)) != NULL)
-			pixaAddPix(*out, pix, L_INSERT);
-		else
-			pixDestroy(&pix);
-	}
-	free(data);
-	if (*out == NULL)
-		return kapi_error(RECERR_FileIOError, "%s: %s holds no image the scanner can read", func, name);
-	return RECERR_OK;
+	rc = kapi_file_read_all(name, &src->data, &src->size);
+	if (rc == RECERR_OK && (src->count = kapi_data_page_count(src->data, src->size)) == 0)
+		rc = kapi_error(RECERR_FileIOError, "%s: %s holds no image the scanner can read", func, name);
+	return rc;
 }
 
 /* The next page of the source, as the parameters p ask: at their resolution, bits per sample,
    dropout colour, brightness (the black-and-white threshold), orientation, paper size and area. */
-static RECERR scan_page(const char *func, PIXA *src, const int32_t *p, PIX **out)
+static RECERR scan_page(const char *func, const source *src, const int32_t *p, PIX **out)
 {
 	PIX *pix, *t;
 	l_int32 res, yres, w, h;
@@ -159,9 +141,10 @@ static RECERR scan_page(const char *func, PIXA *src, const int32_t *p, PIX **out
 	if (p[P_AREA + 2] > 0)
 		memcpy(box, p + P_AREA, sizeof(box));
 	*out = NULL;
-	if (g_next >= pixaGetCount(src))
+	if (g_next >= src->count)
 		return kapi_error(RCSCANNER_NOTREADY, "%s: the scanner is not ready: no page is left in %s", func, g_src);
-	pix = pixaGetPix(src, g_next++, L_CLONE);
+	if ((pix = kapi_data_page(src->data, src->size, g_next++)) == NULL)
+		return kapi_error(RECERR_FileIOError, "%s: page %d of %s cannot be read", func, g_next - 1, g_src);
 	res = pixGetXRes(pix) > 0 ? pixGetXRes(pix) : p[P_RES];
 	yres = pixGetYRes(pix) > 0 ? pixGetYRes(pix) : res;
 	t = res != p[P_RES] || yres != p[P_RES] ? pixScale(pix, (l_float32)p[P_RES] / res, (l_float32)p[P_RES] / yres) : pixClone(pix);
@@ -199,16 +182,16 @@ static RECERR scan_page(const char *func, PIXA *src, const int32_t *p, PIX **out
 int kapi_scanner_next_page(int sid, PIX **pix)
 {
 	scan_session *s;
-	PIXA *src = NULL;
+	source src = { NULL, 0, 0 };
 	RECERR rc;
 	*pix = NULL;
 	kapi_lock();
 	rc = state(sid, "kRecLoadImg", TRUE, &s);
 	if (rc == RECERR_OK)
-		rc = source_pages("kRecLoadImg", &src);
+		rc = source_open("kRecLoadImg", &src);
 	if (rc == RECERR_OK)
-		rc = scan_page("kRecLoadImg", src, s->from_settings ? s->cur : s->dev, pix);
-	pixaDestroy(&src);
+		rc = scan_page("kRecLoadImg", &src, s->from_settings ? s->cur : s->dev, pix);
+	free(src.data);
 	kapi_unlock();
 	return rc;
 }
@@ -222,74 +205,54 @@ KAPI_EXPORT RECERR kRecScanInit(void *hwnd, const char *ini, int32_t loc, const 
 	LOCKED(kapi_check_sid(0, "kRecScanInit"));
 }
 
-/* Writes the scanned pages to file: a multi-page TIFF, or a PDF or a one-page file of another
-   format when the file name asks for it. */
-static RECERR write_pages(const char *file, PIXA *pixa)
+typedef BOOL (*onetouch_cb)(int32_t page, RECERR rc, void *context);
+
+/* Saves a scanned page to the file in the format, as kRecSaveImgForceF does (appending to a TIFF). */
+static RECERR save_page(int sid, const char *file, int format, PIX *pix, int append)
 {
-	l_int32 format = getImpliedFileFormat(file);
-	l_uint8 *data = NULL;
-	size_t size = 0;
-	l_ok bad;
-	RECERR rc;
-	if (format == IFF_LPDF)
-		bad = pixaConvertToPdfData(pixa, 0, 1.0, L_DEFAULT_ENCODE, 0, NULL, &data, &size);
-	else if (format == IFF_UNKNOWN || L_FORMAT_IS_TIFF(format))
-		bad = pixaWriteMemMultipageTiff(&data, &size, pixa);
-	else if (pixaGetCount(pixa) == 1)
-	{
-		PIX *pix = pixaGetPix(pixa, 0, L_CLONE);
-		bad = pixWriteMem(&data, &size, pix, format);
-		pixDestroy(&pix);
-	}
-	else
-		return kapi_error(RECERR_InvalidArgument, "kRecScanPages: the format of %s holds one page, %d were scanned", file, pixaGetCount(pixa));
-	rc = bad ? kapi_error(RECERR_FileIOError, "kRecScanPages: %s could not be written", file)
-		: kapi_file_write_all(file, data, size, FALSE);
-	free(data);
+	void *h = NULL;
+	RECERR rc = kapi_page_out(pix, &h, "kRecScanPages");
+	if (rc == RECERR_OK)
+		rc = kRecSaveImgForceF(sid, file, format, h, II_CURRENT, append);
+	kRecFreeImg(h);
 	return rc;
 }
 
-typedef BOOL (*onetouch_cb)(int32_t page, RECERR rc, void *context);
-
 /* RECERR kRecScanPages(int sid, LPCSTR pImgFile, IMF_FORMAT, ONETOUCH_CB, void *pContext)
-   Scans one page (flatbed) or every page left (ADF) into an image file, calling the callback
-   after each page; the callback stops the scan by returning FALSE. */
+   Scans one page (flatbed) or every page left (ADF) into an image file of the format, calling
+   the callback after each page; the callback stops the scan by returning FALSE. */
 KAPI_EXPORT RECERR kRecScanPages(int32_t sid, const char *file, int32_t format, onetouch_cb cb, void *ctx)
 {
 	scan_session *s;
-	PIXA *src = NULL, *out = NULL;
+	source src = { NULL, 0, 0 };
 	PIX *pix;
 	const int32_t *p;
-	int n, i;
+	int n, i, saved = 0;
 	RECERR rc;
 	kapi_lock();
 	rc = state(sid, "kRecScanPages", TRUE, &s);
 	if (rc == RECERR_OK && file == NULL)
 		rc = kapi_error(RECERR_InvalidArgument, "kRecScanPages: no image file is named");
 	if (rc == RECERR_OK)
-		rc = source_pages("kRecScanPages", &src);
+		rc = source_open("kRecScanPages", &src);
 	if (rc == RECERR_OK)
 	{
 		p = s->from_settings ? s->cur : s->dev;
-		n = p[P_SOURCE] == RSDPS_ADF && pixaGetCount(src) - g_next > 1 ? pixaGetCount(src) - g_next : 1;
-		out = pixaCreate(n);
+		n = p[P_SOURCE] == RSDPS_ADF && src.count - g_next > 1 ? src.count - g_next : 1;
 		for (i = 0; i < n; i++)
 		{
-			RECERR page_rc = scan_page("kRecScanPages", src, p, &pix);
-			if (page_rc == RECERR_OK)
-				pixaAddPix(out, pix, L_INSERT);
+			RECERR page_rc = scan_page("kRecScanPages", &src, p, &pix);
+			if (page_rc == RECERR_OK && (page_rc = save_page(sid, file, format, kapi_pix_normalize(pix), saved > 0)) == RECERR_OK)
+				saved++;
 			else if (!s->ignore_errors || page_rc == RCSCANNER_NOTREADY)
 				rc = page_rc;
 			if ((cb != NULL && !cb(i, page_rc, ctx)) || rc != RECERR_OK || !kapi_progress(sid, (i + 1) * 100 / n))
 				break;
 		}
-		if (rc == RECERR_OK && pixaGetCount(out) == 0)
+		if (rc == RECERR_OK && saved == 0)
 			rc = kapi_error(RECERR_IP217, "kRecScanPages: no page was scanned");
-		if (rc == RECERR_OK)
-			rc = write_pages(file, out);
 	}
-	pixaDestroy(&src);
-	pixaDestroy(&out);
+	free(src.data);
 	kapi_unlock();
 	return rc;
 }
@@ -411,13 +374,13 @@ KAPI_EXPORT RECERR kRecGetScannerVersion(int32_t sid, char *buf, int32_t len)
 static RECERR check_interface(int sid, const char *func, int ready)
 {
 	scan_session *s;
-	PIXA *src = NULL;
+	source src = { NULL, 0, 0 };
 	RECERR rc = state(sid, func, TRUE, &s);
 	if (rc == RECERR_OK && source_name() == NULL)
 		return kapi_error(RCSCANNER_INTERFACE_NOTREADY, "%s: %s names no image file", func, KAPI_SOURCE_ENV);
-	if (rc == RECERR_OK && ready && (source_pages(func, &src) != RECERR_OK || g_next >= pixaGetCount(src)))
+	if (rc == RECERR_OK && ready && (source_open(func, &src) != RECERR_OK || g_next >= src.count))
 		rc = kapi_error(RCSCANNER_NOTREADY, "%s: the scanner has no page to scan", func);
-	pixaDestroy(&src);
+	free(src.data);
 	return rc;
 }
 
@@ -452,7 +415,7 @@ static int32_t capability(const scan_session *s, int k)
 }
 
 /* The size of the scanner unit of a paper source. */
-static RECERR unit_size(int source, const char *func, KSIZE *size)
+static RECERR unit_size(int source, const char *func, SIZE *size)
 {
 	if (source != RSDPS_FLATBED && source != RSDPS_ADF)
 		return kapi_error(RECERR_InvalidArgument, "%s: %d is not a paper source of the scanner", func, source);
@@ -568,15 +531,9 @@ KAPI_EXPORT RECERR kRecSetScanContrast(int32_t sid, uint32_t v) { LOCKED(set_per
 /* RECERR kRecGetScanADF(int sid, RSDAS *adf): loaded while the source has a page left. */
 static RECERR get_adf(int sid, int32_t *v)
 {
-	PIXA *src = NULL;
-	RECERR rc = check_interface(sid, "kRecGetScanADF", FALSE);
-	*v = RSDAS_EMPTY;
-	if (rc == RCSCANNER_INTERFACE_NOTREADY)
-		rc = RECERR_OK;
-	else if (rc == RECERR_OK && source_pages("kRecGetScanADF", &src) == RECERR_OK && g_next < pixaGetCount(src))
-		*v = RSDAS_LOADED;
-	pixaDestroy(&src);
-	return rc;
+	RECERR rc = check_interface(sid, "kRecGetScanADF", TRUE);
+	*v = rc == RECERR_OK ? RSDAS_LOADED : RSDAS_EMPTY;
+	return rc == RCSCANNER_INTERFACE_NOTREADY || rc == RCSCANNER_NOTREADY ? RECERR_OK : rc;
 }
 
 KAPI_EXPORT RECERR kRecGetScanADF(int32_t sid, int32_t *v) { LOCKED(get_adf(sid, v)); }
@@ -623,11 +580,11 @@ KAPI_EXPORT RECERR kRecSetScanParamsBySettings(int32_t sid) { LOCKED(reset(sid, 
 
 /* ---- sizes ---- */
 
-static RECERR get_size(int sid, const char *func, int which, KSIZE *size)
+static RECERR get_size(int sid, const char *func, int which, SIZE *size)
 {
 	scan_session *s;
 	RECERR rc = state(sid, func, TRUE, &s);
-	KSIZE none = { 0, 0 };
+	SIZE none = { 0, 0 };
 	*size = none;
 	if (rc != RECERR_OK)
 		return rc;
@@ -639,15 +596,15 @@ static RECERR get_size(int sid, const char *func, int which, KSIZE *size)
 
 /* kRecGetScannerSize (the unit of the paper source), FlatbedSize, ADFSize, TransparencySize
    (the stand-in has no transparency unit: 0 x 0). */
-KAPI_EXPORT RECERR kRecGetScannerSize(int32_t sid, KSIZE *v) { LOCKED(get_size(sid, "kRecGetScannerSize", 0, v)); }
-KAPI_EXPORT RECERR kRecGetScannerFlatbedSize(int32_t sid, KSIZE *v) { LOCKED(get_size(sid, "kRecGetScannerFlatbedSize", 1, v)); }
-KAPI_EXPORT RECERR kRecGetScannerADFSize(int32_t sid, KSIZE *v) { LOCKED(get_size(sid, "kRecGetScannerADFSize", 2, v)); }
-KAPI_EXPORT RECERR kRecGetScannerTransparencySize(int32_t sid, KSIZE *v) { LOCKED(get_size(sid, "kRecGetScannerTransparencySize", 3, v)); }
+KAPI_EXPORT RECERR kRecGetScannerSize(int32_t sid, SIZE *v) { LOCKED(get_size(sid, "kRecGetScannerSize", 0, v)); }
+KAPI_EXPORT RECERR kRecGetScannerFlatbedSize(int32_t sid, SIZE *v) { LOCKED(get_size(sid, "kRecGetScannerFlatbedSize", 1, v)); }
+KAPI_EXPORT RECERR kRecGetScannerADFSize(int32_t sid, SIZE *v) { LOCKED(get_size(sid, "kRecGetScannerADFSize", 2, v)); }
+KAPI_EXPORT RECERR kRecGetScannerTransparencySize(int32_t sid, SIZE *v) { LOCKED(get_size(sid, "kRecGetScannerTransparencySize", 3, v)); }
 
 /* Whether the standard paper fits the unit of the paper source. */
 static RECERR paper_fits(int paper, BOOL portrait, int source, const char *func, BOOL *fits)
 {
-	KSIZE u = { 0, 0 }, p;
+	SIZE u = { 0, 0 }, p;
 	RECERR rc = unit_size(source, func, &u);
 	*fits = FALSE;
 	if (rc != RECERR_OK)
@@ -704,7 +661,7 @@ KAPI_EXPORT RECERR kRecGetScannerSizesSupported(int32_t sid, size_t *size, int32
 }
 
 /* RECERR kRecGetScanStandardPaperSize(RSDPP paper, SIZE *size) */
-KAPI_EXPORT RECERR kRecGetScanStandardPaperSize(int32_t paper, KSIZE *size)
+KAPI_EXPORT RECERR kRecGetScanStandardPaperSize(int32_t paper, SIZE *size)
 {
 	if (paper <= RSDPP_AUTO || paper >= RSDPP_COUNT)
 		return kapi_error(RECERR_InvalidArgument, "kRecGetScanStandardPaperSize: %d is not a standard paper size", (int)paper);
@@ -725,7 +682,7 @@ static RECERR get_box(int sid, const char *func, int k, int32_t *v, int n)
 static RECERR set_box(int sid, const char *func, int k, const int32_t *v, int n)
 {
 	scan_session *s;
-	KSIZE u = { 0, 0 };
+	SIZE u = { 0, 0 };
 	/* a size is the rectangle (0, 0, cx, cy) */
 	int32_t x0 = n == 2 ? 0 : v[0], y0 = n == 2 ? 0 : v[1], x1 = v[n - 2], y1 = v[n - 1];
 	RECERR rc = state(sid, func, TRUE, &s);
@@ -741,7 +698,7 @@ static RECERR set_box(int sid, const char *func, int k, const int32_t *v, int n)
 }
 
 /* kRecGet/SetScanPaperSize(int sid, SIZE *) and kRecGet/SetScanArea(int sid, RECT *) */
-KAPI_EXPORT RECERR kRecGetScanPaperSize(int32_t sid, KSIZE *v) { LOCKED(get_box(sid, "kRecGetScanPaperSize", P_PAPER, &v->cx, 2)); }
-KAPI_EXPORT RECERR kRecSetScanPaperSize(int32_t sid, const KSIZE *v) { LOCKED(set_box(sid, "kRecSetScanPaperSize", P_PAPER, &v->cx, 2)); }
-KAPI_EXPORT RECERR kRecGetScanArea(int32_t sid, KRECT *v) { LOCKED(get_box(sid, "kRecGetScanArea", P_AREA, &v->left, 4)); }
-KAPI_EXPORT RECERR kRecSetScanArea(int32_t sid, const KRECT *v) { LOCKED(set_box(sid, "kRecSetScanArea", P_AREA, &v->left, 4)); }
+KAPI_EXPORT RECERR kRecGetScanPaperSize(int32_t sid, SIZE *v) { LOCKED(get_box(sid, "kRecGetScanPaperSize", P_PAPER, &v->cx, 2)); }
+KAPI_EXPORT RECERR kRecSetScanPaperSize(int32_t sid, const SIZE *v) { LOCKED(set_box(sid, "kRecSetScanPaperSize", P_PAPER, &v->cx, 2)); }
+KAPI_EXPORT RECERR kRecGetScanArea(int32_t sid, RECT *v) { LOCKED(get_box(sid, "kRecGetScanArea", P_AREA, &v->left, 4)); }
+KAPI_EXPORT RECERR kRecSetScanArea(int32_t sid, const RECT *v) { LOCKED(set_box(sid, "kRecSetScanArea", P_AREA, &v->left, 4)); }

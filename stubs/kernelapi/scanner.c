@@ -3,9 +3,9 @@
  * tests and example (see kernelapi.h): one stand-in scanner whose pages come from an image file.
  *
  * The file the scanner "scans" is named by the environment variable KERNELAPI_SCANNER_SOURCE,
- * read at each call; without it the scanner is not available. Its pages (several for a multi-page TIFF)
- * feed the scanner in order, one page per flatbed scan, all that are left per ADF scan. Scan
- * parameters are kept per settings collection; sizes and areas are in 1/1000 inch.
+ * read at each call; without it the scanner is not available. Its pages (several for a
+ * multi-page TIFF) feed the scanner in order, one page per flatbed scan, all that are left per
+ * ADF scan. Scan parameters are kept per settings collection; sizes and areas in 1/1000 inch.
  */
 #include <stdlib.h>
 #include <string.h>

@@ -1381,6 +1381,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum DOCOPENMODE
 	{
+		/// <summary>
+		/// Creates the document file anew, replacing an existing one.
+		/// </summary>
+		DOC_CREATE = 0,
+		/// <summary>
+		/// Creates the document file; fails when a file of that name exists.
+		/// </summary>
+		DOC_CREATE_NEW = 1,
 	}
 
 	/// <summary>
@@ -1389,6 +1397,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	[Flags]
 	public enum FindTextFlags
 	{
+		/// <summary>
+		/// A word matches only as a whole word, not inside a longer one.
+		/// </summary>
+		FTF_WHOLEWORD = 1,
+		/// <summary>
+		/// A word matches only in the same case.
+		/// </summary>
+		FTF_MATCHCASE = 2,
 	}
 
 	/// <summary>
@@ -1397,6 +1413,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	[Flags]
 	public enum FindTextAction
 	{
+		/// <summary>
+		/// The found text is redacted by the next RecExecuteRedaction.
+		/// </summary>
+		FTA_REDACT = 1,
 	}
 
 	/// <summary>

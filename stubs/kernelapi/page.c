@@ -763,11 +763,8 @@ static int get_pix(FILE *f, PIX **pix)
 	return *pix != NULL;
 }
 
-static RECERR write_pagefile(kapi_page *p, const char *func)
+void kapi_write_page(FILE *f, const kapi_page *p)
 {
-	FILE *f = kapi_file_open(p->pagefile, "wb");
-	if (f == NULL)
-		return kapi_error(RECERR_FileIOError, "%s: the page file %s cannot be written", func, p->pagefile);
 	fwrite(g_magic, 1, sizeof(g_magic), f);
 	kapi_put_int(f, p->sflags);
 	kapi_put_int(f, p->flags);
@@ -777,20 +774,24 @@ static RECERR write_pagefile(kapi_page *p, const char *func)
 		put_pix(f, i == II_BW && pixGetDepth(p->img[II_CURRENT]) == 1 ? NULL : p->img[i]);
 	kapi_write_zones(f, p);
 	kapi_write_letters(f, p);
+}
+
+static RECERR write_pagefile(kapi_page *p, const char *func)
+{
+	FILE *f = kapi_file_open(p->pagefile, "wb");
+	if (f == NULL)
+		return kapi_error(RECERR_FileIOError, "%s: the page file %s cannot be written", func, p->pagefile);
+	kapi_write_page(f, p);
 	return fclose(f) == 0 ? RECERR_OK : kapi_error(RECERR_FileIOError, "%s: the page file %s cannot be written", func, p->pagefile);
 }
 
-static RECERR read_pagefile(const char *name, kapi_page **out)
+int kapi_read_page(FILE *f, kapi_page **out)
 {
 	char magic[8];
 	int32_t sflags, flags;
 	PIX *img[KAPI_II_COUNT] = { NULL };
 	kapi_page *p = NULL;
-	int ok;
-	FILE *f = kapi_file_open(name, "rb");
-	if (f == NULL)
-		return kapi_error(RECERR_FileNotFound, "kRecOpenPageFile: the page file %s cannot be opened", name);
-	ok = fread(magic, 1, 8, f) == 8 && memcmp(magic, g_magic, 8) == 0 && kapi_get_int(f, &sflags) && kapi_get_int(f, &flags);
+	int ok = fread(magic, 1, 8, f) == 8 && memcmp(magic, g_magic, 8) == 0 && kapi_get_int(f, &sflags) && kapi_get_int(f, &flags);
 	if (ok)
 	{
 		double xf[9];
@@ -813,15 +814,25 @@ static RECERR read_pagefile(const char *name, kapi_page **out)
 		else
 			ok = FALSE;
 	}
-	fclose(f);
 	for (int i = 0; i < KAPI_II_COUNT; i++)
 		pixDestroy(&img[i]);
+	if (!ok && p != NULL)
+		kapi_page_free(p);
+	*out = ok ? p : NULL;
+	return ok;
+}
+
+static RECERR read_pagefile(const char *name, kapi_page **out)
+{
+	kapi_page *p;
+	int ok;
+	FILE *f = kapi_file_open(name, "rb");
+	if (f == NULL)
+		return kapi_error(RECERR_FileNotFound, "kRecOpenPageFile: the page file %s cannot be opened", name);
+	ok = kapi_read_page(f, &p);
+	fclose(f);
 	if (!ok)
-	{
-		if (p != NULL)
-			kapi_page_free(p);
 		return kapi_error(RECERR_FileIOError, "kRecOpenPageFile: %s is not a page file", name);
-	}
 	p->pagefile = kapi_strdup(name);
 	*out = p;
 	return RECERR_OK;

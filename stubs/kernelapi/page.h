@@ -131,6 +131,10 @@ void kapi_write_zones(FILE *f, const kapi_page *p);
 int kapi_read_zones(FILE *f, kapi_page *p);
 void kapi_write_letters(FILE *f, const kapi_page *p);
 int kapi_read_letters(FILE *f, kapi_page *p);
+/* A whole page (flags, images, zones, letters) as a page file holds it; kapi_read_page gives a
+   new page, FALSE when the record cannot be read. */
+void kapi_write_page(FILE *f, const kapi_page *p);
+int kapi_read_page(FILE *f, kapi_page **out);
 /* Small binary helpers for those sections. */
 void kapi_put_int(FILE *f, int32_t v);
 int kapi_get_int(FILE *f, int32_t *v);

@@ -678,7 +678,7 @@ static const builtin g_builtins[] =
 	{ "Kernel.DTxt.PDF.UseMRC", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },
 	{ "Kernel.Imf.PDF.Compatibility", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },
 	{ "APIPlus.Output.OutputLevel", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },
-	{ "APIPlus.Output.TextFormat", STSTYPES_STRING, 0, 0, "", 0, NULL },
+	{ "APIPlus.Output.TextFormat", STSTYPES_STRING, 0, 0, "TEXT", 0, NULL },       /* RecGetAllOutputFormats */
 	{ "APIPlus.HPAGE.SaveFlags", STSTYPES_INT, 0, 0, NULL, 0, NULL },                /* HPAGESaveFlags bits */
 	{ "Formatter.df.mode", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },
 	{ "APIPlus.FreehPageAfterInsert", STSTYPES_BOOL, 1, 0, NULL, 0, NULL },

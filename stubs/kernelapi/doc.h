@@ -1,0 +1,39 @@
+/*
+ * doc.h - part of the stand-in for the closed kernelapi engine, built for this project's tests
+ * and example: output documents (HDOC) and the text of their pages, shared by doc.c and findtext.c.
+ */
+#ifndef KAPI_DOC_H
+#define KAPI_DOC_H
+
+#include "page.h"
+
+/* C# ArgTypes.LETTERINFO: the end bits of a letter (the recognition part sets them). */
+enum { KAPI_EOW = 1, KAPI_EOL = 2, KAPI_EOZ = 4 };
+/* C# ArgTypes.FindTextAction. */
+enum { FTA_REDACT = 1 };
+
+/* A found text with the actions asked for it (RecProcessText), applied by RecExecuteRedaction. */
+typedef struct kapi_mark { kapi_page *page; int32_t pos, len, actions; } kapi_mark;
+
+/* A document: its file and its pages, each a copy the document owns. */
+typedef struct kapi_doc
+{
+	char *file;
+	kapi_page **pages;
+	int n;
+	kapi_mark *marks;
+	int nmarks;
+} kapi_doc;
+
+/* The open document of handle h, or NULL with the error recorded in *rc. */
+kapi_doc *kapi_doc_get(void *h, const char *func, RECERR *rc);
+/* Page i of d, or NULL with the error recorded in *rc. */
+kapi_page *kapi_doc_page(kapi_doc *d, int i, const char *func, RECERR *rc);
+/* The text of a page's letters: a line per text line, an empty line between zones, words apart
+   by a space. *map (may be NULL) gets each character's letter index, -1 for the ones added.
+   Both malloc'd; NULL when out of memory. */
+WCHR *kapi_page_text(const kapi_page *p, int **map, int *len);
+/* findtext.c: the searches in a document that is closed forget it. */
+void kapi_find_forget(kapi_doc *d);
+
+#endif /* KAPI_DOC_H */

@@ -32,5 +32,13 @@ namespace Galtarix.OmniPageCSDK.Tests
 		{
 			Assert.Contains( "Engine version: " + RecAPI.RECAPI_VERSION, RunExample() );
 		}
+
+		[Fact]
+		public void ExamplePrintsTheTextOfAnImage()
+		{
+			string file = RecognitionTests.DrawText( RecognitionTests.Text );
+			Assert.EndsWith( "\n" + RecognitionTests.Text, RunExample( file ) );
+			File.Delete( file );
+		}
 	}
 }

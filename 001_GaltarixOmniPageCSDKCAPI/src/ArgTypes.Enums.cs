@@ -150,6 +150,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The settings file has a line the engine cannot read.
 		/// </summary>
 		SE_FILE_SYNTAX = unchecked((int)0x8004C109),
+		/// <summary>
+		/// The progress monitor stopped the operation.
+		/// </summary>
+		RECERR_Canceled = unchecked((int)0x8004C201),
 	}
 
 	/// <summary>
@@ -799,6 +803,18 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </remarks>
 	public enum LETTERINFO
 	{
+		/// <summary>
+		/// The letter is the last of its word.
+		/// </summary>
+		R_ENDOFWORD = 1,
+		/// <summary>
+		/// The letter is the last of its line.
+		/// </summary>
+		R_ENDOFLINE = 2,
+		/// <summary>
+		/// The letter is the last of its zone.
+		/// </summary>
+		R_ENDOFZONE = 4,
 	}
 
 	/// <summary>
@@ -995,6 +1011,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum DTXTOUTPUTFORMATS
 	{
+		/// <summary>
+		/// Plain UTF-8 text: a line per text line, an empty line between zones, a form feed between pages.
+		/// </summary>
+		DTXT_TXT = 0,
 	}
 
 	/// <summary>

@@ -78,6 +78,7 @@ void kapi_page_free(kapi_page *p)
 	zones_clear(&p->ocrzones);
 	kapi_attrs_clear(&p->attrs);
 	free(p->letters);
+	free(p->choices);
 	free(p->stream);
 	free(p->pagefile);
 	free(p);
@@ -538,6 +539,12 @@ static RECERR duplicate(int sid, void *h, void **out)
 		memcpy(d->letters, s->letters, s->nletters * sizeof(LETTER));
 		d->nletters = s->nletters;
 	}
+	if (s->nchoices > 0 && (d->choices = malloc(s->nchoices * sizeof(WCHR))) != NULL)
+	{
+		memcpy(d->choices, s->choices, s->nchoices * sizeof(WCHR));
+		d->nchoices = s->nchoices;
+	}
+	memcpy(d->langs, s->langs, sizeof(d->langs));
 	return RECERR_OK;
 }
 
@@ -700,26 +707,33 @@ int kapi_read_zones(FILE *f, kapi_page *p)
 	return get_zones(f, &p->zones) && get_zones(f, &p->ocrzones) && get_attrs(f, &p->attrs);
 }
 
-/* The letters, kept only when SFLAGS_SAVELETTERS is set. */
+/* The letters with their choices and languages, kept only when SFLAGS_SAVELETTERS is set. */
 void kapi_write_letters(FILE *f, const kapi_page *p)
 {
-	int32_t n = (p->sflags & SFLAGS_SAVELETTERS) ? p->nletters : 0;
+	int32_t n = (p->sflags & SFLAGS_SAVELETTERS) ? p->nletters : 0, nc = n > 0 ? p->nchoices : 0;
 	kapi_put_int(f, n);
 	if (n > 0)
 		fwrite(p->letters, sizeof(LETTER), n, f);
+	kapi_put_int(f, nc);
+	if (nc > 0)
+		fwrite(p->choices, sizeof(WCHR), nc, f);
+	fwrite(p->langs, 1, sizeof(p->langs), f);
 }
 
 int kapi_read_letters(FILE *f, kapi_page *p)
 {
-	int32_t n;
+	int32_t n, nc;
 	if (!kapi_get_int(f, &n) || n < 0 || n > (1 << 24))
 		return FALSE;
-	if (n == 0)
-		return TRUE;
-	if ((p->letters = malloc(n * sizeof(LETTER))) == NULL || fread(p->letters, sizeof(LETTER), n, f) != (size_t)n)
+	if (n > 0 && ((p->letters = malloc(n * sizeof(LETTER))) == NULL || fread(p->letters, sizeof(LETTER), n, f) != (size_t)n))
 		return FALSE;
 	p->nletters = n;
-	return TRUE;
+	if (!kapi_get_int(f, &nc) || nc < 0 || nc > (1 << 24))
+		return FALSE;
+	if (nc > 0 && ((p->choices = malloc(nc * sizeof(WCHR))) == NULL || fread(p->choices, sizeof(WCHR), nc, f) != (size_t)nc))
+		return FALSE;
+	p->nchoices = nc;
+	return fread(p->langs, 1, sizeof(p->langs), f) == sizeof(p->langs);
 }
 
 static const char g_magic[8] = "KAPIPG1\n";

@@ -105,6 +105,9 @@ typedef struct kapi_page
 	LETTER *letters;
 	int nletters;
 	kapi_attrs attrs;           /* page-level template attributes */
+	WCHR *choices;              /* recognition: the alternatives LETTER.ndxChoice points into */
+	int nchoices;
+	unsigned char langs[127];   /* recognition: LANG_ENA of the languages it used */
 } kapi_page;
 
 /* A new page holding pix as its current image (takes it). NULL when out of memory. */

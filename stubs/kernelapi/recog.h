@@ -6,7 +6,7 @@
 #define KAPI_RECOG_H
 
 #include "page.h"
-#define BOOL BOOL
+#define BOOL BOOL        /* keeps capi.h from defining its own BOOL */
 #include <tesseract/capi.h>
 #undef BOOL
 

@@ -128,20 +128,10 @@ static int tess_has(int lang)
 	return FALSE;
 }
 
-RECERR kapi_languages_tesseract(int sid, char *buf, size_t size)
+/* The Tesseract language code of a LANGUAGES value, or NULL for a value outside the table. */
+const char *kapi_lang_tesscode(int lang)
 {
-	int en[KAPI_LANG_COUNT], i;
-	size_t len = 0;
-	RECERR rc;
-	kapi_lock();
-	rc = kapi_languages_enabled("kRecRecognize", sid, en);
-	for (i = 0; rc == RECERR_OK && i < KAPI_LANG_COUNT; i++)
-		if (en[i] && tess_has(i) && len + 5 < size)
-			len += (size_t)snprintf(buf + len, size - len, "%s%s", len ? "+" : "", kapi_languages[i].iso2);
-	kapi_unlock();
-	if (rc == RECERR_OK && len == 0)
-		snprintf(buf, size, "eng");
-	return rc;
+	return lang >= 0 && lang < KAPI_LANG_COUNT ? kapi_languages[lang].iso2 : NULL;
 }
 
 static RECERR set_languages(int sid, const int32_t *table)

@@ -150,8 +150,5 @@ RECERR kRecSettingSetString(int32_t sid, HSETTING h, const char *val);
 /* The languages of a session: the Kernel.Languages table with those Kernel.Chr.LanguagesPlus
    names (en[KAPI_LANG_COUNT], TRUE where enabled). Records the error for func. */
 RECERR kapi_languages_enabled(const char *func, int sid, int *en);
-/* The Tesseract languages for a session ("eng+deu"): the enabled languages whose data is
-   installed, else "eng". */
-RECERR kapi_languages_tesseract(int sid, char *buf, size_t size);
 
 #endif /* KAPI_LANGS_H */

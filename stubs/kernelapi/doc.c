@@ -12,8 +12,6 @@
 
 /* C# ArgTypes.DOCOPENMODE. */
 enum { DOC_CREATE = 0, DOC_CREATE_NEW = 1 };
-/* C# RecAPI.RE_*: the error level of LETTER.err and the level from which a letter is suspect. */
-enum { KAPI_ERRLEVEL = 0x7F, KAPI_SUSPECT = 0x40 };
 
 #pragma pack(push, 2)
 /* C# ArgTypes.STATISTIC. */
@@ -61,11 +59,11 @@ WCHR *kapi_page_text(const kapi_page *p, int **map, int *len)
 		int info = p->letters[i].info, last = i == p->nletters - 1;
 		if (p->letters[i].code != 0)
 			t[n] = p->letters[i].code, m[n++] = i;
-		if (info & (KAPI_EOL | KAPI_EOZ))
+		if (info & (R_ENDOFLINE | R_ENDOFZONE))
 			t[n] = '\n', m[n++] = -1;
-		if ((info & KAPI_EOZ) && !last)
+		if ((info & R_ENDOFZONE) && !last)
 			t[n] = '\n', m[n++] = -1;
-		else if ((info & (KAPI_EOW | KAPI_EOL | KAPI_EOZ)) == KAPI_EOW && !last && p->letters[i + 1].code != ' ')
+		else if ((info & (R_ENDOFWORD | R_ENDOFLINE | R_ENDOFZONE)) == R_ENDOFWORD && !last && p->letters[i + 1].code != ' ')
 			t[n] = ' ', m[n++] = -1;
 	}
 	t[n] = 0;
@@ -402,9 +400,9 @@ static RECERR page_statistics(int sid, void *h, int i, STATISTIC *st)
 	{
 		const LETTER *l = &p->letters[k];
 		st->nChars += l->code != ' ';
-		st->nSuspectChars += l->code != ' ' && (l->err & KAPI_ERRLEVEL) >= KAPI_SUSPECT;
+		st->nSuspectChars += l->code != ' ' && (l->err & RE_ERROR_LEVEL_MASK) >= RE_SUSPECT_THR;
 		st->nRejectedChars += l->code == rejected;
-		st->nWords += (l->info & KAPI_EOW) != 0;
+		st->nWords += (l->info & R_ENDOFWORD) != 0;
 	}
 	return RECERR_OK;
 }

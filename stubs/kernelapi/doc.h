@@ -5,10 +5,8 @@
 #ifndef KAPI_DOC_H
 #define KAPI_DOC_H
 
-#include "page.h"
+#include "recog.h"
 
-/* C# ArgTypes.LETTERINFO: the end bits of a letter (the recognition part sets them). */
-enum { KAPI_EOW = 1, KAPI_EOL = 2, KAPI_EOZ = 4 };
 /* C# ArgTypes.FindTextAction. */
 enum { FTA_REDACT = 1 };
 

@@ -328,11 +328,11 @@ static void remove_letters(kapi_page *p, char *del)
 	{
 		if (i < n && del[i])
 		{
-			carry |= p->letters[i].info & (KAPI_EOL | KAPI_EOZ);
+			carry |= p->letters[i].info & (R_ENDOFLINE | R_ENDOFZONE);
 			continue;
 		}
 		if (carry && k > 0)
-			p->letters[k - 1].info |= p->letters[k - 1].info & KAPI_EOL ? carry & KAPI_EOZ : carry | KAPI_EOW;
+			p->letters[k - 1].info |= p->letters[k - 1].info & R_ENDOFLINE ? carry & R_ENDOFZONE : carry | R_ENDOFWORD;
 		carry = 0;
 		if (i < n)
 			p->letters[k++] = p->letters[i];

@@ -31,7 +31,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 		private string DrawPage( string name, string text )
 		{
 			string file = Path.Combine( folder, name );
-			using( Bitmap bitmap = new Bitmap( 600, 120 ) )
+			using( Bitmap bitmap = new Bitmap( 600, 80 + 40 * text.Split( '\n' ).Length ) )
 			using( Graphics g = Graphics.FromImage( bitmap ) )
 			using( Font font = new Font( "DejaVu Sans", 24 ) )
 			{
@@ -40,6 +40,20 @@ namespace Galtarix.OmniPageCSDK.Tests
 				bitmap.Save( file, ImageFormat.Png );
 			}
 			return file;
+		}
+
+		private DCProject Trained( string name, out DCClass invoices, out DCClass letters )
+		{
+			DCProject project = new DCProject( Path.Combine( folder, name ), 0 );
+			invoices = project.AddClass( "Invoices" );
+			letters = project.AddClass( "Letters" );
+			project.AddDocument( invoices, DrawPage( "i.png", "INVOICE number 4711\nTotal amount due\nPayment by bank transfer" ), 0 );
+			project.AddDocument( letters, DrawPage( "l.png", "Dear Madam\nThank you for your letter\nKind regards from Berlin" ), 0 );
+			project.SetStopWords( LANGUAGES.ENG, new List<DCStopWord> { new DCStopWord { Word = "BY" } } );
+			project.SetMetaWords( LANGUAGES.ENG, new List<DCMetaWord> { new DCMetaWord { Value = "<NUMBER>", Pattern = "[0-9]+" } } );
+			letters.SetNGrams( LANGUAGES.ENG, new List<DCClassNGram> { new DCClassNGram { Words = "kind, regards", Value = "kind regards", Weight = DCNGramWeight.DCNGW_HIGH } } );
+			project.Train();
+			return project;
 		}
 
 		[Fact]
@@ -154,6 +168,72 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 			using( DCProject replaced = new DCProject( file, 1 ) )
 				Assert.Empty( replaced.Classes );
+		}
+
+		[Fact]
+		public void TrainedProjectClassifiesPagesTextsAndFiles()
+		{
+			string invoice = DrawPage( "invoice.png", "INVOICE number 5120\nAmount due by Friday\nBank transfer" );
+			string letter = DrawPage( "letter.png", "Dear Sir\nThank you for your kind letter\nBest regards" );
+			using( DCProject project = Trained( "trained.dcp", out DCClass invoices, out DCClass letters ) )
+			{
+				Assert.Equal( "invoice number <NUMBER> amount due friday bank transfer", project.ProcessedText( invoice, 0, DCTextProcessorPhase.DCTPP_FILTERED ) );
+				DCMatch match = Assert.Single( project.ClassifyDocument( invoice, 0, out DCClass best, out uint confidence, out bool confident ) );
+				Assert.True( best == invoices && match.Class == invoices && match.Confidence == confidence && confident );
+				Assert.InRange( confidence, 60u, 99u );
+				Assert.Contains( "Best: Invoices, confident", File.ReadAllText( project.GetLogForTestDoc( invoice, 0 ) ) );
+				project.ClassifyText( project.ProcessedText( invoice, 0, DCTextProcessorPhase.DCTPP_RECOGNIZED ), out best, out uint textConfidence, out _ );
+				Assert.True( best == invoices && textConfidence == confidence );
+				using( Page page = new Page( letter, 0 ) )
+					Assert.True( project.ClassifyPage( page, out best, out confidence, out confident )[0].Class == letters && best == letters && confident );
+
+				project.ClassifyText( "regards kind", out _, out uint plain, out _ );
+				project.ClassifyText( "kind regards", out _, out confidence, out confident );
+				Assert.Equal( plain + 30, confidence );
+				project.ConfidenceThreshold = (int)confidence + 1;
+				project.ClassifyText( "kind regards", out _, out _, out confident );
+				Assert.False( confident );
+				Assert.Empty( project.ClassifyText( "zebra", out best, out confidence, out confident ) );
+				Assert.True( best == null && confidence == 0 && !confident );
+				project.Save();
+			}
+			using( DCProject project = DCProject.Open( Path.Combine( folder, "trained.dcp" ), 0 ) )
+			{
+				Assert.True( project.IsTrained() );
+				project.Classes.ForEach( c => Directory.Delete( c.Folder, true ) );
+				project.Train();
+				project.ClassifyText( "kind regards", out DCClass best, out uint confidence, out _ );
+				Assert.True( best.Name == "Letters" && confidence == 73 );
+			}
+		}
+
+		[Fact]
+		public void BestConfidenceAndMatchesAreEvaluated()
+		{
+			using( DCProject project = Trained( "best.dcp", out DCClass invoices, out DCClass letters ) )
+			{
+				DCClass alien = project.AlienClass, best;
+				DCDocument reminder = project.AddDocument( alien, DrawPage( "reminder.png", "Payment reminder\nTotal amount due today" ), 0 );
+				project.Train();
+				uint confidence;
+				using( Page page = project.CreatePage( reminder ) )
+					project.ClassifyPage( page, out best, out confidence, out _ );
+				Assert.True( best == invoices );
+				Assert.Equal( 0, project.CalculateBestConfidence( 1, 1, 0 ) );
+				Assert.Equal( (int)confidence + 1, project.CalculateBestConfidence( 1, 1, 1 ) );
+
+				foreach( var (type, predicted, level, target, decision, selected) in new[] {
+					( DCProjectType.DCPT_OPEN, invoices, 50, invoices, DCMatchDecision.DCMD_CORRECT, invoices ),
+					( DCProjectType.DCPT_OPEN, invoices, 49, invoices, DCMatchDecision.DCMD_FALSE_NEGATIVE, alien ),
+					( DCProjectType.DCPT_CLOSED, invoices, 49, invoices, DCMatchDecision.DCMD_CORRECT, invoices ),
+					( DCProjectType.DCPT_OPEN, letters, 80, invoices, DCMatchDecision.DCMD_MISCLASSIFIED, letters ),
+					( DCProjectType.DCPT_OPEN, invoices, 80, alien, DCMatchDecision.DCMD_FALSE_POSITIVE, invoices ),
+					( DCProjectType.DCPT_OPEN, invoices, 49, alien, DCMatchDecision.DCMD_CORRECT, alien ) } )
+				{
+					DCProject.EvalDCMatchInfo( type, predicted, level, target, 50, out DCMatchDecision d, out DCClass s );
+					Assert.True( d == decision && s == selected, $"{type} {level} {d}" );
+				}
+			}
 		}
 	}
 }

@@ -296,7 +296,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             var result = new List<DCMatch>();
             // Each CLASSIFY_INFO entry becomes one DCMatch in library order, with its class handle
             // wrapped in a new DCClass.
-            foreach(var item in vector) {
+            foreach(var item in vector ?? new CLASSIFY_INFO[0]) {
                 var match = new DCMatch() {
                     Class = new DCClass(item.classhandle),
                     Confidence = (uint)item.confidency
@@ -361,7 +361,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             else
                 bestClass = new DCClass(hDCClass);
             var result = new List<DCMatch>();
-            foreach(var item in cla) {
+            foreach(var item in cla ?? new CLASSIFY_INFO[0]) {
                 var match = new DCMatch() {
                     Class = new DCClass(item.classhandle),
                     Confidence = (uint)item.confidency
@@ -394,7 +394,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
                 bestClass = new DCClass(hDCClass);
 
             var result = new List<DCMatch>();
-            foreach(var item in cla) {
+            foreach(var item in cla ?? new CLASSIFY_INFO[0]) {
                 var match = new DCMatch() {
                     Class = new DCClass(item.classhandle),
                     Confidence = (uint)item.confidency

@@ -5,5 +5,9 @@ namespace Galtarix.OmniPageCSDK.Objects
 	/// </summary>
 	public enum DCTextProcessorPhase
 	{
+		/// <summary>The recognised text.</summary>
+		DCTPP_RECOGNIZED = 0,
+		/// <summary>The words the classifier counts: lower case, meta words put in, stop words left out.</summary>
+		DCTPP_FILTERED = 1
 	}
 }

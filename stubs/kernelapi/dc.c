@@ -18,13 +18,6 @@
 
 static dcproject *g_projects = NULL;
 
-/* Runs the body under the lock with v the object the handle h names, or fails; rc is the result. */
-#define WITH(type, v, find, h, ...) \
-	do { RECERR rc = RECERR_OK; type *v; kapi_lock(); v = find(h); \
-		if (v == NULL) rc = kapi_error(RECERR_InvalidHandle, "%s: the handle is not valid", __func__); \
-		else { __VA_ARGS__ } \
-		kapi_unlock(); return rc; } while (0)
-
 /* ---- objects and handles ---- */
 
 static dcproject *find_project(void *h)
@@ -65,6 +58,10 @@ static dcdoc *find_doc(void *h)
 	return NULL;
 }
 
+dcproject *dc_find_project(void *h) { return find_project(h); }
+dcclass *dc_find_class(void *h) { return find_class(h); }
+dcdoc *dc_find_doc(void *h) { return find_doc(h); }
+
 /* A change to the project; one that changes what training learns from also drops the model. */
 static void touch(dcproject *p, int untrain)
 {
@@ -90,6 +87,8 @@ static void doc_free(dcdoc *d)
 	attrs_free(d->attrs);
 	free(d->orig);
 	free(d->file);
+	free(d->text);
+	dc_vec_free(&d->vec);
 	free(d);
 }
 
@@ -103,6 +102,7 @@ static void class_free(dcclass *c)
 	}
 	attrs_free(c->attrs);
 	dc_vocab_clear(&c->ngrams, -1);
+	dc_vec_free(&c->vec);
 	free(c->name);
 	free(c);
 }
@@ -126,6 +126,7 @@ static void project_free(dcproject *p)
 		class_free(p->alien);
 	dc_vocab_clear(&p->meta, -1);
 	dc_vocab_clear(&p->stop, -1);
+	attrs_free(p->seen);
 	free(p->path);
 	free(p);
 }
@@ -255,6 +256,7 @@ static RECERR write_project(const dcproject *p, const char *path)
 	fprintf(f, "KAPIDC\t1\nproject\t%u\t%d\t%d\t%d\n", p->flags, p->threshold, p->classifier, p->nextid);
 	dc_vocab_write(f, p->meta, DCV_META);
 	dc_vocab_write(f, p->stop, DCV_STOP);
+	dc_model_write(f, p, NULL);
 	for (c = next_class(p, NULL); c != NULL; c = next_class(p, c))
 	{
 		fprintf(f, "class\t%d\t%d\t%d", c->id, c->alien, c->hidden);
@@ -268,6 +270,7 @@ static RECERR write_project(const dcproject *p, const char *path)
 			dc_field(f, d->orig);
 			fputc('\n', f);
 			write_attrs(f, d->attrs);
+			dc_model_write(f, p, d);
 		}
 	}
 	fclose(f);
@@ -310,7 +313,7 @@ static int read_project(dcproject *p, char *text)
 {
 	char *line, *next, *fields[16];
 	dcclass *c = NULL;
-	dcdoc *d;
+	dcdoc *d = NULL;
 	dcattr **attrs = NULL;
 	int n, lineno = 0, ok = TRUE;
 	for (line = text; line != NULL && ok; line = next)
@@ -344,6 +347,7 @@ static int read_project(dcproject *p, char *text)
 			{
 				c->hidden = atoi(fields[3]);
 				attrs = &c->attrs;
+				d = NULL;
 			}
 		}
 		else if (strcmp(fields[0], "doc") == 0 && n == 5 && c != NULL)
@@ -364,6 +368,8 @@ static int read_project(dcproject *p, char *text)
 		}
 		else if (strcmp(fields[0], "attr") == 0 && n == 3 && attrs != NULL)
 			ok = attr_append(attrs, fields[1], fields[2]);
+		else if (strcmp(fields[0], "text") == 0 || strcmp(fields[0], "trained") == 0)
+			ok = dc_model_read(p, d, fields, n);
 		else if ((ok = dc_vocab_read(&p->meta, DCV_META, fields, n)) < 0 && (ok = dc_vocab_read(&p->stop, DCV_STOP, fields, n)) < 0)
 			ok = c != NULL && dc_vocab_read(&c->ngrams, DCV_NGRAM, fields, n) > 0;
 	}
@@ -396,6 +402,7 @@ KAPI_EXPORT RECERR kRecCreateDCProject(int32_t sid, const char *file, uint32_t f
 	else
 	{
 		p->changed = TRUE;
+		p->sid = sid;
 		*project = p;
 	}
 	kapi_unlock();
@@ -422,7 +429,11 @@ KAPI_EXPORT RECERR kRecOpenDCProject(int32_t sid, const char *file, void **proje
 			rc = kapi_error(RECERR_FileIOError, "%s: '%s' is not a document classification project file", __func__, file);
 		}
 		else
+		{
+			p->sid = sid;
+			p->trained = p->trained && dc_model_build(p);
 			*project = p;
+		}
 	}
 	free(text);
 	kapi_unlock();
@@ -531,15 +542,27 @@ KAPI_EXPORT RECERR kRecSetDCClassifier(void *project, int32_t classifier)
 }
 
 /* RECERR kRecSetDCCacheMode(HDCPROJECT project, int mode)
-   1 keeps the recognised text of the training documents between trainings, 0 does not. */
+   1 keeps the recognised text of the pages classified by file (kRecClassifyDocument,
+   kRecGetDCTextProcessorResultW) for the next call on the same page, 0 does not. The texts of
+   training documents are always kept. */
 KAPI_EXPORT RECERR kRecSetDCCacheMode(void *project, int32_t mode)
 {
 	WITH(dcproject, p, find_project, project,
 		if (mode != 0 && mode != 1)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: the mode %d is neither 0 nor 1", __func__, mode);
-		else
-			p->cache = mode;
+		else if (!(p->cache = mode))
+		{
+			attrs_free(p->seen);
+			p->seen = NULL;
+		}
 	);
+}
+
+char *dc_log_name(const dcproject *p, const char *file, int page)
+{
+	const char *b = strrchr(file, '/');
+	char *s = NULL;
+	return asprintf(&s, "%s.files/log/%s.%d.log", p->path, b != NULL ? b + 1 : file, page) < 0 ? NULL : s;
 }
 
 /* RECERR kRecGetDCLogFileName(HDCPROJECT project, LPCSTR file, int page, LPWSTR *name)
@@ -548,11 +571,10 @@ KAPI_EXPORT RECERR kRecGetDCLogFileName(void *project, const char *file, int32_t
 {
 	*name = NULL;
 	WITH(dcproject, p, find_project, project,
-		const char *b = file != NULL ? strrchr(file, '/') : NULL;
 		char *s = NULL;
 		if (file == NULL || page < 0)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: no file name or a negative page", __func__);
-		else if (asprintf(&s, "%s.files/log/%s.%d.log", p->path, b != NULL ? b + 1 : file, page) < 0 || (*name = kapi_utf8_to_utf16(s)) == NULL)
+		else if ((s = dc_log_name(p, file, page)) == NULL || (*name = kapi_utf8_to_utf16(s)) == NULL)
 			rc = kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", __func__);
 		free(s);
 	);
@@ -1138,45 +1160,4 @@ KAPI_EXPORT RECERR kRecClearDCClassNGrams(void *cls, int32_t lang)
 			touch(c->proj, TRUE);
 		}
 	);
-}
-
-/* ---- classification ---- */
-
-/* A project classifies only once trained (kRecTrainDCProject builds each class's model). */
-static RECERR classify_check(int sid, void *project, void **best, uint32_t *conf, void **info, int32_t *n, BOOL *confident, const char *func)
-{
-	dcproject *p;
-	RECERR rc = RECERR_OK;
-	*best = *info = NULL;
-	*conf = 0;
-	*n = 0;
-	*confident = FALSE;
-	kapi_lock();
-	if ((p = find_project(project)) == NULL)
-		rc = kapi_error(RECERR_InvalidHandle, "%s: the handle is not valid", func);
-	else if ((rc = kapi_check_sid(sid, func)) == RECERR_OK && !p->trained)
-		rc = kapi_error(RECERR_DCNotTrained, "%s: the project '%s' is not trained", func, p->path);
-	kapi_unlock();
-	return rc;
-}
-
-/* RECERR kRecClassifyText(int sid, HDCPROJECT project, LPCSTR text, HDCCLASS *best, UINT *confidence,
-   CLASSIFY_INFO **matches, int *count, BOOL *confident) */
-KAPI_EXPORT RECERR kRecClassifyText(int32_t sid, void *project, const char *text, void **best, uint32_t *conf, void **info, int32_t *n, BOOL *confident)
-{
-	return classify_check(sid, project, best, conf, info, n, confident, __func__);
-}
-
-/* RECERR kRecClassifyPage(int sid, HDCPROJECT project, HPAGE page, HDCCLASS *best, UINT *confidence,
-   CLASSIFY_INFO **matches, int *count, BOOL *confident) */
-KAPI_EXPORT RECERR kRecClassifyPage(int32_t sid, void *project, void *page, void **best, uint32_t *conf, void **info, int32_t *n, BOOL *confident)
-{
-	return classify_check(sid, project, best, conf, info, n, confident, __func__);
-}
-
-/* RECERR kRecClassifyDocument(int sid, HDCPROJECT project, LPCSTR file, int page, HDCCLASS *best,
-   UINT *confidence, CLASSIFY_INFO **matches, int *count, BOOL *confident) */
-KAPI_EXPORT RECERR kRecClassifyDocument(int32_t sid, void *project, const char *file, int32_t page, void **best, uint32_t *conf, void **info, int32_t *n, BOOL *confident)
-{
-	return classify_check(sid, project, best, conf, info, n, confident, __func__);
 }

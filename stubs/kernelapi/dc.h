@@ -31,11 +31,17 @@ enum { DCV_META, DCV_STOP, DCV_NGRAM };
 struct dcclass;
 struct dcproject;
 
+/* A unit vector of word weights, sorted by word (dctrain.c). */
+typedef struct dcterm { char *w; double v; } dcterm;
+typedef struct dcvec { dcterm *t; int n; } dcvec;
+
 /* A training document: a copy of its image file (file) kept in its class's folder, and the page. */
 typedef struct dcdoc
 {
 	int id, page, hidden;
 	char *orig, *file;
+	char *text;                 /* the recognised text, read once and kept in the project file */
+	dcvec vec;
 	dcattr *attrs;
 	struct dcclass *cls;
 	struct dcdoc *next;
@@ -48,6 +54,7 @@ typedef struct dcclass
 	dcattr *attrs;
 	dcdoc *docs;
 	dcword *ngrams;
+	dcvec vec;                  /* the centroid of its documents */
 	struct dcproject *proj;
 	struct dcclass *next;
 } dcclass;
@@ -56,9 +63,11 @@ typedef struct dcproject
 {
 	char *path;
 	uint32_t flags;
-	int threshold, classifier, cache, changed, trained, nextid;
+	int sid, threshold, classifier, cache, changed, trained, nextid;
+	unsigned char langs[DC_LANGUAGES];  /* the languages whose vocabulary training applied */
 	dcclass *alien, *classes;
 	dcword *meta, *stop;
+	dcattr *seen;               /* cache mode 1: "page\tfile" -> recognised text of classified files */
 	struct dcproject *next;
 } dcproject;
 
@@ -70,5 +79,26 @@ void dc_vocab_clear(dcword **list, int lang);      /* lang < 0: every language *
 void dc_vocab_write(FILE *f, const dcword *list, int kind);
 int dc_vocab_read(dcword **list, int kind, char **fields, int n);
 void dc_field(FILE *f, const char *s);             /* a tab and s with \\ \t \n \r escaped */
+
+/* dc.c: the objects of live handles (NULL for others); the log file of a classified file. */
+dcproject *dc_find_project(void *h);
+dcclass *dc_find_class(void *h);
+dcdoc *dc_find_doc(void *h);
+char *dc_log_name(const dcproject *p, const char *file, int page);
+
+/* dctrain.c: the model's lines of the project file (the trained line when d is NULL, else d's
+   text); reading one back (-1 for another tag, 0 for a bad line); building the model from the
+   documents' texts (FALSE when one is missing); freeing a vector. Callers hold the lock. */
+void dc_model_write(FILE *f, const dcproject *p, const dcdoc *d);
+int dc_model_read(dcproject *p, dcdoc *d, char **fields, int n);
+int dc_model_build(dcproject *p);
+void dc_vec_free(dcvec *v);
+
+/* Runs the body under the lock with v the object the handle h names, or fails; rc is the result. */
+#define WITH(type, v, find, h, ...) \
+	do { RECERR rc = RECERR_OK; type *v; kapi_lock(); v = find(h); \
+		if (v == NULL) rc = kapi_error(RECERR_InvalidHandle, "%s: the handle is not valid", __func__); \
+		else { __VA_ARGS__ } \
+		kapi_unlock(); return rc; } while (0)
 
 #endif /* DC_H */

@@ -175,6 +175,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 		{
 			string invoice = DrawPage( "invoice.png", "INVOICE number 5120\nAmount due by Friday\nBank transfer" );
 			string letter = DrawPage( "letter.png", "Dear Sir\nThank you for your kind letter\nBest regards" );
+			uint boosted;
 			using( DCProject project = Trained( "trained.dcp", out DCClass invoices, out DCClass letters ) )
 			{
 				Assert.Equal( "invoice number <NUMBER> amount due friday bank transfer", project.ProcessedText( invoice, 0, DCTextProcessorPhase.DCTPP_FILTERED ) );
@@ -188,9 +189,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 					Assert.True( project.ClassifyPage( page, out best, out confidence, out confident )[0].Class == letters && best == letters && confident );
 
 				project.ClassifyText( "regards kind", out _, out uint plain, out _ );
-				project.ClassifyText( "kind regards", out _, out confidence, out confident );
-				Assert.Equal( plain + 30, confidence );
-				project.ConfidenceThreshold = (int)confidence + 1;
+				project.ClassifyText( "kind regards", out _, out boosted, out _ );
+				Assert.Equal( plain + 30, boosted );
+				project.ConfidenceThreshold = (int)boosted + 1;
 				project.ClassifyText( "kind regards", out _, out _, out confident );
 				Assert.False( confident );
 				Assert.Empty( project.ClassifyText( "zebra", out best, out confidence, out confident ) );
@@ -203,7 +204,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 				project.Classes.ForEach( c => Directory.Delete( c.Folder, true ) );
 				project.Train();
 				project.ClassifyText( "kind regards", out DCClass best, out uint confidence, out _ );
-				Assert.True( best.Name == "Letters" && confidence == 73 );
+				Assert.True( best.Name == "Letters" && confidence == boosted );
 			}
 		}
 
@@ -231,7 +232,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 					( DCProjectType.DCPT_OPEN, invoices, 49, alien, DCMatchDecision.DCMD_CORRECT, alien ) } )
 				{
 					DCProject.EvalDCMatchInfo( type, predicted, level, target, 50, out DCMatchDecision d, out DCClass s );
-					Assert.True( d == decision && s == selected, $"{type} {level} {d}" );
+					Assert.True( d == decision && s == selected );
 				}
 			}
 		}

@@ -481,7 +481,7 @@ KAPI_EXPORT RECERR kRecClassifyPage(int32_t sid, void *project, void *page, void
 	return rc;
 }
 
-/* Writes the log of a classified file: its words, the matches, the best class. */
+/* Writes the log of a classified file: the words counted, the matches, the best class. */
 static void write_log(const dcproject *p, const char *file, int page, const words *ws, const CLASSIFY_INFO *m, int k, BOOL confident)
 {
 	char *name = dc_log_name(p, file, page), *buf = NULL, *q;
@@ -494,7 +494,8 @@ static void write_log(const dcproject *p, const char *file, int page, const word
 	}
 	fprintf(f, "File: %s\nPage: %d\nWords:", file, page);
 	for (int i = 0; i < ws->n; i++)
-		fprintf(f, " %s", ws->w[i]);
+		if (!is_stop(p, p->langs, ws->w[i]))
+			fprintf(f, " %s", ws->w[i]);
 	for (int i = 0; i < k; i++)
 		fprintf(f, "\nClass: %s, confidence %d", ((dcclass *)m[i].classhandle)->name, m[i].confidency);
 	fprintf(f, "\nBest: %s, %s\n", k > 0 ? ((dcclass *)m[0].classhandle)->name : "none", confident ? "confident" : "not confident");

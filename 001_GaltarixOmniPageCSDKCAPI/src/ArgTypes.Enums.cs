@@ -1444,6 +1444,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum DOCCLASSIFIER
 	{
+		/// <summary>
+		/// A page is compared with the centroid of each class's documents.
+		/// </summary>
+		DOCCLASSIFIER_CENTROID = 0,
+		/// <summary>
+		/// A page is compared with each class's nearest document.
+		/// </summary>
+		DOCCLASSIFIER_NEARESTDOCUMENT = 1,
 	}
 
 	#endregion Output

@@ -453,6 +453,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_DESKEW
 	{
+		/// <summary>
+		/// The engine finds the skew of the image and straightens it.
+		/// </summary>
+		DSK_AUTO = 0,
+		/// <summary>
+		/// The image is not straightened.
+		/// </summary>
+		DSK_NO = 1,
 	}
 
 	/// <summary>
@@ -602,6 +610,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	[Flags]
 	public enum CREATEHANDWRINGPAGEMODE
 	{
+		/// <summary>
+		/// The new page is the area given.
+		/// </summary>
+		CMF_CROP_FIXED = 0,
+		/// <summary>
+		/// The new page is the writing within the area given.
+		/// </summary>
+		CMF_CROP_FIXED_HW = 1,
 	}
 
 	/// <summary>
@@ -609,6 +625,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum LOCATEHANDWRITINGMODE
 	{
+		/// <summary>
+		/// Each block of writing in the area becomes a zone.
+		/// </summary>
+		LHM_SEARCH_IN_RECT = 0,
+		/// <summary>
+		/// The writing in the area becomes one zone.
+		/// </summary>
+		LHM_MERGE_IN_RECT = 1,
 	}
 
 	/// <summary>
@@ -746,6 +770,22 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// <remarks>Values fit in 5 bits, as LETTERINFO holds them there.</remarks>
 	public enum FILLINGMETHOD
 	{
+		/// <summary>
+		/// The session's default filling method.
+		/// </summary>
+		FM_DEFAULT = 0,
+		/// <summary>
+		/// Machine print.
+		/// </summary>
+		FM_OMNIFONT = 1,
+		/// <summary>
+		/// Handwriting.
+		/// </summary>
+		FM_HANDPRINT = 2,
+		/// <summary>
+		/// Bar codes.
+		/// </summary>
+		FM_BARCODE = 3,
 	}
 
 	/// <summary>
@@ -927,6 +967,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The zone content is not readable.
 		/// </summary>
 		FORMRECOGNITIONSTATE_NOTREADABLE = 0,
+		/// <summary>
+		/// The zone content was read.
+		/// </summary>
+		FORMRECOGNITIONSTATE_RECOGNIZED = 1,
+		/// <summary>
+		/// The zone holds nothing to read.
+		/// </summary>
+		FORMRECOGNITIONSTATE_EMPTY = 2,
 	}
 
 	/// <summary>
@@ -938,6 +986,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// 64-bit integer content; a zone with this content is an input zone.
 		/// </summary>
 		ANCHORCONTENT_INT64 = 0,
+		/// <summary>
+		/// Text content; a zone with this content is an anchor zone.
+		/// </summary>
+		ANCHORCONTENT_TEXT = 1,
 	}
 
 	/// <summary>
@@ -956,6 +1008,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum ANCHORFLAG
 	{
+		/// <summary>
+		/// The anchor must be found for its zones to be placed.
+		/// </summary>
+		ANCHORFLAG_REQUIRED = 1,
 	}
 
 	/// <summary>
@@ -963,6 +1019,26 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum ANCHOR_REF_POINT
 	{
+		/// <summary>
+		/// The top-left corner.
+		/// </summary>
+		ANCHOR_REF_TOPLEFT = 0,
+		/// <summary>
+		/// The top-right corner.
+		/// </summary>
+		ANCHOR_REF_TOPRIGHT = 1,
+		/// <summary>
+		/// The bottom-left corner.
+		/// </summary>
+		ANCHOR_REF_BOTTOMLEFT = 2,
+		/// <summary>
+		/// The bottom-right corner.
+		/// </summary>
+		ANCHOR_REF_BOTTOMRIGHT = 3,
+		/// <summary>
+		/// The centre.
+		/// </summary>
+		ANCHOR_REF_CENTER = 4,
 	}
 
 	/// <summary>
@@ -970,6 +1046,26 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum BORDERINDEX
 	{
+		/// <summary>
+		/// No border.
+		/// </summary>
+		BORDER_NONE = 0,
+		/// <summary>
+		/// The left border.
+		/// </summary>
+		BORDER_LEFT = 1,
+		/// <summary>
+		/// The top border.
+		/// </summary>
+		BORDER_TOP = 2,
+		/// <summary>
+		/// The right border.
+		/// </summary>
+		BORDER_RIGHT = 3,
+		/// <summary>
+		/// The bottom border.
+		/// </summary>
+		BORDER_BOTTOM = 4,
 	}
 
 	/// <summary>
@@ -977,6 +1073,14 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum COMB_SPLITTER_HEIGHT
 	{
+		/// <summary>
+		/// The teeth run the full height of the comb.
+		/// </summary>
+		COMB_SPLITTER_FULL = 0,
+		/// <summary>
+		/// The teeth are shorter than the comb.
+		/// </summary>
+		COMB_SPLITTER_PART = 1,
 	}
 
 	#endregion Zones

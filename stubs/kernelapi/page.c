@@ -53,6 +53,7 @@ void kapi_zone_clear(kapi_zone *z)
 	free(z->name);
 	free(z->formfield);
 	kapi_attrs_clear(&z->attrs);
+	kapi_zx_clear(&z->x);
 	memset(z, 0, sizeof(*z));
 }
 
@@ -77,6 +78,7 @@ void kapi_page_free(kapi_page *p)
 	zones_clear(&p->zones);
 	zones_clear(&p->ocrzones);
 	kapi_attrs_clear(&p->attrs);
+	free(p->formname);
 	free(p->letters);
 	free(p->stream);
 	free(p->pagefile);
@@ -510,6 +512,7 @@ static void zones_copy(kapi_zones *d, const kapi_zones *s)
 		d->items[i].name = wdup(s->items[i].name);
 		d->items[i].formfield = wdup(s->items[i].formfield);
 		attrs_copy(&d->items[i].attrs, &s->items[i].attrs);
+		kapi_zx_copy(&d->items[i].x, &s->items[i].x);
 	}
 }
 
@@ -533,6 +536,7 @@ static RECERR duplicate(int sid, void *h, void **out)
 	zones_copy(&d->zones, &s->zones);
 	zones_copy(&d->ocrzones, &s->ocrzones);
 	attrs_copy(&d->attrs, &s->attrs);
+	d->formname = wdup(s->formname);
 	if (s->nletters > 0 && (d->letters = malloc(s->nletters * sizeof(LETTER))) != NULL)
 	{
 		memcpy(d->letters, s->letters, s->nletters * sizeof(LETTER));
@@ -693,11 +697,12 @@ void kapi_write_zones(FILE *f, const kapi_page *p)
 	put_zones(f, &p->zones);
 	put_zones(f, &p->ocrzones);
 	put_attrs(f, &p->attrs);
+	kapi_zx_write(f, p);
 }
 
 int kapi_read_zones(FILE *f, kapi_page *p)
 {
-	return get_zones(f, &p->zones) && get_zones(f, &p->ocrzones) && get_attrs(f, &p->attrs);
+	return get_zones(f, &p->zones) && get_zones(f, &p->ocrzones) && get_attrs(f, &p->attrs) && kapi_zx_read(f, p);
 }
 
 /* The letters, kept only when SFLAGS_SAVELETTERS is set. */

@@ -76,6 +76,24 @@ typedef struct CUT_INFO { RECT rectLeft; RECT rectRight; } CUT_INFO;
 typedef struct kapi_attr { WCHR *key, *value; } kapi_attr;
 typedef struct kapi_attrs { kapi_attr *items; int count; } kapi_attrs;
 
+/* A table cell (zones.h): its span of the table grid, columns c0..c1-1 and rows r0..r1-1. */
+typedef struct kapi_cell { int32_t c0, r0, c1, r1, lw, ls, lc; uint32_t color; WCHR *name; } kapi_cell;
+
+/* What the zone part keeps for a zone besides _ZONE, in current image coordinates. */
+typedef struct kapi_zx
+{
+	RECT *rects;                /* the layout: disjoint rectangles */
+	int32_t nrects;
+	int32_t content, atype, aflags, refpoint, refmode, refs[4], fte, dropout, barzone, barbinary, bars[41];
+	SIZE drift;
+	WCHR *text, *regexp;        /* anchor text and regular expression */
+	int32_t *xs, *ys, nx, ny;   /* table grid lines */
+	kapi_cell *cells;
+	int32_t ncells;
+	int32_t comb, combtop, combsh, ncomb;
+	RECT *combcells;
+} kapi_zx;
+
 /* A user zone or an OCR zone. Later parts add their fields at the end. */
 typedef struct kapi_zone
 {
@@ -83,6 +101,7 @@ typedef struct kapi_zone
 	WCHR *name;
 	WCHR *formfield;
 	kapi_attrs attrs;
+	kapi_zx x;
 } kapi_zone;
 
 typedef struct kapi_zones { kapi_zone *items; int count, cap; } kapi_zones;
@@ -101,6 +120,7 @@ typedef struct kapi_page
 	char *pagefile;             /* bound by kRecCreatePageFile */
 	int sflags;                 /* PAGE_SFLAGS */
 	PREPROC_INFO preproc;
+	WCHR *formname;             /* the form template name */
 	kapi_zones zones, ocrzones;
 	LETTER *letters;
 	int nletters;
@@ -132,6 +152,12 @@ void kapi_put_wstr(FILE *f, const WCHR *s);
 int kapi_get_wstr(FILE *f, WCHR **s);
 void kapi_zone_clear(kapi_zone *z);
 void kapi_attrs_clear(kapi_attrs *a);
+/* zones.c: a zone's kapi_zx freed or deep-copied (FALSE when out of memory); its section of
+   the page file for both zone lists and the form template name. */
+void kapi_zx_clear(kapi_zx *x);
+int kapi_zx_copy(kapi_zx *d, const kapi_zx *s);
+void kapi_zx_write(FILE *f, const kapi_page *p);
+int kapi_zx_read(FILE *f, kapi_page *p);
 
 /* Pixels to and from memory in the caller's layout (image.c). */
 uint32_t kapi_stride(int width, int bpp, int padding);

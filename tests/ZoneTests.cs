@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using Galtarix.OmniPageCSDK.ArgTypes;
+using Galtarix.OmniPageCSDK.Objects;
+using Xunit;
+
+namespace Galtarix.OmniPageCSDK.Tests
+{
+	/// <summary>
+	/// Zones of a page: located, edited, anchors, tables and combs, zone files.
+	/// </summary>
+	[Collection( "Engine" )]
+	public class ZoneTests
+	{
+		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
+
+		/// <summary>
+		/// A white 600 x 400 page with what draw paints (as PNG, which the engine reads at 300 dpi).
+		/// </summary>
+		static Page Drawn( Action<Graphics> draw )
+		{
+			using( Bitmap bitmap = new Bitmap( 600, 400, PixelFormat.Format24bppRgb ) )
+			using( MemoryStream png = new MemoryStream() )
+			{
+				using( Graphics g = Graphics.FromImage( bitmap ) )
+				{
+					g.Clear( Color.White );
+					draw( g );
+				}
+				bitmap.Save( png, ImageFormat.Png );
+				return new Page( png.ToArray(), new COMPRESSED_IMG_INFO { format = IMF_FORMAT.FF_PNG } );
+			}
+		}
+
+		/// <summary>
+		/// Three lines of text from (x, y), about 190 x 50 pixels.
+		/// </summary>
+		static void Text( Graphics g, float x, float y )
+		{
+			using( Font font = new Font( "DejaVu Sans", 14, GraphicsUnit.Pixel ) )
+			{
+				for( int i = 0; i < 3; ++i )
+				{
+					g.DrawString( "The quick brown fox jumps", font, Brushes.Black, x, y + 18 * i );
+				}
+			}
+		}
+
+		static RECT Rect( int l, int t, int r, int b )
+		{
+			return new RECT { left = l, top = t, right = r, bottom = b };
+		}
+
+		static InputZone Insert( Page page, RECT rect, int index = -1 )
+		{
+			return page.UserZones.InsertInputZone( Cur, new ZONE { rectBBox = rect }, index );
+		}
+
+		static bool Covers( RECT r, int l, int t, int rr, int b )
+		{
+			return r.left <= l && r.top <= t && r.right >= rr && r.bottom >= b;
+		}
+
+		[Fact]
+		public void PreprocessAndLocateZonesFindTheTextBlocksAndReplaceTheWrappers()
+		{
+			using( Page page = Drawn( g => { Text( g, 20, 20 ); Text( g, 350, 300 ); } ) )
+			{
+				int invalid = 0;
+				page.UserZones.AllZonesInvalid += () => invalid++;
+				page.Preprocess();
+				Assert.Equal( 0, invalid );
+				page.LocateZones();
+				UserZone[] zones = page.UserZones.ToArray();
+				Assert.Equal( 1, invalid );
+				Assert.Equal( 2, zones.Length );
+				RECT a = zones[0].GetZoneInfo( Cur ).rectBBox, b = zones[1].GetZoneInfo( Cur ).rectBBox;
+				Assert.True( Covers( a, 25, 25, 180, 60 ) && a.right < 350 && a.bottom < 300 );
+				Assert.True( Covers( b, 355, 305, 510, 340 ) && b.left > 200 && b.top > 100 );
+				Assert.All( zones, z => Assert.IsType<InputZone>( z ) );
+
+				// the same count again still replaces every wrapper
+				page.LocateZones();
+				Assert.Equal( 2, invalid );
+				Assert.DoesNotContain( zones[0], page.UserZones );
+				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => zones[0].Name ).RECERR );
+			}
+		}
+
+		[Fact]
+		public void PreprocessStraightensASkewedPage()
+		{
+			using( Page page = Drawn( g => { g.RotateTransform( 5 ); Text( g, 100, 100 ); Text( g, 100, 154 ); } ) )
+			{
+				page.LocateZones();
+				int skewed = page.UserZones.Single().GetZoneInfo( Cur ).rectBBox.bottom - page.UserZones.Single().GetZoneInfo( Cur ).rectBBox.top;
+				page.Preprocess();
+				page.LocateZones();
+				RECT r = page.UserZones.Single().GetZoneInfo( Cur ).rectBBox;
+				Assert.True( r.bottom - r.top < skewed - 8, $"{r.bottom - r.top} against {skewed}" );
+			}
+		}
+
+		[Fact]
+		public void UserZonesAreInsertedEditedOrderedAndDeletedWithTheirEvents()
+		{
+			using( Page page = Drawn( g => { } ) )
+			{
+				List<string> events = new List<string>();
+				page.UserZones.ZoneAdded += z => events.Add( "added" );
+				page.UserZones.ZoneChanged += z => events.Add( "changed" );
+				page.UserZones.ZoneDeleted += z => events.Add( "deleted" );
+				page.UserZones.AllZonesInvalid += () => events.Add( "all" );
+				InputZone a = Insert( page, Rect( 10, 10, 100, 50 ) );
+				Insert( page, Rect( 10, 60, 100, 100 ), 0 ).Name = "b";
+				Insert( page, Rect( 200, 10, 300, 50 ), 7 ).Name = "c";
+				a.Name = "a";
+				Assert.Equal( new[] { "b", "a", "c" }, page.UserZones.Select( z => z.Name ) );
+
+				a.AddZoneRect( Cur, Rect( 100, 10, 150, 30 ) );
+				Assert.Equal( 2, a.GetZoneLayout( Cur ).Length );
+				Assert.Equal( 6, a.GetZoneNodeArray( Cur ).Length );
+				Assert.Equal( 150, a.GetZoneInfo( Cur ).rectBBox.right );
+				a.SubZoneRect( Cur, Rect( 50, 0, 200, 20 ) );
+				Assert.Equal( new[] { 10, 10, 50, 10, 50, 20, 150, 20, 150, 30, 100, 30, 100, 50, 10, 50 }, a.GetZoneNodeArray( Cur ).SelectMany( p => new[] { p.x, p.y } ) );
+				a.SetZoneAttribute( "k2", "v2" );
+				a.SetZoneAttribute( "k1", "v1" );
+				Assert.Equal( new[] { "k2", "k1" }, a.GetZoneAttributes().Keys );
+				a.DataRuleId = "digits";
+				Assert.Equal( "digits", a.DataRuleId );
+
+				page.SetZoneOrder( new[] { 1, 0, 2 } );
+				UserZone first = page.UserZones.First();
+				Assert.Equal( new[] { "a", "b", "c" }, page.UserZones.Select( z => z.Name ) );
+				first.Delete();
+				Assert.Equal( new[] { "b", "c" }, page.UserZones.Select( z => z.Name ) );
+				Assert.Equal( new[] { 3, 1, 1 }, new[] { "added", "deleted", "all" }.Select( e => events.Count( x => x == e ) ) );
+				Assert.Equal( 8, events.Count( x => x == "changed" ) );
+
+				// a deleted wrapper goes to the engine as int.MinValue, which it refuses
+				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => first.Name = "x" ).RECERR );
+				page.UserZones.DeleteAll();
+				Assert.Empty( page.UserZones );
+			}
+		}
+
+		[Fact]
+		public void AnchorZonesKeepTheirSettingsAndPlaceInputZones()
+		{
+			using( Page page = Drawn( g => { } ) )
+			{
+				AnchorZone anchor = page.UserZones.InsertAnchorZone( ANCHORCONTENT.ANCHORCONTENT_TEXT, ANCHORTYPE.ANCHOR_SIMPLEOBJECTS, -1 );
+				anchor.Update( Cur, Rect( 20, 20, 120, 40 ) );
+				anchor.Text = "Invoice";
+				anchor.RegExp = "^Inv";
+				anchor[ANCHORFLAG.ANCHORFLAG_REQUIRED] = true;
+				anchor.SetDrift( Cur, new SIZE { cx = 5, cy = 7 } );
+				anchor.RefPoint = ANCHOR_REF_POINT.ANCHOR_REF_CENTER;
+				ANCHORCONTENT content = 0;
+				ANCHORTYPE type = 0;
+				Assert.Equal( ANCHORCONTENT.ANCHORCONTENT_TEXT, anchor.GetAnchorInfo( ref content, ref type ) );
+				Assert.Equal( ( "Invoice", "^Inv", true, 7 ), ( anchor.Text, anchor.RegExp, anchor[ANCHORFLAG.ANCHORFLAG_REQUIRED], anchor.GetDrift( Cur ).cy ) );
+				Assert.Equal( ANCHOR_REF_POINT.ANCHOR_REF_CENTER, anchor.RefPoint );
+				Assert.Equal( 120, anchor.GetZoneInfo( Cur ).rectBBox.right );
+
+				InputZone input = Insert( page, Rect( 20, 60, 200, 90 ), 0 );
+				input.SetZoneRefAnchors( REF_ANCHOR_MODE.REF_ANCHOR_1, new UserZone[] { anchor } );
+				Assert.Same( anchor, input.GetZoneRefAnchors().Single() );
+				// three anchors have no mode; an input zone is no anchor
+				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => input.SetZoneRefAnchors( REF_ANCHOR_MODE.REF_ANCHOR_2, new UserZone[] { anchor, anchor, anchor } ) ).RECERR );
+				Assert.Throws<CSDKException>( () => input.SetZoneRefAnchors( REF_ANCHOR_MODE.REF_ANCHOR_1, new UserZone[] { input } ) );
+
+				// the wrapper type follows the content at the next recount
+				page.UserZones.InsertAnchorZone( ANCHORCONTENT.ANCHORCONTENT_INT64, ANCHORTYPE.ANCHOR_SIMPLEOBJECTS, -1 );
+				page.SetZoneOrder( new[] { 1, 0, 2 } );
+				Assert.Equal( new[] { typeof( AnchorZone ), typeof( InputZone ), typeof( InputZone ) }, page.UserZones.Select( z => z.GetType() ) );
+				Assert.Same( page.UserZones.First(), ( (InputZone)page.UserZones.ElementAt( 1 ) ).GetZoneRefAnchors().Single() );
+			}
+		}
+
+		static void Line( Graphics g, int x0, int y0, int x1, int y1 )
+		{
+			g.FillRectangle( Brushes.Black, x0 - 1, y0 - 1, x1 - x0 + 3, y1 - y0 + 3 );
+		}
+
+		[Fact]
+		public void TablesAndCombsAreFoundFromTheirLinesAndCellsSplitAndMerge()
+		{
+			using( Page page = Drawn( g =>
+			{
+				foreach( int y in new[] { 50, 90, 130 } ) Line( g, 50, y, 350, y );
+				foreach( int x in new[] { 50, 150, 250, 350 } ) Line( g, x, 50, x, 130 );
+				Line( g, 50, 300, 250, 300 );
+				for( int x = 50; x <= 250; x += 40 ) Line( g, x, 280, x, 300 );
+			} ) )
+			{
+				InputZone table = Insert( page, Rect( 40, 40, 360, 140 ) );
+				table.LocateTable( false );
+				int rows, columns;
+				table.GetTableDimensions( out rows, out columns );
+				Assert.Equal( ( 6, 2, 3 ), ( table.TableCellCount, rows, columns ) );
+				RECT cell = table.GetTableCells( Cur )[4].rect;
+				Assert.Equal( new[] { 150, 90, 250, 130 }, new[] { cell.left, cell.top, cell.right, cell.bottom } );
+				Assert.Equal( new[] { 90 }, table.GetTableHSplitters( Cur ) );
+
+				table.SplitTableCells( Cur, true, Rect( 50, 50, 150, 90 ), new POINT { x = 50 }, 1, 0, 0 );
+				Assert.Equal( new[] { 100, 150, 250 }, table.GetTableVSplitters( Cur ) );
+				Assert.Equal( 7, table.TableCellCount );
+				table.MergeTableCells( Cur, Rect( 60, 60, 340, 80 ) );
+				Assert.Equal( 4, table.TableCellCount );
+				table.SetTableCellName( 0, "head" );
+				table.SetTableCellColor( 0, 0xFF0000 );
+				string name;
+				table.GetTableCellName( 0, out name );
+				Assert.Equal( ( "head", 0xFF0000u, 300 ), ( name, table.GetTableCellColor( 0 ), table.GetTableCells( Cur )[0].rect.right - 50 ) );
+				int at;
+				BORDERINDEX border;
+				table.GetPointInfoFromTable( Cur, new POINT { x = 151, y = 100 }, 3, 3, out at, out border );
+				Assert.Equal( ( 2, BORDERINDEX.BORDER_LEFT ), ( at, border ) );
+
+				InputZone comb = Insert( page, Rect( 40, 270, 260, 310 ) );
+				comb.LocateComb();
+				Assert.True( comb.IsComb );
+				Assert.Equal( new[] { 50, 90, 130, 170, 210 }, comb.GetCombCells( Cur ).Select( c => c.rect.left ) );
+				// one horizontal line is no table
+				Assert.Equal( RECERR.RECERR_IP217, Assert.Throws<CSDKException>( () => comb.LocateTable( false ) ).RECERR );
+			}
+		}
+
+		[Fact]
+		public void ZonesSavedToFilesAndBytesLoadIntoAnotherPage()
+		{
+			string file = Path.Combine( Path.GetTempPath(), "zones" + Guid.NewGuid().ToString( "N" ) + ".zon" );
+			using( Page page = Drawn( g => { } ) )
+			using( Page other = Drawn( g => { } ) )
+			{
+				Insert( page, Rect( 10, 10, 100, 50 ) ).Name = "first";
+				Insert( page, Rect( 200, 10, 300, 50 ) ).SetZoneAttribute( "field", "total" );
+				page.FormTemplateName = "form A";
+				page.SaveZones( file );
+				byte[] bytes = page.SaveZones();
+				other.FormTemplateName = "other";
+				try
+				{
+					foreach( Action load in new Action[] { () => other.LoadZones( file ), () => other.LoadZones( bytes ) } )
+					{
+						other.UserZones.DeleteAll();
+						load();
+						Assert.Equal( new[] { "first", null }, other.UserZones.Select( z => z.Name ) );
+						Assert.Equal( 300, other.UserZones.Last().GetZoneInfo( Cur ).rectBBox.right );
+						Assert.Equal( "total", other.UserZones.Last().GetZoneAttribute( "field" ) );
+						Assert.Equal( "other", other.FormTemplateName );
+					}
+					Assert.Equal( RECERR.RECERR_FileIOError, Assert.Throws<CSDKException>( () => other.LoadZones( new byte[] { 1, 2, 3 } ) ).RECERR );
+					Assert.Equal( 2, other.UserZones.Count );
+				}
+				finally
+				{
+					File.Delete( file );
+				}
+			}
+		}
+	}
+}

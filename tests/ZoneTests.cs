@@ -19,7 +19,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
 
 		/// <summary>
-		/// A white 600 x 400 page with what draw paints (as PNG, which the engine reads at 300 dpi).
+		/// A white 600 x 400 page with what draw paints (as PNG: the engine takes it for 300 dpi).
 		/// </summary>
 		static Page Drawn( Action<Graphics> draw )
 		{
@@ -224,7 +224,14 @@ namespace Galtarix.OmniPageCSDK.Tests
 
 				InputZone comb = Insert( page, Rect( 40, 270, 260, 310 ) );
 				comb.LocateComb();
-				Assert.True( comb.IsComb );
+
+				// the zones outlive the page cache closing the page into its page file
+				List<Page> others = Enumerable.Range( 0, 8 ).Select( i => Drawn( g => { } ) ).ToList();
+				others.ForEach( o => Assert.Null( o.FormTemplateName ) );
+				others.ForEach( o => o.Dispose() );
+				Assert.Equal( IntPtr.Zero, page.hpage );
+				table.GetTableCellName( 0, out name );
+				Assert.Equal( ( 4, "head", true ), ( table.TableCellCount, name, comb.IsComb ) );
 				Assert.Equal( new[] { 50, 90, 130, 170, 210 }, comb.GetCombCells( Cur ).Select( c => c.rect.left ) );
 				// one horizontal line is no table
 				Assert.Equal( RECERR.RECERR_IP217, Assert.Throws<CSDKException>( () => comb.LocateTable( false ) ).RECERR );

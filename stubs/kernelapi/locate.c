@@ -23,7 +23,7 @@ RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n)
 	/* ink closer than about 1/6 inch across or 1/8 inch down belongs to one block */
 	PIX *closed = part ? pixCloseSafeBrick(NULL, part, res / 6, res / 8) : NULL;
 	BOXA *cc = closed ? pixConnCompBB(closed, 8) : NULL, *merged = cc ? boxaCombineOverlaps(cc, NULL) : NULL;
-	BOXA *sorted = merged ? boxaSort(merged, L_SORT_BY_Y, L_SORT_INCREASING, NULL) : NULL;
+	BOXA *sorted = merged && boxaGetCount(merged) > 0 ? boxaSort(merged, L_SORT_BY_Y, L_SORT_INCREASING, NULL) : NULL;
 	RECT *out = sorted && (count = boxaGetCount(sorted)) > 0 ? malloc(count * sizeof(RECT)) : NULL;
 	*n = 0;
 	if (box != NULL)

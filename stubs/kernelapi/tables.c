@@ -337,13 +337,15 @@ static RECT area(kapi_page *p, kapi_zone *z, int ii, const RECT *rect)
 static RECERR split(kapi_page *p, kapi_zone *z, int ii, int vertical, const RECT *rect, POINT pos, int lw, int ls, int lc)
 {
 	kapi_zx *x = &z->x;
-	RECT r = area(p, z, ii, rect), c;
-	double px = (rect ? rect->left : 0) + pos.x, py = (rect ? rect->top : 0) + pos.y;
+	RECT r = area(p, z, ii, rect), c = r;
+	double px, py;
 	int v, k, m = 0, count = x->ncells;
 	kapi_cell *cells;
 	RECERR rc = kapi_ii_check(ii, "kRecSplitCells");
 	if (rc != RECERR_OK)
 		return rc;
+	kapi_map_rect(p, ii, FALSE, &c);
+	px = (rect ? rect->left : c.left) + pos.x, py = (rect ? rect->top : c.top) + pos.y;
 	kapi_map_point(p, ii, TRUE, &px, &py);
 	v = (int)(vertical ? px : py);
 	for (int i = 0; i < count; i++)

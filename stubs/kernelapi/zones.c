@@ -140,10 +140,19 @@ static void set_layout(kapi_zone *z, RECT *rs, int n)
 	z->z.rectBBox = b;
 }
 
+/* The layout of z: its rectangles, or its bounding box when it was made without them (as the
+   OCR zones of recognition may be). */
+static const RECT *layout_of(const kapi_zone *z, int *n)
+{
+	*n = z->x.nrects > 0 ? z->x.nrects : !kapi_rect_empty(&z->z.rectBBox);
+	return z->x.nrects > 0 ? z->x.rects : &z->z.rectBBox;
+}
+
 int kapi_zone_layout(kapi_zone *z, const RECT *r, int n, int add)
 {
-	RECT *cur = add ? z->x.rects : NULL, *own = NULL, *o;
-	int nc = add ? z->x.nrects : 0;
+	int nc = 0;
+	const RECT *cur = add ? layout_of(z, &nc) : NULL;
+	RECT *own = NULL, *o;
 	for (int i = 0; i < n; i++)
 	{
 		if (kapi_rect_empty(&r[i]))
@@ -155,7 +164,7 @@ int kapi_zone_layout(kapi_zone *z, const RECT *r, int n, int add)
 		}
 		o[nc++] = r[i];
 		free(own);
-		own = cur = o;
+		cur = own = o;
 	}
 	if (own != NULL || !add)
 		set_layout(z, own, nc);
@@ -485,7 +494,8 @@ static RECERR edit_layout(void *h, int ii, const RECT *r, int nr, int n, int how
 		rc = z == NULL ? rc : kapi_error(m == NULL && nr > 0 && r != NULL ? RECERR_OutOfMemoryError : RECERR_InvalidArgument, "%s: no rectangle given", func);
 	else if (how < 0)
 	{
-		if ((o = minus_all(z->x.rects, z->x.nrects, m, 0, &k)) == NULL)
+		const RECT *cur = layout_of(z, &k);
+		if ((o = minus_all(cur, k, m, 0, &k)) == NULL)
 			rc = kapi_error(RECERR_OutOfMemoryError, "%s: no memory", func);
 		else if (k == 0)
 		{
@@ -541,11 +551,11 @@ static RECERR set_order(void *h, const int32_t *order)
 	int n = p ? p->zones.count : 0;
 	kapi_zone *items = n > 0 ? malloc((n + 1) * sizeof(kapi_zone)) : NULL;
 	char *seen = calloc(n + 1, 1);
+	if (rc == RECERR_OK && n > 0 && (items == NULL || seen == NULL))
+		rc = kapi_error(RECERR_OutOfMemoryError, "kRecSetZoneOrder: no memory");
 	for (int i = 0; rc == RECERR_OK && i < n; i++)
 		if (order == NULL || order[i] < 0 || order[i] >= n || seen[order[i]]++)
 			rc = kapi_error(RECERR_InvalidArgument, "kRecSetZoneOrder: the order is not a permutation of the %d zones", n);
-	if (rc == RECERR_OK && n > 0 && (items == NULL || seen == NULL))
-		rc = kapi_error(RECERR_OutOfMemoryError, "kRecSetZoneOrder: no memory");
 	if (rc == RECERR_OK && n > 0)
 	{
 		for (int i = 0; i < n; i++)
@@ -607,14 +617,14 @@ ZFUNC(kRecGetZoneInfo, (void *h, int32_t ii, _ZONE *out, int32_t n), INFO(z, ii,
 ZOFUNC(kRecGetOCRZoneInfo, (void *h, int32_t ii, _ZONE *out, int32_t n), INFO(z, ii, out))
 
 #define LAYOUT(z, ii, out, count) \
-	if ((rc = kapi_ii_check(ii, "kRecGetZoneLayout")) == RECERR_OK) { *out = kapi_rects_out(p, ii, z->x.rects, z->x.nrects); \
-	  *count = *out ? z->x.nrects : 0; if (*out == NULL && z->x.nrects > 0) rc = kapi_error(RECERR_OutOfMemoryError, "no memory"); }
+	if ((rc = kapi_ii_check(ii, "kRecGetZoneLayout")) == RECERR_OK) { int n_; const RECT *r_ = layout_of(z, &n_); \
+	  *out = kapi_rects_out(p, ii, r_, n_); *count = *out ? n_ : 0; if (*out == NULL && n_ > 0) rc = kapi_error(RECERR_OutOfMemoryError, "no memory"); }
 /* RECERR kRecGetZoneLayout(HIMG page, IMAGEINDEX ii, RECT **rects, int *count, int n) - the rectangles (kRecFree). */
 ZFUNC(kRecGetZoneLayout, (void *h, int32_t ii, RECT **out, int32_t *count, int32_t n), LAYOUT(z, ii, out, count))
 ZOFUNC(kRecGetOCRZoneLayout, (void *h, int32_t ii, RECT **out, int32_t *count, int32_t n), LAYOUT(z, ii, out, count))
 
 #define NODES(z, ii, out, count) \
-	if ((rc = kapi_ii_check(ii, "kRecGetZoneNodeArray")) == RECERR_OK) { int np_; *out = outline(z->x.rects, z->x.nrects, &np_); \
+	if ((rc = kapi_ii_check(ii, "kRecGetZoneNodeArray")) == RECERR_OK) { int np_; const RECT *r_ = layout_of(z, &np_); *out = outline(r_, np_, &np_); \
 	  for (int i_ = 0; i_ < np_; i_++) { double x_ = (*out)[i_].x, y_ = (*out)[i_].y; kapi_map_point(p, ii, FALSE, &x_, &y_); \
 	    (*out)[i_] = (POINT){ (int32_t)lround(x_), (int32_t)lround(y_) }; } *count = np_; }
 /* RECERR kRecGetZoneNodeArray(HIMG page, IMAGEINDEX ii, POINT **points, int *count, int n)

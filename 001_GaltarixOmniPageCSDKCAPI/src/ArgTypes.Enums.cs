@@ -485,14 +485,6 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	/// </summary>
 	public enum IMG_DESKEW
 	{
-		/// <summary>
-		/// The engine finds the skew of the image and straightens it.
-		/// </summary>
-		DSK_AUTO = 0,
-		/// <summary>
-		/// The image is not straightened.
-		/// </summary>
-		DSK_NO = 1,
 	}
 
 	/// <summary>

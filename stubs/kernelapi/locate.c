@@ -1,17 +1,15 @@
 /*
  * locate.c - part of the stand-in for the closed kernelapi engine, built for this project's tests
- * and example: preprocessing (rotation and deskew) and finding zones, filling methods and
- * handwriting from the image's layout, through Leptonica.
+ * and example: finding zones, filling methods and handwriting from the image's layout, through
+ * Leptonica.
  */
 #define _GNU_SOURCE
 #include <stdlib.h>
 #include <string.h>
-#include <math.h>
 
 #include "zones.h"
 
-/* C# ArgTypes.IMG_DESKEW, LOCATEHANDWRITINGMODE, CREATEHANDWRINGPAGEMODE. */
-enum { DSK_AUTO = 0, DSK_NO = 1 };
+/* C# ArgTypes.LOCATEHANDWRITINGMODE, CREATEHANDWRINGPAGEMODE. */
 enum { LHM_SEARCH_IN_RECT = 0, LHM_MERGE_IN_RECT = 1 };
 enum { CMF_CROP_FIXED = 0, CMF_CROP_FIXED_HW = 1 };
 
@@ -38,87 +36,6 @@ RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n)
 		out = NULL;
 	}
 	return out;
-}
-
-/* ---- preprocessing ---- */
-
-static void apply(const double *t, double *x, double *y)
-{
-	double nx = t[0] * *x + t[1] * *y + t[2];
-	*y = t[3] * *x + t[4] * *y + t[5];
-	*x = nx;
-}
-
-/* The current image becomes pix with point mapping t; the user zones' layouts follow (their
-   tables and combs, found on the old image, are dropped). */
-static void transform(kapi_page *p, PIX *pix, const double *t)
-{
-	for (int i = 0; i < p->zones.count; i++)
-	{
-		kapi_zone *z = &p->zones.items[i];
-		for (int k = 0; k < z->x.nrects; k++)
-		{
-			RECT *r = &z->x.rects[k];
-			double x[4] = { r->left, r->right, r->left, r->right }, y[4] = { r->top, r->top, r->bottom, r->bottom };
-			double x0 = 1e18, y0 = 1e18, x1 = -1e18, y1 = -1e18;
-			for (int j = 0; j < 4; j++)
-			{
-				apply(t, &x[j], &y[j]);
-				x0 = fmin(x0, x[j]), y0 = fmin(y0, y[j]), x1 = fmax(x1, x[j]), y1 = fmax(y1, y[j]);
-			}
-			*r = (RECT){ (int32_t)lround(x0), (int32_t)lround(y0), (int32_t)lround(x1), (int32_t)lround(y1) };
-		}
-		kapi_zone_layout(z, z->x.rects, z->x.nrects, FALSE);
-		kapi_zone_drop_cells(&z->x, TRUE, TRUE);
-	}
-	kapi_page_set(p, II_CURRENT, pix, t);
-}
-
-static RECERR preprocess(int sid, void *h)
-{
-	RECERR rc = kapi_check_sid(sid, "kRecPreprocessImg");
-	kapi_page *p = rc == RECERR_OK ? kapi_page_get(h, "kRecPreprocessImg", &rc) : NULL;
-	int rot = 0, mode = DSK_AUTO, w, hh, slope = 0;
-	l_float32 angle = 0, conf = 0;
-	PIX *bw, *pix;
-	if (p == NULL)
-		return rc;
-	kapi_setting_int(sid, "Kernel.Img.Rotation", &rot);
-	kapi_setting_int(sid, "Kernel.Img.Deskew.Mode", &mode);
-	w = pixGetWidth(p->img[II_CURRENT]), hh = pixGetHeight(p->img[II_CURRENT]);
-	/* IMG_ROTATE: clockwise quarter turns */
-	if (rot >= 1 && rot <= 3)
-	{
-		double t[3][9] = { { 0, -1, hh, 1, 0, 0, 0, 0, 1 }, { -1, 0, w, 0, -1, hh, 0, 0, 1 }, { 0, 1, 0, -1, 0, w, 0, 0, 1 } };
-		if ((pix = pixRotateOrth(p->img[II_CURRENT], rot)) == NULL)
-			return kapi_error(RECERR_OutOfMemoryError, "kRecPreprocessImg: the image cannot be turned");
-		transform(p, pix, t[rot - 1]);
-	}
-	if (mode == DSK_AUTO && (bw = kapi_page_pix(p, II_BW, "kRecPreprocessImg", &rc)) != NULL && pixFindSkew(bw, &angle, &conf) == 0
-	    && conf > 0 && fabs(angle) >= 0.1)
-	{
-		/* Leptonica turns clockwise for a positive angle, about the middle of the image */
-		double a = angle * M_PI / 180, c = cos(a), s = sin(a), cx = pixGetWidth(p->img[II_CURRENT]) / 2.0, cy = pixGetHeight(p->img[II_CURRENT]) / 2.0;
-		double t[9] = { c, -s, cx - c * cx + s * cy, s, c, cy - s * cx - c * cy, 0, 0, 1 };
-		if ((pix = pixRotate(p->img[II_CURRENT], (l_float32)a, L_ROTATE_AREA_MAP, L_BRING_IN_WHITE, 0, 0)) == NULL)
-			return kapi_error(RECERR_OutOfMemoryError, "kRecPreprocessImg: the image cannot be deskewed");
-		transform(p, pix, t);
-		slope = (int)lround(-1000 * tan(a));
-	}
-	/* recognition results no longer fit the image */
-	kapi_zones_free(&p->ocrzones);
-	free(p->letters);
-	p->letters = NULL, p->nletters = 0;
-	p->preproc = (PREPROC_INFO){ rot >= 1 && rot <= 3 ? rot : 0, slope };
-	return rc;
-}
-
-/* RECERR kRecPreprocessImg(int sid, HIMG page)
-   Turns the image as Kernel.Img.Rotation asks and straightens it when Kernel.Img.Deskew.Mode is
-   automatic; the user zones follow, the OCR zones and letters are dropped. */
-KAPI_EXPORT RECERR kRecPreprocessImg(int32_t sid, void *h)
-{
-	LOCKED(preprocess(sid, h));
 }
 
 /* ---- zones from the layout ---- */

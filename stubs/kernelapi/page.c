@@ -125,6 +125,7 @@ void kapi_page_set(kapi_page *p, int ii, PIX *pix, const double *t)
 		for (int i = 0; i < 9; i++)
 			n[i] = t[i / 3 * 3] * p->xf[i % 3] + t[i / 3 * 3 + 1] * p->xf[3 + i % 3] + t[i / 3 * 3 + 2] * p->xf[6 + i % 3];
 		memcpy(p->xf, n, sizeof(n));
+		kapi_zones_follow(p, t);
 	}
 }
 

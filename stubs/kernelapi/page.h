@@ -164,6 +164,9 @@ void kapi_zx_clear(kapi_zx *x);
 int kapi_zx_copy(kapi_zx *d, const kapi_zx *s);
 void kapi_zx_write(FILE *f, const kapi_page *p);
 int kapi_zx_read(FILE *f, kapi_page *p);
+/* zones.c: the zones follow a change of the current image's geometry (t as for kapi_page_set);
+   their tables and combs, found on the old image, are dropped. */
+void kapi_zones_follow(kapi_page *p, const double *t);
 
 /* Pixels to and from memory in the caller's layout (image.c). */
 uint32_t kapi_stride(int width, int bpp, int padding);

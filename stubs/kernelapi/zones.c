@@ -371,6 +371,30 @@ static int dropout_index(const kapi_page *p)
 	return -1;
 }
 
+void kapi_zones_follow(kapi_page *p, const double *t)
+{
+	for (int i = 0; i < p->zones.count + p->ocrzones.count; i++)
+	{
+		kapi_zone *z = i < p->zones.count ? &p->zones.items[i] : &p->ocrzones.items[i - p->zones.count];
+		int n;
+		RECT *r = (RECT *)layout_of(z, &n);
+		for (int k = 0; k < n; k++)
+		{
+			double x[4] = { r[k].left, r[k].right, r[k].left, r[k].right }, y[4] = { r[k].top, r[k].top, r[k].bottom, r[k].bottom };
+			double x0 = 1e18, y0 = 1e18, x1 = -1e18, y1 = -1e18;
+			for (int j = 0; j < 4; j++)
+			{
+				double w = t[6] * x[j] + t[7] * y[j] + t[8], nx = (t[0] * x[j] + t[1] * y[j] + t[2]) / w, ny = (t[3] * x[j] + t[4] * y[j] + t[5]) / w;
+				x0 = fmin(x0, nx), y0 = fmin(y0, ny), x1 = fmax(x1, nx), y1 = fmax(y1, ny);
+			}
+			r[k] = (RECT){ (int32_t)lround(x0), (int32_t)lround(y0), (int32_t)lround(x1), (int32_t)lround(y1) };
+		}
+		if (z->x.nrects > 0)
+			kapi_zone_layout(z, z->x.rects, z->x.nrects, FALSE);
+		kapi_zone_drop_cells(&z->x, TRUE, TRUE);
+	}
+}
+
 /* ---- inserting, updating and deleting user zones ---- */
 
 static RECERR insert_zone(void *h, int ii, const _ZONE *src, RECT *rect, int n, const char *func)

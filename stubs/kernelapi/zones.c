@@ -32,44 +32,39 @@ RECERR kapi_ii_check(int ii, const char *func)
 	return ii >= 0 && ii < KAPI_II_COUNT ? RECERR_OK : kapi_error(RECERR_InvalidArgument, "%s: there is no image index %d", func, ii);
 }
 
-/* The page's original -> current matrix as 3 x 3 (the page keeps 6 or 9 numbers). */
-#define XFN ((int)(sizeof(((kapi_page *)0)->xf) / sizeof(double)))
+/* The matrix from image ii to the current image (to_current) or back; FALSE for none. */
+static int ii_matrix(const kapi_page *p, int ii, int to_current, double *m)
+{
+	if (ii != II_ORIGINAL)
+		return FALSE;
+	memcpy(m, p->xf, 9 * sizeof(double));
+	return to_current || kapi_xf_invert(p->xf, m);
+}
+
+/* r through the matrix m: the bounding box of its corners. */
+static void rect_through(const double *m, RECT *r)
+{
+	double x0 = 1e18, y0 = 1e18, x1 = -1e18, y1 = -1e18, x, y;
+	for (int i = 0; i < 4; i++)
+	{
+		kapi_xf_apply(m, i & 1 ? r->right : r->left, i & 2 ? r->bottom : r->top, &x, &y);
+		x0 = fmin(x0, x), y0 = fmin(y0, y), x1 = fmax(x1, x), y1 = fmax(y1, y);
+	}
+	*r = (RECT){ (int32_t)lround(x0), (int32_t)lround(y0), (int32_t)lround(x1), (int32_t)lround(y1) };
+}
 
 void kapi_map_point(const kapi_page *p, int ii, int to_current, double *x, double *y)
 {
-	double m[9] = { 0, 0, 0, 0, 0, 0, 0, 0, 1 }, a[9], det, w;
-	if (ii != II_ORIGINAL)
-		return;
-	memcpy(m, p->xf, XFN * sizeof(double));
-	if (!to_current)
-	{
-		a[0] = m[4] * m[8] - m[5] * m[7], a[1] = m[2] * m[7] - m[1] * m[8], a[2] = m[1] * m[5] - m[2] * m[4];
-		a[3] = m[5] * m[6] - m[3] * m[8], a[4] = m[0] * m[8] - m[2] * m[6], a[5] = m[2] * m[3] - m[0] * m[5];
-		a[6] = m[3] * m[7] - m[4] * m[6], a[7] = m[1] * m[6] - m[0] * m[7], a[8] = m[0] * m[4] - m[1] * m[3];
-		det = m[0] * a[0] + m[1] * a[3] + m[2] * a[6];
-		if (fabs(det) < 1e-12)
-			return;
-		for (int i = 0; i < 9; i++)
-			m[i] = a[i] / det;
-	}
-	w = m[6] * *x + m[7] * *y + m[8];
-	a[0] = (m[0] * *x + m[1] * *y + m[2]) / w;
-	*y = (m[3] * *x + m[4] * *y + m[5]) / w;
-	*x = a[0];
+	double m[9];
+	if (ii_matrix(p, ii, to_current, m))
+		kapi_xf_apply(m, *x, *y, x, y);
 }
 
 void kapi_map_rect(const kapi_page *p, int ii, int to_current, RECT *r)
 {
-	double x[4] = { r->left, r->right, r->left, r->right }, y[4] = { r->top, r->top, r->bottom, r->bottom };
-	double x0 = 1e18, y0 = 1e18, x1 = -1e18, y1 = -1e18;
-	if (ii != II_ORIGINAL)
-		return;
-	for (int i = 0; i < 4; i++)
-	{
-		kapi_map_point(p, ii, to_current, &x[i], &y[i]);
-		x0 = fmin(x0, x[i]), y0 = fmin(y0, y[i]), x1 = fmax(x1, x[i]), y1 = fmax(y1, y[i]);
-	}
-	*r = (RECT){ (int32_t)lround(x0), (int32_t)lround(y0), (int32_t)lround(x1), (int32_t)lround(y1) };
+	double m[9];
+	if (ii_matrix(p, ii, to_current, m))
+		rect_through(m, r);
 }
 
 RECT *kapi_rects_out(const kapi_page *p, int ii, const RECT *s, int n)
@@ -379,16 +374,7 @@ void kapi_zones_follow(kapi_page *p, const double *t)
 		int n;
 		RECT *r = (RECT *)layout_of(z, &n);
 		for (int k = 0; k < n; k++)
-		{
-			double x[4] = { r[k].left, r[k].right, r[k].left, r[k].right }, y[4] = { r[k].top, r[k].top, r[k].bottom, r[k].bottom };
-			double x0 = 1e18, y0 = 1e18, x1 = -1e18, y1 = -1e18;
-			for (int j = 0; j < 4; j++)
-			{
-				double w = t[6] * x[j] + t[7] * y[j] + t[8], nx = (t[0] * x[j] + t[1] * y[j] + t[2]) / w, ny = (t[3] * x[j] + t[4] * y[j] + t[5]) / w;
-				x0 = fmin(x0, nx), y0 = fmin(y0, ny), x1 = fmax(x1, nx), y1 = fmax(y1, ny);
-			}
-			r[k] = (RECT){ (int32_t)lround(x0), (int32_t)lround(y0), (int32_t)lround(x1), (int32_t)lround(y1) };
-		}
+			rect_through(t, &r[k]);
 		if (z->x.nrects > 0)
 			kapi_zone_layout(z, z->x.rects, z->x.nrects, FALSE);
 		kapi_zone_drop_cells(&z->x, TRUE, TRUE);

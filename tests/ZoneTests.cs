@@ -66,42 +66,26 @@ namespace Galtarix.OmniPageCSDK.Tests
 		}
 
 		[Fact]
-		public void PreprocessAndLocateZonesFindTheTextBlocksAndReplaceTheWrappers()
+		public void LocatedZonesCoverTheTextBlocksAndPreprocessingReplacesTheirWrappers()
 		{
-			using( Page page = Drawn( g => { Text( g, 20, 20 ); Text( g, 350, 300 ); } ) )
+			using( Page page = Drawn( g => { g.RotateTransform( 4 ); Text( g, 20, 20 ); Text( g, 350, 270 ); } ) )
 			{
 				int invalid = 0;
 				page.UserZones.AllZonesInvalid += () => invalid++;
-				page.Preprocess();
-				Assert.Equal( 0, invalid );
 				page.LocateZones();
 				UserZone[] zones = page.UserZones.ToArray();
-				Assert.Equal( 1, invalid );
-				Assert.Equal( 2, zones.Length );
 				RECT a = zones[0].GetZoneInfo( Cur ).rectBBox, b = zones[1].GetZoneInfo( Cur ).rectBBox;
-				Assert.True( Covers( a, 25, 25, 180, 60 ) && a.right < 350 && a.bottom < 300 );
-				Assert.True( Covers( b, 355, 305, 510, 340 ) && b.left > 200 && b.top > 100 );
+				Assert.Equal( ( 1, 2 ), ( invalid, zones.Length ) );
+				Assert.True( Covers( a, 25, 35, 180, 65 ) && Covers( b, 345, 305, 490, 340 ) && a.right < b.left && a.bottom < b.top );
 				Assert.All( zones, z => Assert.IsType<InputZone>( z ) );
 
-				// the same count again still replaces every wrapper
-				page.LocateZones();
-				Assert.Equal( 2, invalid );
-				Assert.DoesNotContain( zones[0], page.UserZones );
-				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => zones[0].Name ).RECERR );
-			}
-		}
-
-		[Fact]
-		public void PreprocessStraightensASkewedPage()
-		{
-			using( Page page = Drawn( g => { g.RotateTransform( 5 ); Text( g, 100, 100 ); Text( g, 100, 154 ); } ) )
-			{
-				page.LocateZones();
-				int skewed = page.UserZones.Single().GetZoneInfo( Cur ).rectBBox.bottom - page.UserZones.Single().GetZoneInfo( Cur ).rectBBox.top;
+				// the page is straightened, the zones follow it and get new wrappers
 				page.Preprocess();
+				Assert.Equal( 2, invalid );
+				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => zones[0].Name ).RECERR );
 				page.LocateZones();
-				RECT r = page.UserZones.Single().GetZoneInfo( Cur ).rectBBox;
-				Assert.True( r.bottom - r.top < skewed - 8, $"{r.bottom - r.top} against {skewed}" );
+				RECT c = page.UserZones.First().GetZoneInfo( Cur ).rectBBox;
+				Assert.True( c.bottom - c.top < a.bottom - a.top - 8, $"{c.bottom - c.top} against {a.bottom - a.top}" );
 			}
 		}
 

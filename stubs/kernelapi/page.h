@@ -78,7 +78,7 @@ typedef struct CUT_INFO { RECT rectLeft; RECT rectRight; } CUT_INFO;
 typedef struct kapi_attr { WCHR *key, *value; } kapi_attr;
 typedef struct kapi_attrs { kapi_attr *items; int count; } kapi_attrs;
 
-/* A table cell (zones.h): its span of the table grid, columns c0..c1-1 and rows r0..r1-1. */
+/* A table cell (tables.c): its span of the table grid, columns c0..c1-1 and rows r0..r1-1. */
 typedef struct kapi_cell { int32_t c0, r0, c1, r1, lw, ls, lc; uint32_t color; WCHR *name; } kapi_cell;
 
 /* What the zone part keeps for a zone besides _ZONE, in current image coordinates. */

@@ -144,15 +144,15 @@ static int32_t *grow(int32_t *v, int n)
 	return t;
 }
 
-/* The middles of the white gaps at least 1/15 inch wide between the columns of ink within r
-   (malloc'd, count in *n). */
+/* The middles of the white gaps at least 1/15 inch wide (at 300 dpi when the image has no
+   resolution) between the columns of ink within r (malloc'd, count in *n). */
 static int32_t *gaps(kapi_page *p, const RECT *r, int *n)
 {
 	RECERR rc;
 	PIX *bw = kapi_page_pix(p, II_BW, "kRecLocateTableColumns", &rc), *part = NULL;
 	BOX *box = bw ? kapi_box(bw, r) : NULL;
 	NUMA *na = box && (part = pixClipRectangle(bw, box, NULL)) ? pixCountPixelsByColumn(part) : NULL;
-	int cnt = na ? numaGetCount(na) : 0, gap = bw ? pixGetXRes(bw) / 15 : 0, bx = 0;
+	int cnt = na ? numaGetCount(na) : 0, gap = (bw && pixGetXRes(bw) > 0 ? pixGetXRes(bw) : 300) / 15, bx = 0;
 	int32_t *out = malloc((cnt + 3) * sizeof(int32_t));
 	*n = 0;
 	if (box != NULL)
@@ -163,7 +163,7 @@ static int32_t *gaps(kapi_page *p, const RECT *r, int *n)
 		numaGetIValue(na, i, &v);
 		if (v == 0 && s < 0)
 			s = i;
-		if (v > 0 && s > 0 && i - s >= (gap > 4 ? gap : 4))
+		if (v > 0 && s > 0 && i - s >= gap)
 			out[(*n)++] = bx + (s + i) / 2;
 		s = v > 0 ? -1 : s;
 	}

@@ -40,7 +40,8 @@ static int get_arr(FILE *f, void *pp, int32_t *count, int32_t n, size_t size)
 	return TRUE;
 }
 
-static int get_zx(FILE *f, kapi_zone *z)
+/* A zone's kapi_zx; its cells must lie within its grid and its anchors among the nzones user zones. */
+static int get_zx(FILE *f, kapi_zone *z, int nzones)
 {
 	kapi_zx *x = &z->x, in;
 	int32_t nc = 0, ok;
@@ -56,7 +57,12 @@ static int get_zx(FILE *f, kapi_zone *z)
 		x->cells[i].name = NULL;
 	x->ncells = nc;
 	for (int i = 0; ok && i < nc; i++)
-		ok = kapi_get_wstr(f, &x->cells[i].name);
+	{
+		kapi_cell *c = &x->cells[i];
+		ok = kapi_get_wstr(f, &c->name) && c->c0 >= 0 && c->c0 < c->c1 && c->c1 < x->nx && c->r0 >= 0 && c->r0 < c->r1 && c->r1 < x->ny;
+	}
+	for (int i = 0; i < 4; i++)
+		ok = ok && x->refmode >= 0 && x->refmode <= 3 && x->refs[i] >= 0 && x->refs[i] < (nzones > 0 ? nzones : 1);
 	return ok && get_arr(f, &x->combcells, &x->ncomb, in.ncomb, sizeof(RECT)) && fread(&z->z.chk_fn, sizeof(void *), 1, f) == 1;
 }
 
@@ -72,10 +78,10 @@ void kapi_zx_write(FILE *f, const kapi_page *p)
 int kapi_zx_read(FILE *f, kapi_page *p)
 {
 	for (int i = 0; i < p->zones.count; i++)
-		if (!get_zx(f, &p->zones.items[i]))
+		if (!get_zx(f, &p->zones.items[i], p->zones.count))
 			return FALSE;
 	for (int i = 0; i < p->ocrzones.count; i++)
-		if (!get_zx(f, &p->ocrzones.items[i]))
+		if (!get_zx(f, &p->ocrzones.items[i], p->zones.count))
 			return FALSE;
 	return kapi_get_wstr(f, &p->formname);
 }

@@ -259,7 +259,7 @@ static void refs_follow(kapi_page *p, int at, int del, const int32_t *order)
 				x->refs[j] = k;
 			}
 			else if (del && r == at)
-				x->refmode = REF_ANCHOR_NONE;
+				x->refmode = REF_ANCHOR_NONE, memset(x->refs, 0, sizeof(x->refs));
 			else if (r >= at)
 				x->refs[j] = r + (del ? -1 : 1);
 		}
@@ -607,7 +607,7 @@ static RECERR copy_ocr(void *h)
 		return kapi_error(RECERR_OutOfMemoryError, "kRecCopyOCRZones: no memory");
 	}
 	for (int i = 0; i < zs.count; i++)
-		zs.items[i].x.dropout = 0, zs.items[i].x.refmode = REF_ANCHOR_NONE;
+		zs.items[i].x.dropout = 0, zs.items[i].x.refmode = REF_ANCHOR_NONE, memset(zs.items[i].x.refs, 0, sizeof(zs.items[i].x.refs));
 	kapi_zones_free(&p->zones);
 	p->zones = zs;
 	return RECERR_OK;

@@ -53,6 +53,7 @@ void kapi_zone_clear(kapi_zone *z)
 	free(z->name);
 	free(z->formfield);
 	kapi_attrs_clear(&z->attrs);
+	kapi_zx_clear(&z->x);
 	memset(z, 0, sizeof(*z));
 }
 
@@ -77,6 +78,7 @@ void kapi_page_free(kapi_page *p)
 	zones_clear(&p->zones);
 	zones_clear(&p->ocrzones);
 	kapi_attrs_clear(&p->attrs);
+	free(p->formname);
 	free(p->letters);
 	free(p->choices);
 	free(p->stream);
@@ -124,6 +126,7 @@ void kapi_page_set(kapi_page *p, int ii, PIX *pix, const double *t)
 		for (int i = 0; i < 9; i++)
 			n[i] = t[i / 3 * 3] * p->xf[i % 3] + t[i / 3 * 3 + 1] * p->xf[3 + i % 3] + t[i / 3 * 3 + 2] * p->xf[6 + i % 3];
 		memcpy(p->xf, n, sizeof(n));
+		kapi_zones_follow(p, t);
 	}
 }
 
@@ -510,6 +513,7 @@ static void zones_copy(kapi_zones *d, const kapi_zones *s)
 		d->items[i].name = wdup(s->items[i].name);
 		d->items[i].formfield = wdup(s->items[i].formfield);
 		attrs_copy(&d->items[i].attrs, &s->items[i].attrs);
+		kapi_zx_copy(&d->items[i].x, &s->items[i].x);
 	}
 }
 
@@ -533,6 +537,7 @@ static RECERR duplicate(int sid, void *h, void **out)
 	zones_copy(&d->zones, &s->zones);
 	zones_copy(&d->ocrzones, &s->ocrzones);
 	attrs_copy(&d->attrs, &s->attrs);
+	d->formname = wdup(s->formname);
 	if (s->nletters > 0 && (d->letters = malloc(s->nletters * sizeof(LETTER))) != NULL)
 	{
 		memcpy(d->letters, s->letters, s->nletters * sizeof(LETTER));
@@ -699,11 +704,12 @@ void kapi_write_zones(FILE *f, const kapi_page *p)
 	put_zones(f, &p->zones);
 	put_zones(f, &p->ocrzones);
 	put_attrs(f, &p->attrs);
+	kapi_zx_write(f, p);
 }
 
 int kapi_read_zones(FILE *f, kapi_page *p)
 {
-	return get_zones(f, &p->zones) && get_zones(f, &p->ocrzones) && get_attrs(f, &p->attrs);
+	return get_zones(f, &p->zones) && get_zones(f, &p->ocrzones) && get_attrs(f, &p->attrs) && kapi_zx_read(f, p);
 }
 
 /* The letters with their choices and languages, kept only when SFLAGS_SAVELETTERS is set. */

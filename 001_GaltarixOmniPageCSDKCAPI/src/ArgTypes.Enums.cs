@@ -162,6 +162,10 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 		/// The progress monitor stopped the operation.
 		/// </summary>
 		RECERR_Canceled = unchecked((int)0x8004C201),
+		/// <summary>
+		/// The page does not fit its form template.
+		/// </summary>
+		RECERR_FormTemplateMismatch = unchecked((int)0x8004CF01),
 	}
 
 	/// <summary>

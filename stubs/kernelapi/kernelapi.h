@@ -78,7 +78,8 @@ typedef void *HKRECFILE;    /* an engine file opened by kRecOpenW */
 	X(SE_ALREADY_EXISTS,              0x8004C107, "A setting with this name already exists.") \
 	X(SE_READ_ONLY,                   0x8004C108, "A built-in setting cannot be deleted.") \
 	X(SE_FILE_SYNTAX,                 0x8004C109, "The settings file has a line the engine cannot read.") \
-	X(RECERR_Canceled,                0x8004C201, "The progress monitor stopped the operation.")
+	X(RECERR_Canceled,                0x8004C201, "The progress monitor stopped the operation.") \
+	X(RECERR_FormTemplateMismatch,    0x8004CF01, "The page does not fit its form template.")
 
 #define KAPI_RECERR_ENUM_ITEM(name, value, text) name = (int32_t)(value),
 typedef enum RECERR

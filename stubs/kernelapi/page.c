@@ -78,6 +78,7 @@ void kapi_page_free(kapi_page *p)
 	zones_clear(&p->zones);
 	zones_clear(&p->ocrzones);
 	kapi_attrs_clear(&p->attrs);
+	kapi_ftmpl_free(p->ftmpl);
 	free(p->formname);
 	free(p->letters);
 	free(p->choices);
@@ -538,6 +539,7 @@ static RECERR duplicate(int sid, void *h, void **out)
 	zones_copy(&d->ocrzones, &s->ocrzones);
 	attrs_copy(&d->attrs, &s->attrs);
 	d->formname = wdup(s->formname);
+	d->ftmpl = kapi_ftmpl_copy(s->ftmpl);
 	if (s->nletters > 0 && (d->letters = malloc(s->nletters * sizeof(LETTER))) != NULL)
 	{
 		memcpy(d->letters, s->letters, s->nletters * sizeof(LETTER));
@@ -794,6 +796,7 @@ void kapi_write_page(FILE *f, const kapi_page *p)
 		put_pix(f, i == II_BW && pixGetDepth(p->img[II_CURRENT]) == 1 ? NULL : p->img[i]);
 	kapi_write_zones(f, p);
 	kapi_write_letters(f, p);
+	kapi_ftmpl_put(f, p->ftmpl);
 }
 
 static RECERR write_pagefile(kapi_page *p, const char *func)
@@ -829,7 +832,7 @@ int kapi_read_page(FILE *f, kapi_page **out)
 			p->preproc = pi;
 			p->sflags = sflags;
 			p->flags = flags;
-			ok = kapi_read_zones(f, p) && kapi_read_letters(f, p);
+			ok = kapi_read_zones(f, p) && kapi_read_letters(f, p) && kapi_ftmpl_get(f, &p->ftmpl);
 		}
 		else
 			ok = FALSE;

@@ -130,6 +130,7 @@ typedef struct kapi_page
 	WCHR *choices;              /* recognition: the alternatives LETTER.ndxChoice points into */
 	int nchoices;
 	unsigned char langs[127];   /* recognition: LANG_ENA of the languages it used */
+	void *ftmpl;                /* formtmpl.c: the form template created from the page or applied to it */
 } kapi_page;
 
 /* A new page holding pix as its current image (takes it). NULL when out of memory. */
@@ -174,6 +175,12 @@ int kapi_zx_read(FILE *f, kapi_page *p);
 /* zones.c: the zones follow a change of the current image's geometry (t as for kapi_page_set);
    their tables and combs, found on the old image, are dropped. */
 void kapi_zones_follow(kapi_page *p, const double *t);
+
+/* formtmpl.c: a page's form template freed, copied, and its part of the page record. */
+void kapi_ftmpl_free(void *t);
+void *kapi_ftmpl_copy(const void *t);
+void kapi_ftmpl_put(FILE *f, const void *t);
+int kapi_ftmpl_get(FILE *f, void **t);
 
 /* Pixels to and from memory in the caller's layout (image.c). */
 uint32_t kapi_stride(int width, int bpp, int padding);

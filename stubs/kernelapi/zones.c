@@ -654,7 +654,7 @@ ZOFUNC(kRecGetOCRZoneFormFieldName, (void *h, int32_t n, WCHR **out), *out = kap
 ZFUNC(kRecSetZoneFormFieldName, (void *h, int32_t n, const WCHR *s), SETSTR(z->formfield, s))
 ZOFUNC(kRecSetOCRZoneFormFieldName, (void *h, int32_t n, const WCHR *s), SETSTR(z->formfield, s))
 
-static int attr_find(const kapi_attrs *a, const WCHR *key)
+int attr_find(const kapi_attrs *a, const WCHR *key)
 {
 	for (int i = 0; key != NULL && i < a->count; i++)
 		if (wcmp(a->items[i].key, key))
@@ -664,13 +664,13 @@ static int attr_find(const kapi_attrs *a, const WCHR *key)
 
 /* RECERR kRecSetZoneAttribute(HIMG page, int n, const WCHAR *key, const WCHAR *value)
    Sets, replaces or (value NULL) removes an attribute; attributes keep their insertion order. */
-static RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value)
+RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value)
 {
 	int i = attr_find(a, key);
 	WCHR *k = NULL, *v;
 	kapi_attr *n;
 	if (key == NULL || key[0] == 0)
-		return kapi_error(RECERR_InvalidArgument, "kRecSetZoneAttribute: no key given");
+		return kapi_error(RECERR_InvalidArgument, "no attribute key given");
 	if (value == NULL && i >= 0)
 	{
 		free(a->items[i].key), free(a->items[i].value);

@@ -50,15 +50,14 @@ kapi_zone *kapi_zone_insert(kapi_page *p, kapi_zones *zs, int at);
 /* A deep copy of s into d (FALSE when out of memory). */
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s);
 void kapi_zones_free(kapi_zones *zs);
-/* Drops the table and (or) the comb of a zone (tables.c). */
-void kapi_zone_drop_cells(kapi_zx *x, int table, int comb);
-/* The sorted distinct values of v (n of them, in place); their count. */
-int kapi_distinct(int32_t *v, int n);
-
 /* An attribute's index in a (-1: none); set_attr sets, replaces or (value NULL) removes one,
    recording the error it returns. */
 int attr_find(const kapi_attrs *a, const WCHR *key);
 RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value);
+/* Drops the table and (or) the comb of a zone (tables.c). */
+void kapi_zone_drop_cells(kapi_zx *x, int table, int comb);
+/* The sorted distinct values of v (n of them, in place); their count. */
+int kapi_distinct(int32_t *v, int n);
 
 /* The blocks of ink of the black-and-white image within r (NULL: all), in reading order, as
    rectangles (malloc'd, count in *n); NULL with *n 0 when there is none. */

@@ -8,7 +8,7 @@ namespace Galtarix.OmniPageCSDK.Example
 {
 	/// <summary>
 	/// Starts the engine, prints its version, loads the image file named on the command line (if
-	/// any) into a Page, prints its size and resolution and its text, and stops the engine again.
+	/// any) into a Page, prints its size and resolution, locates its zones, prints its text and stops the engine again.
 	/// </summary>
 	public static class Program
 	{
@@ -46,10 +46,11 @@ namespace Galtarix.OmniPageCSDK.Example
 		}
 
 		/// <summary>
-		/// Recognises the page and prints its text, a line per text line.
+		/// Locates the zones of the page, recognises it and prints its text, a line per text line.
 		/// </summary>
 		static void PrintText( Page page )
 		{
+			page.LocateZones();
 			page.Recognize();
 			StringBuilder text = new StringBuilder();
 			foreach( LETTER letter in page[IMAGEINDEX.II_CURRENT].GetLetters() )

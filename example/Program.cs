@@ -8,7 +8,8 @@ namespace Galtarix.OmniPageCSDK.Example
 {
 	/// <summary>
 	/// Starts the engine, prints its version, loads the image file named on the command line (if
-	/// any) into a Page, prints its size and resolution, locates its zones, prints its text and stops the engine again.
+	/// any) into a Page, prints its size and resolution, locates its zones, prints its text, and
+	/// stops the engine again.
 	/// </summary>
 	public static class Program
 	{

@@ -220,6 +220,26 @@ static int value_equal(const node *n, const value *a, const value *b)
 	}
 }
 
+/* The field of value v that holds a value of node n (like strchr, it gives a pointer into v
+   whether v is passed as const or not). */
+static void *field_of(const node *n, const value *v)
+{
+	switch (n->type)
+	{
+		case STSTYPES_DOUBLE: return (void *)&v->d;
+		case STSTYPES_STRING: return (void *)&v->s;
+		case STSTYPES_USTRING: return (void *)&v->w;
+		case STSTYPES_DOUBLE_ARRAY: return (void *)&v->da;
+		default: return is_int_array_type(n->type) ? (void *)&v->ia : (void *)&v->i;
+	}
+}
+
+/* Element index of the value v of the array setting n. */
+static void *element_of(const node *n, const value *v, int index)
+{
+	return n->type == STSTYPES_DOUBLE_ARRAY ? (void *)&v->da[index] : (void *)&v->ia[index];
+}
+
 /* ---- stores ---- */
 
 static value *store_get(const store *st, int index)
@@ -795,56 +815,38 @@ static RECERR lookup_value(int sid, const char *name, STSTYPES want, node **out,
 	return RECERR_OK;
 }
 
-RECERR kapi_setting_int(int sid, const char *name, int *value_out)
+/* Copies the value of the setting name of collection sid to out (size bytes). */
+static RECERR setting_value(int sid, const char *name, STSTYPES want, void *out, size_t size)
 {
 	node *n;
 	const value *v;
 	RECERR rc;
 	kapi_lock();
-	rc = lookup_value(sid, name, STSTYPES_INT, &n, &v);
+	rc = lookup_value(sid, name, want, &n, &v);
 	if (rc == RECERR_OK)
-		*value_out = v->i;
+		memcpy(out, field_of(n, v), size);
 	kapi_unlock();
 	return rc;
+}
+
+RECERR kapi_setting_int(int sid, const char *name, int *value_out)
+{
+	return setting_value(sid, name, STSTYPES_INT, value_out, sizeof(*value_out));
 }
 
 RECERR kapi_setting_double(int sid, const char *name, double *value_out)
 {
-	node *n;
-	const value *v;
-	RECERR rc;
-	kapi_lock();
-	rc = lookup_value(sid, name, STSTYPES_DOUBLE, &n, &v);
-	if (rc == RECERR_OK)
-		*value_out = v->d;
-	kapi_unlock();
-	return rc;
+	return setting_value(sid, name, STSTYPES_DOUBLE, value_out, sizeof(*value_out));
 }
 
 RECERR kapi_setting_string(int sid, const char *name, const char **value_out)
 {
-	node *n;
-	const value *v;
-	RECERR rc;
-	kapi_lock();
-	rc = lookup_value(sid, name, STSTYPES_STRING, &n, &v);
-	if (rc == RECERR_OK)
-		*value_out = v->s;
-	kapi_unlock();
-	return rc;
+	return setting_value(sid, name, STSTYPES_STRING, value_out, sizeof(*value_out));
 }
 
 RECERR kapi_setting_ustring(int sid, const char *name, const WCHR **value_out)
 {
-	node *n;
-	const value *v;
-	RECERR rc;
-	kapi_lock();
-	rc = lookup_value(sid, name, STSTYPES_USTRING, &n, &v);
-	if (rc == RECERR_OK)
-		*value_out = v->w;
-	kapi_unlock();
-	return rc;
+	return setting_value(sid, name, STSTYPES_USTRING, value_out, sizeof(*value_out));
 }
 
 RECERR kapi_setting_int_array(int sid, const char *name, const int **values, int *count)
@@ -1298,240 +1300,223 @@ KAPI_EXPORT RECERR kRecSettingGetSymbolic(int32_t sid, HSETTING h, char *buffer,
 	LOCKED(get_symbolic(sid, h, buffer, size));
 }
 
-/* ---- int values ---- */
+/* ---- values ----
+   The value exports below are thin typed wrappers around these helpers, which serve every
+   type: check accepts the types the export takes, func is the export's name for the error
+   messages, and a value goes in or out through a pointer to the caller's variable of the given
+   size (an int or a double; for a string or a whole array, the pointer to the engine's copy).
+   An output is 0 (NULL) where the call fails. */
 
-static RECERR get_int(int sid, HSETTING h, int *out)
+/* The value of a setting in collection sid. */
+static RECERR get_value(int sid, HSETTING h, int (*check)(STSTYPES), const char *func, void *out, size_t size)
 {
 	store *st;
 	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetInt", &st);
-	*out = 0;
+	RECERR rc = session_store(sid, func, &st);
+	memset(out, 0, size);
 	if (rc == RECERR_OK)
-		rc = typed_node(h, check_int, "kRecSettingGetInt", &n);
+		rc = typed_node(h, check, func, &n);
 	if (rc == RECERR_OK)
-		*out = current(st, n)->i;
+		memcpy(out, field_of(n, current(st, n)), size);
 	return rc;
 }
+
+/* The default value of a setting. */
+static RECERR get_default(HSETTING h, int (*check)(STSTYPES), const char *func, void *out, size_t size)
+{
+	node *n;
+	RECERR rc = typed_node(h, check, func, &n);
+	memset(out, 0, size);
+	if (rc == RECERR_OK)
+		memcpy(out, field_of(n, &n->def), size);
+	return rc;
+}
+
+/* Sets an int or a double setting in collection sid. */
+static RECERR set_value(int sid, HSETTING h, int (*check)(STSTYPES), const char *func, const void *val, size_t size)
+{
+	node *n;
+	RECERR rc0 = typed_node(h, check, func, &n);
+	if (rc0 != RECERR_OK)
+		return rc0;
+	{
+		EDIT_BEGIN(func)
+		memcpy(field_of(n, nv), val, size);
+		EDIT_END(func)
+	}
+}
+
+/* Sets a STRING or USTRING setting in collection sid to a copy of the string val. */
+static RECERR set_text(int sid, HSETTING h, int (*check)(STSTYPES), const char *func, const void *val)
+{
+	node *n;
+	void *copy;
+	RECERR rc0 = typed_node(h, check, func, &n);
+	if (rc0 != RECERR_OK)
+		return rc0;
+	if (val == NULL)
+		return kapi_error(RECERR_InvalidArgument, "%s: no string given for '%s'", func, n->path);
+	{
+		EDIT_BEGIN(func)
+		copy = n->type == STSTYPES_USTRING ? (void *)kapi_wcsdup(val) : (void *)kapi_strdup(val);
+		if (copy == NULL)
+		{
+			value_free(nv);
+			return kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", func);
+		}
+		if (n->type == STSTYPES_USTRING)
+		{
+			free(nv->w);
+			nv->w = copy;
+		}
+		else
+		{
+			free(nv->s);
+			nv->s = copy;
+		}
+		EDIT_END(func)
+	}
+}
+
+/* Sets all elements (of size bytes each) of an array setting in collection sid. */
+static RECERR set_array(int sid, HSETTING h, int (*check)(STSTYPES), const char *func, const void *values, size_t size)
+{
+	node *n;
+	RECERR rc0 = typed_node(h, check, func, &n);
+	if (rc0 != RECERR_OK)
+		return rc0;
+	if (values == NULL)
+		return kapi_error(RECERR_InvalidArgument, "%s: no values given for '%s'", func, n->path);
+	{
+		EDIT_BEGIN(func)
+		memcpy(element_of(n, nv, 0), values, (size_t)n->size * size);
+		EDIT_END(func)
+	}
+}
+
+/* Element index of an array setting in collection sid. */
+static RECERR get_element(int sid, HSETTING h, int index, int (*check)(STSTYPES), const char *func, void *out, size_t size)
+{
+	store *st;
+	node *n;
+	RECERR rc = session_store(sid, func, &st);
+	memset(out, 0, size);
+	if (rc == RECERR_OK)
+		rc = typed_node(h, check, func, &n);
+	if (rc == RECERR_OK)
+		rc = check_index(n, index, func);
+	if (rc == RECERR_OK)
+		memcpy(out, element_of(n, current(st, n), index), size);
+	return rc;
+}
+
+/* Sets element index of an array setting in collection sid. */
+static RECERR set_element(int sid, HSETTING h, int index, int (*check)(STSTYPES), const char *func, const void *val, size_t size)
+{
+	node *n;
+	RECERR rc0 = typed_node(h, check, func, &n);
+	if (rc0 == RECERR_OK)
+		rc0 = check_index(n, index, func);
+	if (rc0 != RECERR_OK)
+		return rc0;
+	{
+		EDIT_BEGIN(func)
+		memcpy(element_of(n, nv, index), val, size);
+		EDIT_END(func)
+	}
+}
+
+/* The default of element index of an array setting. */
+static RECERR get_default_element(HSETTING h, int index, int (*check)(STSTYPES), const char *func, void *out, size_t size)
+{
+	node *n;
+	RECERR rc = typed_node(h, check, func, &n);
+	memset(out, 0, size);
+	if (rc == RECERR_OK)
+		rc = check_index(n, index, func);
+	if (rc == RECERR_OK)
+		memcpy(out, element_of(n, &n->def, index), size);
+	return rc;
+}
+
+/* ---- int values ---- */
 
 /* RECERR kRecSettingGetInt(int sid, HSETTING h, int *value)   (INT, BOOL and ENUM settings) */
 KAPI_EXPORT RECERR kRecSettingGetInt(int32_t sid, HSETTING h, int32_t *val)
 {
-	LOCKED(get_int(sid, h, val));
-}
-
-static RECERR set_int(int sid, HSETTING h, int val)
-{
-	node *n;
-	RECERR rc0 = typed_node(h, check_int, "kRecSettingSetInt", &n);
-	if (rc0 != RECERR_OK)
-		return rc0;
-	{
-		EDIT_BEGIN("kRecSettingSetInt")
-		nv->i = val;
-		EDIT_END("kRecSettingSetInt")
-	}
+	LOCKED(get_value(sid, h, check_int, "kRecSettingGetInt", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingSetInt(int sid, HSETTING h, int value) */
 KAPI_EXPORT RECERR kRecSettingSetInt(int32_t sid, HSETTING h, int32_t val)
 {
-	LOCKED(set_int(sid, h, val));
-}
-
-static RECERR get_int_default(HSETTING h, int *out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_int, "kRecSettingGetIntDefault", &n);
-	*out = rc == RECERR_OK ? n->def.i : 0;
-	return rc;
+	LOCKED(set_value(sid, h, check_int, "kRecSettingSetInt", &val, sizeof(val)));
 }
 
 /* RECERR kRecSettingGetIntDefault(HSETTING h, int *value) */
 KAPI_EXPORT RECERR kRecSettingGetIntDefault(HSETTING h, int32_t *val)
 {
-	LOCKED(get_int_default(h, val));
+	LOCKED(get_default(h, check_int, "kRecSettingGetIntDefault", val, sizeof(*val)));
 }
 
 /* ---- double values ---- */
 
-static RECERR get_double(int sid, HSETTING h, double *out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetDouble", &st);
-	*out = 0;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_double, "kRecSettingGetDouble", &n);
-	if (rc == RECERR_OK)
-		*out = current(st, n)->d;
-	return rc;
-}
-
 /* RECERR kRecSettingGetDouble(int sid, HSETTING h, double *value) */
 KAPI_EXPORT RECERR kRecSettingGetDouble(int32_t sid, HSETTING h, double *val)
 {
-	LOCKED(get_double(sid, h, val));
-}
-
-static RECERR set_double(int sid, HSETTING h, double val)
-{
-	node *n;
-	RECERR rc0 = typed_node(h, check_double, "kRecSettingSetDouble", &n);
-	if (rc0 != RECERR_OK)
-		return rc0;
-	{
-		EDIT_BEGIN("kRecSettingSetDouble")
-		nv->d = val;
-		EDIT_END("kRecSettingSetDouble")
-	}
+	LOCKED(get_value(sid, h, check_double, "kRecSettingGetDouble", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingSetDouble(int sid, HSETTING h, double value) */
 KAPI_EXPORT RECERR kRecSettingSetDouble(int32_t sid, HSETTING h, double val)
 {
-	LOCKED(set_double(sid, h, val));
-}
-
-static RECERR get_double_default(HSETTING h, double *out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_double, "kRecSettingGetDoubleDefault", &n);
-	*out = rc == RECERR_OK ? n->def.d : 0;
-	return rc;
+	LOCKED(set_value(sid, h, check_double, "kRecSettingSetDouble", &val, sizeof(val)));
 }
 
 /* RECERR kRecSettingGetDoubleDefault(HSETTING h, double *value) */
 KAPI_EXPORT RECERR kRecSettingGetDoubleDefault(HSETTING h, double *val)
 {
-	LOCKED(get_double_default(h, val));
+	LOCKED(get_default(h, check_double, "kRecSettingGetDoubleDefault", val, sizeof(*val)));
 }
 
 /* ---- string values ---- */
-
-static RECERR get_string(int sid, HSETTING h, const char **out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetString", &st);
-	*out = NULL;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_string, "kRecSettingGetString", &n);
-	if (rc == RECERR_OK)
-		*out = current(st, n)->s;
-	return rc;
-}
 
 /* RECERR kRecSettingGetString(int sid, HSETTING h, LPCSTR *value)
    The string (owned by the engine, valid until the setting changes). */
 KAPI_EXPORT RECERR kRecSettingGetString(int32_t sid, HSETTING h, const char **val)
 {
-	LOCKED(get_string(sid, h, val));
-}
-
-static RECERR set_string(int sid, HSETTING h, const char *val)
-{
-	node *n;
-	char *s;
-	RECERR rc0 = typed_node(h, check_string, "kRecSettingSetString", &n);
-	if (rc0 != RECERR_OK)
-		return rc0;
-	if (val == NULL)
-		return kapi_error(RECERR_InvalidArgument, "kRecSettingSetString: no string given for '%s'", n->path);
-	{
-		EDIT_BEGIN("kRecSettingSetString")
-		s = kapi_strdup(val);
-		if (s == NULL)
-		{
-			value_free(nv);
-			return kapi_error(RECERR_OutOfMemoryError, "kRecSettingSetString: out of memory");
-		}
-		free(nv->s);
-		nv->s = s;
-		EDIT_END("kRecSettingSetString")
-	}
+	LOCKED(get_value(sid, h, check_string, "kRecSettingGetString", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingSetString(int sid, HSETTING h, LPCSTR value) */
 KAPI_EXPORT RECERR kRecSettingSetString(int32_t sid, HSETTING h, const char *val)
 {
-	LOCKED(set_string(sid, h, val));
-}
-
-static RECERR get_string_default(HSETTING h, const char **out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_string, "kRecSettingGetStringDefault", &n);
-	*out = rc == RECERR_OK ? n->def.s : NULL;
-	return rc;
+	LOCKED(set_text(sid, h, check_string, "kRecSettingSetString", val));
 }
 
 /* RECERR kRecSettingGetStringDefault(HSETTING h, LPCSTR *value) */
 KAPI_EXPORT RECERR kRecSettingGetStringDefault(HSETTING h, const char **val)
 {
-	LOCKED(get_string_default(h, val));
-}
-
-static RECERR get_ustring(int sid, HSETTING h, const WCHR **out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetUString", &st);
-	*out = NULL;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_ustring, "kRecSettingGetUString", &n);
-	if (rc == RECERR_OK)
-		*out = current(st, n)->w;
-	return rc;
+	LOCKED(get_default(h, check_string, "kRecSettingGetStringDefault", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingGetUString(int sid, HSETTING h, LPCWSTR *value)
    The UTF-16 string (owned by the engine, valid until the setting changes). */
 KAPI_EXPORT RECERR kRecSettingGetUString(int32_t sid, HSETTING h, const WCHR **val)
 {
-	LOCKED(get_ustring(sid, h, val));
-}
-
-static RECERR set_ustring(int sid, HSETTING h, const WCHR *val)
-{
-	node *n;
-	WCHR *w;
-	RECERR rc0 = typed_node(h, check_ustring, "kRecSettingSetUString", &n);
-	if (rc0 != RECERR_OK)
-		return rc0;
-	if (val == NULL)
-		return kapi_error(RECERR_InvalidArgument, "kRecSettingSetUString: no string given for '%s'", n->path);
-	{
-		EDIT_BEGIN("kRecSettingSetUString")
-		w = kapi_wcsdup(val);
-		if (w == NULL)
-		{
-			value_free(nv);
-			return kapi_error(RECERR_OutOfMemoryError, "kRecSettingSetUString: out of memory");
-		}
-		free(nv->w);
-		nv->w = w;
-		EDIT_END("kRecSettingSetUString")
-	}
+	LOCKED(get_value(sid, h, check_ustring, "kRecSettingGetUString", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingSetUString(int sid, HSETTING h, LPCWSTR value) */
 KAPI_EXPORT RECERR kRecSettingSetUString(int32_t sid, HSETTING h, const WCHR *val)
 {
-	LOCKED(set_ustring(sid, h, val));
-}
-
-static RECERR get_ustring_default(HSETTING h, const WCHR **out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_ustring, "kRecSettingGetUStringDefault", &n);
-	*out = rc == RECERR_OK ? n->def.w : NULL;
-	return rc;
+	LOCKED(set_text(sid, h, check_ustring, "kRecSettingSetUString", val));
 }
 
 /* RECERR kRecSettingGetUStringDefault(HSETTING h, LPCWSTR *value) */
 KAPI_EXPORT RECERR kRecSettingGetUStringDefault(HSETTING h, const WCHR **val)
 {
-	LOCKED(get_ustring_default(h, val));
+	LOCKED(get_default(h, check_ustring, "kRecSettingGetUStringDefault", val, sizeof(*val)));
 }
 
 static RECERR get_string_setting(int sid, const WCHR *name, WCHR **out)
@@ -1600,236 +1585,80 @@ KAPI_EXPORT RECERR kRecSettingGetSizeOfArray(HSETTING h, int32_t *size)
 	LOCKED(size_of_array(h, size));
 }
 
-static RECERR get_int_array(int sid, HSETTING h, const int **out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetIntArray", &st);
-	*out = NULL;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_int_array, "kRecSettingGetIntArray", &n);
-	if (rc == RECERR_OK)
-		*out = current(st, n)->ia;
-	return rc;
-}
-
 /* RECERR kRecSettingGetIntArray(int sid, HSETTING h, int **values)
    The elements (kRecSettingGetSizeOfArray of them; owned by the engine, valid until the
    setting changes) of an INT_ARRAY, BOOL_ARRAY, SET or ENUM_ARRAY setting. */
 KAPI_EXPORT RECERR kRecSettingGetIntArray(int32_t sid, HSETTING h, const int32_t **values)
 {
-	LOCKED(get_int_array(sid, h, values));
-}
-
-static RECERR set_int_array(int sid, HSETTING h, const int *values)
-{
-	node *n;
-	RECERR rc0 = typed_node(h, check_int_array, "kRecSettingSetIntArray", &n);
-	if (rc0 != RECERR_OK)
-		return rc0;
-	if (values == NULL)
-		return kapi_error(RECERR_InvalidArgument, "kRecSettingSetIntArray: no values given for '%s'", n->path);
-	{
-		EDIT_BEGIN("kRecSettingSetIntArray")
-		memcpy(nv->ia, values, (size_t)n->size * sizeof(int));
-		EDIT_END("kRecSettingSetIntArray")
-	}
+	LOCKED(get_value(sid, h, check_int_array, "kRecSettingGetIntArray", values, sizeof(*values)));
 }
 
 /* RECERR kRecSettingSetIntArray(int sid, HSETTING h, const int *values)
    Sets all kRecSettingGetSizeOfArray elements. */
 KAPI_EXPORT RECERR kRecSettingSetIntArray(int32_t sid, HSETTING h, const int32_t *values)
 {
-	LOCKED(set_int_array(sid, h, values));
-}
-
-static RECERR get_int_array_default(HSETTING h, const int **out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_int_array, "kRecSettingGetIntArrayDefault", &n);
-	*out = rc == RECERR_OK ? n->def.ia : NULL;
-	return rc;
+	LOCKED(set_array(sid, h, check_int_array, "kRecSettingSetIntArray", values, sizeof(*values)));
 }
 
 /* RECERR kRecSettingGetIntArrayDefault(HSETTING h, int **values) */
 KAPI_EXPORT RECERR kRecSettingGetIntArrayDefault(HSETTING h, const int32_t **values)
 {
-	LOCKED(get_int_array_default(h, values));
-}
-
-static RECERR get_int_array_at(int sid, HSETTING h, int index, int *out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetIntArrayAt", &st);
-	*out = 0;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_int_array, "kRecSettingGetIntArrayAt", &n);
-	if (rc == RECERR_OK)
-		rc = check_index(n, index, "kRecSettingGetIntArrayAt");
-	if (rc == RECERR_OK)
-		*out = current(st, n)->ia[index];
-	return rc;
+	LOCKED(get_default(h, check_int_array, "kRecSettingGetIntArrayDefault", values, sizeof(*values)));
 }
 
 /* RECERR kRecSettingGetIntArrayAt(int sid, HSETTING h, int index, int *value) */
 KAPI_EXPORT RECERR kRecSettingGetIntArrayAt(int32_t sid, HSETTING h, int32_t index, int32_t *val)
 {
-	LOCKED(get_int_array_at(sid, h, index, val));
-}
-
-static RECERR set_int_array_at(int sid, HSETTING h, int index, int val)
-{
-	node *n;
-	RECERR rc0 = typed_node(h, check_int_array, "kRecSettingSetIntArrayAt", &n);
-	if (rc0 == RECERR_OK)
-		rc0 = check_index(n, index, "kRecSettingSetIntArrayAt");
-	if (rc0 != RECERR_OK)
-		return rc0;
-	{
-		EDIT_BEGIN("kRecSettingSetIntArrayAt")
-		nv->ia[index] = val;
-		EDIT_END("kRecSettingSetIntArrayAt")
-	}
+	LOCKED(get_element(sid, h, index, check_int_array, "kRecSettingGetIntArrayAt", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingSetIntArrayAt(int sid, HSETTING h, int index, int value) */
 KAPI_EXPORT RECERR kRecSettingSetIntArrayAt(int32_t sid, HSETTING h, int32_t index, int32_t val)
 {
-	LOCKED(set_int_array_at(sid, h, index, val));
-}
-
-static RECERR get_int_array_default_at(HSETTING h, int index, int *out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_int_array, "kRecSettingGetIntArrayDefaultAt", &n);
-	*out = 0;
-	if (rc == RECERR_OK)
-		rc = check_index(n, index, "kRecSettingGetIntArrayDefaultAt");
-	if (rc == RECERR_OK)
-		*out = n->def.ia[index];
-	return rc;
+	LOCKED(set_element(sid, h, index, check_int_array, "kRecSettingSetIntArrayAt", &val, sizeof(val)));
 }
 
 /* RECERR kRecSettingGetIntArrayDefaultAt(HSETTING h, int index, int *value) */
 KAPI_EXPORT RECERR kRecSettingGetIntArrayDefaultAt(HSETTING h, int32_t index, int32_t *val)
 {
-	LOCKED(get_int_array_default_at(h, index, val));
-}
-
-static RECERR get_double_array(int sid, HSETTING h, const double **out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetDoubleArray", &st);
-	*out = NULL;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_double_array, "kRecSettingGetDoubleArray", &n);
-	if (rc == RECERR_OK)
-		*out = current(st, n)->da;
-	return rc;
+	LOCKED(get_default_element(h, index, check_int_array, "kRecSettingGetIntArrayDefaultAt", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingGetDoubleArray(int sid, HSETTING h, double **values)
    (owned by the engine, valid until the setting changes) */
 KAPI_EXPORT RECERR kRecSettingGetDoubleArray(int32_t sid, HSETTING h, const double **values)
 {
-	LOCKED(get_double_array(sid, h, values));
-}
-
-static RECERR set_double_array(int sid, HSETTING h, const double *values)
-{
-	node *n;
-	RECERR rc0 = typed_node(h, check_double_array, "kRecSettingSetDoubleArray", &n);
-	if (rc0 != RECERR_OK)
-		return rc0;
-	if (values == NULL)
-		return kapi_error(RECERR_InvalidArgument, "kRecSettingSetDoubleArray: no values given for '%s'", n->path);
-	{
-		EDIT_BEGIN("kRecSettingSetDoubleArray")
-		memcpy(nv->da, values, (size_t)n->size * sizeof(double));
-		EDIT_END("kRecSettingSetDoubleArray")
-	}
+	LOCKED(get_value(sid, h, check_double_array, "kRecSettingGetDoubleArray", values, sizeof(*values)));
 }
 
 /* RECERR kRecSettingSetDoubleArray(int sid, HSETTING h, const double *values) */
 KAPI_EXPORT RECERR kRecSettingSetDoubleArray(int32_t sid, HSETTING h, const double *values)
 {
-	LOCKED(set_double_array(sid, h, values));
-}
-
-static RECERR get_double_array_default(HSETTING h, const double **out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_double_array, "kRecSettingGetDoubleArrayDefault", &n);
-	*out = rc == RECERR_OK ? n->def.da : NULL;
-	return rc;
+	LOCKED(set_array(sid, h, check_double_array, "kRecSettingSetDoubleArray", values, sizeof(*values)));
 }
 
 /* RECERR kRecSettingGetDoubleArrayDefault(HSETTING h, double **values) */
 KAPI_EXPORT RECERR kRecSettingGetDoubleArrayDefault(HSETTING h, const double **values)
 {
-	LOCKED(get_double_array_default(h, values));
-}
-
-static RECERR get_double_array_at(int sid, HSETTING h, int index, double *out)
-{
-	store *st;
-	node *n;
-	RECERR rc = session_store(sid, "kRecSettingGetDoubleArrayAt", &st);
-	*out = 0;
-	if (rc == RECERR_OK)
-		rc = typed_node(h, check_double_array, "kRecSettingGetDoubleArrayAt", &n);
-	if (rc == RECERR_OK)
-		rc = check_index(n, index, "kRecSettingGetDoubleArrayAt");
-	if (rc == RECERR_OK)
-		*out = current(st, n)->da[index];
-	return rc;
+	LOCKED(get_default(h, check_double_array, "kRecSettingGetDoubleArrayDefault", values, sizeof(*values)));
 }
 
 /* RECERR kRecSettingGetDoubleArrayAt(int sid, HSETTING h, int index, double *value) */
 KAPI_EXPORT RECERR kRecSettingGetDoubleArrayAt(int32_t sid, HSETTING h, int32_t index, double *val)
 {
-	LOCKED(get_double_array_at(sid, h, index, val));
-}
-
-static RECERR set_double_array_at(int sid, HSETTING h, int index, double val)
-{
-	node *n;
-	RECERR rc0 = typed_node(h, check_double_array, "kRecSettingSetDoubleArrayAt", &n);
-	if (rc0 == RECERR_OK)
-		rc0 = check_index(n, index, "kRecSettingSetDoubleArrayAt");
-	if (rc0 != RECERR_OK)
-		return rc0;
-	{
-		EDIT_BEGIN("kRecSettingSetDoubleArrayAt")
-		nv->da[index] = val;
-		EDIT_END("kRecSettingSetDoubleArrayAt")
-	}
+	LOCKED(get_element(sid, h, index, check_double_array, "kRecSettingGetDoubleArrayAt", val, sizeof(*val)));
 }
 
 /* RECERR kRecSettingSetDoubleArrayAt(int sid, HSETTING h, int index, double value) */
 KAPI_EXPORT RECERR kRecSettingSetDoubleArrayAt(int32_t sid, HSETTING h, int32_t index, double val)
 {
-	LOCKED(set_double_array_at(sid, h, index, val));
-}
-
-static RECERR get_double_array_default_at(HSETTING h, int index, double *out)
-{
-	node *n;
-	RECERR rc = typed_node(h, check_double_array, "kRecSettingGetDoubleArrayDefaultAt", &n);
-	*out = 0;
-	if (rc == RECERR_OK)
-		rc = check_index(n, index, "kRecSettingGetDoubleArrayDefaultAt");
-	if (rc == RECERR_OK)
-		*out = n->def.da[index];
-	return rc;
+	LOCKED(set_element(sid, h, index, check_double_array, "kRecSettingSetDoubleArrayAt", &val, sizeof(val)));
 }
 
 /* RECERR kRecSettingGetDoubleArrayDefaultAt(HSETTING h, int index, double *value) */
 KAPI_EXPORT RECERR kRecSettingGetDoubleArrayDefaultAt(HSETTING h, int32_t index, double *val)
 {
-	LOCKED(get_double_array_default_at(h, index, val));
+	LOCKED(get_default_element(h, index, check_double_array, "kRecSettingGetDoubleArrayDefaultAt", val, sizeof(*val)));
 }
 
 static RECERR set_array_to_default_at(int sid, HSETTING h, int index)
@@ -2078,26 +1907,40 @@ KAPI_EXPORT RECERR kRecSettingCreateInt(HSETTING *created, STSTYPES type, HSETTI
 	LOCKED(create_int(created, type, root, name, flags, def_value, elems));
 }
 
+/* Creates an array setting of size elements, the defaults copied from defs (NULL: zeros). */
+static RECERR create_array(HSETTING *out, STSTYPES type, HSETTING root, const char *name, int size, STSFLAGS flags,
+	const void *defs, const SEnumTypeElement *elems, const char *func)
+{
+	size_t esize = type == STSTYPES_DOUBLE_ARRAY ? sizeof(double) : sizeof(int);
+	value def;
+	void *a;
+	RECERR rc;
+	*out = NULL;
+	if (size <= 0)
+		return kapi_error(RECERR_InvalidArgument, "%s: an array needs at least one element, not %d", func, size);
+	a = calloc((size_t)size, esize);
+	if (a == NULL)
+		return kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", func);
+	if (defs != NULL)
+		memcpy(a, defs, (size_t)size * esize);
+	memset(&def, 0, sizeof(def));
+	if (type == STSTYPES_DOUBLE_ARRAY)
+		def.da = a;
+	else
+		def.ia = a;
+	rc = create(out, root, name, func, type, flags, size, &def, elems);
+	free(a);
+	return rc;
+}
+
 static RECERR create_int_array(HSETTING *out, STSTYPES type, HSETTING root, const char *name, int size, STSFLAGS flags, const int *defs, const SEnumTypeElement *elems)
 {
-	value def;
-	RECERR rc;
 	*out = NULL;
 	if (!is_int_array_type(type))
 		return kapi_error(SE_INVALID_PARAMETER_TYPE, "kRecSettingCreateIntArray: %s (%d) is not an int array type", type_name(type), (int)type);
 	if ((type == STSTYPES_ENUM_ARRAY || type == STSTYPES_SET) && !has_elements(elems))
 		return kapi_error(SE_INVALID_PARAMETER_TYPE, "kRecSettingCreateIntArray: an enumeration array or set needs elements");
-	if (size <= 0)
-		return kapi_error(RECERR_InvalidArgument, "kRecSettingCreateIntArray: an array needs at least one element, not %d", size);
-	memset(&def, 0, sizeof(def));
-	def.ia = calloc((size_t)size, sizeof(int));
-	if (def.ia == NULL)
-		return kapi_error(RECERR_OutOfMemoryError, "kRecSettingCreateIntArray: out of memory");
-	if (defs != NULL)
-		memcpy(def.ia, defs, (size_t)size * sizeof(int));
-	rc = create(out, root, name, "kRecSettingCreateIntArray", type, flags, size, &def, elems);
-	free(def.ia);
-	return rc;
+	return create_array(out, type, root, name, size, flags, defs, elems, "kRecSettingCreateIntArray");
 }
 
 /* RECERR kRecSettingCreateIntArray(HSETTING *created, STSTYPES type, HSETTING root, LPCSTR name,
@@ -2125,29 +1968,11 @@ KAPI_EXPORT RECERR kRecSettingCreateDouble(HSETTING *created, HSETTING root, con
 	LOCKED(create_double(created, root, name, flags, def_value));
 }
 
-static RECERR create_double_array(HSETTING *out, HSETTING root, const char *name, int size, STSFLAGS flags, const double *defs)
-{
-	value def;
-	RECERR rc;
-	*out = NULL;
-	if (size <= 0)
-		return kapi_error(RECERR_InvalidArgument, "kRecSettingCreateDoubleArray: an array needs at least one element, not %d", size);
-	memset(&def, 0, sizeof(def));
-	def.da = calloc((size_t)size, sizeof(double));
-	if (def.da == NULL)
-		return kapi_error(RECERR_OutOfMemoryError, "kRecSettingCreateDoubleArray: out of memory");
-	if (defs != NULL)
-		memcpy(def.da, defs, (size_t)size * sizeof(double));
-	rc = create(out, root, name, "kRecSettingCreateDoubleArray", STSTYPES_DOUBLE_ARRAY, flags, size, &def, NULL);
-	free(def.da);
-	return rc;
-}
-
 /* RECERR kRecSettingCreateDoubleArray(HSETTING *created, HSETTING root, LPCSTR name, int size,
        STSFLAGS flags, const double *defaults) */
 KAPI_EXPORT RECERR kRecSettingCreateDoubleArray(HSETTING *created, HSETTING root, const char *name, int32_t size, STSFLAGS flags, const double *defs)
 {
-	LOCKED(create_double_array(created, root, name, size, flags, defs));
+	LOCKED(create_array(created, STSTYPES_DOUBLE_ARRAY, root, name, size, flags, defs, NULL, "kRecSettingCreateDoubleArray"));
 }
 
 static RECERR create_string(HSETTING *out, HSETTING root, const char *name, STSFLAGS flags, const char *def_value)

@@ -16,7 +16,8 @@ enum { CMF_CROP_FIXED = 0, CMF_CROP_FIXED_HW = 1 };
 RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n)
 {
 	BOX *box = kapi_box(bw, r);
-	int res = pixGetXRes(bw) > 0 ? pixGetXRes(bw) : 300, bx = 0, by = 0, x, y, w, h, count;
+	int res = pixGetXRes(bw) > 0 ? pixGetXRes(bw) : 300, bx = 0, by = 0, x, y, w, h, count, m = res / 30;
+	int W = pixGetWidth(bw), H = pixGetHeight(bw);
 	PIX *part = box ? pixClipRectangle(bw, box, NULL) : NULL;
 	/* ink closer than about 1/6 inch across or 1/8 inch down belongs to one block */
 	PIX *closed = part ? pixCloseSafeBrick(NULL, part, res / 6, res / 8) : NULL;
@@ -28,7 +29,7 @@ RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n)
 		boxGetGeometry(box, &bx, &by, NULL, NULL);
 	for (int i = 0; out != NULL && i < count; i++)
 		if (boxaGetBoxGeometry(sorted, i, &x, &y, &w, &h) == 0 && w * h * 900 >= res * res)
-			out[(*n)++] = (RECT){ bx + x, by + y, bx + x + w, by + y + h };
+			out[(*n)++] = (RECT){ L_MAX(bx + x - m, 0), L_MAX(by + y - m, 0), L_MIN(bx + x + w + m, W), L_MIN(by + y + h + m, H) };
 	boxaDestroy(&sorted), boxaDestroy(&merged), boxaDestroy(&cc), pixDestroy(&closed), pixDestroy(&part), boxDestroy(&box);
 	if (*n == 0)
 	{

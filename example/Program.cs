@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
@@ -7,7 +8,8 @@ namespace Galtarix.OmniPageCSDK.Example
 {
 	/// <summary>
 	/// Starts the engine, prints its version, loads the image file named on the command line (if
-	/// any) into a Page and prints its size and resolution, and stops the engine again.
+	/// any) into a Page, prints its size and resolution, locates its zones, prints its text, and
+	/// stops the engine again.
 	/// </summary>
 	public static class Program
 	{
@@ -28,6 +30,7 @@ namespace Galtarix.OmniPageCSDK.Example
 					{
 						IMG_INFO info = page[IMAGEINDEX.II_CURRENT].Info;
 						Console.WriteLine( "Image: {0} x {1} pixels, {2} x {3} dpi, {4} bits per pixel", info.Size.cx, info.Size.cy, info.DPI.cx, info.DPI.cy, info.BitsPerPixel );
+						PrintText( page );
 					}
 				}
 				return 0;
@@ -41,6 +44,25 @@ namespace Galtarix.OmniPageCSDK.Example
 			{
 				RecAPI.kRecQuit();
 			}
+		}
+
+		/// <summary>
+		/// Locates the zones of the page, recognises it and prints its text, a line per text line.
+		/// </summary>
+		static void PrintText( Page page )
+		{
+			page.LocateZones();
+			page.Recognize();
+			StringBuilder text = new StringBuilder();
+			foreach( LETTER letter in page[IMAGEINDEX.II_CURRENT].GetLetters() )
+			{
+				text.Append( letter.code );
+				if( ( letter.info & LETTERINFO.R_ENDOFLINE ) != 0 )
+				{
+					text.Append( '\n' );
+				}
+			}
+			Console.Write( text );
 		}
 	}
 }

@@ -53,5 +53,13 @@ namespace Galtarix.OmniPageCSDK.Tests
 				File.Delete( name );
 			}
 		}
+
+		[Fact]
+		public void ExamplePrintsTheTextOfAnImage()
+		{
+			string file = RecognitionTests.DrawText( RecognitionTests.Text );
+			Assert.EndsWith( "\n" + RecognitionTests.Text, RunExample( file ) );
+			File.Delete( file );
+		}
 	}
 }

@@ -77,7 +77,9 @@ typedef void *HKRECFILE;    /* an engine file opened by kRecOpenW */
 	X(SE_INDEX_OUT_OF_RANGE,          0x8004C106, "The index is outside the setting's array or element list.") \
 	X(SE_ALREADY_EXISTS,              0x8004C107, "A setting with this name already exists.") \
 	X(SE_READ_ONLY,                   0x8004C108, "A built-in setting cannot be deleted.") \
-	X(SE_FILE_SYNTAX,                 0x8004C109, "The settings file has a line the engine cannot read.")
+	X(SE_FILE_SYNTAX,                 0x8004C109, "The settings file has a line the engine cannot read.") \
+	X(RECERR_Canceled,                0x8004C201, "The progress monitor stopped the operation.") \
+	X(RECERR_FormTemplateMismatch,    0x8004CF01, "The page does not fit its form template.")
 
 #define KAPI_RECERR_ENUM_ITEM(name, value, text) name = (int32_t)(value),
 typedef enum RECERR
@@ -233,6 +235,10 @@ RECERR kapi_setting_string(int sid, const char *name, const char **value);     /
 RECERR kapi_setting_ustring(int sid, const char *name, const WCHR **value);    /* USTRING */
 RECERR kapi_setting_int_array(int sid, const char *name, const int **values, int *count);
 RECERR kapi_setting_set_int(int sid, const char *name, int value);
+
+/* --- scanner.c --- */
+/* Drops the scan parameters of a settings collection that is deleted. */
+void kapi_scanner_session_free(int sid);
 
 #include "langs.h"
 

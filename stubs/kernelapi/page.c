@@ -78,8 +78,10 @@ void kapi_page_free(kapi_page *p)
 	zones_clear(&p->zones);
 	zones_clear(&p->ocrzones);
 	kapi_attrs_clear(&p->attrs);
+	kapi_ftmpl_free(p->ftmpl);
 	free(p->formname);
 	free(p->letters);
+	free(p->choices);
 	free(p->stream);
 	free(p->pagefile);
 	free(p);
@@ -537,11 +539,18 @@ static RECERR duplicate(int sid, void *h, void **out)
 	zones_copy(&d->ocrzones, &s->ocrzones);
 	attrs_copy(&d->attrs, &s->attrs);
 	d->formname = wdup(s->formname);
+	d->ftmpl = kapi_ftmpl_copy(s->ftmpl);
 	if (s->nletters > 0 && (d->letters = malloc(s->nletters * sizeof(LETTER))) != NULL)
 	{
 		memcpy(d->letters, s->letters, s->nletters * sizeof(LETTER));
 		d->nletters = s->nletters;
 	}
+	if (s->nchoices > 0 && (d->choices = malloc(s->nchoices * sizeof(WCHR))) != NULL)
+	{
+		memcpy(d->choices, s->choices, s->nchoices * sizeof(WCHR));
+		d->nchoices = s->nchoices;
+	}
+	memcpy(d->langs, s->langs, sizeof(d->langs));
 	return RECERR_OK;
 }
 
@@ -705,26 +714,33 @@ int kapi_read_zones(FILE *f, kapi_page *p)
 	return get_zones(f, &p->zones) && get_zones(f, &p->ocrzones) && get_attrs(f, &p->attrs) && kapi_zx_read(f, p);
 }
 
-/* The letters, kept only when SFLAGS_SAVELETTERS is set. */
+/* The letters with their choices and languages, kept only when SFLAGS_SAVELETTERS is set. */
 void kapi_write_letters(FILE *f, const kapi_page *p)
 {
-	int32_t n = (p->sflags & SFLAGS_SAVELETTERS) ? p->nletters : 0;
+	int32_t n = (p->sflags & SFLAGS_SAVELETTERS) ? p->nletters : 0, nc = n > 0 ? p->nchoices : 0;
 	kapi_put_int(f, n);
 	if (n > 0)
 		fwrite(p->letters, sizeof(LETTER), n, f);
+	kapi_put_int(f, nc);
+	if (nc > 0)
+		fwrite(p->choices, sizeof(WCHR), nc, f);
+	fwrite(p->langs, 1, sizeof(p->langs), f);
 }
 
 int kapi_read_letters(FILE *f, kapi_page *p)
 {
-	int32_t n;
+	int32_t n, nc;
 	if (!kapi_get_int(f, &n) || n < 0 || n > (1 << 24))
 		return FALSE;
-	if (n == 0)
-		return TRUE;
-	if ((p->letters = malloc(n * sizeof(LETTER))) == NULL || fread(p->letters, sizeof(LETTER), n, f) != (size_t)n)
+	if (n > 0 && ((p->letters = malloc(n * sizeof(LETTER))) == NULL || fread(p->letters, sizeof(LETTER), n, f) != (size_t)n))
 		return FALSE;
 	p->nletters = n;
-	return TRUE;
+	if (!kapi_get_int(f, &nc) || nc < 0 || nc > (1 << 24))
+		return FALSE;
+	if (nc > 0 && ((p->choices = malloc(nc * sizeof(WCHR))) == NULL || fread(p->choices, sizeof(WCHR), nc, f) != (size_t)nc))
+		return FALSE;
+	p->nchoices = nc;
+	return fread(p->langs, 1, sizeof(p->langs), f) == sizeof(p->langs);
 }
 
 static const char g_magic[8] = "KAPIPG1\n";
@@ -769,11 +785,8 @@ static int get_pix(FILE *f, PIX **pix)
 	return *pix != NULL;
 }
 
-static RECERR write_pagefile(kapi_page *p, const char *func)
+void kapi_write_page(FILE *f, const kapi_page *p)
 {
-	FILE *f = kapi_file_open(p->pagefile, "wb");
-	if (f == NULL)
-		return kapi_error(RECERR_FileIOError, "%s: the page file %s cannot be written", func, p->pagefile);
 	fwrite(g_magic, 1, sizeof(g_magic), f);
 	kapi_put_int(f, p->sflags);
 	kapi_put_int(f, p->flags);
@@ -783,20 +796,25 @@ static RECERR write_pagefile(kapi_page *p, const char *func)
 		put_pix(f, i == II_BW && pixGetDepth(p->img[II_CURRENT]) == 1 ? NULL : p->img[i]);
 	kapi_write_zones(f, p);
 	kapi_write_letters(f, p);
+	kapi_ftmpl_put(f, p->ftmpl);
+}
+
+static RECERR write_pagefile(kapi_page *p, const char *func)
+{
+	FILE *f = kapi_file_open(p->pagefile, "wb");
+	if (f == NULL)
+		return kapi_error(RECERR_FileIOError, "%s: the page file %s cannot be written", func, p->pagefile);
+	kapi_write_page(f, p);
 	return fclose(f) == 0 ? RECERR_OK : kapi_error(RECERR_FileIOError, "%s: the page file %s cannot be written", func, p->pagefile);
 }
 
-static RECERR read_pagefile(const char *name, kapi_page **out)
+int kapi_read_page(FILE *f, kapi_page **out)
 {
 	char magic[8];
 	int32_t sflags, flags;
 	PIX *img[KAPI_II_COUNT] = { NULL };
 	kapi_page *p = NULL;
-	int ok;
-	FILE *f = kapi_file_open(name, "rb");
-	if (f == NULL)
-		return kapi_error(RECERR_FileNotFound, "kRecOpenPageFile: the page file %s cannot be opened", name);
-	ok = fread(magic, 1, 8, f) == 8 && memcmp(magic, g_magic, 8) == 0 && kapi_get_int(f, &sflags) && kapi_get_int(f, &flags);
+	int ok = fread(magic, 1, 8, f) == 8 && memcmp(magic, g_magic, 8) == 0 && kapi_get_int(f, &sflags) && kapi_get_int(f, &flags);
 	if (ok)
 	{
 		double xf[9];
@@ -814,20 +832,30 @@ static RECERR read_pagefile(const char *name, kapi_page **out)
 			p->preproc = pi;
 			p->sflags = sflags;
 			p->flags = flags;
-			ok = kapi_read_zones(f, p) && kapi_read_letters(f, p);
+			ok = kapi_read_zones(f, p) && kapi_read_letters(f, p) && kapi_ftmpl_get(f, &p->ftmpl);
 		}
 		else
 			ok = FALSE;
 	}
-	fclose(f);
 	for (int i = 0; i < KAPI_II_COUNT; i++)
 		pixDestroy(&img[i]);
+	if (!ok && p != NULL)
+		kapi_page_free(p);
+	*out = ok ? p : NULL;
+	return ok;
+}
+
+static RECERR read_pagefile(const char *name, kapi_page **out)
+{
+	kapi_page *p;
+	int ok;
+	FILE *f = kapi_file_open(name, "rb");
+	if (f == NULL)
+		return kapi_error(RECERR_FileNotFound, "kRecOpenPageFile: the page file %s cannot be opened", name);
+	ok = kapi_read_page(f, &p);
+	fclose(f);
 	if (!ok)
-	{
-		if (p != NULL)
-			kapi_page_free(p);
 		return kapi_error(RECERR_FileIOError, "kRecOpenPageFile: %s is not a page file", name);
-	}
 	p->pagefile = kapi_strdup(name);
 	*out = p;
 	return RECERR_OK;

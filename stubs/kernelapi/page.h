@@ -127,6 +127,10 @@ typedef struct kapi_page
 	LETTER *letters;
 	int nletters;
 	kapi_attrs attrs;           /* page-level template attributes */
+	WCHR *choices;              /* recognition: the alternatives LETTER.ndxChoice points into */
+	int nchoices;
+	unsigned char langs[127];   /* recognition: LANG_ENA of the languages it used */
+	void *ftmpl;                /* formtmpl.c: the form template created from the page or applied to it */
 } kapi_page;
 
 /* A new page holding pix as its current image (takes it). NULL when out of memory. */
@@ -151,6 +155,10 @@ void kapi_write_zones(FILE *f, const kapi_page *p);
 int kapi_read_zones(FILE *f, kapi_page *p);
 void kapi_write_letters(FILE *f, const kapi_page *p);
 int kapi_read_letters(FILE *f, kapi_page *p);
+/* A whole page (flags, images, zones, letters) as a page file holds it; kapi_read_page gives a
+   new page, FALSE when the record cannot be read. */
+void kapi_write_page(FILE *f, const kapi_page *p);
+int kapi_read_page(FILE *f, kapi_page **out);
 /* Small binary helpers for those sections. */
 void kapi_put_int(FILE *f, int32_t v);
 int kapi_get_int(FILE *f, int32_t *v);
@@ -167,6 +175,12 @@ int kapi_zx_read(FILE *f, kapi_page *p);
 /* zones.c: the zones follow a change of the current image's geometry (t as for kapi_page_set);
    their tables and combs, found on the old image, are dropped. */
 void kapi_zones_follow(kapi_page *p, const double *t);
+
+/* formtmpl.c: a page's form template freed, copied, and its part of the page record. */
+void kapi_ftmpl_free(void *t);
+void *kapi_ftmpl_copy(const void *t);
+void kapi_ftmpl_put(FILE *f, const void *t);
+int kapi_ftmpl_get(FILE *f, void **t);
 
 /* Pixels to and from memory in the caller's layout (image.c). */
 uint32_t kapi_stride(int width, int bpp, int padding);

@@ -50,6 +50,10 @@ kapi_zone *kapi_zone_insert(kapi_page *p, kapi_zones *zs, int at);
 /* A deep copy of s into d (FALSE when out of memory). */
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s);
 void kapi_zones_free(kapi_zones *zs);
+/* An attribute's index in a (-1: none); set_attr sets, replaces or (value NULL) removes one,
+   recording the error it returns. */
+int attr_find(const kapi_attrs *a, const WCHR *key);
+RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value);
 /* Drops the table and (or) the comb of a zone (tables.c). */
 void kapi_zone_drop_cells(kapi_zx *x, int table, int comb);
 /* The sorted distinct values of v (n of them, in place); their count. */

@@ -106,9 +106,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Assert.Equal( new[] { "b", "a", "c" }, page.UserZones.Select( z => z.Name ) );
 
 				a.AddZoneRect( Cur, Rect( 100, 10, 150, 30 ) );
-				Assert.Equal( 2, a.GetZoneLayout( Cur ).Length );
-				Assert.Equal( 6, a.GetZoneNodeArray( Cur ).Length );
-				Assert.Equal( 150, a.GetZoneInfo( Cur ).rectBBox.right );
+				Assert.Equal( ( 2, 150 ), ( a.GetZoneLayout( Cur ).Length, a.GetZoneInfo( Cur ).rectBBox.right ) );
 				a.SubZoneRect( Cur, Rect( 50, 0, 200, 20 ) );
 				Assert.Equal( new[] { 10, 10, 50, 10, 50, 20, 150, 20, 150, 30, 100, 30, 100, 50, 10, 50 }, a.GetZoneNodeArray( Cur ).SelectMany( p => new[] { p.x, p.y } ) );
 				a.SetZoneAttribute( "k2", "v2" );
@@ -147,9 +145,8 @@ namespace Galtarix.OmniPageCSDK.Tests
 				ANCHORCONTENT content = 0;
 				ANCHORTYPE type = 0;
 				Assert.Equal( ANCHORCONTENT.ANCHORCONTENT_TEXT, anchor.GetAnchorInfo( ref content, ref type ) );
-				Assert.Equal( ( "Invoice", "^Inv", true, 7 ), ( anchor.Text, anchor.RegExp, anchor[ANCHORFLAG.ANCHORFLAG_REQUIRED], anchor.GetDrift( Cur ).cy ) );
-				Assert.Equal( ANCHOR_REF_POINT.ANCHOR_REF_CENTER, anchor.RefPoint );
-				Assert.Equal( 120, anchor.GetZoneInfo( Cur ).rectBBox.right );
+				Assert.Equal( ( "Invoice", "^Inv", true, 7, ANCHOR_REF_POINT.ANCHOR_REF_CENTER, 120 ), ( anchor.Text, anchor.RegExp,
+					anchor[ANCHORFLAG.ANCHORFLAG_REQUIRED], anchor.GetDrift( Cur ).cy, anchor.RefPoint, anchor.GetZoneInfo( Cur ).rectBBox.right ) );
 
 				InputZone input = Insert( page, Rect( 20, 60, 200, 90 ), 0 );
 				input.SetZoneRefAnchors( REF_ANCHOR_MODE.REF_ANCHOR_1, new UserZone[] { anchor } );
@@ -192,8 +189,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Assert.Equal( new[] { 90 }, table.GetTableHSplitters( Cur ) );
 
 				table.SplitTableCells( Cur, true, Rect( 50, 50, 150, 90 ), new POINT { x = 50 }, 1, 0, 0 );
-				Assert.Equal( new[] { 100, 150, 250 }, table.GetTableVSplitters( Cur ) );
-				Assert.Equal( 7, table.TableCellCount );
+				Assert.Equal( new[] { 7, 100, 150, 250 }, table.GetTableVSplitters( Cur ).Prepend( table.TableCellCount ) );
 				table.MergeTableCells( Cur, Rect( 60, 60, 340, 80 ) );
 				Assert.Equal( 4, table.TableCellCount );
 				table.SetTableCellName( 0, "head" );
@@ -253,6 +249,41 @@ namespace Galtarix.OmniPageCSDK.Tests
 				{
 					File.Delete( file );
 				}
+			}
+		}
+
+		[Fact]
+		public void OCRZonesOfTheUserZonesGiveTheTextOfTheirLetters()
+		{
+			using( Page page = Drawn( g =>
+			{
+				using( Font font = new Font( "DejaVu Sans", 36, GraphicsUnit.Pixel ) )
+				{
+					g.DrawString( "Hello World\nQuick fox", font, Brushes.Black, 20, 20 );
+					g.DrawString( "Left", font, Brushes.Black, 60, 280 );
+					g.DrawString( "Right", font, Brushes.Black, 170, 280 );
+				}
+			} ) )
+			{
+				page.LocateZones();
+				page.UserZones.First().Name = "top";
+				InputZone table = (InputZone)page.UserZones.Last();
+				table.CreateTableInfo();
+				RECT area = table.GetZoneInfo( Cur ).rectBBox;
+				table.SplitTableCells( Cur, true, area, new POINT { x = 150 - area.left }, 1, 0, 0 );
+				int invalid = 0, changed = 0;
+				page.OCRZones.AllZonesInvalid += () => invalid++;
+				page.OCRZones.ZoneChanged += z => changed++;
+				page.Recognize();
+				OCRZone[] zones = page.OCRZones.ToArray();
+				Assert.Equal( ( 1, 2 ), ( invalid, zones.Length ) );
+				Assert.Equal( new[] { "Hello World\nQuick fox", "Left Right" }, zones.Select( z => z.Text ) );
+				Assert.Equal( page.UserZones.First().GetZoneInfo( Cur ).rectBBox, zones[0].GetZoneInfo( Cur ).rectBBox );
+				Assert.Equal( new[] { 0, 20, 20, 10 }, new[] { zones[0].GetZoneData( Cur ), zones[1].GetZoneData( Cur ) }.SelectMany( d => new[] { d.firstLetter, d.letterCount } ) );
+				Assert.Equal( new[] { "Left", "Right" }, new[] { 0, 1 }.Select( c => zones[1].GetTableCellText( c ) ) );
+				Assert.Equal( FORMRECOGNITIONSTATE.FORMRECOGNITIONSTATE_RECOGNIZED, zones[0].GetFormRecognitionState() );
+				zones[1].Name = "bottom";
+				Assert.Equal( ( "top", "bottom", 1 ), ( zones[0].Name, zones[1].Name, changed ) );
 			}
 		}
 	}

@@ -7,6 +7,7 @@
 #include <string.h>
 
 #include "recog.h"
+#include "zones.h"
 #include "imgfile.h"
 
 /* C# ArgTypes.STATISTIC. */
@@ -152,19 +153,13 @@ static kapi_zone *add_ocrzone(kapi_page *p, const kapi_zone *from, const RECT *r
 		return NULL;
 	z = &zs->items[zs->count++];
 	memset(z, 0, sizeof(*z));
-	z->z = from != NULL ? from->z : *def;
-	if (from == NULL)
-		z->z.rectBBox = *rect;
+	/* a user zone comes with its layout, table, comb and form data */
+	if (from != NULL)
+		kapi_zone_copy(z, from);
 	else
 	{
-		z->name = kapi_wcsdup(from->name);
-		z->formfield = kapi_wcsdup(from->formfield);
-		if ((z->attrs.items = calloc(from->attrs.count + 1, sizeof(kapi_attr))) != NULL)
-			for (; z->attrs.count < from->attrs.count; z->attrs.count++)
-			{
-				z->attrs.items[z->attrs.count].key = kapi_wcsdup(from->attrs.items[z->attrs.count].key);
-				z->attrs.items[z->attrs.count].value = kapi_wcsdup(from->attrs.items[z->attrs.count].value);
-			}
+		z->z = *def;
+		z->z.rectBBox = *rect;
 	}
 	return z;
 }

@@ -259,29 +259,12 @@ ZOFUNC(kRecSetOCRCellName, (void *h, int32_t n, int32_t cell, const WCHR *name),
 ZFUNC(kRecSetCellColor, (void *h, int32_t n, int32_t cell, uint32_t color), CELLCHECK("kRecSetCellColor"); else z->x.cells[cell].color = color;)
 ZFUNC(kRecGetCellColor, (void *h, int32_t n, int32_t cell, uint32_t *color), CELLCHECK("kRecGetCellColor"); else *color = z->x.cells[cell].color;)
 
-/* The text of the letters of OCR zone n whose centre lies in the cell. */
-static RECERR cell_text(const kapi_page *p, const kapi_zone *z, int n, int cell, WCHR **out, int32_t *nchars)
-{
-	RECT r = cell_rect(&z->x, &z->x.cells[cell]);
-	int k = 0;
-	if ((*out = malloc((p->nletters + 1) * sizeof(WCHR))) == NULL)
-		return kapi_error(RECERR_OutOfMemoryError, "kRecGetOCRTableCellText: no memory");
-	for (int i = 0; i < p->nletters; i++)
-	{
-		const RECT *l = &p->letters[i].rect;
-		int cx = (l->left + l->right) / 2, cy = (l->top + l->bottom) / 2;
-		if (p->letters[i].zone == n && cx >= r.left && cx < r.right && cy >= r.top && cy < r.bottom)
-			(*out)[k++] = p->letters[i].code;
-	}
-	(*out)[k] = 0;
-	*nchars = k;
-	return RECERR_OK;
-}
-
-/* RECERR kRecGetOCRTableCellText(int sid, HIMG page, int n, int cell, WCHAR **text, int *nchars) (kRecFree) */
+/* RECERR kRecGetOCRTableCellText(int sid, HIMG page, int n, int cell, WCHAR **text, int *nchars)
+   The text of the zone's letters whose middle lies in the cell (kRecFree). */
 ZOFUNC(kRecGetOCRTableCellText, (int32_t sid, void *h, int32_t n, int32_t cell, WCHR **out, int32_t *nchars),
 	if ((rc = kapi_check_sid(sid, "kRecGetOCRTableCellText")) == RECERR_OK) { CELLCHECK("kRecGetOCRTableCellText");
-	else rc = cell_text(p, z, n, cell, out, nchars); })
+	else { RECT r_ = cell_rect(&z->x, &z->x.cells[cell]);
+	if ((*out = kapi_zone_text(p, n, &r_, nchars)) == NULL) rc = kapi_error(RECERR_OutOfMemoryError, "no memory"); } })
 
 static RECERR set_cells(kapi_page *p, kapi_zone *z, int ii, const CELL_INFO *in, int count)
 {

@@ -8,13 +8,13 @@
 #include <math.h>
 
 #include "zones.h"
+#include "recog.h"
 
 /* C# ArgTypes.ZONEDATA. */
 #pragma pack(push, 2)
 typedef struct ZONEDATA { int32_t type; RECT rectBBox; int32_t firstLetter, letterCount; } ZONEDATA;
 #pragma pack(pop)
 
-#define RE_SUSPECT_THR 0x40
 
 /* ---- helpers ---- */
 
@@ -854,26 +854,43 @@ static int zone_letters(const kapi_page *p, int n, int *first, int *suspect)
 	return count;
 }
 
+WCHR *kapi_zone_text(const kapi_page *p, int n, const RECT *cell, int32_t *len)
+{
+	WCHR *w = malloc((2 * p->nletters + 1) * sizeof(WCHR));
+	int k = 0, brk = 0;
+	for (int i = 0; w != NULL && i < p->nletters; i++)
+	{
+		const LETTER *l = &p->letters[i];
+		int cx = (l->rect.left + l->rect.right) / 2, cy = (l->rect.top + l->rect.bottom) / 2;
+		if (l->zone != n || (cell != NULL && (cx < cell->left || cx >= cell->right || cy < cell->top || cy >= cell->bottom)))
+			continue;
+		if (brk)
+			w[k++] = '\n';
+		if (l->code != 0 && (l->code != ' ' || (k > 0 && w[k - 1] != '\n')))
+			w[k++] = l->code;
+		brk = (l->info & R_ENDOFLINE) != 0;
+	}
+	while (k > 0 && w[k - 1] == ' ')
+		k--;
+	if (w != NULL)
+		w[k] = 0;
+	*len = k;
+	return w;
+}
+
 static RECERR zone_text(int sid, void *h, int n, WCHR **out, int32_t *nchars)
 {
 	RECERR rc = kapi_check_sid(sid, "kRecGetOCRZoneText");
 	kapi_page *p;
-	int first, suspect, k = 0;
 	*out = NULL, *nchars = 0;
 	if (rc != RECERR_OK || kapi_zone_at(h, n, TRUE, &p, "kRecGetOCRZoneText", &rc) == NULL)
 		return rc;
-	if ((*out = malloc((zone_letters(p, n, &first, &suspect) + 1) * sizeof(WCHR))) == NULL)
+	if ((*out = kapi_zone_text(p, n, NULL, nchars)) == NULL)
 		return kapi_error(RECERR_OutOfMemoryError, "kRecGetOCRZoneText: no memory");
-	for (int i = first < 0 ? p->nletters : first; i < p->nletters; i++)
-		if (p->letters[i].zone == n)
-			(*out)[k++] = p->letters[i].code;
-	(*out)[k] = 0;
-	*nchars = k;
 	return RECERR_OK;
 }
 
-/* RECERR kRecGetOCRZoneText(int sid, HIMG page, int n, WCHAR **text, int *nchars)
-   The codes of the page's letters that belong to OCR zone n, in order (kRecFree). */
+/* RECERR kRecGetOCRZoneText(int sid, HIMG page, int n, WCHAR **text, int *nchars) - the text of OCR zone n (kRecFree). */
 KAPI_EXPORT RECERR kRecGetOCRZoneText(int32_t sid, void *h, int32_t n, WCHR **out, int32_t *nchars)
 {
 	LOCKED(zone_text(sid, h, n, out, nchars));

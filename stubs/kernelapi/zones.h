@@ -54,6 +54,9 @@ void kapi_zones_free(kapi_zones *zs);
    recording the error it returns. */
 int attr_find(const kapi_attrs *a, const WCHR *key);
 RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value);
+/* The text of the letters of OCR zone n (within cell when not NULL): their codes, a line break
+   between lines, no leading or trailing spaces (malloc'd, length in *len; NULL: out of memory). */
+WCHR *kapi_zone_text(const kapi_page *p, int n, const RECT *cell, int32_t *len);
 /* Drops the table and (or) the comb of a zone (tables.c). */
 void kapi_zone_drop_cells(kapi_zx *x, int table, int comb);
 /* The sorted distinct values of v (n of them, in place); their count. */

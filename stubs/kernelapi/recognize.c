@@ -153,9 +153,9 @@ static kapi_zone *add_ocrzone(kapi_page *p, const kapi_zone *from, const RECT *r
 		return NULL;
 	z = &zs->items[zs->count++];
 	memset(z, 0, sizeof(*z));
-	/* a user zone comes with its layout, table, comb and form data */
+	/* a user zone comes with its layout, table, comb and form data (not its anchors) */
 	if (from != NULL)
-		kapi_zone_copy(z, from);
+		kapi_zone_copy(z, from), z->x.refmode = REF_ANCHOR_NONE;
 	else
 	{
 		z->z = *def;

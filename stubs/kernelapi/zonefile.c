@@ -61,8 +61,9 @@ static int get_zx(FILE *f, kapi_zone *z, int nzones)
 		kapi_cell *c = &x->cells[i];
 		ok = kapi_get_wstr(f, &c->name) && c->c0 >= 0 && c->c0 < c->c1 && c->c1 < x->nx && c->r0 >= 0 && c->r0 < c->r1 && c->r1 < x->ny;
 	}
-	for (int i = 0; i < 4; i++)
-		ok = ok && x->refmode >= 0 && x->refmode <= 3 && x->refs[i] >= 0 && x->refs[i] < (nzones > 0 ? nzones : 1);
+	ok = ok && x->refmode >= REF_ANCHOR_NONE && x->refmode <= REF_ANCHOR_4;
+	for (int i = 0; ok && i < (x->refmode == REF_ANCHOR_4 ? 4 : x->refmode); i++)
+		ok = x->refs[i] >= 0 && x->refs[i] < nzones;
 	return ok && get_arr(f, &x->combcells, &x->ncomb, in.ncomb, sizeof(RECT)) && fread(&z->z.chk_fn, sizeof(void *), 1, f) == 1;
 }
 

@@ -54,13 +54,16 @@ void kapi_zones_free(kapi_zones *zs);
    recording the error it returns. */
 int attr_find(const kapi_attrs *a, const WCHR *key);
 RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value);
+/* The text of the letters of OCR zone n (within cell when not NULL): their codes, a line break
+   between lines, no leading or trailing spaces (malloc'd, length in *len; NULL: out of memory). */
+WCHR *kapi_zone_text(const kapi_page *p, int n, const RECT *cell, int32_t *len);
 /* Drops the table and (or) the comb of a zone (tables.c). */
 void kapi_zone_drop_cells(kapi_zx *x, int table, int comb);
 /* The sorted distinct values of v (n of them, in place); their count. */
 int kapi_distinct(int32_t *v, int n);
 
-/* The blocks of ink of the black-and-white image within r (NULL: all), in reading order, as
-   rectangles (malloc'd, count in *n); NULL with *n 0 when there is none. */
+/* The blocks of ink of the black-and-white image within r (NULL: all), top to bottom, as
+   rectangles with a margin of 1/30 inch (malloc'd, count in *n); NULL with *n 0 for none. */
 RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n);
 
 #endif /* KAPI_ZONES_H */

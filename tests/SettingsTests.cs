@@ -32,11 +32,14 @@ namespace Galtarix.OmniPageCSDK.Tests
 		{
 			Settings first = new Settings( Settings.Base );
 			first.TimeOut = 3000000000;
+			first.MORFax = true;
 			using( Settings copy = first.Create() )
 			using( Settings other = new Settings( Settings.Base ) )
 			{
 				Assert.Equal( 3000000000u, copy.TimeOut );
+				Assert.True( copy.MORFax );
 				Assert.Equal( 0u, other.TimeOut );
+				Assert.False( other.MORFax );
 				copy.SetInteger( "Kernel.TimeOut", 5 );
 				Assert.Equal( 3000000000u, first.TimeOut );
 				Assert.Equal( 5, copy.GetInteger( "Kernel.TimeOut" ) );

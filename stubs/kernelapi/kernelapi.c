@@ -578,6 +578,31 @@ KAPI_EXPORT RECERR kRecGetModulesInfo(const KRECMODULEINFO **modules, size_t *co
 	return RECERR_OK;
 }
 
+/* RECERR kRecSetMorFaxed(int sid, BOOL on), kRecGetMorFaxed(int sid, BOOL *on)
+   Whether recognition looks for characters in poorly exposed faxes: kept in the collection. */
+KAPI_EXPORT RECERR kRecSetMorFaxed(int32_t sid, BOOL on)
+{
+	RECERR rc;
+	kapi_lock();
+	rc = kapi_check_sid(sid, "kRecSetMorFaxed");
+	if (rc == RECERR_OK)
+		rc = kapi_setting_set_int(sid, "Kernel.OcrMgr.MorFaxed", on != FALSE);
+	kapi_unlock();
+	return rc;
+}
+
+KAPI_EXPORT RECERR kRecGetMorFaxed(int32_t sid, BOOL *on)
+{
+	RECERR rc;
+	kapi_lock();
+	*on = FALSE;
+	rc = kapi_check_sid(sid, "kRecGetMorFaxed");
+	if (rc == RECERR_OK)
+		rc = kapi_setting_int(sid, "Kernel.OcrMgr.MorFaxed", on);
+	kapi_unlock();
+	return rc;
+}
+
 /* ---- API log ---- */
 
 /* void *enter_recapiLogO(LPCSTR function, LPCSTR args, LPCSTR file, int line)

@@ -673,6 +673,7 @@ static const builtin g_builtins[] =
 	{ "Kernel.Chr.FilterPlus", STSTYPES_USTRING, 0, 0, "", 0, NULL },
 	{ "Kernel.Chr.CodePage", STSTYPES_STRING, 0, 0, "Windows-1252", 0, NULL },       /* kRecSetCodePage */
 	{ "Kernel.OcrMgr.UD.FileName", STSTYPES_STRING, 0, 0, "", 0, NULL },              /* kRecSetUserDictionary */
+	{ "Kernel.OcrMgr.MorFaxed", STSTYPES_BOOL, 0, 0, NULL, 0, NULL },                 /* kRecSetMorFaxed */
 	{ "Kernel.OcrMgr.UD.DefaultSection", STSTYPES_STRING, 0, 0, "Default", 0, NULL },
 	{ "Kernel.OcrMgr.VerticalDictionaries", STSTYPES_STRING, 0, 0, "", 0, NULL },     /* names, one a line */
 	{ "Kernel.DTXT.DirectTxtFormat", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },

@@ -137,7 +137,16 @@ namespace Galtarix.OmniPageCSDK.Tests
 			Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecProcessPages( settings.settingID, output, new[] { first, second }, count, null ) );
 			Assert.Equal( 2, count.Pages );
 			Assert.Equal( "First page\n\fSecond page\n", File.ReadAllText( output ) );
+			RPPERROR[] errors;
+			Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecGetRPPErrorList( out errors ) );
+			Assert.Empty( errors );
+			Assert.Equal( RECERR.RECERR_FileNotFound, RecAPI.kRecProcessPages( settings.settingID, output, new[] { first, first + ".none", second }, null, null ) );
+			Assert.Equal( "First page\n\fSecond page\n", File.ReadAllText( output ) );
+			RecAPI.kRecGetRPPErrorList( out errors );
+			Assert.Equal( new[] { ( RECERR.RECERR_FileNotFound, 1 ) }, errors.Select( e => ( e.rc, e.page ) ) );
 			Assert.Equal( RECERR.RECERR_IP217, RecAPI.kRecProcessPages( settings.settingID, output, new string[0], null, null ) );
+			RecAPI.kRecGetRPPErrorList( out errors );
+			Assert.Empty( errors );
 			File.Delete( first );
 			File.Delete( second );
 			File.Delete( output );

@@ -91,6 +91,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 				settings.ScannerPaperSource = RSDPS.RSDPS_ADF;
 				Assert.Equal( RSDPS.RSDPS_ADF, settings.ScannerPaperSource );
 			}
+			Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScannerWizard( "Tests" ) );
+			Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScannerWizardByName( Name, "Tests", true ) );
+			Assert.Equal( RECERR.RCSCANNER_NOTAVAILABLE, RecAPI.kRecScannerWizardByName( "Other scanner", "Tests", false ) );
 			Scanner scanner = new Scanner( Name );
 			Assert.False( scanner.Selected );
 			scanner.Selected = true;

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
@@ -126,6 +129,124 @@ namespace Galtarix.OmniPageCSDK.Tests
 			finally
 			{
 				File.Delete( file );
+			}
+		}
+
+		/// <summary>
+		/// Serves the names holding "host-" from memory; the open mode has the engine file flags
+		/// (1: create, 2: write).
+		/// </summary>
+		class HostFiles : IOStreamCB
+		{
+			public Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+			Dictionary<IntPtr, (string name, MemoryStream data)> open = new Dictionary<IntPtr, (string, MemoryStream)>();
+			int next = 1;
+			public override bool Ris_stream_fCallBack( string name ) { return name.Contains( "host-" ); }
+			public override int Raccess_stream_fCallBack( string name, int mode ) { return files.ContainsKey( name ) ? 0 : -1; }
+			public override IntPtr ROpenStreamCallBack( string name, int mode )
+			{
+				if( ( mode & 1 ) == 0 && !files.ContainsKey( name ) )
+				{
+					return IntPtr.Zero;
+				}
+				open[(IntPtr)next] = ( name, new MemoryStream() );
+				open[(IntPtr)next].data.Write( ( mode & 1 ) == 0 ? files[name] : new byte[0], 0, ( mode & 1 ) == 0 ? files[name].Length : 0 );
+				open[(IntPtr)next].data.Position = 0;
+				return (IntPtr)next++;
+			}
+			public override int Rread_stream_fCallBack( IntPtr stream, IntPtr buffer, int count )
+			{
+				byte[] b = new byte[count];
+				int n = open[stream].data.Read( b, 0, count );
+				Marshal.Copy( b, 0, buffer, n );
+				return n;
+			}
+			public override int Rwrite_stream_fCallBack( IntPtr stream, IntPtr buffer, int count )
+			{
+				byte[] b = new byte[count];
+				Marshal.Copy( buffer, b, 0, count );
+				open[stream].data.Write( b, 0, count );
+				return count;
+			}
+			public override long Rseek_stream_fCallBack( IntPtr stream, long offset, int origin ) { return open[stream].data.Seek( offset, (SeekOrigin)origin ); }
+			public override int Rtrim_stream_fCallBack( IntPtr stream )
+			{
+				open[stream].data.SetLength( open[stream].data.Position );
+				return 0;
+			}
+			public override int Rcommit_stream_fCallBack( IntPtr stream )
+			{
+				files[open[stream].name] = open[stream].data.ToArray();
+				return 0;
+			}
+			public override int RCloseStreamCallBack( IntPtr stream ) { return open.Remove( stream ) ? 0 : -1; }
+		}
+
+		[Fact]
+		public void HostStreamHandlersServeTheNamesTheyClaim()
+		{
+			HostFiles host = new HostFiles();
+			string file = Path.Combine( Path.GetTempPath(), "host-" + Guid.NewGuid().ToString( "N" ) + ".ini" );
+			RecAPI.kRecSetIOStreamHandler( host );
+			try
+			{
+				using( Settings saved = new Settings( Settings.Base ) )
+				using( Settings loaded = new Settings( Settings.Base ) )
+				{
+					saved.TimeOut = 2500;
+					saved.Save( file );
+					saved.TimeOut = 7;
+					saved.Save( file, "Kernel.TimeOut", false, true );
+					Assert.Contains( "Kernel.TimeOut = 7", Encoding.UTF8.GetString( host.files[file] ) );
+					Assert.False( File.Exists( file ) );
+					loaded.Load( file );
+					Assert.Equal( 7u, loaded.TimeOut );
+					SettingException error = Assert.Throws<SettingException>( () => loaded.Load( file + ".none" ) );
+					Assert.Equal( RECERR.RECERR_FileNotFound, error.rc );
+				}
+			}
+			finally
+			{
+				RecAPI.kRecSetIOStreamHandler( null );
+			}
+			using( Settings settings = new Settings( Settings.Base ) )
+			{
+				settings.Save( file );
+			}
+			Assert.True( File.Exists( file ) );
+			Assert.Single( host.files );
+			File.Delete( file );
+		}
+
+		[Fact]
+		public void HandprintBoxesThumbnailsAndTrainingFileAreTheCollectionsOwn()
+		{
+			using( Settings settings = new Settings( Settings.Base ) )
+			using( Settings other = new Settings( Settings.Base ) )
+			{
+				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecSetHnrParams( settings.SID, new HNR_BOXDATA( 40, 30, 5 ), true ) );
+				HNR_BOXDATA box = settings.HNRBoxData;
+				Assert.Equal( ( 40, 30, 5, true ), ( box.box_height, box.box_width, box.box_space, settings.HNRSpaceInclusion ) );
+				Assert.Equal( 0, other.HNRBoxData.box_height );
+
+				IMG_INFO format = new IMG_INFO();
+				format.BitsPerPixel = 8;
+				format.Size.cx = 50;
+				format.Size.cy = 20;
+				settings.ThumbnailImageInfo = format;
+				settings.ThumbnailColor = 0x123456;
+				IMG_INFO thumbnail;
+				uint color;
+				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecGetThumbnailImgInfo( settings.SID, out thumbnail, out color ) );
+				Assert.Equal( ( 50, 20, (ushort)8, 52u, 0x123456u ), ( thumbnail.Size.cx, thumbnail.Size.cy, thumbnail.BitsPerPixel, thumbnail.BytesPerLine, color ) );
+
+				string name;
+				settings.TrainingFileName = "hand.trn";
+				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecGetTrainingFileName( settings.SID, out name ) );
+				Assert.Equal( "hand.trn", name );
+				settings.TrainingFileName = new string( 'a', RecAPI.REC_MAX_PATH );
+				Assert.Equal( RECERR.SE_BUFFER_TOO_SMALL, RecAPI.kRecGetTrainingFileName( settings.SID, out name ) );
+				Assert.Equal( RECERR.RECERR_InvalidSID, RecAPI.kRecSetHnrParams( -1, box, false ) );
 			}
 		}
 

@@ -139,13 +139,28 @@ KAPI_EXPORT RECERR kRecMakePagesSearchable(int32_t sid, const char *name, int32_
 	LOCKED(searchable(sid, name, from, pages, n, ii));
 }
 
-/* Recognises every page of one image file, appending its text to out. */
-static RECERR process_file(int sid, const char *name, FILE *out, int *pageno, ONETOUCH_CB cb, void *ctx, int *stop, const char *func)
+/* C# ArgTypes._RPPERRORS: the calling thread's list of the page errors of its last
+   kRecProcessPages(Ex); obj is -1, the errors being those of whole pages. */
+#pragma pack(push, 2)
+typedef struct RPPERRORS { struct RPPERRORS *next; int32_t rc, obj, page; } RPPERRORS;
+#pragma pack(pop)
+static __thread RPPERRORS *t_rpp;
+
+/* RECERR kRecGetRPPErrorList(RPPERRORS **list): the list stays the engine's. */
+KAPI_EXPORT RECERR kRecGetRPPErrorList(RPPERRORS **list)
+{
+	*list = t_rpp;
+	return RECERR_OK;
+}
+
+/* Recognises every page of one image file, appending its text to out and its errors to *rpp. */
+static RECERR process_file(int sid, const char *name, FILE *out, int *pageno, ONETOUCH_CB cb, void *ctx, int *stop, RPPERRORS ***rpp, const char *func)
 {
 	unsigned char *data;
 	size_t size;
 	RECERR first, rc = kapi_file_read_all(name, &data, &size);
 	int count = rc == RECERR_OK ? kapi_data_page_count(data, size) : 0;
+	RPPERRORS *e;
 	if (rc == RECERR_OK && count <= 0)
 		rc = kapi_error(RECERR_FileIOError, "%s: %s is not an image the engine can read", func, name);
 	first = rc;
@@ -163,6 +178,14 @@ static RECERR process_file(int sid, const char *name, FILE *out, int *pageno, ON
 			pixDestroy(&pix);
 		if (first == RECERR_OK)
 			first = prc;
+		if (prc != RECERR_OK && (e = calloc(1, sizeof(*e))) != NULL)
+		{
+			e->rc = prc;
+			e->obj = -1;
+			e->page = *pageno;
+			**rpp = e;
+			*rpp = &e->next;
+		}
 		*stop = prc == RECERR_Canceled || (cb != NULL && !cb(*pageno, prc, ctx));
 		(*pageno)++;
 	}
@@ -178,6 +201,13 @@ static RECERR process(int sid, const WCHR *doc, const WCHR *const *files, ONETOU
 	char *buf = NULL, *name;
 	size_t size = 0;
 	FILE *out = NULL;
+	RPPERRORS **tail = &t_rpp;
+	while (t_rpp != NULL)
+	{
+		RPPERRORS *e = t_rpp;
+		t_rpp = e->next;
+		free(e);
+	}
 	if (rc != RECERR_OK)
 		return rc;
 	if (doc == NULL || *doc == 0)
@@ -196,7 +226,7 @@ static RECERR process(int sid, const WCHR *doc, const WCHR *const *files, ONETOU
 	{
 		RECERR frc;
 		name = kapi_utf16_to_utf8(files[f]);
-		frc = process_file(use, name, out, &pageno, cb, ctx, &stop, func);
+		frc = process_file(use, name, out, &pageno, cb, ctx, &stop, &tail, func);
 		first = first != RECERR_OK ? first : frc;
 		free(name);
 	}

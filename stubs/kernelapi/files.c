@@ -5,7 +5,7 @@
  * Engine files: kRecOpenW/kRecWrite/kRecClose/kRecRemoveW and the helpers every other part of
  * the stand-in uses to read or write a file by name. A name starting with '*' is a file held in
  * the engine's memory (the wrapper passes byte arrays in and out this way); any other name is a
- * path on disk.
+ * path on disk, or a stream of the host's I/O handlers (kRecSetIOStreamCB) when they claim it.
  */
 #define _GNU_SOURCE
 #include <errno.h>
@@ -87,6 +87,119 @@ static RECERR memfile_store(const char *name, const void *data, size_t size, int
 	return RECERR_OK;
 }
 
+/* ---- host I/O handlers (kRecSetIOStreamCB) ---- */
+
+/* C# RecAPI._IOSTREAM_CB: the handlers, in this order. Open modes are RC_CREATE/RC_WRITE
+   flags, access modes those of access(2) (0: exists); seek origins are SEEK_SET/CUR/END. */
+typedef struct IOSTREAM_CB
+{
+	void *(*open)(const WCHR *name, int32_t mode);
+	int32_t (*read)(void *s, void *buf, int32_t n);
+	int32_t (*write)(void *s, const void *buf, int32_t n);
+	int64_t (*tell)(void *s);
+	int64_t (*seek)(void *s, int64_t off, int32_t origin);
+	int32_t (*close)(void *s);
+	int32_t (*access)(const WCHR *name, int32_t mode);
+	int32_t (*commit)(void *s);
+	int32_t (*trim)(void *s);
+	BOOL (*is_stream)(const WCHR *name);
+} IOSTREAM_CB;
+
+static IOSTREAM_CB g_io;
+static int g_io_on = FALSE;
+
+/* RECERR kRecSetIOStreamCB(const IOSTREAM_CB *api)
+   Installs the host's handlers (NULL uninstalls them): from then on every disk name the
+   host's is_stream claims is opened, read, written and checked through them. */
+KAPI_EXPORT RECERR kRecSetIOStreamCB(const IOSTREAM_CB *api)
+{
+	void *const *slot = (void *const *)api;
+	for (size_t i = 0; api != NULL && i < sizeof(*api) / sizeof(void *); i++)
+		if (slot[i] == NULL)
+			return kapi_error(RECERR_InvalidArgument, "kRecSetIOStreamCB: handler %zu is missing", i);
+	kapi_lock();
+	if (api != NULL)
+		g_io = *api;
+	g_io_on = api != NULL;
+	kapi_unlock();
+	return RECERR_OK;
+}
+
+/* The UTF-16 name when the host's handlers serve the disk name, else NULL (malloc'd). */
+static WCHR *host_name(const char *name)
+{
+	WCHR *w;
+	if (!g_io_on || kapi_is_memfile_name(name) || (w = kapi_utf8_to_utf16(name)) == NULL)
+		return NULL;
+	if (g_io.is_stream(w))
+		return w;
+	free(w);
+	return NULL;
+}
+
+/* The cookie: the host's stream and whether it is written (then committed on close). */
+typedef struct { void *h; int write; } hoststream;
+
+static ssize_t host_read(void *c, char *buf, size_t n)
+{
+	int32_t r = g_io.read(((hoststream *)c)->h, buf, n > INT32_MAX ? INT32_MAX : (int32_t)n);
+	return r < 0 ? -1 : r;
+}
+
+static ssize_t host_write(void *c, const char *buf, size_t n)
+{
+	int32_t r = g_io.write(((hoststream *)c)->h, buf, n > INT32_MAX ? INT32_MAX : (int32_t)n);
+	return r < 0 ? -1 : r;
+}
+
+static int host_seek(void *c, off64_t *off, int whence)
+{
+	int64_t r = g_io.seek(((hoststream *)c)->h, *off, whence);
+	if (r < 0)
+		return -1;
+	*off = r;
+	return 0;
+}
+
+static int host_close(void *c)
+{
+	hoststream *s = c;
+	int r = (s->write && g_io.commit(s->h) != 0) | (g_io.close(s->h) != 0);
+	free(s);
+	return r ? -1 : 0;
+}
+
+/* fopen for a disk name, through the host's handlers when they serve it: "w" opens with
+   RC_CREATE and trims, "a" opens an existing stream at its end. Sets errno on failure. */
+static FILE *disk_open(const char *name, const char *mode)
+{
+	cookie_io_functions_t io = { host_read, host_write, host_seek, host_close };
+	WCHR *w = host_name(name);
+	hoststream *s;
+	FILE *f = NULL;
+	int exists, create;
+	if (w == NULL)
+		return fopen(name, mode);
+	exists = g_io.access(w, 0) == 0;
+	create = mode[0] == 'w' || (mode[0] == 'a' && !exists);
+	if ((s = calloc(1, sizeof(*s))) == NULL)
+		errno = ENOMEM;
+	else
+	{
+		s->write = mode[0] != 'r' || strchr(mode, '+') != NULL;
+		s->h = g_io.open(w, (s->write ? RC_WRITE : 0) | (create ? RC_CREATE : 0));
+		errno = s->h == NULL && !exists && !create ? ENOENT : EIO;
+		if (s->h != NULL && (mode[0] != 'w' || g_io.trim(s->h) == 0) && (mode[0] != 'a' || g_io.seek(s->h, 0, SEEK_END) >= 0))
+			f = fopencookie(s, mode, io);
+		if (f == NULL && s->h != NULL)
+			g_io.close(s->h);
+		if (f == NULL)
+			free(s);
+	}
+	free(w);
+	return f;
+}
+
 /* ---- files by name ---- */
 
 int kapi_file_exists(const char *name)
@@ -95,7 +208,12 @@ int kapi_file_exists(const char *name)
 	if (name == NULL)
 		return FALSE;
 	if (!kapi_is_memfile_name(name))
-		return access(name, F_OK) == 0;
+	{
+		WCHR *w = host_name(name);
+		r = w != NULL ? g_io.access(w, 0) == 0 : access(name, F_OK) == 0;
+		free(w);
+		return r;
+	}
 	kapi_lock();
 	r = memfile_find(name) != NULL;
 	kapi_unlock();
@@ -135,7 +253,7 @@ RECERR kapi_file_read_all(const char *name, unsigned char **data, size_t *size)
 	}
 	else
 	{
-		FILE *f = fopen(name, "rb");
+		FILE *f = disk_open(name, "rb");
 		unsigned char *d = NULL;
 		size_t n = 0, cap = 0;
 		if (f == NULL)
@@ -193,7 +311,7 @@ RECERR kapi_file_write_all(const char *name, const void *data, size_t size, int 
 	}
 	else
 	{
-		FILE *f = fopen(name, append ? "ab" : "wb");
+		FILE *f = disk_open(name, append ? "ab" : "wb");
 		if (f == NULL)
 		{
 			int e = errno;
@@ -211,6 +329,7 @@ RECERR kapi_file_write_all(const char *name, const void *data, size_t size, int 
 
 RECERR kapi_file_remove(const char *name)
 {
+	WCHR *w;
 	if (name == NULL)
 		return kapi_error(RECERR_InvalidArgument, "no file name given");
 	if (kapi_is_memfile_name(name))
@@ -232,6 +351,11 @@ RECERR kapi_file_remove(const char *name)
 		}
 		kapi_unlock();
 		return kapi_error(RECERR_FileNotFound, "there is no engine file '%s'", name);
+	}
+	if ((w = host_name(name)) != NULL)
+	{
+		free(w);
+		return kapi_error(RECERR_FileIOError, "cannot remove '%s': the host's stream handlers remove nothing", name);
 	}
 	if (unlink(name) != 0)
 	{
@@ -325,7 +449,7 @@ FILE *kapi_file_open(const char *name, const char *mode)
 	}
 	if (!kapi_is_memfile_name(name))
 	{
-		f = fopen(name, mode);
+		f = disk_open(name, mode);
 		if (f == NULL)
 		{
 			int e = errno;

@@ -640,3 +640,29 @@ KAPI_EXPORT RECERR kRecTransformCoordinates(void *h, int32_t dst, int32_t src, i
 {
 	LOCKED(transform_coords(h, dst, src, n, pts));
 }
+
+static RECERR thumbnail_info(int sid, IMG_INFO *info, uint32_t *color)
+{
+	static const char *const names[] = { "Kernel.Img.Thumbnail.BitsPerPixel", "Kernel.Img.Thumbnail.Size.X",
+		"Kernel.Img.Thumbnail.Size.Y", "Kernel.Img.Thumbnail.Color" };
+	int v[4] = { 0, 0, 0, 0 };
+	RECERR rc = kapi_check_sid(sid, "kRecGetThumbnailImgInfo");
+	for (int i = 0; i < 4 && rc == RECERR_OK; i++)
+		if ((rc = kapi_setting_int(sid, names[i], &v[i])) != RECERR_OK)
+			kapi_error(rc, "kRecGetThumbnailImgInfo: the setting %s cannot be read", names[i]);
+	memset(info, 0, sizeof(*info));
+	info->Size.cx = v[1];
+	info->Size.cy = v[2];
+	info->BitsPerPixel = (uint16_t)v[0];
+	info->BytesPerLine = kapi_stride(v[1], v[0], PAD_DWORDBOUNDARY);
+	*color = (uint32_t)v[3];
+	return rc;
+}
+
+/* RECERR kRecGetThumbnailImgInfo(int sid, IMG_INFO *pThumbnail, COLORREF *color)
+   The format of the collection's thumbnails (size, bits per pixel, lines padded to 4 bytes)
+   and their background colour, as the Kernel.Img.Thumbnail settings give them. */
+KAPI_EXPORT RECERR kRecGetThumbnailImgInfo(int32_t sid, IMG_INFO *info, uint32_t *color)
+{
+	LOCKED(thumbnail_info(sid, info, color));
+}

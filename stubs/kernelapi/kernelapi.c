@@ -603,6 +603,46 @@ KAPI_EXPORT RECERR kRecGetMorFaxed(int32_t sid, BOOL *on)
 	return rc;
 }
 
+/* C# ArgTypes.HNR_BOXDATA. */
+#pragma pack(push, 2)
+typedef struct HNR_BOXDATA { int32_t box_height, box_width, box_space; } HNR_BOXDATA;
+#pragma pack(pop)
+
+/* RECERR kRecSetHnrParams(int sid, const HNR_BOXDATA *pCharbox, BOOL bSpaceincl)
+   Keeps the handprint box sizes and the space inclusion flag in the collection's
+   Kernel.Ocr.HNR settings. */
+KAPI_EXPORT RECERR kRecSetHnrParams(int32_t sid, const HNR_BOXDATA *box, BOOL spaces)
+{
+	RECERR rc;
+	kapi_lock();
+	rc = kapi_check_sid(sid, "kRecSetHnrParams");
+	if (rc == RECERR_OK && box == NULL)
+		rc = kapi_error(RECERR_InvalidArgument, "kRecSetHnrParams: no box data given");
+	if (rc == RECERR_OK && ((rc = kapi_setting_set_int(sid, "Kernel.Ocr.HNR.box_height", box->box_height)) != RECERR_OK
+	    || (rc = kapi_setting_set_int(sid, "Kernel.Ocr.HNR.box_width", box->box_width)) != RECERR_OK
+	    || (rc = kapi_setting_set_int(sid, "Kernel.Ocr.HNR.box_space", box->box_space)) != RECERR_OK
+	    || (rc = kapi_setting_set_int(sid, "Kernel.Ocr.HNR.Spaces", spaces != FALSE)) != RECERR_OK))
+		kapi_error(rc, "kRecSetHnrParams: the HNR settings cannot be written");
+	kapi_unlock();
+	return rc;
+}
+
+/* RECERR kRecGetTrainingFileName(int sid, LPSTR fileName, int buflen)
+   The collection's training file name (setting Kernel.OcrMgr.Training.FileName). */
+KAPI_EXPORT RECERR kRecGetTrainingFileName(int32_t sid, char *buffer, int32_t size)
+{
+	const char *name = NULL;
+	RECERR rc;
+	kapi_lock();
+	rc = kapi_check_sid(sid, "kRecGetTrainingFileName");
+	if (rc == RECERR_OK && (rc = kapi_setting_string(sid, "Kernel.OcrMgr.Training.FileName", &name)) != RECERR_OK)
+		kapi_error(rc, "kRecGetTrainingFileName: the setting Kernel.OcrMgr.Training.FileName cannot be read");
+	if (rc == RECERR_OK)
+		rc = copy_out("kRecGetTrainingFileName", name != NULL ? name : "", buffer, size);
+	kapi_unlock();
+	return rc;
+}
+
 /* ---- API log ---- */
 
 /* void *enter_recapiLogO(LPCSTR function, LPCSTR args, LPCSTR file, int line)

@@ -295,16 +295,22 @@ KAPI_EXPORT RECERR kRecDeleteScannerNames(WCHR *names)
 	return RECERR_OK;
 }
 
+/* TRUE when name is that of the stand-in scanner. */
+static int is_scanner(const WCHR *name)
+{
+	size_t n = sizeof(g_name) / sizeof(WCHR);
+	return name != NULL && kapi_wcslen(name) == n - 1 && memcmp(name, g_name, n * sizeof(WCHR)) == 0;
+}
+
 static RECERR select_scanner(int sid, const WCHR *name, BOOL *not_available)
 {
 	scan_session *s;
 	RECERR rc = state(sid, "kRecSetScannerSelected", FALSE, &s);
-	size_t n = sizeof(g_name) / sizeof(WCHR);
 	if (not_available != NULL)
 		*not_available = TRUE;
 	if (rc != RECERR_OK)
 		return rc;
-	if (name == NULL || kapi_wcslen(name) != n - 1 || memcmp(name, g_name, n * sizeof(WCHR)) != 0)
+	if (!is_scanner(name))
 		return kapi_error(RCSCANNER_NOTAVAILABLE, "kRecSetScannerSelected: there is no such scanner");
 	s->selected = TRUE;
 	if (not_available != NULL)
@@ -317,6 +323,28 @@ static RECERR select_scanner(int sid, const WCHR *name, BOOL *not_available)
 KAPI_EXPORT RECERR kRecSetScannerSelected(int32_t sid, const WCHR *name, BOOL *not_available)
 {
 	LOCKED(select_scanner(sid, name, not_available));
+}
+
+/* RECERR kRecScannerWizard(HWND, LPCSTR pProduct)
+   The engine's scanner set-up dialog: the stand-in scanner needs no set-up and shows none. */
+KAPI_EXPORT RECERR kRecScannerWizard(void *hwnd, const char *product)
+{
+	LOCKED(kapi_check_sid(0, "kRecScannerWizard"));
+}
+
+static RECERR wizard_by_name(const WCHR *name)
+{
+	RECERR rc = kapi_check_sid(0, "kRecScannerWizardByName");
+	if (rc == RECERR_OK && !is_scanner(name))
+		rc = kapi_error(RCSCANNER_NOTAVAILABLE, "kRecScannerWizardByName: there is no such scanner");
+	return rc;
+}
+
+/* RECERR kRecScannerWizardByName(HWND, LPCWSTR pScanner, LPCSTR pProduct, BOOL bSilent)
+   Sets up the named scanner silently, whatever bSilent asks: the stand-in scanner needs nothing. */
+KAPI_EXPORT RECERR kRecScannerWizardByName(void *hwnd, const WCHR *name, const char *product, BOOL silent)
+{
+	LOCKED(wizard_by_name(name));
 }
 
 static RECERR get_selected(int sid, const char *func, const WCHR **name)

@@ -227,10 +227,9 @@ void kapi_settings_session_reset_kernel(void *values);
 /* The value store of a live session (NULL when sid is not live). */
 void *kapi_session_values(int sid);
 
-/* Read a setting of a session by its full name, for later parts of the stand-in (e.g. the
-   image format of a collection). They return RECERR_OK or the error (not recorded). */
+/* Read (or set) a setting of a session by its full name, for the other parts of the stand-in.
+   They return RECERR_OK or the error (not recorded). */
 RECERR kapi_setting_int(int sid, const char *name, int *value);
-RECERR kapi_setting_double(int sid, const char *name, double *value);
 RECERR kapi_setting_string(int sid, const char *name, const char **value);     /* STRING */
 RECERR kapi_setting_ustring(int sid, const char *name, const WCHR **value);    /* USTRING */
 RECERR kapi_setting_int_array(int sid, const char *name, const int **values, int *count);

@@ -835,11 +835,6 @@ RECERR kapi_setting_int(int sid, const char *name, int *value_out)
 	return setting_value(sid, name, STSTYPES_INT, value_out, sizeof(*value_out));
 }
 
-RECERR kapi_setting_double(int sid, const char *name, double *value_out)
-{
-	return setting_value(sid, name, STSTYPES_DOUBLE, value_out, sizeof(*value_out));
-}
-
 RECERR kapi_setting_string(int sid, const char *name, const char **value_out)
 {
 	return setting_value(sid, name, STSTYPES_STRING, value_out, sizeof(*value_out));

@@ -136,35 +136,19 @@ const char *kapi_recerr_text(RECERR rc)
 	return e != NULL ? e->text : NULL;
 }
 
-/* Appends s to the growing UTF-8 buffer, escaping the XML specials when xml is set. */
-static void append(char **buf, size_t *len, size_t *cap, const char *s, int xml)
+/* Writes s to f with the XML specials escaped. */
+static void put_xml(FILE *f, const char *s)
 {
 	for (; *s != 0; s++)
 	{
-		const char *piece;
-		char one[2] = { *s, 0 };
-		size_t n;
-		switch (xml ? *s : 0)
+		switch (*s)
 		{
-			case '&': piece = "&amp;"; break;
-			case '<': piece = "&lt;"; break;
-			case '>': piece = "&gt;"; break;
-			case '"': piece = "&quot;"; break;
-			default: piece = one; break;
+			case '&': fputs("&amp;", f); break;
+			case '<': fputs("&lt;", f); break;
+			case '>': fputs("&gt;", f); break;
+			case '"': fputs("&quot;", f); break;
+			default: fputc(*s, f); break;
 		}
-		n = strlen(piece);
-		if (*len + n + 1 > *cap)
-		{
-			size_t ncap = (*len + n + 1) * 2;
-			char *nb = realloc(*buf, ncap);
-			if (nb == NULL)
-				return;
-			*buf = nb;
-			*cap = ncap;
-		}
-		memcpy(*buf + *len, piece, n);
-		*len += n;
-		(*buf)[*len] = 0;
 	}
 }
 
@@ -180,20 +164,19 @@ KAPI_EXPORT RECERR kRecGetLastErrorExW(int32_t *ext, WCHR **text, WCHR **xml)
 		*text = kapi_utf8_to_utf16(t_error.text);
 	if (xml != NULL)
 	{
-		char *buf = NULL, num[64];
-		size_t len = 0, cap = 0;
+		char *buf = NULL;
+		size_t len = 0;
 		const char *sym = kapi_recerr_symbol(t_error.code);
-		append(&buf, &len, &cap, "<Error code=\"", 0);
-		snprintf(num, sizeof(num), "0x%08X", (unsigned)t_error.code);
-		append(&buf, &len, &cap, num, 0);
-		append(&buf, &len, &cap, "\" symbol=\"", 0);
-		append(&buf, &len, &cap, sym != NULL ? sym : "", 1);
-		append(&buf, &len, &cap, "\" extended=\"", 0);
-		snprintf(num, sizeof(num), "%d", t_error.ext);
-		append(&buf, &len, &cap, num, 0);
-		append(&buf, &len, &cap, "\">", 0);
-		append(&buf, &len, &cap, t_error.text, 1);
-		append(&buf, &len, &cap, "</Error>", 0);
+		FILE *f = open_memstream(&buf, &len);
+		if (f != NULL)
+		{
+			fprintf(f, "<Error code=\"0x%08X\" symbol=\"", (unsigned)t_error.code);
+			put_xml(f, sym != NULL ? sym : "");
+			fprintf(f, "\" extended=\"%d\">", t_error.ext);
+			put_xml(f, t_error.text);
+			fputs("</Error>", f);
+			fclose(f);
+		}
 		*xml = kapi_utf8_to_utf16(buf != NULL ? buf : "");
 		free(buf);
 	}
@@ -227,43 +210,26 @@ KAPI_EXPORT RETCODEINFO kRecGetErrorInfo(RECERR rc, const char **symbol)
    too small, *size is set to the size needed (with the terminating zero). */
 KAPI_EXPORT RECERR kRecGetErrorUIText(RECERR rc, int32_t ext, const char *text, char *buffer, int32_t *size)
 {
-	char *out = NULL, num[64];
-	size_t len = 0, cap = 0;
+	char *out = NULL, unknown[48], extended[48] = "";
 	const char *desc = kapi_recerr_text(rc);
+	int more = text != NULL && text[0] != 0, len;
 	RECERR result = RECERR_OK;
 
-	if (desc != NULL)
+	if (desc == NULL)
 	{
-		append(&out, &len, &cap, desc, 0);
-	}
-	else
-	{
-		snprintf(num, sizeof(num), "Unknown result code 0x%08X.", (unsigned)rc);
-		append(&out, &len, &cap, num, 0);
-	}
-	if (text != NULL && text[0] != 0)
-	{
-		append(&out, &len, &cap, " ", 0);
-		append(&out, &len, &cap, text, 0);
+		snprintf(unknown, sizeof(unknown), "Unknown result code 0x%08X.", (unsigned)rc);
+		desc = unknown;
 	}
 	if (ext != 0)
-	{
-		snprintf(num, sizeof(num), " (extended code %d)", ext);
-		append(&out, &len, &cap, num, 0);
-	}
-	if (out == NULL)
+		snprintf(extended, sizeof(extended), " (extended code %d)", ext);
+	len = asprintf(&out, "%s%s%s%s", desc, more ? " " : "", more ? text : "", extended);
+	if (len < 0)
 		return kapi_error(RECERR_OutOfMemoryError, "kRecGetErrorUIText: out of memory");
-	if (buffer == NULL || *size < (int32_t)(len + 1))
-	{
-		if (buffer != NULL)
-			result = kapi_error(SE_BUFFER_TOO_SMALL, "kRecGetErrorUIText: the text needs %zu characters", len + 1);
-		*size = (int32_t)(len + 1);
-	}
-	else
-	{
+	if (buffer != NULL && *size >= len + 1)
 		memcpy(buffer, out, len + 1);
-		*size = (int32_t)(len + 1);
-	}
+	else if (buffer != NULL)
+		result = kapi_error(SE_BUFFER_TOO_SMALL, "kRecGetErrorUIText: the text needs %d characters", len + 1);
+	*size = len + 1;
 	free(out);
 	return result;
 }

@@ -479,16 +479,6 @@ KAPI_EXPORT int32_t kRecGetVersion(void)
 	return KAPI_ENGINE_VERSION;
 }
 
-/* Copies s into buffer of size characters; too small a buffer is an error. */
-static RECERR copy_out(const char *func, const char *s, char *buffer, int32_t size)
-{
-	size_t n = strlen(s);
-	if (buffer == NULL || size < 0 || (size_t)size < n + 1)
-		return kapi_error(SE_BUFFER_TOO_SMALL, "%s: the value '%s' needs %zu characters, the buffer has %d", func, s, n + 1, (int)size);
-	memcpy(buffer, s, n + 1);
-	return RECERR_OK;
-}
-
 /* RECERR kRecGetSerialNumber(LPSTR buffer, int size)
    The serial number of the started engine, derived from the company and product names given
    to kRecInit. */
@@ -499,7 +489,22 @@ KAPI_EXPORT RECERR kRecGetSerialNumber(char *buffer, int32_t size)
 	if (!g_initialized)
 		rc = kapi_error(RECERR_NotInitialized, "kRecGetSerialNumber: the engine has not been started");
 	else
-		rc = copy_out("kRecGetSerialNumber", g_serial, buffer, size);
+		rc = kapi_copy_str("kRecGetSerialNumber", buffer, size, g_serial);
+	kapi_unlock();
+	return rc;
+}
+
+/* Copies the string setting name of collection sid into the caller's buffer. */
+static RECERR setting_out(int sid, const char *func, const char *name, char *buffer, int32_t size)
+{
+	const char *value = NULL;
+	RECERR rc;
+	kapi_lock();
+	rc = kapi_check_sid(sid, func);
+	if (rc == RECERR_OK && (rc = kapi_setting_string(sid, name, &value)) != RECERR_OK)
+		kapi_error(rc, "%s: the setting %s cannot be read", func, name);
+	if (rc == RECERR_OK)
+		rc = kapi_copy_str(func, buffer, size, value != NULL ? value : "");
 	kapi_unlock();
 	return rc;
 }
@@ -509,20 +514,7 @@ KAPI_EXPORT RECERR kRecGetSerialNumber(char *buffer, int32_t size)
    collection. */
 KAPI_EXPORT RECERR kRecGetUILang(char *buffer, int32_t size)
 {
-	const char *lang = NULL;
-	RECERR rc;
-	kapi_lock();
-	rc = kapi_check_sid(0, "kRecGetUILang");
-	if (rc == RECERR_OK)
-	{
-		rc = kapi_setting_string(0, "Global.UILanguage", &lang);
-		if (rc != RECERR_OK)
-			kapi_error(rc, "kRecGetUILang: the setting Global.UILanguage cannot be read");
-	}
-	if (rc == RECERR_OK)
-		rc = copy_out("kRecGetUILang", lang, buffer, size);
-	kapi_unlock();
-	return rc;
+	return setting_out(0, "kRecGetUILang", "Global.UILanguage", buffer, size);
 }
 
 /* The recognition modules the stand-in has: one, its OCR module. */
@@ -597,16 +589,7 @@ KAPI_EXPORT RECERR kRecSetHnrParams(int32_t sid, const HNR_BOXDATA *box, BOOL sp
    The collection's training file name (setting Kernel.OcrMgr.Training.FileName). */
 KAPI_EXPORT RECERR kRecGetTrainingFileName(int32_t sid, char *buffer, int32_t size)
 {
-	const char *name = NULL;
-	RECERR rc;
-	kapi_lock();
-	rc = kapi_check_sid(sid, "kRecGetTrainingFileName");
-	if (rc == RECERR_OK && (rc = kapi_setting_string(sid, "Kernel.OcrMgr.Training.FileName", &name)) != RECERR_OK)
-		kapi_error(rc, "kRecGetTrainingFileName: the setting Kernel.OcrMgr.Training.FileName cannot be read");
-	if (rc == RECERR_OK)
-		rc = copy_out("kRecGetTrainingFileName", name != NULL ? name : "", buffer, size);
-	kapi_unlock();
-	return rc;
+	return setting_out(sid, "kRecGetTrainingFileName", "Kernel.OcrMgr.Training.FileName", buffer, size);
 }
 
 /* ---- API log ---- */

@@ -214,6 +214,8 @@ WCHR *kapi_wcsdup(const WCHR *s);                 /* malloc'd copy; NULL for NUL
 char *kapi_utf16_to_utf8(const WCHR *s);          /* malloc'd; NULL for NULL */
 WCHR *kapi_utf8_to_utf16(const char *s);          /* malloc'd; NULL for NULL */
 char *kapi_strdup(const char *s);                 /* malloc'd copy; NULL for NULL */
+/* Copies s into the caller's buffer of chars characters; SE_BUFFER_TOO_SMALL when too small. */
+RECERR kapi_copy_str(const char *func, char *buf, int chars, const char *s);
 
 /* --- settings.c: the settings tree --- */
 

@@ -374,10 +374,8 @@ static RECERR scanner_text(int sid, const char *func, int what, char *buf, int32
 	RECERR rc = state(sid, func, TRUE, &s);
 	if (rc == RECERR_OK && v == NULL)
 		rc = kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", func);
-	if (rc == RECERR_OK && (buf == NULL || len <= 0 || strlen(v) >= (size_t)len))
-		rc = kapi_error(SE_BUFFER_TOO_SMALL, "%s: the buffer is too small", func);
 	if (rc == RECERR_OK)
-		strcpy(buf, v);
+		rc = kapi_copy_str(func, buf, len, v);
 	free(v);
 	return rc;
 }

@@ -46,6 +46,15 @@ char *kapi_strdup(const char *s)
 	return d;
 }
 
+RECERR kapi_copy_str(const char *func, char *buf, int chars, const char *s)
+{
+	size_t n = strlen(s);
+	if (buf == NULL || chars < 0 || (size_t)chars < n + 1)
+		return kapi_error(SE_BUFFER_TOO_SMALL, "%s: the value '%s' needs %zu characters, the buffer has %d", func, s, n + 1, chars);
+	memcpy(buf, s, n + 1);
+	return RECERR_OK;
+}
+
 char *kapi_utf16_to_utf8(const WCHR *s)
 {
 	size_t n, i, o = 0;

@@ -190,7 +190,7 @@ int kapi_sid_valid(int sid);
 RECERR kapi_check_sid(int sid, const char *func);
 
 /* Calls the progress monitor registered for sid, if any, with percent (0 to 100). Returns TRUE
-   to go on, FALSE when the monitor asked to stop. Long operations of later parts call it. */
+   to go on, FALSE when the monitor asked to stop. Long operations call it. */
 int kapi_progress(int sid, int percent);
 
 /* --- files.c: engine files by name --- */

@@ -259,8 +259,6 @@ static RECERR load_imgfile(int sid, void *hfile, void **out, int n, int stream, 
 		return rc;
 	if (hfile == (void *)-1)
 	{
-		if (!kapi_scanner_next_page)
-			return kapi_error(RCSCANNER_NOTAVAILABLE, "%s: the engine has no scanner support", func);
 		rc = kapi_scanner_next_page(sid, &pix);
 		return rc != RECERR_OK ? rc : kapi_page_out(kapi_pix_normalize(pix), out, func);
 	}
@@ -715,7 +713,7 @@ int kapi_read_zones(FILE *f, kapi_page *p)
 }
 
 /* The letters with their choices and languages, kept only when SFLAGS_SAVELETTERS is set. */
-void kapi_write_letters(FILE *f, const kapi_page *p)
+static void write_letters(FILE *f, const kapi_page *p)
 {
 	int32_t n = (p->sflags & SFLAGS_SAVELETTERS) ? p->nletters : 0, nc = n > 0 ? p->nchoices : 0;
 	kapi_put_int(f, n);
@@ -727,7 +725,7 @@ void kapi_write_letters(FILE *f, const kapi_page *p)
 	fwrite(p->langs, 1, sizeof(p->langs), f);
 }
 
-int kapi_read_letters(FILE *f, kapi_page *p)
+static int read_letters(FILE *f, kapi_page *p)
 {
 	int32_t n, nc;
 	if (!kapi_get_int(f, &n) || n < 0 || n > (1 << 24))
@@ -795,7 +793,7 @@ void kapi_write_page(FILE *f, const kapi_page *p)
 	for (int i = 0; i < KAPI_II_COUNT; i++)
 		put_pix(f, i == II_BW && pixGetDepth(p->img[II_CURRENT]) == 1 ? NULL : p->img[i]);
 	kapi_write_zones(f, p);
-	kapi_write_letters(f, p);
+	write_letters(f, p);
 	kapi_ftmpl_put(f, p->ftmpl);
 }
 
@@ -832,7 +830,7 @@ int kapi_read_page(FILE *f, kapi_page **out)
 			p->preproc = pi;
 			p->sflags = sflags;
 			p->flags = flags;
-			ok = kapi_read_zones(f, p) && kapi_read_letters(f, p) && kapi_ftmpl_get(f, &p->ftmpl);
+			ok = kapi_read_zones(f, p) && read_letters(f, p) && kapi_ftmpl_get(f, &p->ftmpl);
 		}
 		else
 			ok = FALSE;

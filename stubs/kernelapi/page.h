@@ -150,11 +150,9 @@ PIX *kapi_page_image(int sid, void *h, int ii, kapi_page **page, const char *fun
 /* A new handle for pix (takes it), for exports that return a page. */
 RECERR kapi_page_out(PIX *pix, void **out, const char *func);
 
-/* Zone and letter sections of a page file; later parts extend them. */
+/* The zone section of a page file; later parts extend it. */
 void kapi_write_zones(FILE *f, const kapi_page *p);
 int kapi_read_zones(FILE *f, kapi_page *p);
-void kapi_write_letters(FILE *f, const kapi_page *p);
-int kapi_read_letters(FILE *f, kapi_page *p);
 /* A whole page (flags, images, zones, letters) as a page file holds it; kapi_read_page gives a
    new page, FALSE when the record cannot be read. */
 void kapi_write_page(FILE *f, const kapi_page *p);
@@ -166,8 +164,8 @@ void kapi_put_wstr(FILE *f, const WCHR *s);
 int kapi_get_wstr(FILE *f, WCHR **s);
 void kapi_zone_clear(kapi_zone *z);
 void kapi_attrs_clear(kapi_attrs *a);
-/* zones.c: a zone's kapi_zx freed or deep-copied (FALSE when out of memory); its section of
-   the page file for both zone lists and the form template name. */
+/* zones.c: a zone's kapi_zx freed or deep-copied (FALSE when out of memory); zonefile.c: its
+   section of the page file for both zone lists and the form template name. */
 void kapi_zx_clear(kapi_zx *x);
 int kapi_zx_copy(kapi_zx *d, const kapi_zx *s);
 void kapi_zx_write(FILE *f, const kapi_page *p);
@@ -212,6 +210,6 @@ PIX *kapi_pix_like(PIX *src, PIX *dst);
 BOX *kapi_box(PIX *pix, const RECT *rect);
 
 /* Scanner part: the next page of the scanner of session sid (RECERR). */
-int kapi_scanner_next_page(int sid, PIX **pix) __attribute__((weak));
+int kapi_scanner_next_page(int sid, PIX **pix);
 
 #endif /* KAPI_PAGE_H */

@@ -1,4 +1,3 @@
-using System;
 using System.Security;
 
 using Galtarix.OmniPageCSDK.CAPI;
@@ -18,21 +17,6 @@ namespace Galtarix.OmniPageCSDK.Objects
 		public SettingCollection()
 		{
 			settingID = RecAPI.kRecCreateSettingsCollection( 0 );
-		}
-
-		/// <summary>
-		/// Gets the node of the setting with the given full name, looked up from the top of the
-		/// settings tree, in this collection.
-		/// </summary>
-		public new SettingNode this[string name]
-		{
-			[SecuritySafeCritical]
-			get
-			{
-				IntPtr hsetting = IntPtr.Zero;
-				CSDKException.Check( RecAPI.kRecSettingGetHandle( name, out hsetting ), true );
-				return new SettingNode( hsetting, settingID );
-			}
 		}
 	}
 }

@@ -688,27 +688,11 @@ namespace Galtarix.OmniPageCSDK.ArgTypes
 	}
 
 	/// <summary>
-	/// Flags for JPEG encoding; a sum of the following constants.
+	/// Flags for JPEG encoding.
 	/// </summary>
 	[Flags]
 	public enum JPG_CODING_FLAGS
 	{
-		/// <summary>
-		/// Creates regular JPEG (instead of progressive).
-		/// </summary>
-		JPG_FLAG_FORCEBASE = 1,
-		/// <summary>
-		/// Optimizes Huffman tables (smaller files but slower execution).
-		/// </summary>
-		JPG_FLAG_OPTIMIZE = 2,
-		/// <summary>
-		/// Creates a smooth image (minor changes in color).
-		/// </summary>
-		JPG_FLAG_SMOOTH = 4,
-		/// <summary>
-		/// Better smoothing than JPG_FLAG_SMOOTH.
-		/// </summary>
-		JPG_FLAG_SMOOTH2 = 8,
 	}
 
 	/// <summary>

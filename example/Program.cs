@@ -37,7 +37,7 @@ namespace Galtarix.OmniPageCSDK.Example
 			}
 			catch( CSDKException error )
 			{
-				Console.Error.WriteLine( "The image did not load: " + error.RECERR );
+				Console.Error.WriteLine( "The page could not be read: " + error.RECERR );
 				return 1;
 			}
 			finally

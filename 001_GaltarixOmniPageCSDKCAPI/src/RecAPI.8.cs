@@ -28,8 +28,8 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 		#region Image loading, creation and line writing
 		/// <summary>
-		/// Loads a page of an image file into a new image handle. nPage is zero based; -1 loads all
-		/// pages.
+		/// Loads a page of an image file into a new image handle. nPage is zero based; -1
+		/// (IMGF_NEXTPAGE) loads the first.
 		/// </summary>
 		[DllImport("kernelapi", EntryPoint="kRecLoadImgF", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
@@ -301,8 +301,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		[SuppressUnmanagedCodeSecurity]
 		public static extern RECERR kRecDropImg(IntPtr hPage, IMAGEINDEX iiImg);
 		/// <summary>
-		/// Performs whiteboard or non-whiteboard enhancement on the image of a page, as the engine
-		/// decides.
+		/// Enhances the image of a page as a whiteboard picture: evens out its background to white.
 		/// </summary>
 		[DllImport("kernelapi", EntryPoint="kRecEnhanceWhiteboardImg", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
@@ -881,7 +880,8 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		[SuppressUnmanagedCodeSecurity]
 		public static extern RECERR kRecSettingIsDefault(int sid, IntPtr sett, [MarshalAs(UnmanagedType.Bool)] out bool is_default);
 		/// <summary>
-		/// Sets a setting back to its default value, in the clones of its subtree too.
+		/// Sets a setting, with its subtree when recursive, back to its default value, and the clones
+		/// made of them too.
 		/// </summary>
 		[DllImport("kernelapi", EntryPoint="kRecSettingSetToDefaultPlusC", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]

@@ -204,7 +204,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// </summary>
         [DllImport("kernelapi", EntryPoint="kRecFree", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecFree(IntPtr p);
+        internal static extern RECERR _kRecFree(IntPtr p);
         /// <summary>
         /// The returned string is native memory; it is copied to a managed string before being
         /// released with _kRecFree.

@@ -11,13 +11,6 @@ namespace Galtarix.OmniPageCSDK.CAPI
 	/// </summary>
 	public sealed class RecAPIPlus
 	{
-		/// <summary>
-		/// Releases memory the engine allocated for a result.
-		/// </summary>
-		[DllImport("kernelapi", EntryPoint="kRecFree", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
-		[SuppressUnmanagedCodeSecurity]
-		private static extern RECERR _kRecFree(IntPtr p);
-
 		#region Output formats
 		/// <summary>
 		/// Gets the names of all available output formats.
@@ -54,7 +47,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			}
 			finally
 			{
-				_kRecFree(Str);
+				RecAPI._kRecFree(Str);
 			}
 
 			return ret;
@@ -168,7 +161,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			RECERR ret = _RecSETDialog(hWnd, sid, hDoc, pPages, pPages.Length, pTemplate, out pStr);
 			// Copied to a managed string before the native buffer is released.
 			pNewTemplate = Marshal.PtrToStringUni(pStr);
-			_kRecFree(pStr);
+			RecAPI._kRecFree(pStr);
 			return ret;
 		}
 		/// <summary>
@@ -202,7 +195,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			RECERR ret = _RecFindTextFirst(hDoc, nPage, position, pWords, flags, envLength, out phFind, out pFt);
 			// A zero pointer, as when no word was found, gives a null FoundText.
 			pFound = (FoundText)Marshal.PtrToStructure(pFt, typeof(FoundText));
-			_kRecFree(pFt);
+			RecAPI._kRecFree(pFt);
 			return ret;
 		}
 		/// <summary>
@@ -219,7 +212,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			IntPtr pFt = IntPtr.Zero;
 			RECERR ret = _RecFindTextNext(hFind, out pFt);
 			pFound = (FoundText)Marshal.PtrToStructure(pFt, typeof(FoundText));
-			_kRecFree(pFt);
+			RecAPI._kRecFree(pFt);
 			return ret;
 		}
 		/// <summary>

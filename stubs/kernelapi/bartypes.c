@@ -65,7 +65,7 @@ static RECERR bar_name(int type, const char **name)
 /* RECERR kRecGetBarTypeName(BAR_TYPE type, LPCSTR *name): the name (owned by the engine). */
 KAPI_EXPORT RECERR kRecGetBarTypeName(int32_t type, const char **name)
 {
-	KAPI_LOCKED(bar_name(type, name));
+	LOCKED(bar_name(type, name));
 }
 
 static RECERR bar_info(int type, BAR_INFO *info)
@@ -84,7 +84,7 @@ static RECERR bar_info(int type, BAR_INFO *info)
 /* RECERR kRecGetBarInfo(BAR_TYPE type, BAR_INFO *info): flags (BARF_ bits), id and name. */
 KAPI_EXPORT RECERR kRecGetBarInfo(int32_t type, BAR_INFO *info)
 {
-	KAPI_LOCKED(bar_info(type, info));
+	LOCKED(bar_info(type, info));
 }
 
 static RECERR set_bar_types(int sid, const int32_t *table)
@@ -103,7 +103,7 @@ static RECERR set_bar_types(int sid, const int32_t *table)
 /* RECERR kRecSetBarTypes(int sid, const BAR_ENA *table): the enabled types (Kernel.OcrMgr.BarTypes). */
 KAPI_EXPORT RECERR kRecSetBarTypes(int32_t sid, const int32_t *table)
 {
-	KAPI_LOCKED(set_bar_types(sid, table));
+	LOCKED(set_bar_types(sid, table));
 }
 
 static RECERR get_bar_types(int sid, int32_t *table, int resolved, const char *func)
@@ -130,14 +130,14 @@ static RECERR get_bar_types(int sid, int32_t *table, int resolved, const char *f
 /* RECERR kRecGetBarTypes(int sid, BAR_ENA *table): the enabled types. */
 KAPI_EXPORT RECERR kRecGetBarTypes(int32_t sid, int32_t *table)
 {
-	KAPI_LOCKED(get_bar_types(sid, table, FALSE, "kRecGetBarTypes"));
+	LOCKED(get_bar_types(sid, table, FALSE, "kRecGetBarTypes"));
 }
 
 /* RECERR kRecGetAutoBarTypes(int sid, BAR_ENA *table): the enabled types full-page recognition
    reads: of types that print the same symbols only the first. */
 KAPI_EXPORT RECERR kRecGetAutoBarTypes(int32_t sid, int32_t *table)
 {
-	KAPI_LOCKED(get_bar_types(sid, table, TRUE, "kRecGetAutoBarTypes"));
+	LOCKED(get_bar_types(sid, table, TRUE, "kRecGetAutoBarTypes"));
 }
 
 static RECERR check_bar_types(int sid, const int32_t *in, int32_t *out, const int32_t *prev)
@@ -161,5 +161,5 @@ static RECERR check_bar_types(int sid, const int32_t *in, int32_t *out, const in
    stays, else the first. */
 KAPI_EXPORT RECERR kRecCheckBarTypes(int32_t sid, const int32_t *in, int32_t *out, const int32_t *prev)
 {
-	KAPI_LOCKED(check_bar_types(sid, in, out, prev));
+	LOCKED(check_bar_types(sid, in, out, prev));
 }

@@ -109,12 +109,12 @@ static RECERR next_codepage(int first, WCHR *buf, int bytes)
    pages until OCRCB_PP_NO_CODEPAGE. */
 KAPI_EXPORT RECERR kRecGetFirstCodePage(WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(next_codepage(TRUE, buf, bytes));
+	LOCKED(next_codepage(TRUE, buf, bytes));
 }
 
 KAPI_EXPORT RECERR kRecGetNextCodePage(WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(next_codepage(FALSE, buf, bytes));
+	LOCKED(next_codepage(FALSE, buf, bytes));
 }
 
 static RECERR codepage_info(const WCHR *name, WCHR *desc, int bytes, int32_t *type)
@@ -134,7 +134,7 @@ static RECERR codepage_info(const WCHR *name, WCHR *desc, int bytes, int32_t *ty
 /* RECERR kRecGetCodePageInfo(LPCWSTR name, LPWSTR desc, int bytes, OUTCODEPAGETYPE *type) */
 KAPI_EXPORT RECERR kRecGetCodePageInfo(const WCHR *name, WCHR *desc, int32_t bytes, int32_t *type)
 {
-	KAPI_LOCKED(codepage_info(name, desc, bytes, type));
+	LOCKED(codepage_info(name, desc, bytes, type));
 }
 
 static RECERR set_codepage(int sid, const WCHR *name)
@@ -152,7 +152,7 @@ static RECERR set_codepage(int sid, const WCHR *name)
 /* RECERR kRecSetCodePage(int sid, LPCWSTR name): the code page of the session's text. */
 KAPI_EXPORT RECERR kRecSetCodePage(int32_t sid, const WCHR *name)
 {
-	KAPI_LOCKED(set_codepage(sid, name));
+	LOCKED(set_codepage(sid, name));
 }
 
 static RECERR get_codepage(int sid, WCHR *buf, int bytes)
@@ -165,7 +165,7 @@ static RECERR get_codepage(int sid, WCHR *buf, int bytes)
 /* RECERR kRecGetCodePage(int sid, LPWSTR buf, int bytes) */
 KAPI_EXPORT RECERR kRecGetCodePage(int32_t sid, WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(get_codepage(sid, buf, bytes));
+	LOCKED(get_codepage(sid, buf, bytes));
 }
 
 static RECERR check_codepage(int sid, WCHR *buf, int bytes)
@@ -209,7 +209,7 @@ static RECERR check_codepage(int sid, WCHR *buf, int bytes)
    the code page holds them all). */
 KAPI_EXPORT RECERR kRecCheckCodePage(int32_t sid, WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(check_codepage(sid, buf, bytes));
+	LOCKED(check_codepage(sid, buf, bytes));
 }
 
 static RECERR to_unicode(int sid, const unsigned char *in, size_t *len, WCHR *out)
@@ -242,7 +242,7 @@ static RECERR to_unicode(int sid, const unsigned char *in, size_t *len, WCHR *ou
    number of bytes it took. */
 KAPI_EXPORT RECERR kRecConvertCodePage2Unicode(int32_t sid, const unsigned char *in, size_t *len, WCHR *out)
 {
-	KAPI_LOCKED(to_unicode(sid, in, len, out));
+	LOCKED(to_unicode(sid, in, len, out));
 }
 
 static RECERR from_unicode(int sid, WCHR c, unsigned char *out, size_t *len)
@@ -270,5 +270,5 @@ static RECERR from_unicode(int sid, WCHR c, unsigned char *out, size_t *len)
    The bytes of the character in the current code page; *len is the room in, the count out. */
 KAPI_EXPORT RECERR kRecConvertUnicode2CodePage(int32_t sid, WCHR c, unsigned char *out, size_t *len)
 {
-	KAPI_LOCKED(from_unicode(sid, c, out, len));
+	LOCKED(from_unicode(sid, c, out, len));
 }

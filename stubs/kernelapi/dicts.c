@@ -178,7 +178,7 @@ static RECERR set_user_dictionary(int sid, const char *file, const char *defsect
    section that items added without one go to. */
 KAPI_EXPORT RECERR kRecSetUserDictionary(int32_t sid, const char *file, const char *defsect)
 {
-	KAPI_LOCKED(set_user_dictionary(sid, file, defsect));
+	LOCKED(set_user_dictionary(sid, file, defsect));
 }
 
 static RECERR get_user_dictionary(int sid, char *file, int fchars, char *sect, int schars)
@@ -199,7 +199,7 @@ static RECERR get_user_dictionary(int sid, char *file, int fchars, char *sect, i
    The file ("" when none is set) and, when defsect is given, the default section. */
 KAPI_EXPORT RECERR kRecGetUserDictionary(int32_t sid, char *file, int32_t fchars, char *sect, int32_t schars)
 {
-	KAPI_LOCKED(get_user_dictionary(sid, file, fchars, sect, schars));
+	LOCKED(get_user_dictionary(sid, file, fchars, sect, schars));
 }
 
 static RECERR ud_state(int sid, BOOL *state)
@@ -216,7 +216,7 @@ static RECERR ud_state(int sid, BOOL *state)
 /* RECERR kRecGetUDState(int sid, BOOL *state): TRUE while the session has a user dictionary. */
 KAPI_EXPORT RECERR kRecGetUDState(int32_t sid, BOOL *state)
 {
-	KAPI_LOCKED(ud_state(sid, state));
+	LOCKED(ud_state(sid, state));
 }
 
 static RECERR change_item(int sid, const WCHR *wsect, const WCHR *witem, uint32_t attr, int add)
@@ -253,14 +253,14 @@ static RECERR change_item(int sid, const WCHR *wsect, const WCHR *witem, uint32_
    section (NULL: the default section), or gives the item there this attribute. */
 KAPI_EXPORT RECERR kRecAddItemUD(int32_t sid, const WCHR *section, const WCHR *item, uint32_t attr)
 {
-	KAPI_LOCKED(change_item(sid, section, item, attr, TRUE));
+	LOCKED(change_item(sid, section, item, attr, TRUE));
 }
 
 /* RECERR kRecDeleteItemUD(int sid, LPCWSTR section, LPCWSTR item, UINT attr): removes the item
    from the section (NULL: from every section), whatever its attribute. */
 KAPI_EXPORT RECERR kRecDeleteItemUD(int32_t sid, const WCHR *section, const WCHR *item, uint32_t attr)
 {
-	KAPI_LOCKED(change_item(sid, section, item, attr, FALSE));
+	LOCKED(change_item(sid, section, item, attr, FALSE));
 }
 
 static RECERR add_list(int sid, const WCHR *wfile, const WCHR *wsect)
@@ -294,7 +294,7 @@ static RECERR add_list(int sid, const WCHR *wfile, const WCHR *wsect)
    section), or with section (LPCWSTR)-1 to the sections the file names. */
 KAPI_EXPORT RECERR kRecAddListUD(int32_t sid, const WCHR *file, const WCHR *section)
 {
-	KAPI_LOCKED(add_list(sid, file, section));
+	LOCKED(add_list(sid, file, section));
 }
 
 /* ---- lists: sections and items by index, and first/next enumerations per session ---- */
@@ -393,24 +393,24 @@ static RECERR list_next(int sid, int kind, int first, const WCHR *wsect, WCHR *b
    section names, until RECERR_UDEndOfList. */
 KAPI_EXPORT RECERR kRecGetFirstSectionUD(int32_t sid, WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(list_next(sid, 0, TRUE, NULL, buf, bytes, NULL));
+	LOCKED(list_next(sid, 0, TRUE, NULL, buf, bytes, NULL));
 }
 
 KAPI_EXPORT RECERR kRecGetNextSectionUD(int32_t sid, WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(list_next(sid, 0, FALSE, NULL, buf, bytes, NULL));
+	LOCKED(list_next(sid, 0, FALSE, NULL, buf, bytes, NULL));
 }
 
 /* RECERR kRecGetFirstItemUD(int sid, LPCWSTR section, LPWSTR buf, int bytes, UINT *attr) and
    kRecGetNextItemUD: the items of the section (NULL: of all), until RECERR_UDEndOfList. */
 KAPI_EXPORT RECERR kRecGetFirstItemUD(int32_t sid, const WCHR *section, WCHR *buf, int32_t bytes, uint32_t *attr)
 {
-	KAPI_LOCKED(list_next(sid, 1, TRUE, section, buf, bytes, attr));
+	LOCKED(list_next(sid, 1, TRUE, section, buf, bytes, attr));
 }
 
 KAPI_EXPORT RECERR kRecGetNextItemUD(int32_t sid, WCHR *buf, int32_t bytes, uint32_t *attr)
 {
-	KAPI_LOCKED(list_next(sid, 1, FALSE, NULL, buf, bytes, attr));
+	LOCKED(list_next(sid, 1, FALSE, NULL, buf, bytes, attr));
 }
 
 static RECERR by_index(int sid, uint32_t si, int64_t ii, char *name, int chars, WCHR *buf, int bytes, uint32_t *flag)
@@ -436,14 +436,14 @@ static RECERR by_index(int sid, uint32_t si, int64_t ii, char *name, int chars, 
    RECERR_UDEndOfList past the last. */
 KAPI_EXPORT RECERR kRecGetSection(int32_t sid, int32_t index, char *name, int32_t chars)
 {
-	KAPI_LOCKED(index < 0 ? kapi_error(RECERR_InvalidArgument, "kRecGetSection: index %d", index) : by_index(sid, (uint32_t)index, -1, name, chars, NULL, 0, NULL));
+	LOCKED(index < 0 ? kapi_error(RECERR_InvalidArgument, "kRecGetSection: index %d", index) : by_index(sid, (uint32_t)index, -1, name, chars, NULL, 0, NULL));
 }
 
 /* RECERR kRecGetSectItem(int sid, UINT sect, UINT item, LPWSTR buf, int bytes, UINT *attr):
    an item of a section; RECERR_UDEndOfList past the last. */
 KAPI_EXPORT RECERR kRecGetSectItem(int32_t sid, uint32_t sect, uint32_t item, WCHR *buf, int32_t bytes, uint32_t *attr)
 {
-	KAPI_LOCKED(by_index(sid, sect, item, NULL, 0, buf, bytes, attr));
+	LOCKED(by_index(sid, sect, item, NULL, 0, buf, bytes, attr));
 }
 
 static RECERR item_count(int sid, uint32_t flags, size_t *count)
@@ -464,7 +464,7 @@ static RECERR item_count(int sid, uint32_t flags, size_t *count)
    sections whose attribute has all the bits of flags (0: every item). */
 KAPI_EXPORT RECERR kRecGetItemCount(int32_t sid, uint32_t flags, size_t *count)
 {
-	KAPI_LOCKED(item_count(sid, flags, count));
+	LOCKED(item_count(sid, flags, count));
 }
 
 static RECERR section_content(int sid, const WCHR *wsect, WCHR **out, uint32_t *attr)
@@ -502,7 +502,7 @@ static RECERR section_content(int sid, const WCHR *wsect, WCHR **out, uint32_t *
    kRecFree; attr gets their attributes or-ed. */
 KAPI_EXPORT RECERR kRecGetSectionContentW(int32_t sid, const WCHR *section, WCHR **text, uint32_t *attr)
 {
-	KAPI_LOCKED(section_content(sid, section, text, attr));
+	LOCKED(section_content(sid, section, text, attr));
 }
 
 /* ---- vertical dictionaries: word lists named by their files, one a line in a setting ---- */
@@ -541,7 +541,7 @@ static RECERR set_vertical(int sid, const char (*desc)[DICTDESCLEN], int n)
    to use (each must exist); n 0 sets none. */
 KAPI_EXPORT RECERR kRecSetVerticalDictionaries(int32_t sid, const char (*desc)[DICTDESCLEN], int32_t n)
 {
-	KAPI_LOCKED(set_vertical(sid, desc, n));
+	LOCKED(set_vertical(sid, desc, n));
 }
 
 static RECERR get_vertical(int sid, char (*desc)[DICTDESCLEN], int n, int32_t *count)
@@ -571,7 +571,7 @@ static RECERR get_vertical(int sid, char (*desc)[DICTDESCLEN], int n, int32_t *c
    of the word lists set and, when desc is given, their names. */
 KAPI_EXPORT RECERR kRecGetVerticalDictionaries(int32_t sid, char (*desc)[DICTDESCLEN], int32_t n, int32_t *count)
 {
-	KAPI_LOCKED(get_vertical(sid, desc, n, count));
+	LOCKED(get_vertical(sid, desc, n, count));
 }
 
 static RECERR no_vertical(const char *func)
@@ -584,10 +584,10 @@ static RECERR no_vertical(const char *func)
    the built-in vertical dictionaries. The stand-in has none, so the list ends at once. */
 KAPI_EXPORT RECERR kRecGetFirstVerticalDict(int32_t *lang, char *name)
 {
-	KAPI_LOCKED(no_vertical("kRecGetFirstVerticalDict"));
+	LOCKED(no_vertical("kRecGetFirstVerticalDict"));
 }
 
 KAPI_EXPORT RECERR kRecGetNextVerticalDict(int32_t *lang, char *name)
 {
-	KAPI_LOCKED(no_vertical("kRecGetNextVerticalDict"));
+	LOCKED(no_vertical("kRecGetNextVerticalDict"));
 }

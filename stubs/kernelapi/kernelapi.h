@@ -165,6 +165,9 @@ typedef BOOL (*PROGMON_CB)(int32_t percent, void *context);
 /* One recursive lock guards all engine state; every export that touches it holds the lock. */
 void kapi_lock(void);
 void kapi_unlock(void);
+/* An export body run under the lock: `LOCKED(helper(...));` returns the helper's result. */
+#define LOCKED(expr) \
+	do { RECERR locked_rc_; kapi_lock(); locked_rc_ = (expr); kapi_unlock(); return locked_rc_; } while (0)
 
 /* TRUE between kRecInit and kRecQuit. */
 int kapi_is_initialized(void);

@@ -155,7 +155,7 @@ static RECERR set_languages(int sid, const int32_t *table)
    table (the setting Kernel.Languages). */
 KAPI_EXPORT RECERR kRecSetLanguages(int32_t sid, const int32_t *table)
 {
-	KAPI_LOCKED(set_languages(sid, table));
+	LOCKED(set_languages(sid, table));
 }
 
 static RECERR get_languages(int sid, int32_t *table)
@@ -175,7 +175,7 @@ static RECERR get_languages(int sid, int32_t *table)
 /* RECERR kRecGetLanguages(int sid, LANG_ENA *table): the full table of enabled languages. */
 KAPI_EXPORT RECERR kRecGetLanguages(int32_t sid, int32_t *table)
 {
-	KAPI_LOCKED(get_languages(sid, table));
+	LOCKED(get_languages(sid, table));
 }
 
 static RECERR get_languages_plus(int sid, WCHR *buf, int bytes)
@@ -197,7 +197,7 @@ static RECERR get_languages_plus(int sid, WCHR *buf, int bytes)
    languages enabled by Kernel.Languages and Kernel.Chr.LanguagesPlus, separated by commas. */
 KAPI_EXPORT RECERR kRecGetLanguagesPlus(int32_t sid, WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(get_languages_plus(sid, buf, bytes));
+	LOCKED(get_languages_plus(sid, buf, bytes));
 }
 
 static RECERR get_filter_plus(int sid, WCHR *buf, int bytes)
@@ -218,7 +218,7 @@ static RECERR get_filter_plus(int sid, WCHR *buf, int bytes)
 /* RECERR kRecGetFilterPlus(int sid, LPWSTR buf, int bytes): the setting Kernel.Chr.FilterPlus. */
 KAPI_EXPORT RECERR kRecGetFilterPlus(int32_t sid, WCHR *buf, int32_t bytes)
 {
-	KAPI_LOCKED(get_filter_plus(sid, buf, bytes));
+	LOCKED(get_filter_plus(sid, buf, bytes));
 }
 
 static RECERR language_info(int lang, LANGUAGE_INFO *info)
@@ -238,7 +238,7 @@ static RECERR language_info(int lang, LANGUAGE_INFO *info)
 /* RECERR kRecGetLanguageInfo(LANGUAGES lang, LANGUAGE_INFO *info): English name and script. */
 KAPI_EXPORT RECERR kRecGetLanguageInfo(int32_t lang, LANGUAGE_INFO *info)
 {
-	KAPI_LOCKED(language_info(lang, info));
+	LOCKED(language_info(lang, info));
 }
 
 static RECERR find_language_ex(int coding, const char *name, int32_t *lang, int32_t *table)
@@ -261,7 +261,7 @@ static RECERR find_language_ex(int coding, const char *name, int32_t *lang, int3
    optional table gets it enabled alone. OCRCB_PP_LNG_NOT_FOUND (lang -1) when none has it. */
 KAPI_EXPORT RECERR kRecFindLanguageEx(int32_t coding, const char *name, int32_t *lang, int32_t *table)
 {
-	KAPI_LOCKED(find_language_ex(coding, name, lang, table));
+	LOCKED(find_language_ex(coding, name, lang, table));
 }
 
 static RECERR find_languages(const LANGUAGE_INFO *info, int32_t *table)
@@ -284,7 +284,7 @@ static RECERR find_languages(const LANGUAGE_INFO *info, int32_t *table)
    languages of info's kind (and English name, when it has one). */
 KAPI_EXPORT RECERR kRecFindLanguages(const LANGUAGE_INFO *info, int32_t *table)
 {
-	KAPI_LOCKED(find_languages(info, table));
+	LOCKED(find_languages(info, table));
 }
 
 static int g_spell_next = 0;
@@ -308,10 +308,10 @@ static RECERR next_spell_language(int first, int32_t *lang)
    languages with a dictionary (installed Tesseract data) until OCRCB_PP_LNG_NOT_FOUND. */
 KAPI_EXPORT RECERR kRecGetFirstSpellLanguage(int32_t *lang)
 {
-	KAPI_LOCKED(next_spell_language(TRUE, lang));
+	LOCKED(next_spell_language(TRUE, lang));
 }
 
 KAPI_EXPORT RECERR kRecGetNextSpellLanguage(int32_t *lang)
 {
-	KAPI_LOCKED(next_spell_language(FALSE, lang));
+	LOCKED(next_spell_language(FALSE, lang));
 }

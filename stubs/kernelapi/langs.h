@@ -5,10 +5,6 @@
 #ifndef KAPI_LANGS_H
 #define KAPI_LANGS_H
 
-/* An export body run under the engine lock. */
-#define KAPI_LOCKED(expr) \
-	do { RECERR kapi_locked_rc_; kapi_lock(); kapi_locked_rc_ = (expr); kapi_unlock(); return kapi_locked_rc_; } while (0)
-
 /* Script of a language: LANGUAGE_INFO.Kind. */
 enum { LANGKIND_LATIN = 0, LANGKIND_CYRILLIC = 1, LANGKIND_GREEK = 2 };
 

@@ -13,11 +13,6 @@
 /* C# ArgTypes.DOCOPENMODE. */
 enum { DOC_CREATE = 0, DOC_CREATE_NEW = 1 };
 
-#pragma pack(push, 2)
-/* C# ArgTypes.STATISTIC. */
-typedef struct STATISTIC { int32_t nChars, nSuspectChars, nRejectedChars, nWords; } STATISTIC;
-#pragma pack(pop)
-
 RECERR kRecDuplicateImg(int32_t sid, void *h, void **out);
 
 /* The output formats the stand-in writes (Settings.OutputFormat): plain UTF-8 text. */
@@ -395,15 +390,7 @@ static RECERR page_statistics(int sid, void *h, int i, STATISTIC *st)
 	if (p == NULL)
 		return rc;
 	kapi_setting_int(sid, "Kernel.Chr.Rejected", &rejected);
-	memset(st, 0, sizeof(*st));
-	for (int k = 0; k < p->nletters; k++)
-	{
-		const LETTER *l = &p->letters[k];
-		st->nChars += l->code != ' ';
-		st->nSuspectChars += l->code != ' ' && (l->err & RE_ERROR_LEVEL_MASK) >= RE_SUSPECT_THR;
-		st->nRejectedChars += l->code == rejected;
-		st->nWords += (l->info & R_ENDOFWORD) != 0;
-	}
+	kapi_page_stats(p, rejected, st);
 	return RECERR_OK;
 }
 

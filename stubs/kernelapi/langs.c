@@ -108,7 +108,7 @@ RECERR kapi_languages_enabled(const char *func, int sid, int *en)
 }
 
 /* TRUE when Tesseract's data for the language is installed (the list is read once). */
-static int tess_has(int lang)
+int kapi_tess_has(int lang)
 {
 	static char **avail = NULL;
 	static int loaded = FALSE;
@@ -122,7 +122,7 @@ static int tess_has(int lang)
 		TessBaseAPIDelete(api);
 		loaded = TRUE;
 	}
-	for (i = 0; avail != NULL && avail[i] != NULL; i++)
+	for (i = 0; lang >= 0 && lang < KAPI_LANG_COUNT && avail != NULL && avail[i] != NULL; i++)
 		if (strcmp(avail[i], kapi_languages[lang].iso2) == 0)
 			return TRUE;
 	return FALSE;
@@ -296,7 +296,7 @@ static RECERR next_spell_language(int first, int32_t *lang)
 		return rc;
 	if (first)
 		g_spell_next = 0;
-	while (g_spell_next < KAPI_LANG_COUNT && !tess_has(g_spell_next))
+	while (g_spell_next < KAPI_LANG_COUNT && !kapi_tess_has(g_spell_next))
 		g_spell_next++;
 	if (g_spell_next >= KAPI_LANG_COUNT)
 		return OCRCB_PP_LNG_NOT_FOUND;

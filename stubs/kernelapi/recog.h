@@ -20,6 +20,11 @@ enum { DTXT_TXT = 0 };
 /* C# RecAPI._LAST_LANGUAGES_. */
 #define KAPI_NLANG 127
 
+/* C# ArgTypes.STATISTIC. */
+#pragma pack(push, 2)
+typedef struct STATISTIC { int32_t nChars, nSuspectChars, nRejectedChars, nWords; } STATISTIC;
+#pragma pack(pop)
+
 /* Recognises pix (the page's current image when NULL) inside the page's user zones, or the
    whole image, replacing the page's letters, choices, OCR zones and languages; counts the
    session's statistics. */
@@ -27,12 +32,17 @@ RECERR kapi_recognize(int sid, kapi_page *p, PIX *pix, const char *func);
 /* The Tesseract engine, started with the languages of session sid that Tesseract has data for,
    else English; langs (may be NULL) gets their LANG_ENA table. */
 TessBaseAPI *kapi_tess(int sid, unsigned char *langs, const char *func, RECERR *rc);
+/* What the page's letters count: the letters other than spaces, the suspect ones among them,
+   the rejected ones (code rejected) and the word ends. */
+void kapi_page_stats(const kapi_page *p, int rejected, STATISTIC *st);
 /* Drops the page's letters, choices, OCR zones and languages. */
 void kapi_recdata_free(kapi_page *p);
 /* The text of the page's letters, UTF-8, lines ended by '\n', zones by an empty line (malloc'd). */
 char *kapi_letters_text(const kapi_page *p);
 
-/* Languages part: the Tesseract code ("eng", "deu", ...) of a LANGUAGES value, or NULL. */
+/* Languages part: the Tesseract code ("eng", "deu", ...) of a LANGUAGES value, or NULL; TRUE
+   when Tesseract's data for it is installed. */
 const char *kapi_lang_tesscode(int lang);
+int kapi_tess_has(int lang);
 
 #endif /* KAPI_RECOG_H */

@@ -10,11 +10,6 @@
 #include "zones.h"
 #include "imgfile.h"
 
-/* C# ArgTypes.STATISTIC. */
-#pragma pack(push, 2)
-typedef struct STATISTIC { int32_t nChars, nSuspectChars, nRejectedChars, nWords; } STATISTIC;
-#pragma pack(pop)
-
 /* The statistics of each session's last recognition, with the value store of the session they
    belong to, so that a later session with the same id does not see them. */
 typedef struct stats { void *owner; STATISTIC st; } stats;
@@ -23,7 +18,6 @@ static int g_nstats;
 
 static TessBaseAPI *g_api;
 static char g_api_langs[512];
-static char **g_avail;
 
 static int grow(void **a, int *cap, int need, size_t size)
 {
@@ -68,23 +62,13 @@ TessBaseAPI *kapi_tess(int sid, unsigned char *langs, const char *func, RECERR *
 	char want[512] = "";
 	const int *ena = NULL;
 	int n = 0;
-	if (!start_tess(g_api_langs[0] ? g_api_langs : "eng"))
-	{
-		*rc = kapi_error(RECERR_FileNotFound, "%s: Tesseract cannot start with its English data", func);
-		return NULL;
-	}
-	if (g_avail == NULL)
-		g_avail = TessBaseAPIGetAvailableLanguagesAsVector(g_api);
 	if (langs != NULL)
 		memset(langs, 0, KAPI_NLANG);
 	kapi_setting_int_array(sid, "Kernel.Languages", &ena, &n);
 	for (int i = 0; i < n && i < KAPI_NLANG; i++)
 	{
-		const char *code = ena[i] ? kapi_lang_tesscode(i) : NULL;
-		int ok = FALSE;
-		for (char **a = g_avail; code != NULL && a != NULL && *a != NULL; a++)
-			ok |= strcmp(*a, code) == 0;
-		if (!ok || strlen(want) + strlen(code) + 2 >= sizeof(want))
+		const char *code = ena[i] && kapi_tess_has(i) ? kapi_lang_tesscode(i) : NULL;
+		if (code == NULL || strlen(want) + strlen(code) + 2 >= sizeof(want))
 			continue;
 		if (!has_lang(want, code, '+'))
 			snprintf(want + strlen(want), sizeof(want) - strlen(want), "%s%s", *want ? "+" : "", code);
@@ -109,10 +93,7 @@ TessBaseAPI *kapi_tess(int sid, unsigned char *langs, const char *func, RECERR *
 
 void kapi_recdata_free(kapi_page *p)
 {
-	for (int i = 0; i < p->ocrzones.count; i++)
-		kapi_zone_clear(&p->ocrzones.items[i]);
-	free(p->ocrzones.items);
-	memset(&p->ocrzones, 0, sizeof(p->ocrzones));
+	kapi_zones_free(&p->ocrzones);
 	free(p->letters);
 	free(p->choices);
 	p->letters = NULL;
@@ -147,12 +128,9 @@ char *kapi_letters_text(const kapi_page *p)
 /* An OCR zone: a copy of user zone from, or a text block found at rect. */
 static kapi_zone *add_ocrzone(kapi_page *p, const kapi_zone *from, const RECT *rect, const _ZONE *def)
 {
-	kapi_zones *zs = &p->ocrzones;
-	kapi_zone *z;
-	if (!grow((void **)&zs->items, &zs->cap, zs->count + 1, sizeof(kapi_zone)))
+	kapi_zone *z = kapi_zone_insert(p, &p->ocrzones, -1);
+	if (z == NULL)
 		return NULL;
-	z = &zs->items[zs->count++];
-	memset(z, 0, sizeof(*z));
 	/* a user zone comes with its layout, table, comb and form data (not its anchors) */
 	if (from != NULL)
 		kapi_zone_copy(z, from), z->x.refmode = REF_ANCHOR_NONE;
@@ -300,9 +278,21 @@ static bool on_progress(void *data, int words)
 	return r->stop;
 }
 
+void kapi_page_stats(const kapi_page *p, int rejected, STATISTIC *st)
+{
+	memset(st, 0, sizeof(*st));
+	for (int i = 0; i < p->nletters; i++)
+	{
+		const LETTER *l = &p->letters[i];
+		st->nChars += l->code != ' ';
+		st->nSuspectChars += l->code != ' ' && (l->err & RE_ERROR_LEVEL_MASK) >= RE_SUSPECT_THR;
+		st->nRejectedChars += l->code == rejected;
+		st->nWords += (l->info & R_ENDOFWORD) != 0;
+	}
+}
+
 static void count_stats(int sid, const kapi_page *p, int rejected)
 {
-	STATISTIC st = { 0 };
 	if (sid >= g_nstats)
 	{
 		stats *n = realloc(g_stats, (sid + 16) * sizeof(stats));
@@ -312,16 +302,8 @@ static void count_stats(int sid, const kapi_page *p, int rejected)
 		g_stats = n;
 		g_nstats = sid + 16;
 	}
-	for (int i = 0; i < p->nletters; i++)
-	{
-		const LETTER *l = &p->letters[i];
-		st.nChars += l->code != ' ';
-		st.nSuspectChars += l->code != ' ' && (l->err & RE_ERROR_LEVEL_MASK) >= RE_SUSPECT_THR;
-		st.nRejectedChars += l->code == rejected;
-		st.nWords += (l->info & R_ENDOFWORD) != 0;
-	}
 	g_stats[sid].owner = kapi_session_values(sid);
-	g_stats[sid].st = st;
+	kapi_page_stats(p, rejected, &g_stats[sid].st);
 }
 
 RECERR kapi_recognize(int sid, kapi_page *p, PIX *pix, const char *func)

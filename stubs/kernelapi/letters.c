@@ -7,68 +7,28 @@
 #include <string.h>
 
 #include "recog.h"
-
-/* The affine map of current coordinates to those of image ii, or its inverse. */
-static void image_map(const kapi_page *p, int ii, int to_current, double m[6])
-{
-	const double *x = p->xf;
-	double d = x[0] * x[4] - x[1] * x[3];
-	memcpy(m, (double[6]){ 1, 0, 0, 0, 1, 0 }, sizeof(double[6]));
-	if (ii != II_ORIGINAL)
-		return;
-	if (to_current)
-		memcpy(m, x, sizeof(double[6]));
-	else if (d != 0)
-	{
-		m[0] = x[4] / d, m[1] = -x[1] / d, m[3] = -x[3] / d, m[4] = x[0] / d;
-		m[2] = -(m[0] * x[2] + m[1] * x[5]), m[5] = -(m[3] * x[2] + m[4] * x[5]);
-	}
-}
-
-static RECT map_rect(const double m[6], RECT r)
-{
-	double xs[2] = { r.left, r.right }, ys[2] = { r.top, r.bottom }, v[2][4];
-	for (int i = 0; i < 4; i++)
-	{
-		v[0][i] = m[0] * xs[i & 1] + m[1] * ys[i >> 1] + m[2];
-		v[1][i] = m[3] * xs[i & 1] + m[4] * ys[i >> 1] + m[5];
-	}
-	r.left = r.right = (int32_t)v[0][0], r.top = r.bottom = (int32_t)v[1][0];
-	for (int i = 1; i < 4; i++)
-	{
-		r.left = L_MIN(r.left, (int32_t)v[0][i]), r.right = L_MAX(r.right, (int32_t)v[0][i]);
-		r.top = L_MIN(r.top, (int32_t)v[1][i]), r.bottom = L_MAX(r.bottom, (int32_t)v[1][i]);
-	}
-	return r;
-}
+#include "zones.h"
 
 static kapi_page *page_ii(void *h, int ii, const char *func, RECERR *rc)
 {
 	kapi_page *p = kapi_page_get(h, func, rc);
-	if (p != NULL && (ii < II_BW || ii > II_ORIGINAL))
-	{
-		*rc = kapi_error(RECERR_InvalidArgument, "%s: there is no image index %d", func, ii);
-		return NULL;
-	}
-	return p;
+	return p != NULL && (*rc = kapi_ii_check(ii, func)) != RECERR_OK ? NULL : p;
 }
 
 static RECERR get_letters(void *h, int ii, LETTER **out, int32_t *count)
 {
 	RECERR rc = RECERR_OK;
 	kapi_page *p = page_ii(h, ii, "kRecGetLetters", &rc);
-	double m[6];
 	*out = NULL;
 	*count = 0;
 	if (p == NULL || p->nletters == 0)
 		return rc;
 	if ((*out = malloc(p->nletters * sizeof(LETTER))) == NULL)
 		return kapi_error(RECERR_OutOfMemoryError, "kRecGetLetters: no memory for %d letters", p->nletters);
-	image_map(p, ii, FALSE, m);
 	for (int i = 0; i < p->nletters; i++)
 	{
 		(*out)[i] = p->letters[i];
-		(*out)[i].rect = map_rect(m, p->letters[i].rect);
+		kapi_map_rect(p, ii, FALSE, &(*out)[i].rect);
 	}
 	*count = p->nletters;
 	return RECERR_OK;
@@ -86,18 +46,16 @@ static RECERR set_letters(void *h, int ii, const LETTER *letters, int n)
 	RECERR rc = RECERR_OK;
 	kapi_page *p = page_ii(h, ii, "kRecSetLetters", &rc);
 	LETTER *copy = NULL;
-	double m[6];
 	if (p == NULL)
 		return rc;
 	if (n < 0 || (n > 0 && letters == NULL))
 		return kapi_error(RECERR_InvalidArgument, "kRecSetLetters: %d letters at %p", n, (const void *)letters);
 	if (n > 0 && (copy = malloc(n * sizeof(LETTER))) == NULL)
 		return kapi_error(RECERR_OutOfMemoryError, "kRecSetLetters: no memory for %d letters", n);
-	image_map(p, ii, TRUE, m);
 	for (int i = 0; i < n; i++)
 	{
 		copy[i] = letters[i];
-		copy[i].rect = map_rect(m, letters[i].rect);
+		kapi_map_rect(p, ii, TRUE, &copy[i].rect);
 	}
 	free(p->letters);
 	p->letters = copy;

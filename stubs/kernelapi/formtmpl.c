@@ -808,12 +808,6 @@ static int by_conf(const void *a, const void *b)
 	return x->conf != y->conf ? y->conf - x->conf : x->id - y->id;
 }
 
-static int wsame(const WCHR *a, const WCHR *b)
-{
-	size_t n = kapi_wcslen(a);
-	return a && b && n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
-}
-
 static RECERR find(int sid, void *h, void **arr, int n, const WCHR *path, int first, int last, void **out, void **best, int32_t *conf, int32_t *nmatch)
 {
 	RECERR rc;
@@ -836,7 +830,7 @@ static RECERR find(int sid, void *h, void **arr, int n, const WCHR *path, int fi
 	for (int i = 0; rc == RECERR_OK && i < n; i++)
 	{
 		ftmpl *t = arr[i];
-		if ((path == NULL || wsame(path, t->path)) && (first < 0 || t->index >= first) && (last < 0 || t->index <= last))
+		if ((path == NULL || kapi_wcseq(path, t->path)) && (first < 0 || t->index >= first) && (last < 0 || t->index <= last))
 			c->m[k++] = (ftmatch){ t, i, fit(t, bw, NULL, NULL) };
 	}
 	if (rc == RECERR_OK)
@@ -973,6 +967,4 @@ PFUNC(kRecGetTemplateAttributeW, (void *h, const WCHR *key, WCHR **value),
 /* RECERR kRecGetNextTemplateAttributeW(HIMG page, const WCHAR *prevkey, WCHAR **key, WCHAR **value)
    The attribute after prevkey (NULL: the first); key NULL after the last. */
 PFUNC(kRecGetNextTemplateAttributeW, (void *h, const WCHR *prev, WCHR **key, WCHR **value),
-	int i = prev == NULL ? 0 : attr_find(&p->attrs, prev) + 1; *key = *value = NULL;
-	if (prev != NULL && i == 0) rc = kapi_error(RECERR_InvalidArgument, "kRecGetNextTemplateAttributeW: the page has no attribute to continue from");
-	else if (i < p->attrs.count) { *key = kapi_wcsdup(p->attrs.items[i].key); *value = kapi_wcsdup(p->attrs.items[i].value); })
+	rc = next_attr(&p->attrs, prev, key, value, __func__);)

@@ -330,10 +330,10 @@ int kapi_zx_copy(kapi_zx *d, const kapi_zx *s)
 	return ok;
 }
 
-static int wcmp(const WCHR *a, const WCHR *b)
+int kapi_wcseq(const WCHR *a, const WCHR *b)
 {
 	size_t n = kapi_wcslen(a);
-	return n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
+	return a && b && n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
 }
 
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s)
@@ -657,7 +657,7 @@ ZOFUNC(kRecSetOCRZoneFormFieldName, (void *h, int32_t n, const WCHR *s), SETSTR(
 int attr_find(const kapi_attrs *a, const WCHR *key)
 {
 	for (int i = 0; key != NULL && i < a->count; i++)
-		if (wcmp(a->items[i].key, key))
+		if (kapi_wcseq(a->items[i].key, key))
 			return i;
 	return -1;
 }
@@ -701,14 +701,20 @@ ZFUNC(kRecSetZoneAttribute, (void *h, int32_t n, const WCHR *key, const WCHR *va
 ZFUNC(kRecGetZoneAttributeW, (void *h, int32_t n, const WCHR *key, WCHR **out), GETATTR(z, key, out))
 ZOFUNC(kRecGetOCRZoneAttributeW, (void *h, int32_t n, const WCHR *key, WCHR **out), GETATTR(z, key, out))
 
-/* The attribute after prevkey (NULL: the first); key NULL after the last. */
-#define NEXTATTR(z, prev, key, value) \
-	{ int i_ = prev == NULL ? 0 : attr_find(&z->attrs, prev) + 1; *key = *value = NULL; \
-	  if (prev != NULL && i_ == 0) rc = kapi_error(RECERR_InvalidArgument, "the zone has no attribute to continue from"); \
-	  else if (i_ < z->attrs.count) { *key = kapi_wcsdup(z->attrs.items[i_].key); *value = kapi_wcsdup(z->attrs.items[i_].value); } }
+RECERR next_attr(const kapi_attrs *a, const WCHR *prev, WCHR **key, WCHR **value, const char *func)
+{
+	int i = prev == NULL ? 0 : attr_find(a, prev) + 1;
+	*key = *value = NULL;
+	if (prev != NULL && i == 0)
+		return kapi_error(RECERR_InvalidArgument, "%s: there is no attribute to continue from", func);
+	if (i < a->count)
+		*key = kapi_wcsdup(a->items[i].key), *value = kapi_wcsdup(a->items[i].value);
+	return RECERR_OK;
+}
+
 /* RECERR kRecGetNextZoneAttributeW(HIMG page, int n, const WCHAR *prevkey, WCHAR **key, WCHAR **value) */
-ZFUNC(kRecGetNextZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), NEXTATTR(z, prev, key, value))
-ZOFUNC(kRecGetNextOCRZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), NEXTATTR(z, prev, key, value))
+ZFUNC(kRecGetNextZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), rc = next_attr(&z->attrs, prev, key, value, __func__);)
+ZOFUNC(kRecGetNextOCRZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), rc = next_attr(&z->attrs, prev, key, value, __func__);)
 
 /* RECERR kRecSetZoneBarTypes(HIMG page, int n, const BAR_ENA *types, BOOL binary) - BECount entries, kept by the zone. */
 ZFUNC(kRecSetZoneBarTypes, (void *h, int32_t n, const int32_t *types, BOOL binary),

@@ -51,9 +51,13 @@ kapi_zone *kapi_zone_insert(kapi_page *p, kapi_zones *zs, int at);
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s);
 void kapi_zones_free(kapi_zones *zs);
 /* An attribute's index in a (-1: none); set_attr sets, replaces or (value NULL) removes one,
-   recording the error it returns. */
+   recording the error it returns; next_attr copies the one after prev (NULL: the first) into
+   key and value (NULL after the last), an error for a prev that a does not hold. */
 int attr_find(const kapi_attrs *a, const WCHR *key);
 RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value);
+RECERR next_attr(const kapi_attrs *a, const WCHR *prev, WCHR **key, WCHR **value, const char *func);
+/* TRUE when both strings are given and equal. */
+int kapi_wcseq(const WCHR *a, const WCHR *b);
 /* The text of the letters of OCR zone n (within cell when not NULL): their codes, a line break
    between lines, no leading or trailing spaces (malloc'd, length in *len; NULL: out of memory). */
 WCHR *kapi_zone_text(const kapi_page *p, int n, const RECT *cell, int32_t *len);

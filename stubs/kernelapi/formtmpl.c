@@ -139,23 +139,11 @@ static int read_zones(FILE *f, kapi_page *d)
 /* The user zones, template attributes and name of s copied into the empty d; FALSE when out of memory. */
 static int pg_copy(kapi_page *d, const kapi_page *s)
 {
-	kapi_page tmp;
-	char *buf = NULL;
-	size_t len = 0;
-	int ok;
-	FILE *f = open_memstream(&buf, &len);
-	if (f == NULL)
-		return FALSE;
-	memset(&tmp, 0, sizeof(tmp));
-	tmp.zones = s->zones, tmp.attrs = s->attrs, tmp.formname = s->formname;
-	kapi_write_zones(f, &tmp);
-	fclose(f);
-	f = fmemopen(buf, len, "rb");
-	ok = f != NULL && read_zones(f, d);
-	if (f != NULL)
-		fclose(f);
-	free(buf);
-	return ok;
+	int ok = kapi_zones_copy(&d->zones, &s->zones) & kapi_attrs_copy(&d->attrs, &s->attrs);
+	d->formname = kapi_wcsdup(s->formname);
+	for (int i = 0; i < d->zones.count; i++)
+		d->zones.items[i].z.chk_fn = NULL;
+	return ok && (d->formname != NULL || s->formname == NULL);
 }
 
 static void ft_write(FILE *f, const ftmpl *t)

@@ -336,18 +336,35 @@ int kapi_wcseq(const WCHR *a, const WCHR *b)
 	return a && b && n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
 }
 
+int kapi_attrs_copy(kapi_attrs *d, const kapi_attrs *s)
+{
+	d->items = calloc(s->count + 1, sizeof(kapi_attr));
+	d->count = d->items ? s->count : 0;
+	for (int i = 0; i < d->count; i++)
+	{
+		d->items[i].key = kapi_wcsdup(s->items[i].key);
+		d->items[i].value = kapi_wcsdup(s->items[i].value);
+	}
+	return d->items != NULL;
+}
+
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s)
 {
+	int attrs;
 	*d = *s;
 	d->name = kapi_wcsdup(s->name), d->formfield = kapi_wcsdup(s->formfield);
-	d->attrs.items = calloc(s->attrs.count + 1, sizeof(kapi_attr));
-	d->attrs.count = d->attrs.items ? s->attrs.count : 0;
-	for (int i = 0; i < d->attrs.count; i++)
-	{
-		d->attrs.items[i].key = kapi_wcsdup(s->attrs.items[i].key);
-		d->attrs.items[i].value = kapi_wcsdup(s->attrs.items[i].value);
-	}
-	return kapi_zx_copy(&d->x, &s->x) && d->attrs.items != NULL;
+	attrs = kapi_attrs_copy(&d->attrs, &s->attrs);
+	return kapi_zx_copy(&d->x, &s->x) && attrs;
+}
+
+int kapi_zones_copy(kapi_zones *d, const kapi_zones *s)
+{
+	int ok = (d->items = calloc(s->count + 1, sizeof(kapi_zone))) != NULL;
+	for (d->count = 0, d->cap = s->count; ok && d->count < s->count; d->count++)
+		ok = kapi_zone_copy(&d->items[d->count], &s->items[d->count]);
+	if (!ok)
+		kapi_zones_free(d);
+	return ok;
 }
 
 void kapi_zones_free(kapi_zones *zs)
@@ -593,19 +610,11 @@ static RECERR copy_ocr(void *h)
 {
 	RECERR rc = RECERR_OK;
 	kapi_page *p = kapi_page_get(h, "kRecCopyOCRZones", &rc);
-	kapi_zones zs = { NULL, 0, 0 };
+	kapi_zones zs;
 	if (p == NULL)
 		return rc;
-	zs.items = calloc(p->ocrzones.count + 1, sizeof(kapi_zone));
-	for (zs.cap = p->ocrzones.count; zs.items != NULL && zs.count < zs.cap; zs.count++)
-		if (!kapi_zone_copy(&zs.items[zs.count], &p->ocrzones.items[zs.count]))
-			break;
-	if (zs.items == NULL || zs.count < zs.cap)
-	{
-		zs.count += zs.items != NULL;
-		kapi_zones_free(&zs);
+	if (!kapi_zones_copy(&zs, &p->ocrzones))
 		return kapi_error(RECERR_OutOfMemoryError, "kRecCopyOCRZones: no memory");
-	}
 	for (int i = 0; i < zs.count; i++)
 		zs.items[i].x.dropout = 0, zs.items[i].x.refmode = REF_ANCHOR_NONE, memset(zs.items[i].x.refs, 0, sizeof(zs.items[i].x.refs));
 	kapi_zones_free(&p->zones);

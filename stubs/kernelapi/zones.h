@@ -47,8 +47,11 @@ int kapi_zone_layout(kapi_zone *z, const RECT *r, int n, int add);
 /* A new zeroed zone at index at of zs (at < 0 or past the end appends); NULL when out of
    memory. The reference anchors of the page's user zones follow the move. */
 kapi_zone *kapi_zone_insert(kapi_page *p, kapi_zones *zs, int at);
-/* A deep copy of s into d (FALSE when out of memory). */
+/* A deep copy of s into d (FALSE when out of memory, d then safe to clear): a zone, a zone
+   list (left empty when out of memory), an attribute list. */
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s);
+int kapi_zones_copy(kapi_zones *d, const kapi_zones *s);
+int kapi_attrs_copy(kapi_attrs *d, const kapi_attrs *s);
 void kapi_zones_free(kapi_zones *zs);
 /* An attribute's index in a (-1: none); set_attr sets, replaces or (value NULL) removes one,
    recording the error it returns; next_attr copies the one after prev (NULL: the first) into

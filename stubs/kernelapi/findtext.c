@@ -92,6 +92,19 @@ static int match_at(const WCHR *t, int len, int s, const WCHR *w, int flags)
 	return n;
 }
 
+/* The bounding box of letters pos to pos + len - 1 of p. */
+static RECT letters_box(const kapi_page *p, int pos, int len)
+{
+	RECT r = p->letters[pos].rect;
+	for (int i = pos + 1; i < pos + len; i++)
+	{
+		const RECT *l = &p->letters[i].rect;
+		r.left = L_MIN(r.left, l->left), r.top = L_MIN(r.top, l->top);
+		r.right = L_MAX(r.right, l->right), r.bottom = L_MAX(r.bottom, l->bottom);
+	}
+	return r;
+}
+
 static RECERR found(kfind *f, const WCHR *t, const int *map, int len, int s, int m, FoundText **out)
 {
 	const kapi_page *p = f->doc->pages[f->page];
@@ -102,13 +115,7 @@ static RECERR found(kfind *f, const WCHR *t, const int *map, int len, int s, int
 	ft->pageIndex = f->page;
 	ft->position = map[s];
 	ft->length = map[s + m - 1] - map[s] + 1;
-	ft->rect = p->letters[map[s]].rect;
-	for (int i = map[s] + 1; i < map[s] + ft->length; i++)
-	{
-		const RECT *r = &p->letters[i].rect;
-		ft->rect.left = L_MIN(ft->rect.left, r->left), ft->rect.top = L_MIN(ft->rect.top, r->top);
-		ft->rect.right = L_MAX(ft->rect.right, r->right), ft->rect.bottom = L_MAX(ft->rect.bottom, r->bottom);
-	}
+	ft->rect = letters_box(p, map[s], ft->length);
 	memcpy(ft->text, t + s, L_MIN(m, 63) * sizeof(WCHR));
 	for (int i = a; i < b && i - a < 255; i++)
 		ft->environment[i - a] = t[i] == '\n' ? ' ' : t[i];
@@ -290,14 +297,8 @@ static void black_out(PIX *pix, const RECT *r)
 /* Blacks out letters pos to pos + len - 1 of p in its current and original images. */
 static void black_letters(kapi_page *p, int pos, int len)
 {
-	RECT r = p->letters[pos].rect, o;
+	RECT r = letters_box(p, pos, len), o;
 	double inv[9], x[4], y[4];
-	for (int i = pos + 1; i < pos + len; i++)
-	{
-		const RECT *l = &p->letters[i].rect;
-		r.left = L_MIN(r.left, l->left), r.top = L_MIN(r.top, l->top);
-		r.right = L_MAX(r.right, l->right), r.bottom = L_MAX(r.bottom, l->bottom);
-	}
 	black_out(p->img[II_CURRENT], &r);
 	if (!kapi_xf_invert(p->xf, inv))
 		return;

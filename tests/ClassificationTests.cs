@@ -7,6 +7,7 @@ using System.Linq;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -30,16 +31,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 
 		private string DrawPage( string name, string text )
 		{
-			string file = Path.Combine( folder, name );
-			using( Bitmap bitmap = new Bitmap( 600, 80 + 40 * text.Split( '\n' ).Length ) )
-			using( Graphics g = Graphics.FromImage( bitmap ) )
-			using( Font font = new Font( "DejaVu Sans", 24 ) )
-			{
-				g.Clear( Color.White );
-				g.DrawString( text, font, Brushes.Black, 10, 30 );
-				bitmap.Save( file, ImageFormat.Png );
-			}
-			return file;
+			return DrawText( text, Path.Combine( folder, name ) );
 		}
 
 		private DCProject Trained( string name, out DCClass invoices, out DCClass letters )

@@ -7,6 +7,7 @@ using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -36,13 +37,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 		{
 			Bitmap bitmap = new Bitmap( 700, 60 + 70 * lines.Length, PixelFormat.Format24bppRgb );
 			using( Graphics g = Graphics.FromImage( bitmap ) )
-			using( Font font = new Font( "DejaVu Sans", 40, GraphicsUnit.Pixel ) )
 			{
 				g.Clear( Color.White );
-				for( int i = 0; i < lines.Length; i++ )
-				{
-					g.DrawString( lines[i], font, Brushes.Black, 20, 30 + 70 * i );
-				}
+				Lines( g, lines, 40, 20, 30, 70 );
 			}
 			Page page = new Page( bitmap, new IMG_INFO { Size = new SIZE { cx = bitmap.Width, cy = bitmap.Height }, DPI = new SIZE { cx = 300, cy = 300 }, BitsPerPixel = 24 } );
 			page.Recognize();

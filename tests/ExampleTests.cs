@@ -57,7 +57,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 		[Fact]
 		public void ExamplePrintsTheTextOfAnImage()
 		{
-			string file = RecognitionTests.DrawText( RecognitionTests.Text );
+			string file = TestImages.DrawText( RecognitionTests.Text );
 			Assert.EndsWith( "\n" + RecognitionTests.Text, RunExample( file ) );
 			File.Delete( file );
 		}

@@ -8,6 +8,7 @@ using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -19,26 +20,18 @@ namespace Galtarix.OmniPageCSDK.Tests
 	{
 		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
 
-		static RECT Rect( int l, int t, int r, int b )
-		{
-			return new RECT { left = l, top = t, right = r, bottom = b };
-		}
-
 		/// <summary>
 		/// A 600 x 400 form moved by (dx, dy): an invoice (a title and three labelled boxes) or an
 		/// order form (a title on the right and a ruled table).
 		/// </summary>
 		static Page Form( bool order, int dx, int dy )
 		{
-			using( Bitmap bitmap = new Bitmap( 600, 400, PixelFormat.Format24bppRgb ) )
-			using( MemoryStream png = new MemoryStream() )
 			using( Font title = new Font( "DejaVu Sans", 28, FontStyle.Bold, GraphicsUnit.Pixel ) )
 			using( Font label = new Font( "DejaVu Sans", 14, GraphicsUnit.Pixel ) )
 			using( Pen pen = new Pen( Color.Black, 2 ) )
 			{
-				using( Graphics g = Graphics.FromImage( bitmap ) )
+				return Drawn( g =>
 				{
-					g.Clear( Color.White );
 					g.TranslateTransform( dx, dy );
 					if( order )
 					{
@@ -57,9 +50,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 							g.DrawRectangle( pen, 120, 80 + 60 * i, 440 - 200 * Math.Min( i, 1 ), 40 );
 						}
 					}
-				}
-				bitmap.Save( png, ImageFormat.Png );
-				return new Page( png.ToArray(), new COMPRESSED_IMG_INFO { format = IMF_FORMAT.FF_PNG } );
+				} );
 			}
 		}
 
@@ -79,11 +70,6 @@ namespace Galtarix.OmniPageCSDK.Tests
 				zone.SetZoneRefAnchors( REF_ANCHOR_MODE.REF_ANCHOR_1, new UserZone[] { anchor } );
 			}
 			page.FormTemplateName = order ? "order" : "invoice";
-		}
-
-		static string Temp( string name )
-		{
-			return Path.Combine( Path.GetTempPath(), "ft" + Guid.NewGuid().ToString( "N" ) + name );
 		}
 
 		[Fact]

@@ -6,6 +6,7 @@ using System.Linq;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 using Image = Galtarix.OmniPageCSDK.Objects.Image;
 
 namespace Galtarix.OmniPageCSDK.Tests
@@ -18,16 +19,6 @@ namespace Galtarix.OmniPageCSDK.Tests
 	{
 		static readonly int Black = Color.Black.ToArgb(), White = Color.White.ToArgb();
 		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
-
-		static string Temp( string extension )
-		{
-			return Path.Combine( Path.GetTempPath(), "imgtest" + Guid.NewGuid().ToString( "N" ) + extension );
-		}
-
-		static RECT Rect( int l, int t, int r, int b )
-		{
-			return new RECT { left = l, top = t, right = r, bottom = b };
-		}
 
 		/// <summary>
 		/// A page of a 24-bit drawing at 150 dpi; the default one is 40 x 30, white, with a black box
@@ -271,14 +262,6 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 
-		static int[] Widths( string name )
-		{
-			using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_TIF ) )
-			{
-				return Enumerable.Range( 0, file.PageCount ).Select( i => { IMG_INFO info; IMF_FORMAT format; file.GetPageInfo( i, out info, out format ); return info.Size.cx; } ).ToArray();
-			}
-		}
-
 		[Fact]
 		public void PageImagesSaveToFilesAndImageFiles()
 		{
@@ -300,7 +283,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 						image.SaveArea( file, Rect( 0, 0, 7, 9 ), IMF_FORMAT.FF_TIF, true );
 					}
 				}
-				Assert.Equal( new[] { 40, 40, 40, 7 }, Widths( tif ) );
+				Assert.Equal( new[] { 40, 40, 40, 7 }, TiffWidths( tif ) );
 				using( Page saved = new Page( tif, 1 ) )
 				using( Page area = new Page( png, 0 ) )
 				using( Page bw = new Page( g4, 0 ) )
@@ -342,7 +325,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 					// The harmless mistake: a page index past the end.
 					Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => file.GetPageInfo( 3, out info, out format ) ).RECERR );
 				}
-				Assert.Equal( new[] { 10, 20, 30 }, Widths( name ) );
+				Assert.Equal( new[] { 10, 20, 30 }, TiffWidths( name ) );
 				using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_RDWR, IMF_FORMAT.FF_TIF ) )
 				using( ImageFile copy = new ImageFile( other, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_TIF ) )
 				{
@@ -358,7 +341,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 					Assert.Equal( RECERR.RecRestrictionsNotSetErr, Engine.RECERR );
 				}
 				ImageFile.Pack( name );
-				Assert.Equal( new[] { 30, 10, 10 }, Widths( name ) );
+				Assert.Equal( new[] { 30, 10, 10 }, TiffWidths( name ) );
 				Assert.True( ImageFile.IsMultipageFormat( IMF_FORMAT.FF_TIF_G4 ) );
 				Assert.False( ImageFile.IsMultipageFormat( IMF_FORMAT.FF_PNG ) );
 				var extensions = DCProject.GetSupportedExtension();

@@ -7,6 +7,7 @@ using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -17,28 +18,6 @@ namespace Galtarix.OmniPageCSDK.Tests
 	public class RecognitionTests
 	{
 		internal const string Text = "Hello World\nQuick brown fox 42\n";
-
-		/// <summary>
-		/// Draws the lines of text in black DejaVu Sans on white into a PNG file and returns its path.
-		/// </summary>
-		internal static string DrawText( string text )
-		{
-			string file = Path.GetTempFileName() + ".png";
-			string[] lines = text.TrimEnd( '\n' ).Split( '\n' );
-			using( Bitmap bitmap = new Bitmap( 640, 40 + 60 * lines.Length, PixelFormat.Format24bppRgb ) )
-			using( Graphics graphics = Graphics.FromImage( bitmap ) )
-			using( Font font = new Font( "DejaVu Sans", 36, GraphicsUnit.Pixel ) )
-			{
-				bitmap.SetResolution( 300, 300 );
-				graphics.Clear( Color.White );
-				for( int i = 0; i < lines.Length; i++ )
-				{
-					graphics.DrawString( lines[i], font, Brushes.Black, 20, 20 + 60 * i );
-				}
-				bitmap.Save( file, ImageFormat.Png );
-			}
-			return file;
-		}
 
 		static string Spell( LETTER[] letters )
 		{

@@ -8,6 +8,7 @@ using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -138,14 +139,6 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 
-		static int[] Widths( string name )
-		{
-			using( ImageFile file = new ImageFile( name, FILEOPENMODE.IMGF_READ, IMF_FORMAT.FF_TIF ) )
-			{
-				return Enumerable.Range( 0, file.PageCount ).Select( i => { file.GetPageInfo( i, out IMG_INFO info, out IMF_FORMAT format ); return info.Size.cx; } ).ToArray();
-			}
-		}
-
 		[Fact]
 		public void ScansPagesIntoPages()
 		{
@@ -175,7 +168,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 
 				// the flatbed takes one page, the feeder the rest, each at the scanner's resolution
 				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, IMF_FORMAT.FF_TIF, null ) );
-				Assert.Equal( new[] { 200 }, Widths( output ) );
+				Assert.Equal( new[] { 200 }, TiffWidths( output ) );
 				using( Bitmap scanned = new Bitmap( output ) )
 				{
 					Assert.True( scanned.GetPixel( 10, 10 ).GetBrightness() < 0.1 );
@@ -186,7 +179,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Pages pages = new Pages();
 				Assert.Equal( RECERR.RECERR_OK, RecAPI.kRecScanPages( settings.SID, output, IMF_FORMAT.FF_TIF_LZW, pages ) );
 				Assert.Equal( new[] { 0, 1 }, pages.done );
-				Assert.Equal( new[] { 300, 400 }, Widths( output ) );
+				Assert.Equal( new[] { 300, 400 }, TiffWidths( output ) );
 
 				// the feeder is empty now
 				Assert.Equal( RSDAS.RSDAS_EMPTY, settings.ScannerADF );

@@ -7,6 +7,7 @@ using System.Linq;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -19,40 +20,12 @@ namespace Galtarix.OmniPageCSDK.Tests
 		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
 
 		/// <summary>
-		/// A white 600 x 400 page with what draw paints (as PNG: the engine takes it for 300 dpi).
-		/// </summary>
-		static Page Drawn( Action<Graphics> draw )
-		{
-			using( Bitmap bitmap = new Bitmap( 600, 400, PixelFormat.Format24bppRgb ) )
-			using( MemoryStream png = new MemoryStream() )
-			{
-				using( Graphics g = Graphics.FromImage( bitmap ) )
-				{
-					g.Clear( Color.White );
-					draw( g );
-				}
-				bitmap.Save( png, ImageFormat.Png );
-				return new Page( png.ToArray(), new COMPRESSED_IMG_INFO { format = IMF_FORMAT.FF_PNG } );
-			}
-		}
-
-		/// <summary>
 		/// Three lines of text from (x, y), about 190 x 50 pixels.
 		/// </summary>
 		static void Text( Graphics g, float x, float y )
 		{
-			using( Font font = new Font( "DejaVu Sans", 14, GraphicsUnit.Pixel ) )
-			{
-				for( int i = 0; i < 3; ++i )
-				{
-					g.DrawString( "The quick brown fox jumps", font, Brushes.Black, x, y + 18 * i );
-				}
-			}
-		}
-
-		static RECT Rect( int l, int t, int r, int b )
-		{
-			return new RECT { left = l, top = t, right = r, bottom = b };
+			string line = "The quick brown fox jumps";
+			Lines( g, new[] { line, line, line }, 14, x, y, 18 );
 		}
 
 		static InputZone Insert( Page page, RECT rect, int index = -1 )

@@ -939,11 +939,6 @@ KAPI_EXPORT RECERR kRecFreeFormTemplateCollection(void *h)
 
 /* ---- a page's template attributes (kept in its page file and taken into its template) ---- */
 
-#define PFUNC(name, params, ...) KAPI_EXPORT RECERR name params \
-	{ RECERR rc = RECERR_OK; kapi_page *p; kapi_lock(); \
-	  if ((p = kapi_page_get(h, #name, &rc)) != NULL) { __VA_ARGS__ } \
-	  kapi_unlock(); return rc; }
-
 /* RECERR kRecSetTemplateAttribute(HIMG page, const WCHAR *key, const WCHAR *value)
    Sets, replaces or (value NULL) removes an attribute. */
 PFUNC(kRecSetTemplateAttribute, (void *h, const WCHR *key, const WCHR *value), rc = set_attr(&p->attrs, key, value);)

@@ -163,33 +163,7 @@ KAPI_EXPORT RECERR kRecLoadZones(void *h, const char *name)
 }
 
 /* RECERR kRecGetFormTemplateNameW(HIMG page, WCHAR **name) - a copy (kRecFree; NULL for none). */
-KAPI_EXPORT RECERR kRecGetFormTemplateNameW(void *h, WCHR **name)
-{
-	RECERR rc = RECERR_OK;
-	kapi_page *p;
-	kapi_lock();
-	if ((p = kapi_page_get(h, "kRecGetFormTemplateNameW", &rc)) != NULL)
-		*name = kapi_wcsdup(p->formname);
-	kapi_unlock();
-	return rc;
-}
+PFUNC(kRecGetFormTemplateNameW, (void *h, WCHR **name), *name = kapi_wcsdup(p->formname);)
 
 /* RECERR kRecSetFormTemplateName(HIMG page, const WCHAR *name) */
-KAPI_EXPORT RECERR kRecSetFormTemplateName(void *h, const WCHR *name)
-{
-	RECERR rc = RECERR_OK;
-	kapi_page *p;
-	WCHR *d = kapi_wcsdup(name);
-	kapi_lock();
-	if ((p = kapi_page_get(h, "kRecSetFormTemplateName", &rc)) != NULL && (name == NULL || d != NULL))
-	{
-		free(p->formname);
-		p->formname = d;
-		d = NULL;
-	}
-	else if (p != NULL)
-		rc = kapi_error(RECERR_OutOfMemoryError, "kRecSetFormTemplateName: no memory");
-	kapi_unlock();
-	free(d);
-	return rc;
-}
+PFUNC(kRecSetFormTemplateName, (void *h, const WCHR *name), SETSTR(p->formname, name))

@@ -457,16 +457,7 @@ KAPI_EXPORT RECERR kRecInsertDropOutColorZone(void *h, int32_t ii, RECT *rect, i
 }
 
 /* RECERR kRecGetDropOutColorZoneIndex(HIMG page, int *n) - -1 when the page has none. */
-KAPI_EXPORT RECERR kRecGetDropOutColorZoneIndex(void *h, int32_t *n)
-{
-	RECERR rc = RECERR_OK;
-	kapi_page *p;
-	kapi_lock();
-	if ((p = kapi_page_get(h, "kRecGetDropOutColorZoneIndex", &rc)) != NULL)
-		*n = dropout_index(p);
-	kapi_unlock();
-	return rc;
-}
+PFUNC(kRecGetDropOutColorZoneIndex, (void *h, int32_t *n), *n = dropout_index(p);)
 
 static RECERR update_zone(void *h, int ii, const _ZONE *src, int n, int ocr, const char *func)
 {
@@ -560,16 +551,7 @@ KAPI_EXPORT RECERR kRecSetZoneLayout(void *h, int32_t ii, const RECT *rects, int
 ZFUNC(kRecDeleteZone, (void *h, int32_t n), delete_zone(p, n);)
 
 /* RECERR kRecDeleteAllZones(HIMG page) */
-KAPI_EXPORT RECERR kRecDeleteAllZones(void *h)
-{
-	RECERR rc = RECERR_OK;
-	kapi_page *p;
-	kapi_lock();
-	if ((p = kapi_page_get(h, "kRecDeleteAllZones", &rc)) != NULL)
-		kapi_zones_free(&p->zones);
-	kapi_unlock();
-	return rc;
-}
+PFUNC(kRecDeleteAllZones, (void *h), kapi_zones_free(&p->zones);)
 
 static RECERR set_order(void *h, const int32_t *order)
 {
@@ -652,8 +634,6 @@ ZFUNC(kRecGetZoneNodeArray, (void *h, int32_t ii, POINT **out, int32_t *count, i
 ZOFUNC(kRecGetOCRZoneNodeArray, (void *h, int32_t ii, POINT **out, int32_t *count, int32_t n), NODES(z, ii, out, count))
 
 /* Names and form field names: getters return a copy (kRecFree; NULL for none). */
-#define SETSTR(field, s) \
-	{ WCHR *d_ = kapi_wcsdup(s); if (s != NULL && d_ == NULL) rc = kapi_error(RECERR_OutOfMemoryError, "no memory"); else { free(field); field = d_; } }
 ZFUNC(kRecGetZoneNameW, (void *h, int32_t n, WCHR **out), *out = kapi_wcsdup(z->name);)
 ZOFUNC(kRecGetOCRZoneNameW, (void *h, int32_t n, WCHR **out), *out = kapi_wcsdup(z->name);)
 ZFUNC(kRecSetZoneName, (void *h, int32_t n, const WCHR *s), SETSTR(z->name, s))

@@ -28,6 +28,14 @@ kapi_zone *kapi_zone_at(void *h, int n, int ocr, kapi_page **pp, const char *fun
 	  kapi_unlock(); return rc; }
 #define ZFUNC(name, params, ...) ZCALL(name, 0, params, n, __VA_ARGS__)
 #define ZOFUNC(name, params, ...) ZCALL(name, 1, params, n, __VA_ARGS__)
+/* The same for an export taking the page h: p and rc set. */
+#define PFUNC(name, params, ...) KAPI_EXPORT RECERR name params \
+	{ RECERR rc = RECERR_OK; kapi_page *p; kapi_lock(); \
+	  if ((p = kapi_page_get(h, #name, &rc)) != NULL) { __VA_ARGS__ } \
+	  kapi_unlock(); return rc; }
+/* In such a body: field becomes a copy of s (kRecFree'd strings; rc set when out of memory). */
+#define SETSTR(field, s) \
+	{ WCHR *d_ = kapi_wcsdup(s); if (s != NULL && d_ == NULL) rc = kapi_error(RECERR_OutOfMemoryError, "no memory"); else { free(field); field = d_; } }
 
 /* Coordinates between image ii and the current image the zones are kept in (II_ORIGINAL goes
    through the page's transformation). kapi_ii_check records the error for an unknown ii. */

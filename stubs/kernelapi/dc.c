@@ -20,7 +20,7 @@ static dcproject *g_projects = NULL;
 
 /* ---- objects and handles ---- */
 
-static dcproject *find_project(void *h)
+dcproject *dc_find_project(void *h)
 {
 	dcproject *p;
 	for (p = g_projects; p != NULL && p != h; p = p->next)
@@ -34,7 +34,7 @@ static dcclass *next_class(const dcproject *p, const dcclass *c)
 	return c == NULL ? p->alien : c == p->alien ? p->classes : c->next;
 }
 
-static dcclass *find_class(void *h)
+dcclass *dc_find_class(void *h)
 {
 	dcproject *p;
 	dcclass *c;
@@ -45,7 +45,7 @@ static dcclass *find_class(void *h)
 	return NULL;
 }
 
-static dcdoc *find_doc(void *h)
+dcdoc *dc_find_doc(void *h)
 {
 	dcproject *p;
 	dcclass *c;
@@ -58,9 +58,6 @@ static dcdoc *find_doc(void *h)
 	return NULL;
 }
 
-dcproject *dc_find_project(void *h) { return find_project(h); }
-dcclass *dc_find_class(void *h) { return find_class(h); }
-dcdoc *dc_find_doc(void *h) { return find_doc(h); }
 
 /* A change to the project; one that changes what training learns from also drops the model. */
 static void touch(dcproject *p, int untrain)
@@ -444,7 +441,7 @@ KAPI_EXPORT RECERR kRecOpenDCProject(int32_t sid, const char *file, void **proje
    Writes the project to its file. */
 KAPI_EXPORT RECERR kRecSaveDCProject(int32_t sid, void *project)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if ((rc = kapi_check_sid(sid, __func__)) == RECERR_OK && (rc = write_project(p, p->path)) == RECERR_OK)
 			p->changed = FALSE;
 	);
@@ -455,7 +452,7 @@ KAPI_EXPORT RECERR kRecSaveDCProject(int32_t sid, void *project)
    project keeps its file and its changed state. */
 KAPI_EXPORT RECERR kRecExportDCProject(int32_t sid, void *project, const char *file)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		dcclass *c;
 		dcdoc *d;
 		if ((rc = kapi_check_sid(sid, __func__)) == RECERR_OK && file == NULL)
@@ -479,35 +476,35 @@ KAPI_EXPORT RECERR kRecExportDCProject(int32_t sid, void *project, const char *f
    Releases the project; its handles and those of its classes and documents become invalid. */
 KAPI_EXPORT RECERR kRecCloseDCProject(void *project)
 {
-	WITH(dcproject, p, find_project, project, project_free(p););
+	WITH(dcproject, p, dc_find_project, project, project_free(p););
 }
 
 /* RECERR kRecIsDCProjectChanged(HDCPROJECT project, BOOL *changed) */
 KAPI_EXPORT RECERR kRecIsDCProjectChanged(void *project, BOOL *changed)
 {
 	*changed = FALSE;
-	WITH(dcproject, p, find_project, project, *changed = p->changed;);
+	WITH(dcproject, p, dc_find_project, project, *changed = p->changed;);
 }
 
 /* RECERR kRecIsDCProjectTrained(HDCPROJECT project, BOOL *trained) */
 KAPI_EXPORT RECERR kRecIsDCProjectTrained(void *project, BOOL *trained)
 {
 	*trained = FALSE;
-	WITH(dcproject, p, find_project, project, *trained = p->trained;);
+	WITH(dcproject, p, dc_find_project, project, *trained = p->trained;);
 }
 
 /* RECERR kRecGetDCConfidenceThreshold(HDCPROJECT project, int *confidence) */
 KAPI_EXPORT RECERR kRecGetDCConfidenceThreshold(void *project, int32_t *confidence)
 {
 	*confidence = 0;
-	WITH(dcproject, p, find_project, project, *confidence = p->threshold;);
+	WITH(dcproject, p, dc_find_project, project, *confidence = p->threshold;);
 }
 
 /* RECERR kRecSetDCConfidenceThreshold(HDCPROJECT project, int confidence)
    The confidence (0 to 100) a best match needs to count as confident. */
 KAPI_EXPORT RECERR kRecSetDCConfidenceThreshold(void *project, int32_t confidence)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if (confidence < 0 || confidence > 100)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: the confidence %d is not within 0 to 100", __func__, confidence);
 		else if (p->threshold != confidence)
@@ -522,7 +519,7 @@ KAPI_EXPORT RECERR kRecSetDCConfidenceThreshold(void *project, int32_t confidenc
 KAPI_EXPORT RECERR kRecGetDCClassifier(void *project, int32_t *classifier)
 {
 	*classifier = 0;
-	WITH(dcproject, p, find_project, project, *classifier = p->classifier;);
+	WITH(dcproject, p, dc_find_project, project, *classifier = p->classifier;);
 }
 
 /* RECERR kRecSetDCClassifier(HDCPROJECT project, int classifier)
@@ -530,7 +527,7 @@ KAPI_EXPORT RECERR kRecGetDCClassifier(void *project, int32_t *classifier)
    classifier needs the project trained again. */
 KAPI_EXPORT RECERR kRecSetDCClassifier(void *project, int32_t classifier)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if (classifier < 0 || classifier >= DC_CLASSIFIERS)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: there is no classifier %d", __func__, classifier);
 		else if (p->classifier != classifier)
@@ -547,7 +544,7 @@ KAPI_EXPORT RECERR kRecSetDCClassifier(void *project, int32_t classifier)
    training documents are always kept. */
 KAPI_EXPORT RECERR kRecSetDCCacheMode(void *project, int32_t mode)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if (mode != 0 && mode != 1)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: the mode %d is neither 0 nor 1", __func__, mode);
 		else if (!(p->cache = mode))
@@ -570,7 +567,7 @@ char *dc_log_name(const dcproject *p, const char *file, int page)
 KAPI_EXPORT RECERR kRecGetDCLogFileName(void *project, const char *file, int32_t page, WCHR **name)
 {
 	*name = NULL;
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		char *s = NULL;
 		if (file == NULL || page < 0)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: no file name or a negative page", __func__);
@@ -635,21 +632,21 @@ static RECERR text_out(FILE *f, char **buf, size_t *len, WCHR **text)
 KAPI_EXPORT RECERR kRecGetDCProjectWarningsW(void *project, WCHR **text)
 {
 	*text = NULL;
-	WITH(dcproject, p, find_project, project, TEXT_OUT(text, project_warnings(f, p);));
+	WITH(dcproject, p, dc_find_project, project, TEXT_OUT(text, project_warnings(f, p);));
 }
 
 /* RECERR kRecGetDCClassWarningsW(HDCCLASS cls, LPWSTR *text) */
 KAPI_EXPORT RECERR kRecGetDCClassWarningsW(void *cls, WCHR **text)
 {
 	*text = NULL;
-	WITH(dcclass, c, find_class, cls, TEXT_OUT(text, class_warnings(f, "", c);));
+	WITH(dcclass, c, dc_find_class, cls, TEXT_OUT(text, class_warnings(f, "", c);));
 }
 
 /* RECERR kRecGetDCDocumentWarningsW(HDCDOCUMENT doc, LPWSTR *text) */
 KAPI_EXPORT RECERR kRecGetDCDocumentWarningsW(void *doc, WCHR **text)
 {
 	*text = NULL;
-	WITH(dcdoc, d, find_doc, doc, TEXT_OUT(text, doc_warnings(f, "", d);));
+	WITH(dcdoc, d, dc_find_doc, doc, TEXT_OUT(text, doc_warnings(f, "", d);));
 }
 
 /* RECERR kRecCheckDCProject(int sid, HDCPROJECT project, LPWSTR *info)
@@ -657,7 +654,7 @@ KAPI_EXPORT RECERR kRecGetDCDocumentWarningsW(void *doc, WCHR **text)
 KAPI_EXPORT RECERR kRecCheckDCProject(int32_t sid, void *project, WCHR **info)
 {
 	*info = NULL;
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if ((rc = kapi_check_sid(sid, __func__)) == RECERR_OK)
 		{
 			TEXT_OUT(info,
@@ -702,14 +699,14 @@ static RECERR check_name(const dcproject *p, const dcclass *self, const char *na
 KAPI_EXPORT RECERR kRecGetFirstDCClass(void *project, void **cls)
 {
 	*cls = NULL;
-	WITH(dcproject, p, find_project, project, *cls = p->classes;);
+	WITH(dcproject, p, dc_find_project, project, *cls = p->classes;);
 }
 
 /* RECERR kRecGetNextDCClass(HDCCLASS cls, HDCCLASS *next) */
 KAPI_EXPORT RECERR kRecGetNextDCClass(void *cls, void **next)
 {
 	*next = NULL;
-	WITH(dcclass, c, find_class, cls, *next = c->alien ? NULL : c->next;);
+	WITH(dcclass, c, dc_find_class, cls, *next = c->alien ? NULL : c->next;);
 }
 
 /* RECERR kRecGetDCAlienClassHandle(HDCPROJECT project, HDCCLASS *cls)
@@ -717,7 +714,7 @@ KAPI_EXPORT RECERR kRecGetNextDCClass(void *cls, void **next)
 KAPI_EXPORT RECERR kRecGetDCAlienClassHandle(void *project, void **cls)
 {
 	*cls = NULL;
-	WITH(dcproject, p, find_project, project, *cls = p->alien;);
+	WITH(dcproject, p, dc_find_project, project, *cls = p->alien;);
 }
 
 /* RECERR kRecAddDCClass(HDCPROJECT project, LPCWSTR name, HDCCLASS *cls)
@@ -725,7 +722,7 @@ KAPI_EXPORT RECERR kRecGetDCAlienClassHandle(void *project, void **cls)
 KAPI_EXPORT RECERR kRecAddDCClass(void *project, const WCHR *name, void **cls)
 {
 	*cls = NULL;
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		char *s = kapi_utf16_to_utf8(name);
 		if ((rc = check_name(p, NULL, s, __func__)) == RECERR_OK)
 		{
@@ -742,7 +739,7 @@ KAPI_EXPORT RECERR kRecAddDCClass(void *project, const WCHR *name, void **cls)
    Deletes a class (not the alien class), its documents and their copies. */
 KAPI_EXPORT RECERR kRecDeleteDCClass(void *cls)
 {
-	WITH(dcclass, c, find_class, cls,
+	WITH(dcclass, c, dc_find_class, cls,
 		dcclass **pc = &c->proj->classes;
 		char *folder = class_folder(c->proj->path, c);
 		const dcdoc *d;
@@ -769,13 +766,13 @@ KAPI_EXPORT RECERR kRecDeleteDCClass(void *cls)
 KAPI_EXPORT RECERR kRecGetDCClassName(void *cls, WCHR **name)
 {
 	*name = NULL;
-	WITH(dcclass, c, find_class, cls, *name = kapi_utf8_to_utf16(c->name););
+	WITH(dcclass, c, dc_find_class, cls, *name = kapi_utf8_to_utf16(c->name););
 }
 
 /* RECERR kRecSetDCClassName(HDCCLASS cls, LPCWSTR name) */
 KAPI_EXPORT RECERR kRecSetDCClassName(void *cls, const WCHR *name)
 {
-	WITH(dcclass, c, find_class, cls,
+	WITH(dcclass, c, dc_find_class, cls,
 		char *s = kapi_utf16_to_utf8(name);
 		if ((rc = check_name(c->proj, c, s, __func__)) == RECERR_OK)
 		{
@@ -793,7 +790,7 @@ KAPI_EXPORT RECERR kRecSetDCClassName(void *cls, const WCHR *name)
 KAPI_EXPORT RECERR kRecGetDCClassFolder(void *cls, WCHR **folder)
 {
 	*folder = NULL;
-	WITH(dcclass, c, find_class, cls,
+	WITH(dcclass, c, dc_find_class, cls,
 		char *s = class_folder(c->proj->path, c);
 		*folder = kapi_utf8_to_utf16(s);
 		free(s);
@@ -815,19 +812,19 @@ static RECERR set_hidden(dcproject *p, int *hidden, int value)
 KAPI_EXPORT RECERR kRecIsDCClassHidden(void *cls, BOOL *hidden)
 {
 	*hidden = FALSE;
-	WITH(dcclass, c, find_class, cls, *hidden = c->hidden;);
+	WITH(dcclass, c, dc_find_class, cls, *hidden = c->hidden;);
 }
 
 /* RECERR kRecHideDCClass(HDCCLASS cls) */
 KAPI_EXPORT RECERR kRecHideDCClass(void *cls)
 {
-	WITH(dcclass, c, find_class, cls, rc = set_hidden(c->proj, &c->hidden, TRUE););
+	WITH(dcclass, c, dc_find_class, cls, rc = set_hidden(c->proj, &c->hidden, TRUE););
 }
 
 /* RECERR kRecUnhideDCClass(HDCCLASS cls) */
 KAPI_EXPORT RECERR kRecUnhideDCClass(void *cls)
 {
-	WITH(dcclass, c, find_class, cls, rc = set_hidden(c->proj, &c->hidden, FALSE););
+	WITH(dcclass, c, dc_find_class, cls, rc = set_hidden(c->proj, &c->hidden, FALSE););
 }
 
 /* ---- attributes of classes and documents ---- */
@@ -900,41 +897,41 @@ static RECERR attr_next(const dcattr *a, const WCHR *prev, WCHR **key, WCHR **va
    Sets an attribute; a NULL value removes it. */
 KAPI_EXPORT RECERR kRecSetDCClassAttribute(void *cls, const WCHR *key, const WCHR *value)
 {
-	WITH(dcclass, c, find_class, cls, rc = attr_set(c->proj, &c->attrs, key, value, __func__););
+	WITH(dcclass, c, dc_find_class, cls, rc = attr_set(c->proj, &c->attrs, key, value, __func__););
 }
 
 /* RECERR kRecGetDCClassAttribute(HDCCLASS cls, LPCWSTR key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetDCClassAttribute(void *cls, const WCHR *key, WCHR **value)
 {
 	*value = NULL;
-	WITH(dcclass, c, find_class, cls, rc = attr_get(c->attrs, key, value, __func__););
+	WITH(dcclass, c, dc_find_class, cls, rc = attr_get(c->attrs, key, value, __func__););
 }
 
 /* RECERR kRecGetNextDCClassAttribute(HDCCLASS cls, LPCWSTR prev, LPWSTR *key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetNextDCClassAttribute(void *cls, const WCHR *prev, WCHR **key, WCHR **value)
 {
 	*key = *value = NULL;
-	WITH(dcclass, c, find_class, cls, rc = attr_next(c->attrs, prev, key, value, __func__););
+	WITH(dcclass, c, dc_find_class, cls, rc = attr_next(c->attrs, prev, key, value, __func__););
 }
 
 /* RECERR kRecSetDCDocumentAttribute(HDCDOCUMENT doc, LPCWSTR key, LPCWSTR value) */
 KAPI_EXPORT RECERR kRecSetDCDocumentAttribute(void *doc, const WCHR *key, const WCHR *value)
 {
-	WITH(dcdoc, d, find_doc, doc, rc = attr_set(d->cls->proj, &d->attrs, key, value, __func__););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_set(d->cls->proj, &d->attrs, key, value, __func__););
 }
 
 /* RECERR kRecGetDCDocumentAttribute(HDCDOCUMENT doc, LPCWSTR key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetDCDocumentAttribute(void *doc, const WCHR *key, WCHR **value)
 {
 	*value = NULL;
-	WITH(dcdoc, d, find_doc, doc, rc = attr_get(d->attrs, key, value, __func__););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_get(d->attrs, key, value, __func__););
 }
 
 /* RECERR kRecGetNextDCDocumentAttribute(HDCDOCUMENT doc, LPCWSTR prev, LPWSTR *key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetNextDCDocumentAttribute(void *doc, const WCHR *prev, WCHR **key, WCHR **value)
 {
 	*key = *value = NULL;
-	WITH(dcdoc, d, find_doc, doc, rc = attr_next(d->attrs, prev, key, value, __func__););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_next(d->attrs, prev, key, value, __func__););
 }
 
 /* ---- documents ---- */
@@ -944,7 +941,7 @@ KAPI_EXPORT RECERR kRecGetNextDCDocumentAttribute(void *doc, const WCHR *prev, W
 KAPI_EXPORT RECERR kRecAddDCDocument(int32_t sid, void *cls, const char *file, int32_t page, void **doc)
 {
 	*doc = NULL;
-	WITH(dcclass, c, find_class, cls,
+	WITH(dcclass, c, dc_find_class, cls,
 		unsigned char *data = NULL;
 		size_t size = 0;
 		int format = IFF_UNKNOWN, width;
@@ -983,21 +980,21 @@ KAPI_EXPORT RECERR kRecAddDCDocument(int32_t sid, void *cls, const char *file, i
 KAPI_EXPORT RECERR kRecGetFirstDCDocument(void *cls, void **doc)
 {
 	*doc = NULL;
-	WITH(dcclass, c, find_class, cls, *doc = c->docs;);
+	WITH(dcclass, c, dc_find_class, cls, *doc = c->docs;);
 }
 
 /* RECERR kRecGetNextDCDocument(HDCDOCUMENT doc, HDCDOCUMENT *next) */
 KAPI_EXPORT RECERR kRecGetNextDCDocument(void *doc, void **next)
 {
 	*next = NULL;
-	WITH(dcdoc, d, find_doc, doc, *next = d->next;);
+	WITH(dcdoc, d, dc_find_doc, doc, *next = d->next;);
 }
 
 /* RECERR kRecDeleteDCDocument(HDCDOCUMENT doc)
    Removes the document from its class and deletes its copy. */
 KAPI_EXPORT RECERR kRecDeleteDCDocument(void *doc)
 {
-	WITH(dcdoc, d, find_doc, doc,
+	WITH(dcdoc, d, dc_find_doc, doc,
 		if (kapi_file_exists(d->file))
 			kapi_file_remove(d->file);
 		doc_unlink(d);
@@ -1010,8 +1007,8 @@ KAPI_EXPORT RECERR kRecDeleteDCDocument(void *doc)
    Moves the document (and its copy) to the end of another class of the same project. */
 KAPI_EXPORT RECERR kRecMoveDCDocument(void *doc, void *cls)
 {
-	WITH(dcdoc, d, find_doc, doc,
-		dcclass *c = find_class(cls);
+	WITH(dcdoc, d, dc_find_doc, doc,
+		dcclass *c = dc_find_class(cls);
 		char *to = NULL;
 		if (c == NULL || c->proj != d->cls->proj)
 			rc = kapi_error(RECERR_InvalidHandle, "%s: the class handle is not a class of the document's project", __func__);
@@ -1041,7 +1038,7 @@ KAPI_EXPORT RECERR kRecGetDCDocumentOriginalPath(void *doc, WCHR **path, int32_t
 {
 	*path = NULL;
 	*page = 0;
-	WITH(dcdoc, d, find_doc, doc,
+	WITH(dcdoc, d, dc_find_doc, doc,
 		*path = kapi_utf8_to_utf16(d->orig);
 		*page = d->page;
 	);
@@ -1052,19 +1049,19 @@ KAPI_EXPORT RECERR kRecGetDCDocumentOriginalPath(void *doc, WCHR **path, int32_t
 KAPI_EXPORT RECERR kRecIsDCDocumentHidden(void *doc, BOOL *hidden)
 {
 	*hidden = FALSE;
-	WITH(dcdoc, d, find_doc, doc, *hidden = d->hidden;);
+	WITH(dcdoc, d, dc_find_doc, doc, *hidden = d->hidden;);
 }
 
 /* RECERR kRecHideDCDocument(HDCDOCUMENT doc) */
 KAPI_EXPORT RECERR kRecHideDCDocument(void *doc)
 {
-	WITH(dcdoc, d, find_doc, doc, rc = set_hidden(d->cls->proj, &d->hidden, TRUE););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = set_hidden(d->cls->proj, &d->hidden, TRUE););
 }
 
 /* RECERR kRecUnhideDCDocument(HDCDOCUMENT doc) */
 KAPI_EXPORT RECERR kRecUnhideDCDocument(void *doc)
 {
-	WITH(dcdoc, d, find_doc, doc, rc = set_hidden(d->cls->proj, &d->hidden, FALSE););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = set_hidden(d->cls->proj, &d->hidden, FALSE););
 }
 
 /* ---- vocabulary ---- */
@@ -1079,14 +1076,14 @@ static RECERR check_lang(int lang, const char *func)
 KAPI_EXPORT RECERR kRecGetDCMetaWords(void *project, int32_t lang, WCHR **xml)
 {
 	*xml = NULL;
-	WITH(dcproject, p, find_project, project, rc = dc_vocab_get(p->meta, DCV_META, lang, xml););
+	WITH(dcproject, p, dc_find_project, project, rc = dc_vocab_get(p->meta, DCV_META, lang, xml););
 }
 
 /* RECERR kRecSetDCMetaWords(HDCPROJECT project, LANGUAGES lang, LPCWSTR xml)
    Replaces the meta words of a language with the MetaWord elements of xml (no root element). */
 KAPI_EXPORT RECERR kRecSetDCMetaWords(void *project, int32_t lang, const WCHR *xml)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if ((rc = dc_vocab_set(&p->meta, DCV_META, lang, xml, __func__)) == RECERR_OK)
 			touch(p, TRUE);
 	);
@@ -1095,7 +1092,7 @@ KAPI_EXPORT RECERR kRecSetDCMetaWords(void *project, int32_t lang, const WCHR *x
 /* RECERR kRecClearDCMetaWords(HDCPROJECT project, LANGUAGES lang) */
 KAPI_EXPORT RECERR kRecClearDCMetaWords(void *project, int32_t lang)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if ((rc = check_lang(lang, __func__)) == RECERR_OK)
 		{
 			dc_vocab_clear(&p->meta, lang);
@@ -1109,13 +1106,13 @@ KAPI_EXPORT RECERR kRecClearDCMetaWords(void *project, int32_t lang)
 KAPI_EXPORT RECERR kRecGetDCStopWords(void *project, int32_t lang, WCHR **xml)
 {
 	*xml = NULL;
-	WITH(dcproject, p, find_project, project, rc = dc_vocab_get(p->stop, DCV_STOP, lang, xml););
+	WITH(dcproject, p, dc_find_project, project, rc = dc_vocab_get(p->stop, DCV_STOP, lang, xml););
 }
 
 /* RECERR kRecSetDCStopWords(HDCPROJECT project, LANGUAGES lang, LPCWSTR xml) */
 KAPI_EXPORT RECERR kRecSetDCStopWords(void *project, int32_t lang, const WCHR *xml)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if ((rc = dc_vocab_set(&p->stop, DCV_STOP, lang, xml, __func__)) == RECERR_OK)
 			touch(p, TRUE);
 	);
@@ -1124,7 +1121,7 @@ KAPI_EXPORT RECERR kRecSetDCStopWords(void *project, int32_t lang, const WCHR *x
 /* RECERR kRecClearDCStopWords(HDCPROJECT project, LANGUAGES lang) */
 KAPI_EXPORT RECERR kRecClearDCStopWords(void *project, int32_t lang)
 {
-	WITH(dcproject, p, find_project, project,
+	WITH(dcproject, p, dc_find_project, project,
 		if ((rc = check_lang(lang, __func__)) == RECERR_OK)
 		{
 			dc_vocab_clear(&p->stop, lang);
@@ -1138,13 +1135,13 @@ KAPI_EXPORT RECERR kRecClearDCStopWords(void *project, int32_t lang)
 KAPI_EXPORT RECERR kRecGetDCClassNGrams(void *cls, int32_t lang, WCHR **xml)
 {
 	*xml = NULL;
-	WITH(dcclass, c, find_class, cls, rc = dc_vocab_get(c->ngrams, DCV_NGRAM, lang, xml););
+	WITH(dcclass, c, dc_find_class, cls, rc = dc_vocab_get(c->ngrams, DCV_NGRAM, lang, xml););
 }
 
 /* RECERR kRecSetDCClassNGrams(HDCCLASS cls, LANGUAGES lang, LPCWSTR xml) */
 KAPI_EXPORT RECERR kRecSetDCClassNGrams(void *cls, int32_t lang, const WCHR *xml)
 {
-	WITH(dcclass, c, find_class, cls,
+	WITH(dcclass, c, dc_find_class, cls,
 		if ((rc = dc_vocab_set(&c->ngrams, DCV_NGRAM, lang, xml, __func__)) == RECERR_OK)
 			touch(c->proj, TRUE);
 	);
@@ -1153,7 +1150,7 @@ KAPI_EXPORT RECERR kRecSetDCClassNGrams(void *cls, int32_t lang, const WCHR *xml
 /* RECERR kRecClearDCClassNGrams(HDCCLASS cls, LANGUAGES lang) */
 KAPI_EXPORT RECERR kRecClearDCClassNGrams(void *cls, int32_t lang)
 {
-	WITH(dcclass, c, find_class, cls,
+	WITH(dcclass, c, dc_find_class, cls,
 		if ((rc = check_lang(lang, __func__)) == RECERR_OK)
 		{
 			dc_vocab_clear(&c->ngrams, lang);

@@ -13,7 +13,9 @@
 enum { LHM_SEARCH_IN_RECT = 0, LHM_MERGE_IN_RECT = 1 };
 enum { CMF_CROP_FIXED = 0, CMF_CROP_FIXED_HW = 1 };
 
-RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n)
+/* The blocks of ink of the black-and-white image within r (NULL: all), top to bottom, as
+   rectangles with a margin of 1/30 inch (malloc'd, count in *n); NULL with *n 0 for none. */
+static RECT *ink_blocks(PIX *bw, const RECT *r, int *n)
 {
 	BOX *box = kapi_box(bw, r);
 	int res = pixGetXRes(bw) > 0 ? pixGetXRes(bw) : 300, bx = 0, by = 0, x, y, w, h, count, m = res / 30;
@@ -94,7 +96,7 @@ static RECERR locate(int sid, void *h, int fm, int ex)
 		return rc;
 	if (!ex || fm == FM_DEFAULT)
 		kapi_setting_int(sid, "Kernel.OcrMgr.DefaultFillingMethod", &fm);
-	blocks = kapi_ink_blocks(bw, NULL, &n);
+	blocks = ink_blocks(bw, NULL, &n);
 	rc = add_zones(sid, p, blocks, n, fm, TRUE, func);
 	free(blocks);
 	return rc;
@@ -153,7 +155,7 @@ static RECT *hand_blocks(int sid, void *h, const RECT *rect, int merge, kapi_pag
 		*rc = kapi_error(RECERR_InvalidArgument, "%s: no area given", func);
 		return NULL;
 	}
-	if ((b = kapi_ink_blocks(bw, rect, n)) == NULL)
+	if ((b = ink_blocks(bw, rect, n)) == NULL)
 		*rc = kapi_error(RECERR_IP217, "%s: there is no writing in the area", func);
 	for (int i = 1; merge && i < *n; i++)
 		b[0] = (RECT){ b[i].left < b[0].left ? b[i].left : b[0].left, b[i].top < b[0].top ? b[i].top : b[0].top,

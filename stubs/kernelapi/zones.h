@@ -77,8 +77,4 @@ void kapi_zone_drop_cells(kapi_zx *x, int table, int comb);
 /* The sorted distinct values of v (n of them, in place); their count. */
 int kapi_distinct(int32_t *v, int n);
 
-/* The blocks of ink of the black-and-white image within r (NULL: all), top to bottom, as
-   rectangles with a margin of 1/30 inch (malloc'd, count in *n); NULL with *n 0 for none. */
-RECT *kapi_ink_blocks(PIX *bw, const RECT *r, int *n);
-
 #endif /* KAPI_ZONES_H */

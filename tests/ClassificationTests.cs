@@ -15,20 +15,8 @@ namespace Galtarix.OmniPageCSDK.Tests
 	/// Document classification projects: classes, documents, attributes, vocabulary and their rules.
 	/// </summary>
 	[Collection( "Engine" )]
-	public class ClassificationTests : IDisposable
+	public class ClassificationTests : TempFolder
 	{
-		private readonly string folder = Path.Combine( Path.GetTempPath(), "dc-" + Guid.NewGuid().ToString( "N" ) );
-
-		public ClassificationTests()
-		{
-			Directory.CreateDirectory( folder );
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete( folder, true );
-		}
-
 		private string DrawPage( string name, string text )
 		{
 			return DrawText( text, Path.Combine( folder, name ) );

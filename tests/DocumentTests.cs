@@ -15,20 +15,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 	/// Output documents: their pages, file, conversion, and finding and redacting their text.
 	/// </summary>
 	[Collection( "Engine" )]
-	public class DocumentTests : IDisposable
+	public class DocumentTests : TempFolder
 	{
 		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
-		private readonly string folder = Path.Combine( Path.GetTempPath(), "doc-" + Guid.NewGuid().ToString( "N" ) );
-
-		public DocumentTests()
-		{
-			Directory.CreateDirectory( folder );
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete( folder, true );
-		}
 
 		/// <summary>
 		/// A page of the lines drawn in large DejaVu Sans, recognised.

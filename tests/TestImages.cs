@@ -90,4 +90,22 @@ namespace Galtarix.OmniPageCSDK.Tests
 			}
 		}
 	}
+
+	/// <summary>
+	/// A test class with a new temporary folder of its own, deleted with all it holds after each test.
+	/// </summary>
+	public abstract class TempFolder : IDisposable
+	{
+		protected readonly string folder = Path.Combine( Path.GetTempPath(), "kapitest" + Guid.NewGuid().ToString( "N" ) );
+
+		protected TempFolder()
+		{
+			Directory.CreateDirectory( folder );
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete( folder, true );
+		}
+	}
 }

@@ -38,39 +38,6 @@ kapi_page *kapi_doc_page(kapi_doc *d, int i, const char *func, RECERR *rc)
 	return NULL;
 }
 
-WCHR *kapi_page_text(const kapi_page *p, int **map, int *len)
-{
-	size_t cap = (size_t)p->nletters * 3 + 1;
-	WCHR *t = malloc(cap * sizeof(WCHR));
-	int *m = malloc(cap * sizeof(int)), n = 0;
-	if (t == NULL || m == NULL)
-	{
-		free(t);
-		free(m);
-		return NULL;
-	}
-	for (int i = 0; i < p->nletters; i++)
-	{
-		int info = p->letters[i].info, last = i == p->nletters - 1;
-		if (p->letters[i].code != 0)
-			t[n] = p->letters[i].code, m[n++] = i;
-		if (info & (R_ENDOFLINE | R_ENDOFZONE))
-			t[n] = '\n', m[n++] = -1;
-		if ((info & R_ENDOFZONE) && !last)
-			t[n] = '\n', m[n++] = -1;
-		else if ((info & (R_ENDOFWORD | R_ENDOFLINE | R_ENDOFZONE)) == R_ENDOFWORD && !last && p->letters[i + 1].code != ' ')
-			t[n] = ' ', m[n++] = -1;
-	}
-	t[n] = 0;
-	if (map != NULL)
-		*map = m;
-	else
-		free(m);
-	if (len != NULL)
-		*len = n;
-	return t;
-}
-
 static kapi_doc *doc_new(const char *name)
 {
 	kapi_doc *d = calloc(1, sizeof(*d));
@@ -442,7 +409,7 @@ static RECERR convert(int sid, kapi_doc *d, const int32_t *idx, int n, const cha
 		return kapi_error(RECERR_FileIOError, "%s: the output file %s cannot be written", func, name ? name : "(null)");
 	for (int i = 0; i < n && rc == RECERR_OK; i++)
 	{
-		WCHR *t = kapi_page_text(d->pages[idx != NULL ? idx[i] : i], NULL, NULL);
+		WCHR *t = kapi_page_text(d->pages[idx != NULL ? idx[i] : i], TRUE, NULL, NULL);
 		char *s = kapi_utf16_to_utf8(t);
 		if (s == NULL)
 			rc = kapi_error(RECERR_OutOfMemoryError, "%s: no memory", func);

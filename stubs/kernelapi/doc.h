@@ -27,10 +27,6 @@ typedef struct kapi_doc
 kapi_doc *kapi_doc_get(void *h, const char *func, RECERR *rc);
 /* Page i of d, or NULL with the error recorded in *rc. */
 kapi_page *kapi_doc_page(kapi_doc *d, int i, const char *func, RECERR *rc);
-/* The text of a page's letters: a line per text line, an empty line between zones, words apart
-   by a space. *map (may be NULL) gets each character's letter index, -1 for the ones added.
-   Both malloc'd; NULL when out of memory. */
-WCHR *kapi_page_text(const kapi_page *p, int **map, int *len);
 /* findtext.c: the searches in a document that is closed forget it. */
 void kapi_find_forget(kapi_doc *d);
 

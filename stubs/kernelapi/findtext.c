@@ -130,7 +130,7 @@ static RECERR next(kfind *f, FoundText **out)
 	for (; f->page <= f->last && f->page < f->doc->n; f->page++, f->pos = 0)
 	{
 		int len, *map = NULL;
-		WCHR *t = kapi_page_text(f->doc->pages[f->page], &map, &len);
+		WCHR *t = kapi_page_text(f->doc->pages[f->page], TRUE, &map, &len);
 		if (t == NULL)
 			return kapi_error(RECERR_OutOfMemoryError, "RecFindText: no memory");
 		for (int s = 0; s < len; s++)

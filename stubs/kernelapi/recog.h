@@ -37,7 +37,11 @@ TessBaseAPI *kapi_tess(int sid, unsigned char *langs, const char *func, RECERR *
 void kapi_page_stats(const kapi_page *p, int rejected, STATISTIC *st);
 /* Drops the page's letters, choices, OCR zones and languages. */
 void kapi_recdata_free(kapi_page *p);
-/* The text of the page's letters, UTF-8, lines ended by '\n', zones by an empty line (malloc'd). */
+/* The text of a page's letters: a line per text line, an empty line between zones; with spaces,
+   a space after a word end that no space letter follows. *map (may be NULL) gets each
+   character's letter index, -1 for the ones added. Both malloc'd; NULL when out of memory. */
+WCHR *kapi_page_text(const kapi_page *p, int spaces, int **map, int *len);
+/* The same without added spaces, UTF-8 (malloc'd). */
 char *kapi_letters_text(const kapi_page *p);
 
 /* Languages part: the Tesseract code ("eng", "deu", ...) of a LANGUAGES value, or NULL; TRUE

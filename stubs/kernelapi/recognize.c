@@ -102,25 +102,43 @@ void kapi_recdata_free(kapi_page *p)
 	memset(p->langs, 0, sizeof(p->langs));
 }
 
-char *kapi_letters_text(const kapi_page *p)
+WCHR *kapi_page_text(const kapi_page *p, int spaces, int **map, int *len)
 {
-	WCHR *w = malloc(((size_t)p->nletters * 3 + 1) * sizeof(WCHR));
-	char *s;
-	int n = 0;
-	if (w == NULL)
+	size_t cap = (size_t)p->nletters * 3 + 1;
+	WCHR *t = malloc(cap * sizeof(WCHR));
+	int *m = malloc(cap * sizeof(int)), n = 0;
+	if (t == NULL || m == NULL)
+	{
+		free(t);
+		free(m);
 		return NULL;
+	}
 	for (int i = 0; i < p->nletters; i++)
 	{
-		int info = p->letters[i].info;
+		int info = p->letters[i].info, last = i == p->nletters - 1;
 		if (p->letters[i].code != 0)
-			w[n++] = p->letters[i].code;
+			t[n] = p->letters[i].code, m[n++] = i;
 		if (info & (R_ENDOFLINE | R_ENDOFZONE))
-			w[n++] = '\n';
-		if ((info & R_ENDOFZONE) && i < p->nletters - 1)
-			w[n++] = '\n';
+			t[n] = '\n', m[n++] = -1;
+		if ((info & R_ENDOFZONE) && !last)
+			t[n] = '\n', m[n++] = -1;
+		else if (spaces && (info & (R_ENDOFWORD | R_ENDOFLINE | R_ENDOFZONE)) == R_ENDOFWORD && !last && p->letters[i + 1].code != ' ')
+			t[n] = ' ', m[n++] = -1;
 	}
-	w[n] = 0;
-	s = kapi_utf16_to_utf8(w);
+	t[n] = 0;
+	if (map != NULL)
+		*map = m;
+	else
+		free(m);
+	if (len != NULL)
+		*len = n;
+	return t;
+}
+
+char *kapi_letters_text(const kapi_page *p)
+{
+	WCHR *w = kapi_page_text(p, FALSE, NULL, NULL);
+	char *s = kapi_utf16_to_utf8(w);
 	free(w);
 	return s;
 }

@@ -67,21 +67,9 @@ static void touch(dcproject *p, int untrain)
 		p->trained = FALSE;
 }
 
-static void attrs_free(dcattr *a)
-{
-	while (a != NULL)
-	{
-		dcattr *n = a->next;
-		free(a->key);
-		free(a->value);
-		free(a);
-		a = n;
-	}
-}
-
 static void doc_free(dcdoc *d)
 {
-	attrs_free(d->attrs);
+	kapi_attrs_clear(&d->attrs);
 	free(d->orig);
 	free(d->file);
 	free(d->text);
@@ -97,7 +85,7 @@ static void class_free(dcclass *c)
 		c->docs = d->next;
 		doc_free(d);
 	}
-	attrs_free(c->attrs);
+	kapi_attrs_clear(&c->attrs);
 	dc_vocab_clear(&c->ngrams, -1);
 	dc_vec_free(&c->vec);
 	free(c->name);
@@ -123,7 +111,7 @@ static void project_free(dcproject *p)
 		class_free(p->alien);
 	dc_vocab_clear(&p->meta, -1);
 	dc_vocab_clear(&p->stop, -1);
-	attrs_free(p->seen);
+	kapi_attrs_clear(&p->seen);
 	free(p->path);
 	free(p);
 }
@@ -229,14 +217,16 @@ static RECERR copy_file(const char *from, const char *to)
 
 /* ---- the project file ---- */
 
-static void write_attrs(FILE *f, const dcattr *a)
+static void write_attrs(FILE *f, const kapi_attrs *a)
 {
-	for (; a != NULL; a = a->next)
+	for (int i = 0; i < a->count; i++)
 	{
+		char *k = kapi_utf16_to_utf8(a->items[i].key), *v = kapi_utf16_to_utf8(a->items[i].value);
 		fputs("attr", f);
-		dc_field(f, a->key);
-		dc_field(f, a->value);
+		dc_field(f, k ? k : "");
+		dc_field(f, v ? v : "");
 		fputc('\n', f);
+		free(k), free(v);
 	}
 }
 
@@ -259,14 +249,14 @@ static RECERR write_project(const dcproject *p, const char *path)
 		fprintf(f, "class\t%d\t%d\t%d", c->id, c->alien, c->hidden);
 		dc_field(f, c->name);
 		fputc('\n', f);
-		write_attrs(f, c->attrs);
+		write_attrs(f, &c->attrs);
 		dc_vocab_write(f, c->ngrams, DCV_NGRAM);
 		for (d = c->docs; d != NULL; d = d->next)
 		{
 			fprintf(f, "doc\t%d\t%d\t%d", d->id, d->page, d->hidden);
 			dc_field(f, d->orig);
 			fputc('\n', f);
-			write_attrs(f, d->attrs);
+			write_attrs(f, &d->attrs);
 			dc_model_write(f, p, d);
 		}
 	}
@@ -292,17 +282,13 @@ static void unescape(char *s)
 	*o = 0;
 }
 
-static int attr_append(dcattr **list, const char *key, const char *value)
+/* Sets the attribute key of list to value (UTF-8); FALSE when it cannot. */
+static int attr_put(kapi_attrs *list, const char *key, const char *value)
 {
-	dcattr *a = calloc(1, sizeof(dcattr));
-	if (a == NULL)
-		return FALSE;
-	a->key = kapi_strdup(key);
-	a->value = kapi_strdup(value);
-	while (*list != NULL)
-		list = &(*list)->next;
-	*list = a;
-	return TRUE;
+	WCHR *k = kapi_utf8_to_utf16(key), *v = kapi_utf8_to_utf16(value);
+	int ok = k != NULL && v != NULL && set_attr(list, k, v) == RECERR_OK;
+	free(k), free(v);
+	return ok;
 }
 
 /* Reads the project file text into p (which has no classes yet); FALSE at the first bad line. */
@@ -311,7 +297,7 @@ static int read_project(dcproject *p, char *text)
 	char *line, *next, *fields[16];
 	dcclass *c = NULL;
 	dcdoc *d = NULL;
-	dcattr **attrs = NULL;
+	kapi_attrs *attrs = NULL;
 	int n, lineno = 0, ok = TRUE;
 	for (line = text; line != NULL && ok; line = next)
 	{
@@ -364,7 +350,7 @@ static int read_project(dcproject *p, char *text)
 			}
 		}
 		else if (strcmp(fields[0], "attr") == 0 && n == 3 && attrs != NULL)
-			ok = attr_append(attrs, fields[1], fields[2]);
+			ok = attr_put(attrs, fields[1], fields[2]);
 		else if (strcmp(fields[0], "text") == 0 || strcmp(fields[0], "trained") == 0)
 			ok = dc_model_read(p, d, fields, n);
 		else if ((ok = dc_vocab_read(&p->meta, DCV_META, fields, n)) < 0 && (ok = dc_vocab_read(&p->stop, DCV_STOP, fields, n)) < 0)
@@ -548,10 +534,7 @@ KAPI_EXPORT RECERR kRecSetDCCacheMode(void *project, int32_t mode)
 		if (mode != 0 && mode != 1)
 			rc = kapi_error(RECERR_InvalidArgument, "%s: the mode %d is neither 0 nor 1", __func__, mode);
 		else if (!(p->cache = mode))
-		{
-			attrs_free(p->seen);
-			p->seen = NULL;
-		}
+			kapi_attrs_clear(&p->seen);
 	);
 }
 
@@ -829,67 +812,20 @@ KAPI_EXPORT RECERR kRecUnhideDCClass(void *cls)
 
 /* ---- attributes of classes and documents ---- */
 
-static RECERR attr_set(dcproject *p, dcattr **list, const WCHR *key, const WCHR *value, const char *func)
+static RECERR attr_set(dcproject *p, kapi_attrs *list, const WCHR *key, const WCHR *value)
 {
-	char *k = kapi_utf16_to_utf8(key), *v = kapi_utf16_to_utf8(value);
-	dcattr **pa = list;
-	RECERR rc = RECERR_OK;
-	while (k != NULL && *pa != NULL && strcmp((*pa)->key, k) != 0)
-		pa = &(*pa)->next;
-	if (k == NULL || *k == 0)
-		rc = kapi_error(RECERR_InvalidArgument, "%s: an attribute needs a key", func);
-	else if (*pa != NULL && v == NULL)
-	{
-		dcattr *a = *pa;
-		*pa = a->next;
-		a->next = NULL;
-		attrs_free(a);
-	}
-	else if (*pa != NULL)
-	{
-		free((*pa)->value);
-		(*pa)->value = v;
-		v = NULL;
-	}
-	else if (v != NULL && !attr_append(list, k, v))
-		rc = kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", func);
+	RECERR rc = set_attr(list, key, value);
 	if (rc == RECERR_OK)
 		touch(p, FALSE);
-	free(k);
-	free(v);
 	return rc;
 }
 
-static RECERR attr_get(const dcattr *a, const WCHR *key, WCHR **value, const char *func)
+static RECERR attr_get(const kapi_attrs *a, const WCHR *key, WCHR **value, const char *func)
 {
-	char *k = kapi_utf16_to_utf8(key);
-	while (a != NULL && k != NULL && strcmp(a->key, k) != 0)
-		a = a->next;
-	free(k);
-	if (a == NULL)
+	int i = attr_find(a, key);
+	if (i < 0)
 		return kapi_error(RECERR_InvalidArgument, "%s: there is no such attribute", func);
-	*value = kapi_utf8_to_utf16(a->value);
-	return RECERR_OK;
-}
-
-/* The attribute after prev (the first for NULL); NULL key and value after the last. */
-static RECERR attr_next(const dcattr *a, const WCHR *prev, WCHR **key, WCHR **value, const char *func)
-{
-	if (prev != NULL)
-	{
-		char *k = kapi_utf16_to_utf8(prev);
-		while (a != NULL && k != NULL && strcmp(a->key, k) != 0)
-			a = a->next;
-		free(k);
-		if (a == NULL)
-			return kapi_error(RECERR_InvalidArgument, "%s: there is no such attribute", func);
-		a = a->next;
-	}
-	if (a != NULL)
-	{
-		*key = kapi_utf8_to_utf16(a->key);
-		*value = kapi_utf8_to_utf16(a->value);
-	}
+	*value = kapi_wcsdup(a->items[i].value);
 	return RECERR_OK;
 }
 
@@ -897,41 +833,41 @@ static RECERR attr_next(const dcattr *a, const WCHR *prev, WCHR **key, WCHR **va
    Sets an attribute; a NULL value removes it. */
 KAPI_EXPORT RECERR kRecSetDCClassAttribute(void *cls, const WCHR *key, const WCHR *value)
 {
-	WITH(dcclass, c, dc_find_class, cls, rc = attr_set(c->proj, &c->attrs, key, value, __func__););
+	WITH(dcclass, c, dc_find_class, cls, rc = attr_set(c->proj, &c->attrs, key, value););
 }
 
 /* RECERR kRecGetDCClassAttribute(HDCCLASS cls, LPCWSTR key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetDCClassAttribute(void *cls, const WCHR *key, WCHR **value)
 {
 	*value = NULL;
-	WITH(dcclass, c, dc_find_class, cls, rc = attr_get(c->attrs, key, value, __func__););
+	WITH(dcclass, c, dc_find_class, cls, rc = attr_get(&c->attrs, key, value, __func__););
 }
 
 /* RECERR kRecGetNextDCClassAttribute(HDCCLASS cls, LPCWSTR prev, LPWSTR *key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetNextDCClassAttribute(void *cls, const WCHR *prev, WCHR **key, WCHR **value)
 {
 	*key = *value = NULL;
-	WITH(dcclass, c, dc_find_class, cls, rc = attr_next(c->attrs, prev, key, value, __func__););
+	WITH(dcclass, c, dc_find_class, cls, rc = next_attr(&c->attrs, prev, key, value, __func__););
 }
 
 /* RECERR kRecSetDCDocumentAttribute(HDCDOCUMENT doc, LPCWSTR key, LPCWSTR value) */
 KAPI_EXPORT RECERR kRecSetDCDocumentAttribute(void *doc, const WCHR *key, const WCHR *value)
 {
-	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_set(d->cls->proj, &d->attrs, key, value, __func__););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_set(d->cls->proj, &d->attrs, key, value););
 }
 
 /* RECERR kRecGetDCDocumentAttribute(HDCDOCUMENT doc, LPCWSTR key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetDCDocumentAttribute(void *doc, const WCHR *key, WCHR **value)
 {
 	*value = NULL;
-	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_get(d->attrs, key, value, __func__););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_get(&d->attrs, key, value, __func__););
 }
 
 /* RECERR kRecGetNextDCDocumentAttribute(HDCDOCUMENT doc, LPCWSTR prev, LPWSTR *key, LPWSTR *value) */
 KAPI_EXPORT RECERR kRecGetNextDCDocumentAttribute(void *doc, const WCHR *prev, WCHR **key, WCHR **value)
 {
 	*key = *value = NULL;
-	WITH(dcdoc, d, dc_find_doc, doc, rc = attr_next(d->attrs, prev, key, value, __func__););
+	WITH(dcdoc, d, dc_find_doc, doc, rc = next_attr(&d->attrs, prev, key, value, __func__););
 }
 
 /* ---- documents ---- */

@@ -5,18 +5,12 @@
 #ifndef DC_H
 #define DC_H
 
-#include "kernelapi.h"
+#include "zones.h"
 
 #define DC_LANGUAGES 127        /* languages 0 .. _LAST_LANGUAGES_ - 1 */
 #define DC_CLASSIFIERS 2        /* 0: class centroids, 1: nearest document */
 #define DC_OVERWRITE 1          /* kRecCreateDCProject flag: replace an existing project file */
 #define DC_MAXVAL 10            /* attributes of a vocabulary entry at most */
-
-typedef struct dcattr
-{
-	char *key, *value;
-	struct dcattr *next;
-} dcattr;
 
 /* A meta word (value, pattern), stop word (value) or class n-gram (see dcvocab.c), per language. */
 typedef struct dcword
@@ -42,7 +36,7 @@ typedef struct dcdoc
 	char *orig, *file;
 	char *text;                 /* the recognised text, read once and kept in the project file */
 	dcvec vec;
-	dcattr *attrs;
+	kapi_attrs attrs;
 	struct dcclass *cls;
 	struct dcdoc *next;
 } dcdoc;
@@ -51,7 +45,7 @@ typedef struct dcclass
 {
 	int id, hidden, alien;
 	char *name;
-	dcattr *attrs;
+	kapi_attrs attrs;
 	dcdoc *docs;
 	dcword *ngrams;
 	dcvec vec;                  /* the centroid of its documents */
@@ -67,7 +61,7 @@ typedef struct dcproject
 	unsigned char langs[DC_LANGUAGES];  /* the languages whose vocabulary training applied */
 	dcclass *alien, *classes;
 	dcword *meta, *stop;
-	dcattr *seen;               /* cache mode 1: "page\tfile" -> recognised text of classified files */
+	kapi_attrs seen;            /* cache mode 1: "page\tfile" -> recognised text of classified files */
 	struct dcproject *next;
 } dcproject;
 

@@ -335,23 +335,22 @@ static RECERR recognize_file(int sid, const char *file, int page, char **text, c
 static RECERR file_text(int sid, dcproject *p, const char *file, int page, char **text, const char *func)
 {
 	char *key = NULL;
-	dcattr *a;
+	WCHR *wkey, *wtext;
 	RECERR rc = RECERR_OK;
+	int i;
 	*text = NULL;
 	if (file == NULL || asprintf(&key, "%d\t%s", page, file) < 0)
 		return kapi_error(RECERR_InvalidArgument, "%s: no file name", func);
-	for (a = p->seen; a != NULL && strcmp(a->key, key) != 0; a = a->next)
-		;
-	if (a != NULL)
-		*text = kapi_strdup(a->value);
-	else if ((rc = recognize_file(sid, file, page, text, func)) == RECERR_OK && p->cache && (a = calloc(1, sizeof(dcattr))) != NULL)
+	wkey = kapi_utf8_to_utf16(key);
+	if ((i = attr_find(&p->seen, wkey)) >= 0)
+		*text = kapi_utf16_to_utf8(p->seen.items[i].value);
+	else if ((rc = recognize_file(sid, file, page, text, func)) == RECERR_OK && p->cache && wkey != NULL
+	         && (wtext = kapi_utf8_to_utf16(*text)) != NULL)
 	{
-		a->key = key;
-		a->value = kapi_strdup(*text);
-		a->next = p->seen;
-		p->seen = a;
-		key = NULL;
+		set_attr(&p->seen, wkey, wtext);
+		free(wtext);
 	}
+	free(wkey);
 	free(key);
 	return rc == RECERR_OK && *text == NULL ? kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", func) : rc;
 }

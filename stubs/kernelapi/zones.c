@@ -651,8 +651,8 @@ int attr_find(const kapi_attrs *a, const WCHR *key)
 	return -1;
 }
 
-/* RECERR kRecSetZoneAttribute(HIMG page, int n, const WCHAR *key, const WCHAR *value)
-   Sets, replaces or (value NULL) removes an attribute; attributes keep their insertion order. */
+/* Sets, replaces or (value NULL) removes an attribute of a zone, page template, DC class or DC
+   document (kRecSetZoneAttribute and the like); attributes keep their insertion order. */
 RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value)
 {
 	int i = attr_find(a, key);
@@ -670,7 +670,7 @@ RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value)
 	if ((v = kapi_wcsdup(value)) == NULL || (i < 0 && ((k = kapi_wcsdup(key)) == NULL || (n = realloc(a->items, (a->count + 2) * sizeof(kapi_attr))) == NULL)))
 	{
 		free(v), free(k);
-		return kapi_error(RECERR_OutOfMemoryError, "kRecSetZoneAttribute: no memory");
+		return kapi_error(RECERR_OutOfMemoryError, "no memory for the attribute");
 	}
 	if (i < 0)
 	{

@@ -1,6 +1,7 @@
 /*
  * zones.h - part of the stand-in for the closed kernelapi engine, built for this project's tests
- * and example: helpers shared by the zone sources (zones.c, tables.c, locate.c, zonefile.c).
+ * and example: the helpers of the zone sources (zones.c, tables.c, locate.c, zonefile.c), some
+ * of them (coordinates, zone copies, attribute lists, page-call macros) used by other parts too.
  */
 #ifndef KAPI_ZONES_H
 #define KAPI_ZONES_H

@@ -419,14 +419,6 @@ static void shift_zone(kapi_zone *z, POINT d)
 
 /* ---- creating, applying, adapting, checking, saving, loading ---- */
 
-/* The page of h and its black-and-white image, after the session check. */
-static PIX *page_bw(int sid, void *h, kapi_page **p, const char *func, RECERR *rc)
-{
-	*rc = sid < 0 ? RECERR_OK : kapi_check_sid(sid, func);
-	*p = *rc == RECERR_OK ? kapi_page_get(h, func, rc) : NULL;
-	return *p != NULL ? kapi_page_pix(*p, II_BW, func, rc) : NULL;
-}
-
 /* RECERR kRecCreateFormTemplate(int sid, HIMG page)
    The page's form template becomes one taken from it: its user zones with their names, form field
    names and anchors, its template attributes and name, and its image's size, resolution,
@@ -435,7 +427,7 @@ static RECERR create(int sid, void *h)
 {
 	RECERR rc;
 	kapi_page *p;
-	PIX *bw = page_bw(sid, h, &p, "kRecCreateFormTemplate", &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, "kRecCreateFormTemplate", &rc);
 	ftmpl *t = bw ? calloc(1, sizeof(*t)) : NULL;
 	if (bw == NULL)
 		return rc;
@@ -460,7 +452,7 @@ static RECERR apply(int sid, void *h, const ftmpl *t, const char *func)
 {
 	RECERR rc;
 	kapi_page *p, tmp;
-	PIX *bw = page_bw(sid, h, &p, func, &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, func, &rc);
 	int n = t->pg.zones.count;
 	POINT *off = calloc(n + 1, sizeof(POINT));
 	char *found = calloc(n + 1, 1);
@@ -533,7 +525,7 @@ static RECERR adapt(int sid, void *h, ftmpl *t, PIX *oribw, const char *func)
 {
 	RECERR rc;
 	kapi_page *p, tmp;
-	PIX *bw = page_bw(sid, h, &p, func, &rc), *own = NULL;
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, func, &rc), *own = NULL;
 	POINT *off = calloc(t->pg.zones.count + 1, sizeof(POINT)), d;
 	char *found = calloc(t->pg.zones.count + 1, 1);
 	memset(&tmp, 0, sizeof(tmp));
@@ -567,9 +559,8 @@ static RECERR adapt(int sid, void *h, ftmpl *t, PIX *oribw, const char *func)
 static RECERR adapt_handle(int sid, void *h, void *ht, void *hori)
 {
 	RECERR rc = RECERR_OK;
-	kapi_page *o = NULL;
 	ftmpl *t = tmpl_get(ht, "kRecAdaptFormTemplate", &rc);
-	PIX *oribw = t && hori ? page_bw(-1, hori, &o, "kRecAdaptFormTemplate", &rc) : NULL;
+	PIX *oribw = t && hori ? kapi_page_image(-1, hori, II_BW, NULL, "kRecAdaptFormTemplate", &rc) : NULL;
 	return t && (!hori || oribw) ? adapt(sid, h, t, oribw, "kRecAdaptFormTemplate") : rc;
 }
 
@@ -617,7 +608,7 @@ static RECERR check(int sid, void *h)
 {
 	RECERR rc;
 	kapi_page *p;
-	PIX *bw = page_bw(sid, h, &p, "kRecCheckFormTemplate", &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, "kRecCheckFormTemplate", &rc);
 	int conf;
 	if (bw == NULL)
 		return rc;
@@ -800,7 +791,7 @@ static RECERR find(int sid, void *h, void **arr, int n, const WCHR *path, int fi
 {
 	RECERR rc;
 	kapi_page *p;
-	PIX *bw = page_bw(sid, h, &p, "kRecFindFormTemplateW", &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, "kRecFindFormTemplateW", &rc);
 	ftcoll *c = NULL;
 	char *info = NULL;
 	size_t len = 0;

@@ -1002,9 +1002,22 @@ KAPI_EXPORT RECERR kRecUnhideDCDocument(void *doc)
 
 /* ---- vocabulary ---- */
 
-static RECERR check_lang(int lang, const char *func)
+/* A vocabulary list of p set from xml, or cleared for one language; either untrains p. */
+static RECERR vocab_set(dcproject *p, dcword **list, int kind, int lang, const WCHR *xml, const char *func)
 {
-	return lang >= 0 && lang < DC_LANGUAGES ? RECERR_OK : kapi_error(RECERR_InvalidArgument, "%s: there is no language %d", func, lang);
+	RECERR rc = dc_vocab_set(list, kind, lang, xml, func);
+	if (rc == RECERR_OK)
+		touch(p, TRUE);
+	return rc;
+}
+
+static RECERR vocab_clear(dcproject *p, dcword **list, int lang, const char *func)
+{
+	if (lang < 0 || lang >= DC_LANGUAGES)
+		return kapi_error(RECERR_InvalidArgument, "%s: there is no language %d", func, lang);
+	dc_vocab_clear(list, lang);
+	touch(p, TRUE);
+	return RECERR_OK;
 }
 
 /* RECERR kRecGetDCMetaWords(HDCPROJECT project, LANGUAGES lang, LPWSTR *xml)
@@ -1019,22 +1032,13 @@ KAPI_EXPORT RECERR kRecGetDCMetaWords(void *project, int32_t lang, WCHR **xml)
    Replaces the meta words of a language with the MetaWord elements of xml (no root element). */
 KAPI_EXPORT RECERR kRecSetDCMetaWords(void *project, int32_t lang, const WCHR *xml)
 {
-	WITH(dcproject, p, dc_find_project, project,
-		if ((rc = dc_vocab_set(&p->meta, DCV_META, lang, xml, __func__)) == RECERR_OK)
-			touch(p, TRUE);
-	);
+	WITH(dcproject, p, dc_find_project, project, rc = vocab_set(p, &p->meta, DCV_META, lang, xml, __func__););
 }
 
 /* RECERR kRecClearDCMetaWords(HDCPROJECT project, LANGUAGES lang) */
 KAPI_EXPORT RECERR kRecClearDCMetaWords(void *project, int32_t lang)
 {
-	WITH(dcproject, p, dc_find_project, project,
-		if ((rc = check_lang(lang, __func__)) == RECERR_OK)
-		{
-			dc_vocab_clear(&p->meta, lang);
-			touch(p, TRUE);
-		}
-	);
+	WITH(dcproject, p, dc_find_project, project, rc = vocab_clear(p, &p->meta, lang, __func__););
 }
 
 /* RECERR kRecGetDCStopWords(HDCPROJECT project, LANGUAGES lang, LPWSTR *xml)
@@ -1048,22 +1052,13 @@ KAPI_EXPORT RECERR kRecGetDCStopWords(void *project, int32_t lang, WCHR **xml)
 /* RECERR kRecSetDCStopWords(HDCPROJECT project, LANGUAGES lang, LPCWSTR xml) */
 KAPI_EXPORT RECERR kRecSetDCStopWords(void *project, int32_t lang, const WCHR *xml)
 {
-	WITH(dcproject, p, dc_find_project, project,
-		if ((rc = dc_vocab_set(&p->stop, DCV_STOP, lang, xml, __func__)) == RECERR_OK)
-			touch(p, TRUE);
-	);
+	WITH(dcproject, p, dc_find_project, project, rc = vocab_set(p, &p->stop, DCV_STOP, lang, xml, __func__););
 }
 
 /* RECERR kRecClearDCStopWords(HDCPROJECT project, LANGUAGES lang) */
 KAPI_EXPORT RECERR kRecClearDCStopWords(void *project, int32_t lang)
 {
-	WITH(dcproject, p, dc_find_project, project,
-		if ((rc = check_lang(lang, __func__)) == RECERR_OK)
-		{
-			dc_vocab_clear(&p->stop, lang);
-			touch(p, TRUE);
-		}
-	);
+	WITH(dcproject, p, dc_find_project, project, rc = vocab_clear(p, &p->stop, lang, __func__););
 }
 
 /* RECERR kRecGetDCClassNGrams(HDCCLASS cls, LANGUAGES lang, LPWSTR *xml)
@@ -1077,20 +1072,11 @@ KAPI_EXPORT RECERR kRecGetDCClassNGrams(void *cls, int32_t lang, WCHR **xml)
 /* RECERR kRecSetDCClassNGrams(HDCCLASS cls, LANGUAGES lang, LPCWSTR xml) */
 KAPI_EXPORT RECERR kRecSetDCClassNGrams(void *cls, int32_t lang, const WCHR *xml)
 {
-	WITH(dcclass, c, dc_find_class, cls,
-		if ((rc = dc_vocab_set(&c->ngrams, DCV_NGRAM, lang, xml, __func__)) == RECERR_OK)
-			touch(c->proj, TRUE);
-	);
+	WITH(dcclass, c, dc_find_class, cls, rc = vocab_set(c->proj, &c->ngrams, DCV_NGRAM, lang, xml, __func__););
 }
 
 /* RECERR kRecClearDCClassNGrams(HDCCLASS cls, LANGUAGES lang) */
 KAPI_EXPORT RECERR kRecClearDCClassNGrams(void *cls, int32_t lang)
 {
-	WITH(dcclass, c, dc_find_class, cls,
-		if ((rc = check_lang(lang, __func__)) == RECERR_OK)
-		{
-			dc_vocab_clear(&c->ngrams, lang);
-			touch(c->proj, TRUE);
-		}
-	);
+	WITH(dcclass, c, dc_find_class, cls, rc = vocab_clear(c->proj, &c->ngrams, lang, __func__););
 }

@@ -7,6 +7,7 @@ using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.CAPI;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
+using static Galtarix.OmniPageCSDK.Tests.TestImages;
 
 namespace Galtarix.OmniPageCSDK.Tests
 {
@@ -14,20 +15,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 	/// Output documents: their pages, file, conversion, and finding and redacting their text.
 	/// </summary>
 	[Collection( "Engine" )]
-	public class DocumentTests : IDisposable
+	public class DocumentTests : TempFolder
 	{
 		const IMAGEINDEX Cur = IMAGEINDEX.II_CURRENT;
-		private readonly string folder = Path.Combine( Path.GetTempPath(), "doc-" + Guid.NewGuid().ToString( "N" ) );
-
-		public DocumentTests()
-		{
-			Directory.CreateDirectory( folder );
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete( folder, true );
-		}
 
 		/// <summary>
 		/// A page of the lines drawn in large DejaVu Sans, recognised.
@@ -36,13 +26,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 		{
 			Bitmap bitmap = new Bitmap( 700, 60 + 70 * lines.Length, PixelFormat.Format24bppRgb );
 			using( Graphics g = Graphics.FromImage( bitmap ) )
-			using( Font font = new Font( "DejaVu Sans", 40, GraphicsUnit.Pixel ) )
 			{
 				g.Clear( Color.White );
-				for( int i = 0; i < lines.Length; i++ )
-				{
-					g.DrawString( lines[i], font, Brushes.Black, 20, 30 + 70 * i );
-				}
+				Lines( g, lines, 40, 20, 30, 70 );
 			}
 			Page page = new Page( bitmap, new IMG_INFO { Size = new SIZE { cx = bitmap.Width, cy = bitmap.Height }, DPI = new SIZE { cx = 300, cy = 300 }, BitsPerPixel = 24 } );
 			page.Recognize();

@@ -13,11 +13,6 @@
 /* C# ArgTypes.DOCOPENMODE. */
 enum { DOC_CREATE = 0, DOC_CREATE_NEW = 1 };
 
-#pragma pack(push, 2)
-/* C# ArgTypes.STATISTIC. */
-typedef struct STATISTIC { int32_t nChars, nSuspectChars, nRejectedChars, nWords; } STATISTIC;
-#pragma pack(pop)
-
 RECERR kRecDuplicateImg(int32_t sid, void *h, void **out);
 
 /* The output formats the stand-in writes (Settings.OutputFormat): plain UTF-8 text. */
@@ -41,39 +36,6 @@ kapi_page *kapi_doc_page(kapi_doc *d, int i, const char *func, RECERR *rc)
 		return d->pages[i];
 	*rc = kapi_error(RECERR_InvalidArgument, "%s: page %d asked of a document of %d pages", func, i, d->n);
 	return NULL;
-}
-
-WCHR *kapi_page_text(const kapi_page *p, int **map, int *len)
-{
-	size_t cap = (size_t)p->nletters * 3 + 1;
-	WCHR *t = malloc(cap * sizeof(WCHR));
-	int *m = malloc(cap * sizeof(int)), n = 0;
-	if (t == NULL || m == NULL)
-	{
-		free(t);
-		free(m);
-		return NULL;
-	}
-	for (int i = 0; i < p->nletters; i++)
-	{
-		int info = p->letters[i].info, last = i == p->nletters - 1;
-		if (p->letters[i].code != 0)
-			t[n] = p->letters[i].code, m[n++] = i;
-		if (info & (R_ENDOFLINE | R_ENDOFZONE))
-			t[n] = '\n', m[n++] = -1;
-		if ((info & R_ENDOFZONE) && !last)
-			t[n] = '\n', m[n++] = -1;
-		else if ((info & (R_ENDOFWORD | R_ENDOFLINE | R_ENDOFZONE)) == R_ENDOFWORD && !last && p->letters[i + 1].code != ' ')
-			t[n] = ' ', m[n++] = -1;
-	}
-	t[n] = 0;
-	if (map != NULL)
-		*map = m;
-	else
-		free(m);
-	if (len != NULL)
-		*len = n;
-	return t;
 }
 
 static kapi_doc *doc_new(const char *name)
@@ -395,15 +357,7 @@ static RECERR page_statistics(int sid, void *h, int i, STATISTIC *st)
 	if (p == NULL)
 		return rc;
 	kapi_setting_int(sid, "Kernel.Chr.Rejected", &rejected);
-	memset(st, 0, sizeof(*st));
-	for (int k = 0; k < p->nletters; k++)
-	{
-		const LETTER *l = &p->letters[k];
-		st->nChars += l->code != ' ';
-		st->nSuspectChars += l->code != ' ' && (l->err & RE_ERROR_LEVEL_MASK) >= RE_SUSPECT_THR;
-		st->nRejectedChars += l->code == rejected;
-		st->nWords += (l->info & R_ENDOFWORD) != 0;
-	}
+	kapi_page_stats(p, rejected, st);
 	return RECERR_OK;
 }
 
@@ -455,7 +409,7 @@ static RECERR convert(int sid, kapi_doc *d, const int32_t *idx, int n, const cha
 		return kapi_error(RECERR_FileIOError, "%s: the output file %s cannot be written", func, name ? name : "(null)");
 	for (int i = 0; i < n && rc == RECERR_OK; i++)
 	{
-		WCHR *t = kapi_page_text(d->pages[idx != NULL ? idx[i] : i], NULL, NULL);
+		WCHR *t = kapi_page_text(d->pages[idx != NULL ? idx[i] : i], TRUE, NULL, NULL);
 		char *s = kapi_utf16_to_utf8(t);
 		if (s == NULL)
 			rc = kapi_error(RECERR_OutOfMemoryError, "%s: no memory", func);

@@ -139,23 +139,11 @@ static int read_zones(FILE *f, kapi_page *d)
 /* The user zones, template attributes and name of s copied into the empty d; FALSE when out of memory. */
 static int pg_copy(kapi_page *d, const kapi_page *s)
 {
-	kapi_page tmp;
-	char *buf = NULL;
-	size_t len = 0;
-	int ok;
-	FILE *f = open_memstream(&buf, &len);
-	if (f == NULL)
-		return FALSE;
-	memset(&tmp, 0, sizeof(tmp));
-	tmp.zones = s->zones, tmp.attrs = s->attrs, tmp.formname = s->formname;
-	kapi_write_zones(f, &tmp);
-	fclose(f);
-	f = fmemopen(buf, len, "rb");
-	ok = f != NULL && read_zones(f, d);
-	if (f != NULL)
-		fclose(f);
-	free(buf);
-	return ok;
+	int ok = kapi_zones_copy(&d->zones, &s->zones) & kapi_attrs_copy(&d->attrs, &s->attrs);
+	d->formname = kapi_wcsdup(s->formname);
+	for (int i = 0; i < d->zones.count; i++)
+		d->zones.items[i].z.chk_fn = NULL;
+	return ok && (d->formname != NULL || s->formname == NULL);
 }
 
 static void ft_write(FILE *f, const ftmpl *t)
@@ -431,14 +419,6 @@ static void shift_zone(kapi_zone *z, POINT d)
 
 /* ---- creating, applying, adapting, checking, saving, loading ---- */
 
-/* The page of h and its black-and-white image, after the session check. */
-static PIX *page_bw(int sid, void *h, kapi_page **p, const char *func, RECERR *rc)
-{
-	*rc = sid < 0 ? RECERR_OK : kapi_check_sid(sid, func);
-	*p = *rc == RECERR_OK ? kapi_page_get(h, func, rc) : NULL;
-	return *p != NULL ? kapi_page_pix(*p, II_BW, func, rc) : NULL;
-}
-
 /* RECERR kRecCreateFormTemplate(int sid, HIMG page)
    The page's form template becomes one taken from it: its user zones with their names, form field
    names and anchors, its template attributes and name, and its image's size, resolution,
@@ -447,7 +427,7 @@ static RECERR create(int sid, void *h)
 {
 	RECERR rc;
 	kapi_page *p;
-	PIX *bw = page_bw(sid, h, &p, "kRecCreateFormTemplate", &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, "kRecCreateFormTemplate", &rc);
 	ftmpl *t = bw ? calloc(1, sizeof(*t)) : NULL;
 	if (bw == NULL)
 		return rc;
@@ -472,7 +452,7 @@ static RECERR apply(int sid, void *h, const ftmpl *t, const char *func)
 {
 	RECERR rc;
 	kapi_page *p, tmp;
-	PIX *bw = page_bw(sid, h, &p, func, &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, func, &rc);
 	int n = t->pg.zones.count;
 	POINT *off = calloc(n + 1, sizeof(POINT));
 	char *found = calloc(n + 1, 1);
@@ -545,7 +525,7 @@ static RECERR adapt(int sid, void *h, ftmpl *t, PIX *oribw, const char *func)
 {
 	RECERR rc;
 	kapi_page *p, tmp;
-	PIX *bw = page_bw(sid, h, &p, func, &rc), *own = NULL;
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, func, &rc), *own = NULL;
 	POINT *off = calloc(t->pg.zones.count + 1, sizeof(POINT)), d;
 	char *found = calloc(t->pg.zones.count + 1, 1);
 	memset(&tmp, 0, sizeof(tmp));
@@ -579,9 +559,8 @@ static RECERR adapt(int sid, void *h, ftmpl *t, PIX *oribw, const char *func)
 static RECERR adapt_handle(int sid, void *h, void *ht, void *hori)
 {
 	RECERR rc = RECERR_OK;
-	kapi_page *o = NULL;
 	ftmpl *t = tmpl_get(ht, "kRecAdaptFormTemplate", &rc);
-	PIX *oribw = t && hori ? page_bw(-1, hori, &o, "kRecAdaptFormTemplate", &rc) : NULL;
+	PIX *oribw = t && hori ? kapi_page_image(-1, hori, II_BW, NULL, "kRecAdaptFormTemplate", &rc) : NULL;
 	return t && (!hori || oribw) ? adapt(sid, h, t, oribw, "kRecAdaptFormTemplate") : rc;
 }
 
@@ -629,7 +608,7 @@ static RECERR check(int sid, void *h)
 {
 	RECERR rc;
 	kapi_page *p;
-	PIX *bw = page_bw(sid, h, &p, "kRecCheckFormTemplate", &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, "kRecCheckFormTemplate", &rc);
 	int conf;
 	if (bw == NULL)
 		return rc;
@@ -808,17 +787,11 @@ static int by_conf(const void *a, const void *b)
 	return x->conf != y->conf ? y->conf - x->conf : x->id - y->id;
 }
 
-static int wsame(const WCHR *a, const WCHR *b)
-{
-	size_t n = kapi_wcslen(a);
-	return a && b && n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
-}
-
 static RECERR find(int sid, void *h, void **arr, int n, const WCHR *path, int first, int last, void **out, void **best, int32_t *conf, int32_t *nmatch)
 {
 	RECERR rc;
 	kapi_page *p;
-	PIX *bw = page_bw(sid, h, &p, "kRecFindFormTemplateW", &rc);
+	PIX *bw = kapi_page_image(sid, h, II_BW, &p, "kRecFindFormTemplateW", &rc);
 	ftcoll *c = NULL;
 	char *info = NULL;
 	size_t len = 0;
@@ -836,7 +809,7 @@ static RECERR find(int sid, void *h, void **arr, int n, const WCHR *path, int fi
 	for (int i = 0; rc == RECERR_OK && i < n; i++)
 	{
 		ftmpl *t = arr[i];
-		if ((path == NULL || wsame(path, t->path)) && (first < 0 || t->index >= first) && (last < 0 || t->index <= last))
+		if ((path == NULL || kapi_wcseq(path, t->path)) && (first < 0 || t->index >= first) && (last < 0 || t->index <= last))
 			c->m[k++] = (ftmatch){ t, i, fit(t, bw, NULL, NULL) };
 	}
 	if (rc == RECERR_OK)
@@ -957,11 +930,6 @@ KAPI_EXPORT RECERR kRecFreeFormTemplateCollection(void *h)
 
 /* ---- a page's template attributes (kept in its page file and taken into its template) ---- */
 
-#define PFUNC(name, params, ...) KAPI_EXPORT RECERR name params \
-	{ RECERR rc = RECERR_OK; kapi_page *p; kapi_lock(); \
-	  if ((p = kapi_page_get(h, #name, &rc)) != NULL) { __VA_ARGS__ } \
-	  kapi_unlock(); return rc; }
-
 /* RECERR kRecSetTemplateAttribute(HIMG page, const WCHAR *key, const WCHAR *value)
    Sets, replaces or (value NULL) removes an attribute. */
 PFUNC(kRecSetTemplateAttribute, (void *h, const WCHR *key, const WCHR *value), rc = set_attr(&p->attrs, key, value);)
@@ -973,6 +941,4 @@ PFUNC(kRecGetTemplateAttributeW, (void *h, const WCHR *key, WCHR **value),
 /* RECERR kRecGetNextTemplateAttributeW(HIMG page, const WCHAR *prevkey, WCHAR **key, WCHAR **value)
    The attribute after prevkey (NULL: the first); key NULL after the last. */
 PFUNC(kRecGetNextTemplateAttributeW, (void *h, const WCHR *prev, WCHR **key, WCHR **value),
-	int i = prev == NULL ? 0 : attr_find(&p->attrs, prev) + 1; *key = *value = NULL;
-	if (prev != NULL && i == 0) rc = kapi_error(RECERR_InvalidArgument, "kRecGetNextTemplateAttributeW: the page has no attribute to continue from");
-	else if (i < p->attrs.count) { *key = kapi_wcsdup(p->attrs.items[i].key); *value = kapi_wcsdup(p->attrs.items[i].value); })
+	rc = next_attr(&p->attrs, prev, key, value, __func__);)

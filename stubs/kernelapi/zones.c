@@ -330,24 +330,41 @@ int kapi_zx_copy(kapi_zx *d, const kapi_zx *s)
 	return ok;
 }
 
-static int wcmp(const WCHR *a, const WCHR *b)
+int kapi_wcseq(const WCHR *a, const WCHR *b)
 {
 	size_t n = kapi_wcslen(a);
-	return n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
+	return a && b && n == kapi_wcslen(b) && memcmp(a, b, n * sizeof(WCHR)) == 0;
+}
+
+int kapi_attrs_copy(kapi_attrs *d, const kapi_attrs *s)
+{
+	d->items = calloc(s->count + 1, sizeof(kapi_attr));
+	d->count = d->items ? s->count : 0;
+	for (int i = 0; i < d->count; i++)
+	{
+		d->items[i].key = kapi_wcsdup(s->items[i].key);
+		d->items[i].value = kapi_wcsdup(s->items[i].value);
+	}
+	return d->items != NULL;
 }
 
 int kapi_zone_copy(kapi_zone *d, const kapi_zone *s)
 {
+	int attrs;
 	*d = *s;
 	d->name = kapi_wcsdup(s->name), d->formfield = kapi_wcsdup(s->formfield);
-	d->attrs.items = calloc(s->attrs.count + 1, sizeof(kapi_attr));
-	d->attrs.count = d->attrs.items ? s->attrs.count : 0;
-	for (int i = 0; i < d->attrs.count; i++)
-	{
-		d->attrs.items[i].key = kapi_wcsdup(s->attrs.items[i].key);
-		d->attrs.items[i].value = kapi_wcsdup(s->attrs.items[i].value);
-	}
-	return kapi_zx_copy(&d->x, &s->x) && d->attrs.items != NULL;
+	attrs = kapi_attrs_copy(&d->attrs, &s->attrs);
+	return kapi_zx_copy(&d->x, &s->x) && attrs;
+}
+
+int kapi_zones_copy(kapi_zones *d, const kapi_zones *s)
+{
+	int ok = (d->items = calloc(s->count + 1, sizeof(kapi_zone))) != NULL;
+	for (d->count = 0, d->cap = s->count; ok && d->count < s->count; d->count++)
+		ok = kapi_zone_copy(&d->items[d->count], &s->items[d->count]);
+	if (!ok)
+		kapi_zones_free(d);
+	return ok;
 }
 
 void kapi_zones_free(kapi_zones *zs)
@@ -440,16 +457,7 @@ KAPI_EXPORT RECERR kRecInsertDropOutColorZone(void *h, int32_t ii, RECT *rect, i
 }
 
 /* RECERR kRecGetDropOutColorZoneIndex(HIMG page, int *n) - -1 when the page has none. */
-KAPI_EXPORT RECERR kRecGetDropOutColorZoneIndex(void *h, int32_t *n)
-{
-	RECERR rc = RECERR_OK;
-	kapi_page *p;
-	kapi_lock();
-	if ((p = kapi_page_get(h, "kRecGetDropOutColorZoneIndex", &rc)) != NULL)
-		*n = dropout_index(p);
-	kapi_unlock();
-	return rc;
-}
+PFUNC(kRecGetDropOutColorZoneIndex, (void *h, int32_t *n), *n = dropout_index(p);)
 
 static RECERR update_zone(void *h, int ii, const _ZONE *src, int n, int ocr, const char *func)
 {
@@ -543,16 +551,7 @@ KAPI_EXPORT RECERR kRecSetZoneLayout(void *h, int32_t ii, const RECT *rects, int
 ZFUNC(kRecDeleteZone, (void *h, int32_t n), delete_zone(p, n);)
 
 /* RECERR kRecDeleteAllZones(HIMG page) */
-KAPI_EXPORT RECERR kRecDeleteAllZones(void *h)
-{
-	RECERR rc = RECERR_OK;
-	kapi_page *p;
-	kapi_lock();
-	if ((p = kapi_page_get(h, "kRecDeleteAllZones", &rc)) != NULL)
-		kapi_zones_free(&p->zones);
-	kapi_unlock();
-	return rc;
-}
+PFUNC(kRecDeleteAllZones, (void *h), kapi_zones_free(&p->zones);)
 
 static RECERR set_order(void *h, const int32_t *order)
 {
@@ -593,19 +592,11 @@ static RECERR copy_ocr(void *h)
 {
 	RECERR rc = RECERR_OK;
 	kapi_page *p = kapi_page_get(h, "kRecCopyOCRZones", &rc);
-	kapi_zones zs = { NULL, 0, 0 };
+	kapi_zones zs;
 	if (p == NULL)
 		return rc;
-	zs.items = calloc(p->ocrzones.count + 1, sizeof(kapi_zone));
-	for (zs.cap = p->ocrzones.count; zs.items != NULL && zs.count < zs.cap; zs.count++)
-		if (!kapi_zone_copy(&zs.items[zs.count], &p->ocrzones.items[zs.count]))
-			break;
-	if (zs.items == NULL || zs.count < zs.cap)
-	{
-		zs.count += zs.items != NULL;
-		kapi_zones_free(&zs);
+	if (!kapi_zones_copy(&zs, &p->ocrzones))
 		return kapi_error(RECERR_OutOfMemoryError, "kRecCopyOCRZones: no memory");
-	}
 	for (int i = 0; i < zs.count; i++)
 		zs.items[i].x.dropout = 0, zs.items[i].x.refmode = REF_ANCHOR_NONE, memset(zs.items[i].x.refs, 0, sizeof(zs.items[i].x.refs));
 	kapi_zones_free(&p->zones);
@@ -643,8 +634,6 @@ ZFUNC(kRecGetZoneNodeArray, (void *h, int32_t ii, POINT **out, int32_t *count, i
 ZOFUNC(kRecGetOCRZoneNodeArray, (void *h, int32_t ii, POINT **out, int32_t *count, int32_t n), NODES(z, ii, out, count))
 
 /* Names and form field names: getters return a copy (kRecFree; NULL for none). */
-#define SETSTR(field, s) \
-	{ WCHR *d_ = kapi_wcsdup(s); if (s != NULL && d_ == NULL) rc = kapi_error(RECERR_OutOfMemoryError, "no memory"); else { free(field); field = d_; } }
 ZFUNC(kRecGetZoneNameW, (void *h, int32_t n, WCHR **out), *out = kapi_wcsdup(z->name);)
 ZOFUNC(kRecGetOCRZoneNameW, (void *h, int32_t n, WCHR **out), *out = kapi_wcsdup(z->name);)
 ZFUNC(kRecSetZoneName, (void *h, int32_t n, const WCHR *s), SETSTR(z->name, s))
@@ -657,13 +646,13 @@ ZOFUNC(kRecSetOCRZoneFormFieldName, (void *h, int32_t n, const WCHR *s), SETSTR(
 int attr_find(const kapi_attrs *a, const WCHR *key)
 {
 	for (int i = 0; key != NULL && i < a->count; i++)
-		if (wcmp(a->items[i].key, key))
+		if (kapi_wcseq(a->items[i].key, key))
 			return i;
 	return -1;
 }
 
-/* RECERR kRecSetZoneAttribute(HIMG page, int n, const WCHAR *key, const WCHAR *value)
-   Sets, replaces or (value NULL) removes an attribute; attributes keep their insertion order. */
+/* Sets, replaces or (value NULL) removes an attribute of a zone, page template, DC class or DC
+   document (kRecSetZoneAttribute and the like); attributes keep their insertion order. */
 RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value)
 {
 	int i = attr_find(a, key);
@@ -681,7 +670,7 @@ RECERR set_attr(kapi_attrs *a, const WCHR *key, const WCHR *value)
 	if ((v = kapi_wcsdup(value)) == NULL || (i < 0 && ((k = kapi_wcsdup(key)) == NULL || (n = realloc(a->items, (a->count + 2) * sizeof(kapi_attr))) == NULL)))
 	{
 		free(v), free(k);
-		return kapi_error(RECERR_OutOfMemoryError, "kRecSetZoneAttribute: no memory");
+		return kapi_error(RECERR_OutOfMemoryError, "no memory for the attribute");
 	}
 	if (i < 0)
 	{
@@ -701,14 +690,20 @@ ZFUNC(kRecSetZoneAttribute, (void *h, int32_t n, const WCHR *key, const WCHR *va
 ZFUNC(kRecGetZoneAttributeW, (void *h, int32_t n, const WCHR *key, WCHR **out), GETATTR(z, key, out))
 ZOFUNC(kRecGetOCRZoneAttributeW, (void *h, int32_t n, const WCHR *key, WCHR **out), GETATTR(z, key, out))
 
-/* The attribute after prevkey (NULL: the first); key NULL after the last. */
-#define NEXTATTR(z, prev, key, value) \
-	{ int i_ = prev == NULL ? 0 : attr_find(&z->attrs, prev) + 1; *key = *value = NULL; \
-	  if (prev != NULL && i_ == 0) rc = kapi_error(RECERR_InvalidArgument, "the zone has no attribute to continue from"); \
-	  else if (i_ < z->attrs.count) { *key = kapi_wcsdup(z->attrs.items[i_].key); *value = kapi_wcsdup(z->attrs.items[i_].value); } }
+RECERR next_attr(const kapi_attrs *a, const WCHR *prev, WCHR **key, WCHR **value, const char *func)
+{
+	int i = prev == NULL ? 0 : attr_find(a, prev) + 1;
+	*key = *value = NULL;
+	if (prev != NULL && i == 0)
+		return kapi_error(RECERR_InvalidArgument, "%s: there is no attribute to continue from", func);
+	if (i < a->count)
+		*key = kapi_wcsdup(a->items[i].key), *value = kapi_wcsdup(a->items[i].value);
+	return RECERR_OK;
+}
+
 /* RECERR kRecGetNextZoneAttributeW(HIMG page, int n, const WCHAR *prevkey, WCHAR **key, WCHAR **value) */
-ZFUNC(kRecGetNextZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), NEXTATTR(z, prev, key, value))
-ZOFUNC(kRecGetNextOCRZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), NEXTATTR(z, prev, key, value))
+ZFUNC(kRecGetNextZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), rc = next_attr(&z->attrs, prev, key, value, __func__);)
+ZOFUNC(kRecGetNextOCRZoneAttributeW, (void *h, int32_t n, const WCHR *prev, WCHR **key, WCHR **value), rc = next_attr(&z->attrs, prev, key, value, __func__);)
 
 /* RECERR kRecSetZoneBarTypes(HIMG page, int n, const BAR_ENA *types, BOOL binary) - BECount entries, kept by the zone. */
 ZFUNC(kRecSetZoneBarTypes, (void *h, int32_t n, const int32_t *types, BOOL binary),

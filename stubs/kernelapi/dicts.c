@@ -189,9 +189,9 @@ static RECERR get_user_dictionary(int sid, char *file, int fchars, char *sect, i
 		|| kapi_setting_string(sid, "Kernel.OcrMgr.UD.DefaultSection", &s) != RECERR_OK))
 		rc = kapi_error(SE_NOT_FOUND, "kRecGetUserDictionary: the user dictionary settings cannot be read");
 	if (rc == RECERR_OK)
-		rc = kapi_put_str("kRecGetUserDictionary", file, fchars, f);
+		rc = kapi_copy_str("kRecGetUserDictionary", file, fchars, f);
 	if (rc == RECERR_OK && sect != NULL)
-		rc = kapi_put_str("kRecGetUserDictionary", sect, schars, s);
+		rc = kapi_copy_str("kRecGetUserDictionary", sect, schars, s);
 	return rc;
 }
 
@@ -421,7 +421,7 @@ static RECERR by_index(int sid, uint32_t si, int64_t ii, char *name, int chars, 
 	if (rc == RECERR_OK && (si >= (uint32_t)d.n || ii >= d.s[si].n))
 		rc = RECERR_UDEndOfList;
 	else if (rc == RECERR_OK && ii < 0)
-		rc = kapi_put_str(func, name, chars, d.s[si].name);
+		rc = kapi_copy_str(func, name, chars, d.s[si].name);
 	else if (rc == RECERR_OK)
 	{
 		rc = kapi_copy_wstr(func, buf, bytes, d.s[si].items[ii].text);

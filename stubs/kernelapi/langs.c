@@ -31,15 +31,6 @@ RECERR kapi_copy_wstr(const char *func, WCHR *buf, int bytes, const char *utf8)
 	return RECERR_OK;
 }
 
-RECERR kapi_put_str(const char *func, char *buf, int chars, const char *s)
-{
-	size_t n = strlen(s);
-	if (buf == NULL || chars < 0 || (size_t)chars < n + 1)
-		return kapi_error(SE_BUFFER_TOO_SMALL, "%s: '%s' needs %zu characters, the buffer has %d", func, s, n + 1, chars);
-	memcpy(buf, s, n + 1);
-	return RECERR_OK;
-}
-
 RECERR kapi_setting_put_ints(int sid, const char *name, const int *values)
 {
 	HSETTING h;

@@ -133,10 +133,9 @@ typedef struct BAR_INFO
 
 /* --- langs.c: helpers for the other parts --- */
 
-/* Copies a UTF-8 string into a caller's buffer: UTF-16 of size bytes, or narrow of size
-   characters. Records SE_BUFFER_TOO_SMALL for func when it does not fit. */
+/* Copies a UTF-8 string into a caller's UTF-16 buffer of size bytes. Records
+   SE_BUFFER_TOO_SMALL for func when it does not fit. */
 RECERR kapi_copy_wstr(const char *func, WCHR *buf, int bytes, const char *utf8);
-RECERR kapi_put_str(const char *func, char *buf, int chars, const char *s);
 /* Set a setting of a session by name (kRecSettingSetIntArray, kRecSettingSetString). */
 RECERR kapi_setting_put_ints(int sid, const char *name, const int *values);
 RECERR kapi_setting_put_string(int sid, const char *name, const char *value);

@@ -8,6 +8,7 @@
 
 #include "page.h"
 #include "imgfile.h"
+#include "zones.h"
 
 /* ---- page registry ---- */
 
@@ -57,14 +58,6 @@ void kapi_zone_clear(kapi_zone *z)
 	memset(z, 0, sizeof(*z));
 }
 
-static void zones_clear(kapi_zones *zs)
-{
-	for (int i = 0; i < zs->count; i++)
-		kapi_zone_clear(&zs->items[i]);
-	free(zs->items);
-	memset(zs, 0, sizeof(*zs));
-}
-
 void kapi_page_free(kapi_page *p)
 {
 	for (int i = 0; i < g_npages; i++)
@@ -75,8 +68,8 @@ void kapi_page_free(kapi_page *p)
 		pixDestroy(&p->img[i]);
 		free(p->lockbuf[i]);
 	}
-	zones_clear(&p->zones);
-	zones_clear(&p->ocrzones);
+	kapi_zones_free(&p->zones);
+	kapi_zones_free(&p->ocrzones);
 	kapi_attrs_clear(&p->attrs);
 	kapi_ftmpl_free(p->ftmpl);
 	free(p->formname);
@@ -486,36 +479,6 @@ KAPI_EXPORT RECERR kRecStopWriteImgEx(void *h, void **out)
 
 /* ---- duplicate, free, info ---- */
 
-static WCHR *wdup(const WCHR *s)
-{
-	return kapi_wcsdup(s);
-}
-
-static void attrs_copy(kapi_attrs *d, const kapi_attrs *s)
-{
-	d->items = calloc(s->count + 1, sizeof(kapi_attr));
-	d->count = d->items ? s->count : 0;
-	for (int i = 0; i < d->count; i++)
-	{
-		d->items[i].key = wdup(s->items[i].key);
-		d->items[i].value = wdup(s->items[i].value);
-	}
-}
-
-static void zones_copy(kapi_zones *d, const kapi_zones *s)
-{
-	d->items = calloc(s->count + 1, sizeof(kapi_zone));
-	d->count = d->cap = d->items ? s->count : 0;
-	for (int i = 0; i < d->count; i++)
-	{
-		d->items[i] = s->items[i];
-		d->items[i].name = wdup(s->items[i].name);
-		d->items[i].formfield = wdup(s->items[i].formfield);
-		attrs_copy(&d->items[i].attrs, &s->items[i].attrs);
-		kapi_zx_copy(&d->items[i].x, &s->items[i].x);
-	}
-}
-
 static RECERR duplicate(int sid, void *h, void **out)
 {
 	RECERR rc = kapi_check_sid(sid, "kRecDuplicateImg");
@@ -533,10 +496,10 @@ static RECERR duplicate(int sid, void *h, void **out)
 	memcpy(d->xf, s->xf, sizeof(d->xf));
 	d->flags = s->flags;
 	d->preproc = s->preproc;
-	zones_copy(&d->zones, &s->zones);
-	zones_copy(&d->ocrzones, &s->ocrzones);
-	attrs_copy(&d->attrs, &s->attrs);
-	d->formname = wdup(s->formname);
+	kapi_zones_copy(&d->zones, &s->zones);
+	kapi_zones_copy(&d->ocrzones, &s->ocrzones);
+	kapi_attrs_copy(&d->attrs, &s->attrs);
+	d->formname = kapi_wcsdup(s->formname);
 	d->ftmpl = kapi_ftmpl_copy(s->ftmpl);
 	if (s->nletters > 0 && (d->letters = malloc(s->nletters * sizeof(LETTER))) != NULL)
 	{

@@ -9,10 +9,6 @@
 #include <leptonica/allheaders.h>
 #include "kernelapi.h"
 
-#ifndef LOCKED
-#define LOCKED(expr) \
-	do { RECERR locked_rc_; kapi_lock(); locked_rc_ = (expr); kapi_unlock(); return locked_rc_; } while (0)
-#endif
 
 /* C# ArgTypes.IMAGEINDEX: the images a page keeps. */
 enum { II_BW = 0, II_CURRENT = 1, II_ORIGINAL = 2, KAPI_II_COUNT = 3 };

@@ -893,10 +893,6 @@ RECERR kapi_setting_set_int(int sid, const char *name, int new_value)
  * Exports
  * ============================================================================================= */
 
-/* Every export runs its body under the engine lock. */
-#define LOCKED(expr) \
-	do { RECERR locked_rc_; kapi_lock(); locked_rc_ = (expr); kapi_unlock(); return locked_rc_; } while (0)
-
 /* The store of a live collection, or the recorded error. */
 static RECERR session_store(int sid, const char *func, store **out)
 {

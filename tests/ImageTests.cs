@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
@@ -132,11 +133,12 @@ namespace Galtarix.OmniPageCSDK.Tests
 		[Fact]
 		public void LoadingMistakesThrowAndLeaveNoPageFile()
 		{
-			int before = Directory.GetFiles( Path.GetTempPath() ).Length;
+			// Page files have random 8.3 names in the temp folder, which other programs share.
+			string[] before = Directory.GetFiles( Path.GetTempPath() );
 			Assert.Equal( RECERR.RECERR_FileNotFound, Assert.Throws<CSDKException>( () => new Page( Temp( ".png" ), 0 ) ).RECERR );
 			IMG_INFO bw = new IMG_INFO { Size = new SIZE { cx = 8, cy = 3 }, BitsPerPixel = 1, BytesPerLine = 1 };
 			Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => new Page( bw, 0, new[] { new byte[] { 1 } } ) ).RECERR );
-			Assert.Equal( before, Directory.GetFiles( Path.GetTempPath() ).Length );
+			Assert.DoesNotContain( Directory.GetFiles( Path.GetTempPath() ).Except( before ), f => Regex.IsMatch( Path.GetFileName( f ), @"^[a-z0-9]{8}\.[a-z0-9]{3}$" ) );
 		}
 
 		[Fact]

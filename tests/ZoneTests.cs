@@ -60,6 +60,14 @@ namespace Galtarix.OmniPageCSDK.Tests
 				RECT c = page.UserZones.First().GetZoneInfo( Cur ).rectBBox;
 				Assert.True( c.bottom - c.top < a.bottom - a.top - 8, $"{c.bottom - c.top} against {a.bottom - a.top}" );
 			}
+
+			// a letter page of text at 300 dpi is one block (of over 2^31 / 900 pixels)
+			string prose = "Pack my box with five dozen liquor jugs, then the quick brown fox jumps over the lazy dog";
+			using( Page page = Drawn( g => Lines( g, Enumerable.Repeat( prose, 40 ).ToArray(), 40, 100, 100, 50 ), 2550, 3300 ) )
+			{
+				page.LocateZones();
+				Assert.True( Covers( page.UserZones.Single().GetZoneInfo( Cur ).rectBBox, 100, 100, 1900, 2090 ) );
+			}
 		}
 
 		[Fact]

@@ -30,7 +30,7 @@ static RECT *ink_blocks(PIX *bw, const RECT *r, int *n)
 	if (box != NULL)
 		boxGetGeometry(box, &bx, &by, NULL, NULL);
 	for (int i = 0; out != NULL && i < count; i++)
-		if (boxaGetBoxGeometry(sorted, i, &x, &y, &w, &h) == 0 && w * h * 900 >= res * res)
+		if (boxaGetBoxGeometry(sorted, i, &x, &y, &w, &h) == 0 && (long long)w * h * 900 >= (long long)res * res)
 			out[(*n)++] = (RECT){ L_MAX(bx + x - m, 0), L_MAX(by + y - m, 0), L_MIN(bx + x + w + m, W), L_MIN(by + y + h + m, H) };
 	boxaDestroy(&sorted), boxaDestroy(&merged), boxaDestroy(&cc), pixDestroy(&closed), pixDestroy(&part), boxDestroy(&box);
 	if (*n == 0)

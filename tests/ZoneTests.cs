@@ -52,9 +52,16 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Assert.True( Covers( a, 25, 35, 180, 65 ) && Covers( b, 345, 305, 490, 340 ) && a.right < b.left && a.bottom < b.top );
 				Assert.All( zones, z => Assert.IsType<InputZone>( z ) );
 
-				// the page is straightened, the zones follow it and get new wrappers
+				// a slope setting of 0 deskews nothing; the skew (4 degrees, 70/1000) is straightened within 100
+				page.Settings["Kernel.Img.Deskew.Slope"].IntValue = 0;
 				page.Preprocess();
-				Assert.Equal( 2, invalid );
+				Assert.Equal( 0, page.PreprocessInfo.slope );
+				Assert.True( Covers( page.UserZones.First().GetZoneInfo( Cur ).rectBBox, a.left, a.top, a.right, a.bottom ) );
+
+				// the page is straightened, the zones follow it and get new wrappers
+				page.Settings["Kernel.Img.Deskew.Slope"].IntValue = 100;
+				page.Preprocess();
+				Assert.Equal( 3, invalid );
 				Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => zones[0].Name ).RECERR );
 				page.LocateZones();
 				RECT c = page.UserZones.First().GetZoneInfo( Cur ).rectBBox;

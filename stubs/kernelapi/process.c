@@ -1075,11 +1075,17 @@ KAPI_EXPORT RECERR kRecDetectDropoutColorWeights(int32_t sid, void *h, int32_t i
 static RECERR preprocess(int sid, void *h)
 {
 	int32_t slope, rot, ignored;
+	int tolerance = 50;
 	kapi_page *p;
 	RECERR rc;
+	/* Kernel.Img.Deskew.Slope: the slope up to which the image is deskewed; 0 deskews none */
+	kapi_setting_int(sid, "Kernel.Img.Deskew.Slope", &tolerance);
 	if (current(sid, h, &p, "kRecPreprocessImg", &rc) == NULL || (rc = detect_skew(sid, h, &slope, &rot, "kRecPreprocessImg")) != RECERR_OK
-	    || (rot != ROT_NO && (rc = rotate(sid, h, rot)) != RECERR_OK) || (rc = detect_skew(sid, h, &slope, &ignored, "kRecPreprocessImg")) != RECERR_OK
-	    || (rc = deskew(sid, h, slope)) != RECERR_OK)
+	    || (rot != ROT_NO && (rc = rotate(sid, h, rot)) != RECERR_OK) || (rc = detect_skew(sid, h, &slope, &ignored, "kRecPreprocessImg")) != RECERR_OK)
+		return rc;
+	if (abs(slope) > tolerance)
+		slope = 0;
+	if ((rc = deskew(sid, h, slope)) != RECERR_OK)
 		return rc;
 	p->preproc.rotation = rot;
 	p->preproc.slope = slope;

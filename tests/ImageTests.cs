@@ -104,6 +104,10 @@ namespace Galtarix.OmniPageCSDK.Tests
 				{
 					Page[] pages = { frombitmap, new Page( png, 0 ), new Page( png, 0, null, true ), new Page( file, 0 ),
 						new Page( File.ReadAllBytes( png ), new COMPRESSED_IMG_INFO { format = IMF_FORMAT.FF_PNG } ) };
+					// a data-stream page keeps its stream in its page file until it is freed
+					pages[2].DecompressDataStream();
+					pages[2].FreeDataStream();
+					Assert.Equal( RECERR.RECERR_IP217, Assert.Throws<CSDKException>( () => pages[2].FreeDataStream() ).RECERR );
 					foreach( Page page in pages.Append( new Page( pages[0] ) ) )
 					{
 						AssertDrawing( page );

@@ -706,6 +706,18 @@ static int read_letters(FILE *f, kapi_page *p)
 
 static const char g_magic[8] = "KAPIPG1\n";
 
+/* The compressed data of a data-stream page: its size, -1 for none, then its bytes. */
+static int get_stream(FILE *f, kapi_page *p)
+{
+	int32_t n;
+	if (!kapi_get_int(f, &n) || n < -1)
+		return FALSE;
+	if (n < 0)
+		return TRUE;
+	p->stream_size = n;
+	return (p->stream = malloc(n > 0 ? n : 1)) != NULL && fread(p->stream, 1, n, f) == (size_t)n;
+}
+
 static void put_pix(FILE *f, PIX *pix)
 {
 	l_uint32 *data = NULL;
@@ -758,6 +770,9 @@ void kapi_write_page(FILE *f, const kapi_page *p)
 	kapi_write_zones(f, p);
 	write_letters(f, p);
 	kapi_ftmpl_put(f, p->ftmpl);
+	kapi_put_int(f, p->stream ? (int32_t)p->stream_size : -1);
+	if (p->stream != NULL)
+		fwrite(p->stream, 1, p->stream_size, f);
 }
 
 static RECERR write_pagefile(kapi_page *p, const char *func)
@@ -793,7 +808,7 @@ int kapi_read_page(FILE *f, kapi_page **out)
 			p->preproc = pi;
 			p->sflags = sflags;
 			p->flags = flags;
-			ok = kapi_read_zones(f, p) && read_letters(f, p) && kapi_ftmpl_get(f, &p->ftmpl);
+			ok = kapi_read_zones(f, p) && read_letters(f, p) && kapi_ftmpl_get(f, &p->ftmpl) && get_stream(f, p);
 		}
 		else
 			ok = FALSE;

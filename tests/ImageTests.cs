@@ -343,6 +343,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 					{
 						Assert.Equal( new[] { 20, 2 }, new[] { Info( second )[0], copy.PageIndex } );
 					}
+					// each page read keeps the compression it has in the file
+					copy.GetPageInfo( 0, out IMG_INFO info, out IMF_FORMAT format );
+					Assert.Equal( IMF_FORMAT.FF_TIF_LZW, format );
 					Assert.Equal( PDF_RESTRICTIONS.PDF_PERMISSIONS_ALLOWED_ALL, copy.GetPDFRestrictions( 0 ) );
 					Assert.Equal( RECERR.RecRestrictionsNotSetErr, Engine.RECERR );
 				}

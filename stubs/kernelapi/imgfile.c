@@ -58,9 +58,14 @@ int kapi_data_page_count(const unsigned char *data, size_t size)
 
 PIX *kapi_data_page(const unsigned char *data, size_t size, int n)
 {
-	l_int32 iff = IFF_UNKNOWN;
+	l_int32 iff = IFF_UNKNOWN, comp;
+	PIX *pix;
 	findFileFormatBuffer(data, &iff);
-	return kapi_pix_normalize(L_FORMAT_IS_TIFF(iff) ? pixReadMemTiff(data, size, n) : n == 0 ? pixReadMem(data, size) : NULL);
+	pix = L_FORMAT_IS_TIFF(iff) ? pixReadMemTiff(data, size, n) : n == 0 ? pixReadMem(data, size) : NULL;
+	/* Leptonica marks every TIFF page plain TIFF; the page's own compression is in its header */
+	if (pix != NULL && L_FORMAT_IS_TIFF(iff) && readHeaderMemTiff(data, size, n, NULL, NULL, NULL, NULL, NULL, NULL, &comp) == 0)
+		pixSetInputFormat(pix, comp);
+	return kapi_pix_normalize(pix);
 }
 
 int kapi_format_matches_data(int imf, const unsigned char *data, size_t size)

@@ -153,6 +153,24 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Assert.Equal( 450, second[IMAGEINDEX.II_CURRENT].Info.Size.cx );
 			}
 			Assert.Equal( RECERR.RCSCANNER_NOTREADY, Assert.Throws<CSDKException>( () => new Page( scanner ) ).RECERR );
+
+			// a scanner's new collection starts with the base collection's scan parameters
+			NameSource( 100 );
+			Settings.Base.ScannerSelected = Name;
+			Settings.Base.ScannerResolution = 200;
+			Settings.Base.ScannerBitsPerSample = RSDII.RSDII_GRAY;
+			try
+			{
+				using( Page page = new Page( new Scanner( Name ) ) )
+				{
+					IMG_INFO info = page[IMAGEINDEX.II_CURRENT].Info;
+					Assert.Equal( new[] { 200, 200, 8 }, new[] { info.Size.cx, info.DPI.cx, (int)info.BitsPerPixel } );
+				}
+			}
+			finally
+			{
+				Settings.Base.ScannerSetToDefault();
+			}
 		}
 
 		[Fact]

@@ -337,6 +337,8 @@ KAPI_EXPORT int32_t kRecCreateSettingsCollection(int32_t source_sid)
 		return -1;
 	}
 	sid = session_create(g_sessions[source_sid]->values, -1);
+	if (sid >= 0)
+		kapi_scanner_session_copy(source_sid, sid);
 	kapi_unlock();
 	return sid;
 }

@@ -243,6 +243,8 @@ RECERR kapi_setting_set_int(int sid, const char *name, int value);
 /* --- scanner.c --- */
 /* Drops the scan parameters of a settings collection that is deleted. */
 void kapi_scanner_session_free(int sid);
+/* Copies the scan parameters of collection src to the new collection dst. */
+void kapi_scanner_session_copy(int src, int dst);
 
 #include "langs.h"
 

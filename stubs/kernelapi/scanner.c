@@ -101,6 +101,18 @@ static RECERR state(int sid, const char *func, int need_scanner, scan_session **
 	return RECERR_OK;
 }
 
+/* Gives the new collection dst the scan parameters of src, as it gets src's settings; the
+   scanner is selected in each collection by its own caller. */
+void kapi_scanner_session_copy(int src, int dst)
+{
+	scan_session *to;
+	if (src < g_ss_cap && g_ss[src] != NULL && state(dst, "kRecCreateSettingsCollection", FALSE, &to) == RECERR_OK)
+	{
+		*to = *g_ss[src];
+		to->selected = FALSE;
+	}
+}
+
 /* The named source file, or NULL when none is named. */
 static const char *source_name(void)
 {

@@ -167,6 +167,9 @@ namespace Galtarix.OmniPageCSDK.Tests
 				Bitmap turned;
 				current.RotateArea( IMG_ROTATE.ROT_RIGHT, out info, out turned );
 				Assert.Equal( new[] { 30, 40, Color.Red.ToArgb(), Black }, new[] { turned.Width, turned.Height, turned.GetPixel( 8, 31 ).ToArgb(), turned.GetPixel( 24, 6 ).ToArgb() } );
+				// A rotation the engine refuses throws its error.
+				Assert.Throws<CSDKException>( () => current.RotateArea( Rect( 50, 40, 60, 50 ), IMG_ROTATE.ROT_RIGHT, out _, out byte[] _ ) );
+				Assert.Throws<CSDKException>( () => current.RotateArea( (IMG_ROTATE)77, out _, out byte[] _ ) );
 				Assert.Equal( 1, page[IMAGEINDEX.II_BW].Info.BitsPerPixel );
 				Assert.False( page[IMAGEINDEX.II_BW].IsPalette );
 

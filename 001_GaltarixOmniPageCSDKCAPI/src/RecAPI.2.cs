@@ -58,9 +58,14 @@ namespace Galtarix.OmniPageCSDK.CAPI
             pImg = new IMG_INFO();
             IntPtr ppBitmap2;
             RECERR err = _kRecRotateImgArea(sid, hPage, iiImg, ref pSrcRect, Rotation, pImg, out ppBitmap2);
+            // A failed rotation gives no buffer: nothing is copied or freed, and ppBitmap is null.
+            if (ppBitmap2 == IntPtr.Zero)
+            {
+                ppBitmap = null;
+                return err;
+            }
             // Buffer size is stride times height, e.g. 1700 bytes per line by 2200 lines gives
-            // 3,740,000 bytes. The product is computed in int and is taken from pImg whatever err
-            // holds.
+            // 3,740,000 bytes. The product is computed in int.
             int length = (int)pImg.BytesPerLine * pImg.Size.cy;
             ppBitmap = new byte[length];
             // The engine owns ppBitmap2; the pixels are copied into managed memory first because
@@ -99,6 +104,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // IntPtr.Zero in place of a rectangle makes the engine rotate the whole image rather
             // than an area.
             RECERR err = _kRecRotateImgArea(sid, hPage, iiImg, IntPtr.Zero, Rotation, pImg, out ppBitmap2);
+            if (ppBitmap2 == IntPtr.Zero)
+            {
+                ppBitmap = null;
+                return err;
+            }
             // Same size rule as the rectangle overload: stride times height, taken from the
             // IMG_INFO the engine filled.
             int length = (int)pImg.BytesPerLine * pImg.Size.cy;

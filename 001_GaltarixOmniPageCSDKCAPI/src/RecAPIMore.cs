@@ -846,6 +846,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             pImg = new IMG_INFO();
             IntPtr byteArray;
             RECERR errcode = _kRecGetImgArea(sid, hPageIn, iiImg, ref pSrcRect, ref pDstSize, pImg, out byteArray);
+            // A failed call gives no buffer: nothing is copied or freed, and pBitmap is null.
+            if (byteArray == IntPtr.Zero)
+            {
+                pBitmap = null;
+                return errcode;
+            }
             // The copy length is derived from the IMG_INFO the engine filled: BytesPerLine times
             // the number of rows. For example, 1000 × 800 gives 800,000 bytes.
             int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
@@ -871,6 +877,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             pImg = new IMG_INFO();
             IntPtr byteArray;
             RECERR errcode = _kRecGetImgArea(sid, hPageIn, iiImg, IntPtr.Zero, ref pDstSize, pImg, out byteArray);
+            if (byteArray == IntPtr.Zero)
+            {
+                pBitmap = null;
+                return errcode;
+            }
             int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
             pBitmap = new byte[ptrSize];
             Marshal.Copy(byteArray, pBitmap, 0, ptrSize);
@@ -892,6 +903,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             pImg = new IMG_INFO();
             IntPtr byteArray;
             RECERR errcode = _kRecGetImgArea(sid, hPageIn, iiImg, ref pSrcRect, IntPtr.Zero, pImg, out byteArray);
+            if (byteArray == IntPtr.Zero)
+            {
+                pBitmap = null;
+                return errcode;
+            }
             int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
             pBitmap = new byte[ptrSize];
             Marshal.Copy(byteArray, pBitmap, 0, ptrSize);
@@ -912,6 +928,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             pImg = new IMG_INFO();
             IntPtr byteArray;
             RECERR errcode = _kRecGetImgArea(sid, hPageIn, iiImg, IntPtr.Zero, IntPtr.Zero, pImg, out byteArray);
+            if (byteArray == IntPtr.Zero)
+            {
+                pBitmap = null;
+                return errcode;
+            }
             int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
             pBitmap = new byte[ptrSize];
             Marshal.Copy(byteArray, pBitmap, 0, ptrSize);

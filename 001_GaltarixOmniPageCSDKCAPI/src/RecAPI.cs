@@ -72,9 +72,8 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// </summary>
         static void MoveMemory(IntPtr dest, [In] RECT[] src, int size)
         {
-            // This pins dest, not src, while the address of src is taken unpinned on the next
-            // line.
-            GCHandle hObject = GCHandle.Alloc(dest, GCHandleType.Pinned);
+            // src is pinned, so its address taken on the next line stays valid for the copy.
+            GCHandle hObject = GCHandle.Alloc(src, GCHandleType.Pinned);
             IntPtr pObject = Marshal.UnsafeAddrOfPinnedArrayElement(src, 0);
 
             byte[] bRAW = new byte[size];

@@ -25,11 +25,6 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		/// The length of a full LANG_ENA table, one entry for each of the languages 0 to 126.
 		/// </summary>
 		public static readonly int _LAST_LANGUAGES_ = 127;
-		/// <summary>
-		/// Equal to MAXSECTNAMELEN. ConvertImg2Bitmap also uses it as the entry count of a 4-bit
-		/// palette.
-		/// </summary>
-		public static readonly int _MAXSECTNAMELEN = 16;
 
 		/// <summary>
 		/// The image format ConvertImg2Bitmap needs. It copies the engine's rows straight into a

@@ -1046,7 +1046,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                     byte[] natPalette;
                     errcode = kRecGetImgPalette(sid, hPage, iiImg, out natPalette);
 
-                    for (int i = 0; i < _MAXSECTNAMELEN; i++)
+                    for (int i = 0; i < 16; i++)
                         bmpPalette.Entries[i] = Color.FromArgb(natPalette[i * 3], natPalette[i * 3 + 1], natPalette[i * 3 + 2]);
 
                 }

@@ -328,9 +328,10 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
                 // Both Dispose() and the finalizer come here, so whichever runs first with a live,
                 // non-base ID does the delete. After that the flag is false and the other path
-                // does nothing.
+                // does nothing. Only Dispose() reports a failed delete: an exception thrown on the
+                // finalizer thread would end the process.
                 RECERR rc = RecAPI.kRecDeleteSettingsCollection(sessionID);
-                if (rc != RECERR.RECERR_OK)
+                if (rc != RECERR.RECERR_OK && disposing)
                 {
                     throw new SettingException(rc);
                 }
@@ -1381,6 +1382,10 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             int num;
             RECERR rc = RecAPI.kRecSettingGetNumberOfEnumElements(settingHandle, out num);
+            if (rc != RECERR.RECERR_OK)
+            {
+                throw new SettingException(rc);
+            }
             // The array has one element per enum entry. When num is 0 the result is empty and the
             // loop does not run.
             SEnumTypeElement[] ret = new SEnumTypeElement[num];

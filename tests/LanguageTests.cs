@@ -109,6 +109,18 @@ namespace Galtarix.OmniPageCSDK.Tests
 			bartypes.Current = new[] { BAR_TYPE.BAR_CODE128, BAR_TYPE.BAR_EAN13, BAR_TYPE.BAR_UPCA };
 			Assert.Equal( new[] { BAR_TYPE.BAR_CODE128, BAR_TYPE.BAR_EAN13 }, bartypes.Auto );
 			Assert.Equal( new[] { BAR_TYPE.BAR_CODE128, BAR_TYPE.BAR_EAN13, BAR_TYPE.BAR_UPCA }, bartypes.Current );
+			// Without a collection of their own, bar types are those of the engine's base settings.
+			BarTypes global = new BarTypes();
+			BAR_TYPE[] before = global.Current;
+			global.Current = new[] { BAR_TYPE.BAR_EAN13 };
+			try
+			{
+				Assert.Equal( new[] { BAR_TYPE.BAR_EAN13 }, new BarTypes().Current );
+			}
+			finally
+			{
+				global.Current = before;
+			}
 			Assert.Equal( "EAN-13", BarTypes.GetName( BAR_TYPE.BAR_EAN13 ) );
 			Assert.Equal( "QR Code", BarTypes.GetBarInfo( BAR_TYPE.BAR_QRCODE ).BarName );
 			Assert.True( bartypes.CheckCompatibility( new[] { BAR_TYPE.BAR_CODE39, BAR_TYPE.BAR_QRCODE } ) );

@@ -71,9 +71,9 @@ namespace Galtarix.OmniPageCSDK.Objects
         public SettingCollection Settings
         {
             [SecuritySafeCritical] get { return settings; }
-            // A null value is replaced with a new SettingCollection rather than stored, so
+            // A null value is replaced with SettingCollection.Global rather than stored, so
             // Settings never returns null and every native call below has a setting ID to use.
-            [SecuritySafeCritical] set { settings = value == null ? new SettingCollection() : value; }
+            [SecuritySafeCritical] set { settings = value == null ? SettingCollection.Global : value; }
         }
         /// <summary>
         /// Gets automatic current bar-code types.

@@ -29,9 +29,9 @@ namespace Galtarix.OmniPageCSDK.Objects
         public SettingCollection Settings
         {
             [SecuritySafeCritical] get { return settings; }
-            // As in BarTypes, null is replaced with a new SettingCollection, so Settings never
+            // As in BarTypes, null is replaced with SettingCollection.Global, so Settings never
             // returns null.
-            [SecuritySafeCritical] set { settings = value == null ? new SettingCollection() : value; }
+            [SecuritySafeCritical] set { settings = value == null ? SettingCollection.Global : value; }
         }
         /// <summary>
         /// The Current code-page in OCR settings.

@@ -522,9 +522,10 @@ namespace Galtarix.OmniPageCSDK.Objects {
         }
 
         internal static XElement GetWordXElement(string xml) {
-            // XElement.Parse needs exactly one root element, so the string returned by the library
-            // must be wrapped in one. Otherwise it throws XmlException, which both callers catch.
-            return XElement.Parse(xml);
+            // XElement.Parse needs exactly one root element, so the string returned by the library,
+            // the elements without their root as they were set, is wrapped in one. A string that
+            // still does not parse throws XmlException, which the callers catch.
+            return XElement.Parse("<root>" + xml + "</root>");
         }
 
         internal static string GetInnerXml(XElement xElement) {

@@ -1021,7 +1021,7 @@ static RECERR vocab_clear(dcproject *p, dcword **list, int lang, const char *fun
 }
 
 /* RECERR kRecGetDCMetaWords(HDCPROJECT project, LANGUAGES lang, LPWSTR *xml)
-   The meta words of a language: <MetaWords><MetaWord value="..." pattern="..." />...</MetaWords>. */
+   The meta words of a language: <MetaWord value="..." pattern="..." />... (no root element). */
 KAPI_EXPORT RECERR kRecGetDCMetaWords(void *project, int32_t lang, WCHR **xml)
 {
 	*xml = NULL;
@@ -1042,7 +1042,7 @@ KAPI_EXPORT RECERR kRecClearDCMetaWords(void *project, int32_t lang)
 }
 
 /* RECERR kRecGetDCStopWords(HDCPROJECT project, LANGUAGES lang, LPWSTR *xml)
-   The words training and classification skip: <StopWords><StopWord value="..." />...</StopWords>. */
+   The words training and classification skip: <StopWord value="..." />... (no root element). */
 KAPI_EXPORT RECERR kRecGetDCStopWords(void *project, int32_t lang, WCHR **xml)
 {
 	*xml = NULL;
@@ -1062,7 +1062,7 @@ KAPI_EXPORT RECERR kRecClearDCStopWords(void *project, int32_t lang)
 }
 
 /* RECERR kRecGetDCClassNGrams(HDCCLASS cls, LANGUAGES lang, LPWSTR *xml)
-   The n-grams of a class: <ClassNgrams><ClassNgram value="..." words="..." weight="..." .../></ClassNgrams>. */
+   The n-grams of a class: <ClassNgram value="..." words="..." weight="..." .../>... (no root element). */
 KAPI_EXPORT RECERR kRecGetDCClassNGrams(void *cls, int32_t lang, WCHR **xml)
 {
 	*xml = NULL;

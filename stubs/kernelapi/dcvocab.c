@@ -3,7 +3,7 @@
  * and example: document classification vocabulary (meta words, stop words, class n-grams).
  *
  * The wrapper sets a list as a run of XML elements without a root (<StopWord value="x" />...) and
- * reads it back wrapped in a root element. Entries are kept per language, in the order given.
+ * reads it back the same way. Entries are kept per language, in the order given.
  */
 #define _GNU_SOURCE
 #include <stdlib.h>
@@ -272,7 +272,6 @@ RECERR dc_vocab_get(const dcword *list, int kind, int lang, WCHR **xml)
 		return kapi_error(RECERR_InvalidArgument, "there is no language %d", lang);
 	if ((f = open_memstream(&buf, &len)) == NULL)
 		return kapi_error(RECERR_OutOfMemoryError, "no memory for the %s list", k->root);
-	fprintf(f, "<%s>", k->root);
 	for (; list != NULL; list = list->next)
 	{
 		if (list->lang != lang)
@@ -286,7 +285,6 @@ RECERR dc_vocab_get(const dcword *list, int kind, int lang, WCHR **xml)
 		}
 		fputs(" />", f);
 	}
-	fprintf(f, "</%s>", k->root);
 	fclose(f);
 	*xml = kapi_utf8_to_utf16(buf);
 	free(buf);

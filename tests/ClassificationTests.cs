@@ -158,6 +158,8 @@ namespace Galtarix.OmniPageCSDK.Tests
 			uint boosted;
 			using( DCProject project = Trained( "trained.dcp", out DCClass invoices, out DCClass letters ) )
 			{
+				// Each class's one document matches its own class fully.
+				Assert.Equal( 100, project.TrainingConfidence );
 				Assert.Equal( "invoice number <NUMBER> amount due friday bank transfer", project.ProcessedText( invoice, 0, DCTextProcessorPhase.DCTPP_FILTERED ) );
 				DCMatch match = Assert.Single( project.ClassifyDocument( invoice, 0, out DCClass best, out uint confidence, out bool confident ) );
 				Assert.True( best == invoices && match.Class == invoices && match.Confidence == confidence && confident );

@@ -932,11 +932,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		[SuppressUnmanagedCodeSecurity]
 		public static extern RECERR kRecIsDCProjectTrained(IntPtr hDCProject, [MarshalAs(UnmanagedType.Bool)] out bool bTrained);
 		/// <summary>
-		/// Trains a document classification project.
+		/// Trains a document classification project; confidence receives its training confidence.
 		/// </summary>
 		[DllImport("kernelapi", EntryPoint="kRecTrainDCProject", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
 		[SuppressUnmanagedCodeSecurity]
-		public static extern RECERR kRecTrainDCProject(int sid, IntPtr hDCProject);
+		public static extern RECERR kRecTrainDCProject(int sid, IntPtr hDCProject, out int confidence);
 		/// <summary>
 		/// Calculates the best confidence threshold of a trained project for the given error weights.
 		/// </summary>

@@ -206,7 +206,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         /// </summary>
         [System.Security.SecuritySafeCritical]
         public void Train() {
-            RECERR encReaderror = (RECERR)RecAPI.kRecTrainDCProject(sid, hProject);
+            RECERR encReaderror = (RECERR)RecAPI.kRecTrainDCProject(sid, hProject, out ck);
 
             CSDKException.Check(encReaderror);
 

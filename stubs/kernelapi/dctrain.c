@@ -570,12 +570,34 @@ KAPI_EXPORT RECERR kRecGetDCTextProcessorResultW(void *project, const WCHR *file
 
 /* ---- training ---- */
 
-/* RECERR kRecTrainDCProject(int sid, HDCPROJECT project)
-   Reads the text of every document that is not hidden (recognising only those not read before)
-   and builds each class's model with the vocabulary of the languages sid enables. It needs two
-   classes with documents. */
-KAPI_EXPORT RECERR kRecTrainDCProject(int32_t sid, void *project)
+/* The mean confidence that the trained project gives the visible training documents of the classes
+   for their own class (0 for a document its class does not match). */
+static int32_t train_confidence(dcproject *p)
 {
+	long sum = 0, n = 0;
+	for (dcclass *c = p->classes; c != NULL; c = c->next)
+		for (dcdoc *d = c->docs; d != NULL && !c->hidden; d = d->next)
+		{
+			CLASSIFY_INFO *m;
+			int k;
+			if (d->hidden || classify(p, d->text, &m, &k, NULL, __func__) != RECERR_OK)
+				continue;
+			for (int i = 0; i < k; i++)
+				sum += m[i].classhandle == c ? m[i].confidency : 0;
+			free(m);
+			n++;
+		}
+	return n > 0 ? (int32_t)(sum / n) : 0;
+}
+
+/* RECERR kRecTrainDCProject(int sid, HDCPROJECT project, int *confidence)
+   Reads the text of every document that is not hidden (recognising only those not read before)
+   and builds each class's model with the vocabulary of the languages sid enables; confidence gets
+   the training confidence (train_confidence, 0 when training fails). It needs two classes with
+   documents. */
+KAPI_EXPORT RECERR kRecTrainDCProject(int32_t sid, void *project, int32_t *confidence)
+{
+	*confidence = 0;
 	WITH(dcproject, p, dc_find_project, project,
 		int n = 0;
 		for (dcclass *c = p->classes; c != NULL; c = c->next)
@@ -600,6 +622,7 @@ KAPI_EXPORT RECERR kRecTrainDCProject(int32_t sid, void *project)
 				rc = kapi_error(RECERR_OutOfMemoryError, "%s: out of memory", __func__);
 			p->trained = rc == RECERR_OK;
 			p->changed = TRUE;
+			*confidence = p->trained ? train_confidence(p) : 0;
 		}
 	);
 }

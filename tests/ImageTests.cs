@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Galtarix.OmniPageCSDK.ArgTypes;
 using Galtarix.OmniPageCSDK.Objects;
 using Xunit;
@@ -243,6 +244,13 @@ namespace Galtarix.OmniPageCSDK.Tests
 					Assert.Same( page.Settings, bw.Settings );
 				}
 			}
+
+			// Copies between two pages both ways at once all finish.
+			Page one = Load( 600, 400 ), two = Load( 600, 400 );
+			Assert.True( Task.WaitAll( new[] { Task.Run( () => { for( int i = 0; i < 200; i++ ) one.CopyTo( two ); } ),
+				Task.Run( () => { for( int i = 0; i < 200; i++ ) two.MergeTo( one, 0 ); } ) }, 60000 ) );
+			one.Dispose();
+			two.Dispose();
 
 			// A dot goes with despeckling; a 10 x 10 box grows and shrinks by a pixel each side, then moves.
 			using( Page bw = new Page( 40, 30, 150, 150, 1 ) )

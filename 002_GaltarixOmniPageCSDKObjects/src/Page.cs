@@ -57,6 +57,12 @@ namespace Galtarix.OmniPageCSDK.Objects
 		private bool dirty = false;
 
 		/// <summary>
+		/// Taken by CopyTo and MergeTo before they lock their two pages, so two copies between the
+		/// same pages in opposite directions cannot each hold one page and wait for the other.
+		/// </summary>
+		private static readonly object copyLock = new object();
+
+		/// <summary>
 		/// Finishes every constructor. It binds a page file to the loaded handle, takes the first
 		/// snapshot of both zone lists, then releases the native image. It must run while hpage is
 		/// a valid handle, and it leaves hpage zero and the page registered with PageCache.
@@ -2716,13 +2722,14 @@ namespace Galtarix.OmniPageCSDK.Objects
 		}
 
 		/// <summary>
-		/// The source is locked before destpage. Only destpage is notified, since only its image
-		/// changes. The notice goes out after destpage's lock is released but while this page is
-		/// still locked. The other CopyTo and MergeTo overloads work the same way.
+		/// The source is locked before destpage, both under copyLock. Only destpage is notified,
+		/// since only its image changes. The notice goes out after destpage's lock is released but
+		/// while this page is still locked. The other CopyTo and MergeTo overloads work the same way.
 		/// </summary>
 		[SecuritySafeCritical]
 		public void CopyTo( RECT rect, Page destpage, RECT destrect )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2736,6 +2743,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void CopyTo( RECT rect, Page destpage )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2749,6 +2757,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void CopyTo( Page destpage, RECT destrect )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2762,6 +2771,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void CopyTo( Page destpage )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2775,6 +2785,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void MergeTo( RECT rect, Page destpage, RECT destrect, uint color )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2788,6 +2799,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void MergeTo( RECT rect, Page destpage, uint color )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2801,6 +2813,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void MergeTo( Page destpage, RECT destrect, uint color )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )
@@ -2814,6 +2827,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		public void MergeTo( Page destpage, uint color )
 		{
+			lock( copyLock )
 			lock( this )
 			{
 				lock( destpage )

@@ -74,9 +74,8 @@ namespace Galtarix.OmniPageCSDK.Objects
         /// <returns>Returns true if equals otherwise false</returns>
         public override bool Equals(object obj)
         {
-            // Equals keeps reference identity, so two wrappers that are == can still be unequal
-            // here.
-            return base.Equals(obj);
+            // As ==, by native handle, so two wrappers of the same class are equal here too.
+            return this == obj as DCClass;
         }
 
         /// <summary>
@@ -85,9 +84,9 @@ namespace Galtarix.OmniPageCSDK.Objects
         /// <returns>The hash code</returns>
         public override int GetHashCode()
         {
-            // The hash is per object, not per handle, so wrappers of the same class are different
-            // keys in a Dictionary or HashSet.
-            return base.GetHashCode();
+            // The hash is the handle's, so wrappers of the same class are the same key in a
+            // Dictionary or HashSet.
+            return hClass.GetHashCode();
         }
 
         /// <summary>

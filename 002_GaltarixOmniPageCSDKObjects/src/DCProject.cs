@@ -333,10 +333,10 @@ namespace Galtarix.OmniPageCSDK.Objects {
             [System.Security.SecuritySafeCritical]
             set {
                 // The native cache mode is set only when the value changes. The getter returns the
-                // last value set through this property, starting at false, and never asks the
-                // library.
+                // last value the library took through this property, starting at false, and never
+                // asks the library.
                 if(isCaching != value) {
-                    RecAPI.kRecSetDCCacheMode(hProject, value ? 1 : 0);
+                    CSDKException.Check((RECERR)RecAPI.kRecSetDCCacheMode(hProject, value ? 1 : 0));
                     isCaching = value;
                 }
             }

@@ -1186,7 +1186,10 @@ namespace Galtarix.OmniPageCSDK.Objects
 				// found.
 				err = RecAPI.kRecDeleteZone( Handle, GetUserZoneIndex( zone ) );
 				hasocrzones = CollectOCRZones( hpage );
-				listUserZones.Remove( zone );
+				if( CSDKException.Check( err, false ) )
+				{
+					listUserZones.Remove( zone );
+				}
 			}
 			if( CSDKException.Check( err, false ) )
 			{
@@ -1320,6 +1323,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 			RECERR err = 0;
 			lock( this )
 			{
+				Dirty = true;
 				err = RecAPI.kRecLocateHandwriting( Settings.settingID, Handle, mode, UserRect );
 				usezoneschanged = CollectUserZones( Handle );
 				ocrzoneschanged = CollectOCRZones( Handle );
@@ -1339,7 +1343,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 
 		/// <summary>
 		/// The new Page takes ownership of newpage and shares this page's Settings instance. It is
-		/// built before err is checked.
+		/// built before err is checked; page is null when the engine gave no new page.
 		/// </summary>
 		[SecuritySafeCritical]
 		public void CreateHandwritingPage( out Page page, CREATEHANDWRINGPAGEMODE mode, RECT UserRect )
@@ -1351,7 +1355,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 				IntPtr hpage = this.Handle;
 				IntPtr newpage = IntPtr.Zero;
 				err = RecAPI.kRecCreateHandwritingPage( Settings.settingID, hpage, out newpage, mode, UserRect );
-				page = new Page( newpage, Settings );
+				page = newpage == IntPtr.Zero ? null : new Page( newpage, Settings );
 			}
 			CSDKException.Check( err, true );
 		}

@@ -187,7 +187,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 // Settings.handlesPlus. Its meaning rests on the position of that slot, so
                 // reordering either table silently changes what each property returns. The integer
                 // default is cast to uint without a range check, so a negative value wraps around.
-                return (uint)Settings.GetIntegerDefault(Settings.handles[0]);
+                return (uint)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.TimeOut]);
             }
         }
 
@@ -199,7 +199,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[1]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.NonGriddedTableDetection]);
             }
         }
 
@@ -213,7 +213,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[2]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.ForceSingleColumn]);
             }
         }
 
@@ -226,7 +226,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // Integer defaults are cast straight to the enum. A value with no matching named
                 // member is still returned as that enum.
-                return (ArgTypes.PAGEDESCRIPTION)Settings.GetIntegerDefault(Settings.handles[3]);
+                return (ArgTypes.PAGEDESCRIPTION)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.PageDescription]);
             }
         }
 
@@ -238,7 +238,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[4]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.ImageDownsample]);
             }
         }
 
@@ -251,7 +251,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[5]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.PreserveOriginalImage]);
             }
         }
 
@@ -264,7 +264,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[6]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.FaxCorrection]);
             }
         }
 
@@ -283,9 +283,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 ArgTypes.IMG_INFO imgInfo = new ArgTypes.IMG_INFO();
                 // Narrowing to ushort keeps only the low 16 bits, so a value of 65536 would read
                 // as 0.
-                imgInfo.BitsPerPixel = (ushort)Settings.GetIntegerDefault(Settings.handles[7]);
-                imgInfo.Size.cx = Settings.GetIntegerDefault(Settings.handles[8]);
-                imgInfo.Size.cy = Settings.GetIntegerDefault(Settings.handles[9]);
+                imgInfo.BitsPerPixel = (ushort)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ThumbnailImageInfoBPP]);
+                imgInfo.Size.cx = Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ThumbnailImageInfoX]);
+                imgInfo.Size.cy = Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ThumbnailImageInfoY]);
                 return imgInfo;
             }
         }
@@ -297,7 +297,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (uint)Settings.GetIntegerDefault(Settings.handles[10]);
+                return (uint)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ThumbnailColor]);
             }
         }
 
@@ -310,7 +310,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_CONVERSION)Settings.GetIntegerDefault(Settings.handles[11]);
+                return (ArgTypes.IMG_CONVERSION)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.BinarizationMode]);
             }
         }
 
@@ -322,7 +322,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[12]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.Brightness]);
             }
         }
 
@@ -334,7 +334,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[13]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.Threshold]);
             }
         }
 
@@ -346,7 +346,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_INVERT)Settings.GetIntegerDefault(Settings.handles[14]);
+                return (ArgTypes.IMG_INVERT)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.InversionMode]);
             }
         }
 
@@ -357,7 +357,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_DESKEW)Settings.GetIntegerDefault(Settings.handles[15]);
+                return (ArgTypes.IMG_DESKEW)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DeskewMode]);
             }
         }
 
@@ -369,7 +369,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[16]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.Slope]);
             }
         }
 
@@ -380,7 +380,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_ROTATE)Settings.GetIntegerDefault(Settings.handles[17]);
+                return (ArgTypes.IMG_ROTATE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.RotationMode]);
             }
         }
 
@@ -391,7 +391,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_LINEORDER)Settings.GetIntegerDefault(Settings.handles[18]);
+                return (ArgTypes.IMG_LINEORDER)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.LineOrder]);
             }
         }
 
@@ -403,7 +403,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_PADDING)Settings.GetIntegerDefault(Settings.handles[19]);
+                return (ArgTypes.IMG_PADDING)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.Padding]);
             }
         }
 
@@ -414,7 +414,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_RGBORDER)Settings.GetIntegerDefault(Settings.handles[20]);
+                return (ArgTypes.IMG_RGBORDER)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.RGBOrder]);
             }
         }
 
@@ -425,7 +425,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_STRETCHMODE)Settings.GetIntegerDefault(Settings.handles[21]);
+                return (ArgTypes.IMG_STRETCHMODE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.StretchMode]);
             }
         }
 
@@ -436,7 +436,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_RESENH)Settings.GetIntegerDefault(Settings.handles[22]);
+                return (ArgTypes.IMG_RESENH)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ResolutionEnhancementMode]);
             }
         }
 
@@ -448,7 +448,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[23]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.Despeckle]);
             }
         }
 
@@ -460,7 +460,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_CONVERSION)Settings.GetIntegerDefault(Settings.handles[24]);
+                return (ArgTypes.IMG_CONVERSION)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ConversionMode]);
             }
         }
 
@@ -472,7 +472,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMG_DECOMP)Settings.GetIntegerDefault(Settings.handles[25]);
+                return (ArgTypes.IMG_DECOMP)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DecompositionMode]);
             }
         }
 
@@ -483,7 +483,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.RECOGNITIONMODULE)Settings.GetIntegerDefault(Settings.handles[26]);
+                return (ArgTypes.RECOGNITIONMODULE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DefaultRecognitionModule]);
             }
         }
 
@@ -496,7 +496,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The slots are not in declaration order; this property reads 45 while its
                 // neighbours read 26 and 46.
-                return (ArgTypes.CHR_FILTER)Settings.GetIntegerDefault(Settings.handles[45]);
+                return (ArgTypes.CHR_FILTER)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DefaultFilter]);
             }
         }
 
@@ -508,7 +508,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetStringDefault(Settings.handles[46]);
+                return Settings.GetStringDefault(Settings.handles[(int)Settings.Handles.TrainingFileName]);
             }
         }
 
@@ -523,9 +523,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The constructor arguments are in red, green, blue order and read slots 27, 28
                 // and 29.
-                RGBWeights weights = new RGBWeights(Settings.GetIntegerDefault(Settings.handles[27]),
-                                                    Settings.GetIntegerDefault(Settings.handles[28]),
-                                                    Settings.GetIntegerDefault(Settings.handles[29]));
+                RGBWeights weights = new RGBWeights(Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DropoutColorRed]),
+                                                    Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DropoutColorGreen]),
+                                                    Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DropoutColorBlue]));
                 return weights;
             }
         }
@@ -538,7 +538,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.RMTRADEOFF)Settings.GetIntegerDefault(Settings.handles[30]);
+                return (ArgTypes.RMTRADEOFF)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.RMTradeOff]);
             }
         }
 
@@ -550,7 +550,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.FILLINGMETHOD)Settings.GetIntegerDefault(Settings.handles[31]);
+                return (ArgTypes.FILLINGMETHOD)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DefaultFillingMethod]);
             }
         }
 
@@ -562,7 +562,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[44]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.PDFTagInfo]);
             }
         }
 
@@ -574,7 +574,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.RETAINCOLOR)Settings.GetIntegerDefault(Settings.handles[32]);
+                return (ArgTypes.RETAINCOLOR)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.RetainColor]);
             }
         }
 
@@ -586,7 +586,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[33]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.OMRFill]);
             }
         }
 
@@ -598,7 +598,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.OMR_FRAME)Settings.GetIntegerDefault(Settings.handles[34]);
+                return (ArgTypes.OMR_FRAME)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.OMRFrame]);
             }
         }
 
@@ -610,7 +610,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.OMR_SENSE)Settings.GetIntegerDefault(Settings.handles[35]);
+                return (ArgTypes.OMR_SENSE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.OMRSense]);
             }
         }
 
@@ -622,7 +622,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.HNR_STYLE)Settings.GetIntegerDefault(Settings.handles[36]);
+                return (ArgTypes.HNR_STYLE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.HNRStyle]);
             }
         }
 
@@ -637,9 +637,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 // The slots go 37, 39, 38 here. Slots 39 and 38 are swapped relative to the order
                 // of the constructor parameters, so swapping them back would put the values into
                 // the wrong fields.
-                ArgTypes.HNR_BOXDATA boxData = new ArgTypes.HNR_BOXDATA(Settings.GetIntegerDefault(Settings.handles[37]),
-                                                                        Settings.GetIntegerDefault(Settings.handles[39]),
-                                                                        Settings.GetIntegerDefault(Settings.handles[38]));
+                ArgTypes.HNR_BOXDATA boxData = new ArgTypes.HNR_BOXDATA(Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.HNRBoxHeight]),
+                                                                        Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.HNRBoxWidth]),
+                                                                        Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.HNRBoxSpace]));
                 return boxData;
             }
         }
@@ -652,7 +652,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[40]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.HNRSpaces]);
             }
         }
 
@@ -663,7 +663,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[41]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.JPGQuality]);
             }
         }
 
@@ -674,7 +674,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetDoubleDefault(Settings.handles[55]);
+                return Settings.GetDoubleDefault(Settings.handles[(int)Settings.Handles.JPGGrayQualityMult]);
             }
         }
 
@@ -685,7 +685,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[56]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.JP2KQualityModeIsSlopeThrBased]);
             }
         }
 
@@ -696,7 +696,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[57]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.JP2KAlternativeCfg]);
             }
         }
 
@@ -707,7 +707,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[58]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.JP2KColorSlopeThrMin]);
             }
         }
 
@@ -718,7 +718,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[59]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.JP2KColorSlopeThrMax]);
             }
         }
 
@@ -729,7 +729,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[60]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.JP2KGraySlopeThrMin]);
             }
         }
 
@@ -740,7 +740,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[61]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.JP2KGraySlopeThrMax]);
             }
         }
 
@@ -759,7 +759,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The flags default is cast to the enum as a bit sum. For example, FORCEBASE plus
                 // OPTIMIZE reads as 3.
-                return (ArgTypes.JPG_CODING_FLAGS)Settings.GetIntegerDefault(Settings.handles[62]);
+                return (ArgTypes.JPG_CODING_FLAGS)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.JPGCodingFlags]);
             }
         }
 
@@ -770,7 +770,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[64]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.WMPQuality]);
             }
         }
 
@@ -781,7 +781,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.PDF_REC_MODE)Settings.GetIntegerDefault(Settings.handles[65]);
+                return (ArgTypes.PDF_REC_MODE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.PDFRecognitonMode]);
             }
         }
 
@@ -792,7 +792,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.PDF_PROC_MODE)Settings.GetIntegerDefault(Settings.handles[66]);
+                return (ArgTypes.PDF_PROC_MODE)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.PDFProcessingMode]);
             }
         }
 
@@ -803,7 +803,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMF_PDFENCRYPTION)Settings.GetIntegerDefault(Settings.handles[67]);
+                return (ArgTypes.IMF_PDFENCRYPTION)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.ImfPDFEncryption]);
             }
         }
 
@@ -814,7 +814,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMF_IMAGEQUALITY)Settings.GetIntegerDefault(Settings.handles[68]);
+                return (ArgTypes.IMF_IMAGEQUALITY)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DTxtPDFBWQuality]);
             }
         }
 
@@ -825,7 +825,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMF_IMAGEQUALITY)Settings.GetIntegerDefault(Settings.handles[69]);
+                return (ArgTypes.IMF_IMAGEQUALITY)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DTxtPDFColorQuality]);
             }
         }
 
@@ -836,7 +836,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMF_MRCLEVEL)Settings.GetIntegerDefault(Settings.handles[70]);
+                return (ArgTypes.IMF_MRCLEVEL)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DTxtMRCLevel]);
             }
         }
 
@@ -847,7 +847,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.IMF_PDFCOMPATIBILITY)Settings.GetIntegerDefault(Settings.handles[71]);
+                return (ArgTypes.IMF_PDFCOMPATIBILITY)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.PDFCompatibility]);
             }
         }
 
@@ -860,7 +860,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The handlesPlus table is indexed separately from handles, so index 3 here does
                 // not refer to handles[3].
-                return (ArgTypes.DocFormatter_Mode)Settings.GetIntegerDefault(Settings.handlesPlus[3]);
+                return (ArgTypes.DocFormatter_Mode)Settings.GetIntegerDefault(Settings.handlesPlus[(int)Settings.HandlesPlus.DocFormatterMode]);
             }
         }
 
@@ -872,7 +872,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolArrayDefault(Settings.handles[42]);
+                return Settings.GetBoolArrayDefault(Settings.handles[(int)Settings.Handles.BarTypes]);
             }
         }
 
@@ -883,7 +883,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetStringDefault(Settings.handles[43]);
+                return Settings.GetStringDefault(Settings.handles[(int)Settings.Handles.UILanguage]);
             }
         }
 
@@ -894,7 +894,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetIntegerDefault(Settings.handles[63]);
+                return Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.OCRThreadCount]);
             }
         }
 
@@ -905,7 +905,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.OUTPUTLEVEL)Settings.GetIntegerDefault(Settings.handlesPlus[0]);
+                return (ArgTypes.OUTPUTLEVEL)Settings.GetIntegerDefault(Settings.handlesPlus[(int)Settings.HandlesPlus.OutputLevel]);
             }
         }
 
@@ -916,7 +916,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.HPAGESaveFlags)Settings.GetIntegerDefault(Settings.handlesPlus[2]);
+                return (ArgTypes.HPAGESaveFlags)Settings.GetIntegerDefault(Settings.handlesPlus[(int)Settings.HandlesPlus.HPAGESaveFlags]);
             }
         }
 
@@ -928,7 +928,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolArrayDefault(Settings.handles[47]);
+                return Settings.GetBoolArrayDefault(Settings.handles[(int)Settings.Handles.Languages]);
             }
         }
 
@@ -939,7 +939,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetUnicodeStringDefault(Settings.handles[48]);
+                return Settings.GetUnicodeStringDefault(Settings.handles[(int)Settings.Handles.LanguagesPlus]);
             }
         }
 
@@ -950,7 +950,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetUnicodeStringDefault(Settings.handles[49]);
+                return Settings.GetUnicodeStringDefault(Settings.handles[(int)Settings.Handles.FilterPlus]);
             }
         }
 
@@ -961,7 +961,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return (ArgTypes.DTXTOUTPUTFORMATS)Settings.GetIntegerDefault(Settings.handles[50]);
+                return (ArgTypes.DTXTOUTPUTFORMATS)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.DTXTFormat]);
             }
         }
 
@@ -974,7 +974,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             get
             {
                 // Only the low 16 bits of the integer default survive the char cast.
-                return (char)Settings.GetIntegerDefault(Settings.handles[51]);
+                return (char)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.RejectedSymbol]);
             }
         }
 
@@ -987,7 +987,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             get
             {
                 // Like RejectedSymbol, only the low 16 bits of the integer default are kept.
-                return (char)Settings.GetIntegerDefault(Settings.handles[52]);
+                return (char)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.MissingSymbol]);
             }
         }
 
@@ -999,7 +999,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             get
             {
-                return Settings.GetBoolDefault(Settings.handles[53]);
+                return Settings.GetBoolDefault(Settings.handles[(int)Settings.Handles.Spell]);
             }
         }
 
@@ -1012,7 +1012,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The integer default is read as a LANGUAGES enum value, which is a separate
                 // representation from the bool array used by Languages.
-                return (ArgTypes.LANGUAGES)Settings.GetIntegerDefault(Settings.handles[54]);
+                return (ArgTypes.LANGUAGES)Settings.GetIntegerDefault(Settings.handles[(int)Settings.Handles.SpellLanguage]);
             }
         }
 
@@ -1026,7 +1026,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The default is returned as a raw string. A list such as "HPAGE,TEXT,RTF" is not
                 // split into separate entries.
-                return Settings.GetStringDefault(Settings.handlesPlus[1]);
+                return Settings.GetStringDefault(Settings.handlesPlus[(int)Settings.HandlesPlus.TextFormat]);
             }
         }
     }

@@ -177,17 +177,17 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 // When there are no matches, pClassifyInfos stays null rather than an empty array,
                 // and the native list is not freed.
                 pClassifyInfos = new CLASSIFY_INFO[nMatches];
-                IntPtr ptr1 = pClassifyInfo;
+                IntPtr pCurrent = pClassifyInfo;
                 for (int i = 0; i < nMatches; i++)
                 {
                     pClassifyInfos[i] = new CLASSIFY_INFO();
                     // This overload fills an existing object in place, so CLASSIFY_INFO must be a
                     // class. A struct would be boxed and rejected.
-                    Marshal.PtrToStructure(ptr1, pClassifyInfos[i]);
+                    Marshal.PtrToStructure(pCurrent, pClassifyInfos[i]);
                     // Element i lies at the base address plus i * Marshal.SizeOf(CLASSIFY_INFO).
                     // The address is summed as a long so the offset is not cut to 32 bits on a
                     // 64-bit process.
-                    ptr1 = (IntPtr)((long)ptr1 + Marshal.SizeOf(typeof(CLASSIFY_INFO)));
+                    pCurrent = (IntPtr)((long)pCurrent + Marshal.SizeOf(typeof(CLASSIFY_INFO)));
                 }
                 _kRecFree(pClassifyInfo); // free the array of pointers
             }
@@ -246,12 +246,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             if (nClasses > 0)
             {
                 pClassifyInfo = new CLASSIFY_INFO[nClasses];
-                IntPtr ptr1 = pInfos;
+                IntPtr pCurrent = pInfos;
                 for (int i = 0; i < nClasses; i++)
                 {
                     pClassifyInfo[i] = new CLASSIFY_INFO();
-                    Marshal.PtrToStructure(ptr1, pClassifyInfo[i]);
-                    ptr1 = (IntPtr)((long)ptr1 + Marshal.SizeOf(typeof(CLASSIFY_INFO)));
+                    Marshal.PtrToStructure(pCurrent, pClassifyInfo[i]);
+                    pCurrent = (IntPtr)((long)pCurrent + Marshal.SizeOf(typeof(CLASSIFY_INFO)));
                 }
                 _kRecFree(pInfos); // free the array of pointers
             }
@@ -285,12 +285,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             if (nClasses > 0)
             {
                 pClassifyInfo = new CLASSIFY_INFO[nClasses];
-                IntPtr ptr1 = pInfos;
+                IntPtr pCurrent = pInfos;
                 for (int i = 0; i < nClasses; i++)
                 {
                     pClassifyInfo[i] = new CLASSIFY_INFO();
-                    Marshal.PtrToStructure(ptr1, pClassifyInfo[i]);
-                    ptr1 = (IntPtr)((long)ptr1 + Marshal.SizeOf(typeof(CLASSIFY_INFO)));
+                    Marshal.PtrToStructure(pCurrent, pClassifyInfo[i]);
+                    pCurrent = (IntPtr)((long)pCurrent + Marshal.SizeOf(typeof(CLASSIFY_INFO)));
                 }
                 _kRecFree(pInfos); // free the array of pointers
             }
@@ -353,17 +353,17 @@ namespace Galtarix.OmniPageCSDK.CAPI
         private static extern RECERR _kRecGetNextDCClassAttribute(IntPtr hDCClass, string pprevKey, out IntPtr ppKey, out IntPtr ppValue);
         public static RECERR kRecGetNextDCClassAttribute(System.IntPtr hDCClass, System.String pprevKey, out System.String ppKey, out System.String ppValue)
         {
-            System.IntPtr pStr = IntPtr.Zero;
-            System.IntPtr pStr2 = IntPtr.Zero;
+            System.IntPtr pKey = IntPtr.Zero;
+            System.IntPtr pValue = IntPtr.Zero;
 
-            RECERR ret = _kRecGetNextDCClassAttribute(hDCClass, pprevKey, out pStr, out pStr2);
+            RECERR ret = _kRecGetNextDCClassAttribute(hDCClass, pprevKey, out pKey, out pValue);
 
             // Both key and value are copied before either native string is freed. Pass the
             // returned key as prevKey to walk to the next attribute.
-            ppKey = Marshal.PtrToStringUni(pStr);
-            ppValue = Marshal.PtrToStringUni(pStr2);
-            _kRecFree(pStr);
-            _kRecFree(pStr2);
+            ppKey = Marshal.PtrToStringUni(pKey);
+            ppValue = Marshal.PtrToStringUni(pValue);
+            _kRecFree(pKey);
+            _kRecFree(pValue);
             return ret;
         }
 
@@ -405,13 +405,13 @@ namespace Galtarix.OmniPageCSDK.CAPI
         private static extern RECERR _kRecGetNextDCDocumentAttribute(IntPtr hDCDocument, string prevKey, out IntPtr ppKey, out IntPtr ppValue);
         public static RECERR kRecGetNextDCDocumentAttribute(System.IntPtr hDCDocument, System.String prevKey, out System.String ppKey, out System.String ppValue)
         {
-            System.IntPtr pStr = IntPtr.Zero;
-            System.IntPtr pStr2 = IntPtr.Zero;
-            RECERR ret = _kRecGetNextDCDocumentAttribute(hDCDocument, prevKey, out pStr, out pStr2);
-            ppKey = Marshal.PtrToStringUni(pStr);
-            ppValue = Marshal.PtrToStringUni(pStr2);
-            _kRecFree(pStr);
-            _kRecFree(pStr2);
+            System.IntPtr pKey = IntPtr.Zero;
+            System.IntPtr pValue = IntPtr.Zero;
+            RECERR ret = _kRecGetNextDCDocumentAttribute(hDCDocument, prevKey, out pKey, out pValue);
+            ppKey = Marshal.PtrToStringUni(pKey);
+            ppValue = Marshal.PtrToStringUni(pValue);
+            _kRecFree(pKey);
+            _kRecFree(pValue);
             return ret;
         }
 
@@ -597,7 +597,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         private static extern RECERR _kRecGetAutoBarTypes(int sid, [Out] BAR_ENA[] pBarEna);
         public static RECERR kRecGetAutoBarTypes(Int32 sid, out BAR_ENA[] pBarEna)
         {
-            pBarEna = new BAR_ENA[41];
+            pBarEna = new BAR_ENA[(int)BAR_ENA_TYPE.BECount];
             return _kRecGetAutoBarTypes(sid, pBarEna);
         }
 

@@ -848,13 +848,13 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     public static RECERR kRecGetErrorUIText(RECERR errCode, int errLong, string errStr, out string errUIText)
     {
       // determine the size of the out param.
-      int expectedErrEx1Size = 0;
+      int uiTextSize = 0;
       // This is the first of two calls. It passes a null buffer so the native side only writes the
-      // required length into expectedErrEx1Size. The second call then fills a StringBuilder of
+      // required length into uiTextSize. The second call then fills a StringBuilder of
       // exactly that capacity, so these two calls must stay in this order.
-      _kRecGetErrorUIText(errCode, errLong, errStr, null, ref expectedErrEx1Size);
-      StringBuilder errUITxt = new StringBuilder(expectedErrEx1Size);
-      RECERR toRet = _kRecGetErrorUIText(errCode, errLong, errStr, errUITxt, ref expectedErrEx1Size);
+      _kRecGetErrorUIText(errCode, errLong, errStr, null, ref uiTextSize);
+      StringBuilder errUITxt = new StringBuilder(uiTextSize);
+      RECERR toRet = _kRecGetErrorUIText(errCode, errLong, errStr, errUITxt, ref uiTextSize);
 
       // remove trailing null
       if (errUITxt.Length > 0 && errUITxt[errUITxt.Length - 1] == 0)
@@ -953,11 +953,11 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     /// <returns>RECERR</returns>
     public static RECERR kRecGetCellName(IntPtr hPage, Int32 xZone, Int32 cellIndex, out string name)
     {
-      IntPtr pTemp = IntPtr.Zero;
+      IntPtr namePtr = IntPtr.Zero;
       RECERR re;
-      re = _kRecGetCellName(hPage, xZone, cellIndex, out pTemp);
-      // PtrToStringUni copies up to the null terminator and yields null when pTemp is zero.
-      name = Marshal.PtrToStringUni(pTemp);
+      re = _kRecGetCellName(hPage, xZone, cellIndex, out namePtr);
+      // PtrToStringUni copies up to the null terminator and yields null when namePtr is zero.
+      name = Marshal.PtrToStringUni(namePtr);
       return re;
     }
 
@@ -977,11 +977,11 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     /// <returns>RECERR</returns>
     public static RECERR kRecGetOCRCellName(IntPtr hPage, Int32 xZone, Int32 cellIndex, out string name)
     {
-      IntPtr pTemp = IntPtr.Zero;
+      IntPtr namePtr = IntPtr.Zero;
       RECERR re;
-      re = _kRecGetOCRCellName(hPage, xZone, cellIndex, out pTemp);
+      re = _kRecGetOCRCellName(hPage, xZone, cellIndex, out namePtr);
       // The row and column name is copied the same way and is null for a zero pointer.
-      name = Marshal.PtrToStringUni(pTemp);
+      name = Marshal.PtrToStringUni(namePtr);
       return re;
     }
 
@@ -1002,13 +1002,13 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     /// <returns>RECERR</returns>
     public static RECERR kRecGetOCRTableCellText(Int32 sid, IntPtr hPage, Int32 nZone, Int32 nCell, out string cellText)
     {
-      IntPtr pTemp = IntPtr.Zero;
+      IntPtr cellTextPtr = IntPtr.Zero;
       Int32 nMaxChars = 0;
       RECERR re;
-      re = _kRecGetOCRTableCellText(sid, hPage, nZone, nCell, out pTemp, out nMaxChars);
+      re = _kRecGetOCRTableCellText(sid, hPage, nZone, nCell, out cellTextPtr, out nMaxChars);
       // The cell text is copied up to its terminator, and the buffer is released after the copy.
-      cellText = Marshal.PtrToStringUni(pTemp);
-      _kRecFree(pTemp);
+      cellText = Marshal.PtrToStringUni(cellTextPtr);
+      _kRecFree(cellTextPtr);
       return re;
     }
   
@@ -1055,18 +1055,18 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     /// <remarks> If so, the function allocates memory for the array and places the pointer in it.</remarks>
     public static RECERR kRecGetHSplitters(IntPtr hPage, IMAGEINDEX iiImg, Int32 xZone, out Int32[] splitters)
     {
-      IntPtr temp;
+      IntPtr splittersPtr;
       Int32 count = 0;
-      RECERR re = _kRecGetHSplitters(hPage, iiImg, xZone, out temp, out count);
+      RECERR re = _kRecGetHSplitters(hPage, iiImg, xZone, out splittersPtr, out count);
       // splitters is never null. It is an empty array when the count is 0, and the native buffer
       // is freed only when values were copied.
       splitters = new Int32[count];
       if (count > 0)
       {
         // The values are copied as 32-bit integers. For example, a count of 4 reads 16 bytes from
-        // temp.
-        Marshal.Copy(temp, splitters, 0, count);
-        _kRecFree(temp);
+        // splittersPtr.
+        Marshal.Copy(splittersPtr, splitters, 0, count);
+        _kRecFree(splittersPtr);
       }
 
       return re;
@@ -1089,16 +1089,16 @@ namespace Galtarix.OmniPageCSDK.CAPI {
     /// <remarks> If so, the function allocates memory for the array and places the pointer in it.</remarks>
     public static RECERR kRecGetVSplitters(IntPtr hPage, IMAGEINDEX iiImg, Int32 xZone, out Int32[] splitters)
     {
-      IntPtr temp;
+      IntPtr splittersPtr;
       Int32 count = 0;
-      RECERR re = _kRecGetVSplitters(hPage, iiImg, xZone, out temp, out count);
+      RECERR re = _kRecGetVSplitters(hPage, iiImg, xZone, out splittersPtr, out count);
       splitters = new Int32[count];
       if (count > 0)
       {
         // The same rules apply as for the horizontal splitters: the out array is empty when the
         // count is 0, and the buffer is freed only after a copy.
-        Marshal.Copy(temp, splitters, 0, count);
-        _kRecFree(temp);
+        Marshal.Copy(splittersPtr, splitters, 0, count);
+        _kRecFree(splittersPtr);
       }
 
       return re;
@@ -1444,16 +1444,16 @@ namespace Galtarix.OmniPageCSDK.CAPI {
         g_StreamAPI = new _IOSTREAM_CB();
         // Each entry binds one member of the caller's IOStreamCB. The whole table is handed to the
         // engine at once, so every slot has to be filled before _kRecSetIOStreamCB is called.
-        g_StreamAPI.o = new IOStreamCB.ROpenStreamDelegate(api.ROpenStreamCallBack);
+        g_StreamAPI.ropen_stream = new IOStreamCB.ROpenStreamDelegate(api.ROpenStreamCallBack);
         g_StreamAPI.rread_stream = new IOStreamCB.read_stream_fDelegate(api.Rread_stream_fCallBack);
         g_StreamAPI.rwrite_stream = new IOStreamCB.write_stream_fDelegate(api.Rwrite_stream_fCallBack);
         g_StreamAPI.rtell_stream = new IOStreamCB.tell_stream_fDelegate(api.Rtell_stream_fCallBack);
         g_StreamAPI.rseek_stream = new IOStreamCB.seek_stream_fDelegate(api.Rseek_stream_fCallBack);
-        g_StreamAPI.c = new IOStreamCB.RCloseStreamDelegate(api.RCloseStreamCallBack);
+        g_StreamAPI.rclose_stream = new IOStreamCB.RCloseStreamDelegate(api.RCloseStreamCallBack);
         g_StreamAPI.raccess_stream = new IOStreamCB.access_stream_fDelegate(api.Raccess_stream_fCallBack);
         g_StreamAPI.rcommit_stream = new IOStreamCB.commit_stream_fDelegate(api.Rcommit_stream_fCallBack);
         g_StreamAPI.rtrim_stream = new IOStreamCB.trim_stream_fDelegate(api.Rtrim_stream_fCallBack);
-        g_StreamAPI.i = new IOStreamCB.is_stream_fDelegate(api.Ris_stream_fCallBack);
+        g_StreamAPI.ris_stream = new IOStreamCB.is_stream_fDelegate(api.Ris_stream_fCallBack);
         _kRecSetIOStreamCB(g_StreamAPI);
       }
       else

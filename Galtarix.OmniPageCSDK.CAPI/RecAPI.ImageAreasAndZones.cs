@@ -56,10 +56,10 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // The native call fills this instance in place, so it must exist before the call; its
             // BytesPerLine and Size.cy then give the buffer length.
             pImg = new IMG_INFO();
-            IntPtr ppBitmap2;
-            RECERR err = _kRecRotateImgArea(sid, hPage, iiImg, ref pSrcRect, Rotation, pImg, out ppBitmap2);
+            IntPtr pNativeBitmap;
+            RECERR err = _kRecRotateImgArea(sid, hPage, iiImg, ref pSrcRect, Rotation, pImg, out pNativeBitmap);
             // A failed rotation gives no buffer: nothing is copied or freed, and ppBitmap is null.
-            if (ppBitmap2 == IntPtr.Zero)
+            if (pNativeBitmap == IntPtr.Zero)
             {
                 ppBitmap = null;
                 return err;
@@ -68,12 +68,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // 3,740,000 bytes. The product is computed in int.
             int length = (int)pImg.BytesPerLine * pImg.Size.cy;
             ppBitmap = new byte[length];
-            // The engine owns ppBitmap2; the pixels are copied into managed memory first because
+            // The engine owns pNativeBitmap; the pixels are copied into managed memory first because
             // the pointer is released on the next line and must not be read after that.
-            Marshal.Copy(ppBitmap2, ppBitmap, 0, length);
+            Marshal.Copy(pNativeBitmap, ppBitmap, 0, length);
             // The native buffer is released here, so the managed copy is the only data still
             // usable after return.
-            _kRecFree(ppBitmap2);
+            _kRecFree(pNativeBitmap);
             return err;
 
 
@@ -100,11 +100,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
                                        out IMG_INFO		pImg, out byte[] ppBitmap)
         {
             pImg = new IMG_INFO();
-            IntPtr ppBitmap2;
+            IntPtr pNativeBitmap;
             // IntPtr.Zero in place of a rectangle makes the engine rotate the whole image rather
             // than an area.
-            RECERR err = _kRecRotateImgArea(sid, hPage, iiImg, IntPtr.Zero, Rotation, pImg, out ppBitmap2);
-            if (ppBitmap2 == IntPtr.Zero)
+            RECERR err = _kRecRotateImgArea(sid, hPage, iiImg, IntPtr.Zero, Rotation, pImg, out pNativeBitmap);
+            if (pNativeBitmap == IntPtr.Zero)
             {
                 ppBitmap = null;
                 return err;
@@ -113,8 +113,8 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // IMG_INFO the engine filled.
             int length = (int)pImg.BytesPerLine * pImg.Size.cy;
             ppBitmap = new byte[length];
-            Marshal.Copy(ppBitmap2, ppBitmap, 0, length);
-            _kRecFree(ppBitmap2);
+            Marshal.Copy(pNativeBitmap, ppBitmap, 0, length);
+            _kRecFree(pNativeBitmap);
             return err;
 
 
@@ -155,23 +155,23 @@ namespace Galtarix.OmniPageCSDK.CAPI
             IMG_RGBORDER rgbOrder;
 
             // The current image format is read first; the Bitmap built below expects the layout
-            // the Guids stand for (top-down lines, 4-byte padding, BGR order), so any other format
+            // BitmapImgFormat stands for (top-down lines, 4-byte padding, BGR order), so any other format
             // is replaced in a temporary settings collection.
             RECERR rErr = kRecGetImgFormat(sid, out lineOrder, out padding, out rgbOrder);
             bool bCreated = false;
             // nSID starts as the caller's session and is replaced only when a temporary collection
             // is made, so the caller's own settings are never changed.
             int nSID = sid;
-            if ((lineOrder != Guids.IMG_LINEORDER_BOTTOMTOP) ||
-                (padding != Guids.IMG_PADDING_32) ||
-                (rgbOrder != Guids.IMG_RGBORDER_NORMAL))
+            if ((lineOrder != BitmapImgFormat.IMG_LINEORDER_TOPDOWN) ||
+                (padding != BitmapImgFormat.IMG_PADDING_32) ||
+                (rgbOrder != BitmapImgFormat.IMG_RGBORDER_NORMAL))
             {
                 // change the image settigs to our settings
                 nSID = kRecCreateSettingsCollection(sid);
                 bCreated = true;
                 // The required format is set only in the copied collection; the rotation and the
                 // conversion below must both use nSID so they see the same layout.
-                kRecSetImgFormat(nSID, Guids.IMG_LINEORDER_BOTTOMTOP, Guids.IMG_PADDING_32, Guids.IMG_RGBORDER_NORMAL);
+                kRecSetImgFormat(nSID, BitmapImgFormat.IMG_LINEORDER_TOPDOWN, BitmapImgFormat.IMG_PADDING_32, BitmapImgFormat.IMG_RGBORDER_NORMAL);
             }
 
             pImg = new IMG_INFO();
@@ -183,7 +183,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
             // The conversion needs the native pointer, so it runs before _kRecFree releases that
             // buffer.
-            RECERR err2 = ConvertImg2Bitmap(nSID, hPage, iiImg, pImg, ppBitmap, out bmp);
+            RECERR convertErr = ConvertImg2Bitmap(nSID, hPage, iiImg, pImg, ppBitmap, out bmp);
             // Error precedence: a format-query error comes first, then the rotation error, then
             // the conversion error; only the first non-OK code is returned.
             if (rErr == RECERR.RECERR_OK) rErr = err;
@@ -197,7 +197,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
 
             if (rErr == RECERR.RECERR_OK) rErr = err;
-            if (rErr == RECERR.RECERR_OK) rErr = err2;
+            if (rErr == RECERR.RECERR_OK) rErr = convertErr;
             return rErr;
         }
 
@@ -215,18 +215,18 @@ namespace Galtarix.OmniPageCSDK.CAPI
             IMG_PADDING padding;
             IMG_RGBORDER rgbOrder;
 
-            // The format is checked against the Bitmap layout the Guids stand for before rotating.
+            // The format is checked against the Bitmap layout BitmapImgFormat stands for before rotating.
             RECERR rErr = kRecGetImgFormat(sid, out lineOrder, out padding, out rgbOrder);
             bool bCreated = false;
             int nSID = sid;
-            if ((lineOrder != Guids.IMG_LINEORDER_BOTTOMTOP) ||
-                (padding != Guids.IMG_PADDING_32) ||
-                (rgbOrder != Guids.IMG_RGBORDER_NORMAL))
+            if ((lineOrder != BitmapImgFormat.IMG_LINEORDER_TOPDOWN) ||
+                (padding != BitmapImgFormat.IMG_PADDING_32) ||
+                (rgbOrder != BitmapImgFormat.IMG_RGBORDER_NORMAL))
             {
                 // change the image settigs to our settings
                 nSID = kRecCreateSettingsCollection(sid);
                 bCreated = true;
-                kRecSetImgFormat(nSID, Guids.IMG_LINEORDER_BOTTOMTOP, Guids.IMG_PADDING_32, Guids.IMG_RGBORDER_NORMAL);
+                kRecSetImgFormat(nSID, BitmapImgFormat.IMG_LINEORDER_TOPDOWN, BitmapImgFormat.IMG_PADDING_32, BitmapImgFormat.IMG_RGBORDER_NORMAL);
             }
 
             pImg = new IMG_INFO();
@@ -236,7 +236,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             RECERR err = _kRecRotateImgArea(nSID, hPage, iiImg, IntPtr.Zero, Rotation, pImg, out ppBitmap);
 
             // Converted while ppBitmap is still valid; it is freed only afterwards.
-            RECERR err2 = ConvertImg2Bitmap(nSID, hPage, iiImg, pImg, ppBitmap, out bmp);
+            RECERR convertErr = ConvertImg2Bitmap(nSID, hPage, iiImg, pImg, ppBitmap, out bmp);
             if (rErr == RECERR.RECERR_OK) rErr = err;
             _kRecFree(ppBitmap);
             if (bCreated)
@@ -249,7 +249,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
             // The first non-OK code wins, in the order format query, rotation, conversion.
             if (rErr == RECERR.RECERR_OK) rErr = err;
-            if (rErr == RECERR.RECERR_OK) rErr = err2;
+            if (rErr == RECERR.RECERR_OK) rErr = convertErr;
             return rErr;
         }
 
@@ -1011,16 +1011,16 @@ namespace Galtarix.OmniPageCSDK.CAPI
                                       out POINT[] ppPoints,
                                       int nZone)
         {
-            int nNoOfRects = 0;
-            IntPtr pRegions;
+            int nNoOfPoints = 0;
+            IntPtr pPoints;
             // The count from the engine here is a number of points, not rectangles, and the array
             // is sized in POINT elements.
-            RECERR err = _kRecGetZoneNodeArray(hPage, iiImg, out pRegions, out nNoOfRects, nZone);
-            ppPoints = new POINT[nNoOfRects];
+            RECERR err = _kRecGetZoneNodeArray(hPage, iiImg, out pPoints, out nNoOfPoints, nZone);
+            ppPoints = new POINT[nNoOfPoints];
             // Copy length is the POINT size times the count, e.g. 4 points of 8 bytes give 32
             // bytes.
-            MoveMemory(ppPoints, pRegions, Marshal.SizeOf(typeof(POINT)) * nNoOfRects);
-            _kRecFree(pRegions);
+            MoveMemory(ppPoints, pPoints, Marshal.SizeOf(typeof(POINT)) * nNoOfPoints);
+            _kRecFree(pPoints);
 
             return err;
         }
@@ -1033,13 +1033,13 @@ namespace Galtarix.OmniPageCSDK.CAPI
         private static extern RECERR _kRecGetOCRZoneNodeArray(IntPtr hPage, IMAGEINDEX iiImg, out IntPtr ppPoints, out int nPoints, int nZone);
         public static RECERR kRecGetOCRZoneNodeArray(IntPtr hPage, IMAGEINDEX iiImg, out POINT[] ppPoints, int nZone)
         {
-            int nNoOfRects = 0;
-            IntPtr pRegions;
+            int nNoOfPoints = 0;
+            IntPtr pPoints;
             // Same pattern as kRecGetZoneNodeArray, for OCR zones: copy first, then free.
-            RECERR err = _kRecGetOCRZoneNodeArray(hPage, iiImg, out pRegions, out nNoOfRects, nZone);
-            ppPoints = new POINT[nNoOfRects];
-            MoveMemory(ppPoints, pRegions, Marshal.SizeOf(typeof(POINT)) * nNoOfRects);
-            _kRecFree(pRegions);
+            RECERR err = _kRecGetOCRZoneNodeArray(hPage, iiImg, out pPoints, out nNoOfPoints, nZone);
+            ppPoints = new POINT[nNoOfPoints];
+            MoveMemory(ppPoints, pPoints, Marshal.SizeOf(typeof(POINT)) * nNoOfPoints);
+            _kRecFree(pPoints);
 
             return err;
         }
@@ -1325,12 +1325,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
                                          string key,
                                          out string value)
         {
-            IntPtr template;
+            IntPtr valuePtr;
             // The key goes to the wide entry point; the returned value is read as UTF-16 and then
             // freed.
-            RECERR res = _kRecGetTemplateAttributeW(hPage, key, out template);
-            value = Marshal.PtrToStringUni(template);
-            _kRecFree(template);
+            RECERR res = _kRecGetTemplateAttributeW(hPage, key, out valuePtr);
+            value = Marshal.PtrToStringUni(valuePtr);
+            _kRecFree(valuePtr);
             return res;
         }
     }

@@ -32,9 +32,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		/// in memory is the top line, lines are padded to 32 bits and pixels are stored blue,
 		/// green, red.
 		/// </summary>
-		internal static class Guids
+		internal static class BitmapImgFormat
 		{
-			public static readonly IMG_LINEORDER IMG_LINEORDER_BOTTOMTOP = IMG_LINEORDER.TOP_DOWN;
+			public static readonly IMG_LINEORDER IMG_LINEORDER_TOPDOWN = IMG_LINEORDER.TOP_DOWN;
 			public static readonly IMG_PADDING IMG_PADDING_32 = IMG_PADDING.PAD_DWORDBOUNDARY;
 			public static readonly IMG_RGBORDER IMG_RGBORDER_NORMAL = IMG_RGBORDER.COLOR_BGR;
 		}

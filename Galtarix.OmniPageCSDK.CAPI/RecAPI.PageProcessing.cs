@@ -111,14 +111,14 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 {
                     // One slot larger than the list. No count is passed, so the last slot holds a
                     // zero pointer that marks the end of the list for the native side.
-                    IntPtr[] aux = new IntPtr[pImageFiles.Length + 1];
+                    IntPtr[] pFileNames = new IntPtr[pImageFiles.Length + 1];
                     try
                     {
                         for (int i = 0; i < pImageFiles.Length; i++)
                         {
-                            aux[i] = Marshal.StringToHGlobalUni(pImageFiles[i]);
+                            pFileNames[i] = Marshal.StringToHGlobalUni(pImageFiles[i]);
                         }
-                        aux[pImageFiles.Length] = (IntPtr)0;
+                        pFileNames[pImageFiles.Length] = (IntPtr)0;
 
 
                         if (callback != null)
@@ -127,10 +127,10 @@ namespace Galtarix.OmniPageCSDK.CAPI
                             // That works because the native call is synchronous and the delegate
                             // is only needed until it returns.
                             ONETOUCH_CB.CallBackDelegate callbackfct = callback.OneTouchCallBack;
-                            ret = _kRecProcessPages(sid, pDocFile, aux, callbackfct, IntPtr.Zero, pTemplate);
+                            ret = _kRecProcessPages(sid, pDocFile, pFileNames, callbackfct, IntPtr.Zero, pTemplate);
                         }
                         else
-                            ret = _kRecProcessPages(sid, pDocFile, aux, IntPtr.Zero, IntPtr.Zero, pTemplate);
+                            ret = _kRecProcessPages(sid, pDocFile, pFileNames, IntPtr.Zero, IntPtr.Zero, pTemplate);
 
                     }
                     finally
@@ -140,8 +140,8 @@ namespace Galtarix.OmniPageCSDK.CAPI
                         // zero and are skipped, so only what was actually allocated gets released.
                         for (int i = 0; i < pImageFiles.Length; i++)
                         {
-                            if (aux[i] != IntPtr.Zero)
-                                Marshal.FreeHGlobal(aux[i]);
+                            if (pFileNames[i] != IntPtr.Zero)
+                                Marshal.FreeHGlobal(pFileNames[i]);
                         }
                     }
                 }
@@ -204,29 +204,29 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 if (pImageFiles != null)
                 {
-                    IntPtr[] aux = new IntPtr[pImageFiles.Length + 1];
+                    IntPtr[] pFileNames = new IntPtr[pImageFiles.Length + 1];
                     try
                     {
                         for (int i = 0; i < pImageFiles.Length; i++)
                         {
-                            aux[i] = Marshal.StringToHGlobalUni(pImageFiles[i]);
+                            pFileNames[i] = Marshal.StringToHGlobalUni(pImageFiles[i]);
                         }
-                        aux[pImageFiles.Length] = (IntPtr)0;
+                        pFileNames[pImageFiles.Length] = (IntPtr)0;
 
                         if (callback != null)
                         {
                             ONETOUCH_CB.CallBackDelegate callbackfct = callback.OneTouchCallBack;
-                            ret = _kRecProcessPagesEx(sid, pDocFile, aux, callbackfct, IntPtr.Zero, pTemplate);
+                            ret = _kRecProcessPagesEx(sid, pDocFile, pFileNames, callbackfct, IntPtr.Zero, pTemplate);
                         }
                         else
-                            ret = _kRecProcessPagesEx(sid, pDocFile, aux, IntPtr.Zero, IntPtr.Zero, pTemplate);
+                            ret = _kRecProcessPagesEx(sid, pDocFile, pFileNames, IntPtr.Zero, IntPtr.Zero, pTemplate);
                     }
                     finally
                     {
                         for (int i = 0; i < pImageFiles.Length; i++)
                         {
-                            if (aux[i] != IntPtr.Zero)
-                                Marshal.FreeHGlobal(aux[i]);
+                            if (pFileNames[i] != IntPtr.Zero)
+                                Marshal.FreeHGlobal(pFileNames[i]);
                         }
                     }
                 }
@@ -322,8 +322,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             // A single page is wrapped in a one-element array so that the same native entry point
             // serves both overloads, with a count of 1.
-            IntPtr[] ahPages = new IntPtr[] { ahPage };
-            return _kRecMakePagesSearchable(sid, pFilename, fromPage, ahPages, 1, iiImg);
+            return _kRecMakePagesSearchable(sid, pFilename, fromPage, new IntPtr[] { ahPage }, 1, iiImg);
         }
 
         public static RECERR kRecRemoveRedEye(IntPtr page, RECT pRect)
@@ -443,11 +442,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             , out byte[] pBitmap)
         {
             IntPtr pBmp;
-            RECERR ret = (RECERR)0;
+            RECERR ret = RECERR.RECERR_OK;
             Img = new IMG_INFO();
             ret = _kRecGetImgAreaEx(sid, hPageIn, iiImg, ref pSrcRect, ref pDstSize, StretchMode, LineOrder, RGBOrder, strict, Padding, Img, out pBmp);
             // On failure nothing is copied or freed, and pBitmap is returned as null.
-            if (ret != (RECERR)0)
+            if (ret != RECERR.RECERR_OK)
             {
                 pBitmap = null;
                 return ret;
@@ -494,12 +493,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             , out byte[] pBitmap)
         {
             IntPtr pBmp;
-            RECERR ret = (RECERR)0;
+            RECERR ret = RECERR.RECERR_OK;
             Img = new IMG_INFO();
             // A zero pointer replaces the source rectangle, so no area is passed to the native
             // side.
             ret = _kRecGetImgAreaEx(sid, hPageIn, iiImg, IntPtr.Zero, ref pDstSize, StretchMode, LineOrder, RGBOrder, strict, Padding, Img, out pBmp);
-            if (ret != (RECERR)0)
+            if (ret != RECERR.RECERR_OK)
             {
                 pBitmap = null;
                 return ret;
@@ -541,12 +540,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             , out byte[] pBitmap)
         {
             IntPtr pBmp;
-            RECERR ret = (RECERR)0;
+            RECERR ret = RECERR.RECERR_OK;
             Img = new IMG_INFO();
             // A zero pointer replaces the destination size, so no size is passed to the native
             // side.
             ret = _kRecGetImgAreaEx(sid, hPageIn, iiImg, ref pSrcRect, IntPtr.Zero, StretchMode, LineOrder, RGBOrder, strict, Padding, Img, out pBmp);
-            if (ret != (RECERR)0)
+            if (ret != RECERR.RECERR_OK)
             {
                 pBitmap = null;
                 return ret;
@@ -585,11 +584,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             , out byte[] pBitmap)
         {
             IntPtr pBmp;
-            RECERR ret = (RECERR)0;
+            RECERR ret = RECERR.RECERR_OK;
             Img = new IMG_INFO();
             // Both the rectangle and the size are passed as zero pointers.
             ret = _kRecGetImgAreaEx(sid, hPageIn, iiImg, IntPtr.Zero, IntPtr.Zero, StretchMode, LineOrder, RGBOrder, strict, Padding, Img, out pBmp);
-            if (ret != (RECERR)0)
+            if (ret != RECERR.RECERR_OK)
             {
                 pBitmap = null;
                 return ret;
@@ -617,7 +616,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             , out System.Drawing.Bitmap bmp)
         {
             IntPtr pBmp;
-            RECERR ret = (RECERR)0;
+            RECERR ret = RECERR.RECERR_OK;
             Img = new IMG_INFO();
             // Four branches are needed because an omitted rectangle or size has to reach the
             // native side as a zero pointer, not as an empty struct passed by reference. When a
@@ -635,7 +634,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 ret = _kRecGetImgAreaEx(sid, hPageIn, iiImg, IntPtr.Zero, IntPtr.Zero, StretchMode, LineOrder, RGBOrder, strict, Padding, Img, out pBmp);
             }
-            if (ret != (RECERR)0)
+            if (ret != RECERR.RECERR_OK)
             {
                 bmp = null;
                 return ret;

@@ -241,7 +241,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		{		
 			// Callbacks as Delegates
 			[MarshalAs(UnmanagedType.FunctionPtr)]
-			public IOStreamCB.ROpenStreamDelegate		o;
+			public IOStreamCB.ROpenStreamDelegate		ropen_stream;
 			[MarshalAs(UnmanagedType.FunctionPtr)]
 			public IOStreamCB.read_stream_fDelegate		rread_stream;
 			[MarshalAs(UnmanagedType.FunctionPtr)]
@@ -251,7 +251,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			[MarshalAs(UnmanagedType.FunctionPtr)]
 			public IOStreamCB.seek_stream_fDelegate		rseek_stream;
 			[MarshalAs(UnmanagedType.FunctionPtr)]
-			public IOStreamCB.RCloseStreamDelegate		c;
+			public IOStreamCB.RCloseStreamDelegate		rclose_stream;
 			[MarshalAs(UnmanagedType.FunctionPtr)]
 			public IOStreamCB.access_stream_fDelegate		raccess_stream;
 			[MarshalAs(UnmanagedType.FunctionPtr)]
@@ -259,7 +259,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 			[MarshalAs(UnmanagedType.FunctionPtr)]
 			public IOStreamCB.trim_stream_fDelegate		rtrim_stream;
 			[MarshalAs(UnmanagedType.FunctionPtr)]
-			public IOStreamCB.is_stream_fDelegate		i;
+			public IOStreamCB.is_stream_fDelegate		ris_stream;
 		}
 
 		/// <summary>
@@ -489,7 +489,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 		/// </remarks>
 		[DllImport("kernelapi", EntryPoint="kRecSettingGetEnumElement", CharSet=CharSet.Ansi, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern RECERR _kRecSettingGetEnumElement_StrValue(IntPtr sett, int index, out IntPtr str_value, IntPtr zero);
+        private static extern RECERR _kRecSettingGetEnumElement_StrValue(IntPtr sett, int index, out IntPtr str_value, IntPtr int_value);
 		/// <summary>
         /// kRecSettingGetEnumElement wrapper method.
         /// </summary>

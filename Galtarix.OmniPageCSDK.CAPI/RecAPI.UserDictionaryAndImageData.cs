@@ -33,7 +33,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         {
             StringBuilder p_Section = new StringBuilder(MAXSECTNAMELEN);
             // The native side takes the buffer size in bytes. Each UTF-16 character is 2 bytes, so
-            // a capacity of 64 characters is passed as 128.
+            // a capacity of 16 characters is passed as 32.
             RECERR errcode = _kRecGetNextSectionUD(sid, p_Section, p_Section.Capacity * 2);
             pSection = p_Section.ToString();
             return errcode;
@@ -72,7 +72,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // Iteration ends when the engine returns this code, which is turned into success. Any
             // other failure is returned with sectionnames still null, so a partial list never
             // reaches the caller.
-            if ((RECERR)0x4D00B == errcode)  // end of section doesnt need to be reported to app.
+            if (RECERR.RECERR_UDEndOfList == errcode)  // end of section doesnt need to be reported to app.
                 errcode = RECERR.REC_OK;
             else
                 return errcode;
@@ -192,7 +192,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // This code is treated as the end of the items, the same way as in
             // kRecGetAllSectionsUD. Only then are both arrays filled. They have equal lengths, and
             // index i of one matches index i of the other.
-            if ((RECERR)0x4D00B == errcode)
+            if (RECERR.RECERR_UDEndOfList == errcode)
                 errcode = RECERR.REC_OK;
             else
                 return errcode;
@@ -717,7 +717,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 {
                     // Any pixel format other than the five listed is rejected before any engine
                     // call. The finally block still unlocks the bitmap.
-                    return unchecked((RECERR)0x8004C708);
+                    return RECERR.RECERR_UnsupportedPixelFormat;
                 }
 
                 // if it's not a bw image, we may need to specify a palette 
@@ -854,11 +854,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             }
             // The copy length is derived from the IMG_INFO the engine filled: BytesPerLine times
             // the number of rows. For example, 1000 × 800 gives 800,000 bytes.
-            int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
-            pBitmap = new byte[ptrSize];
+            int bufferSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
+            pBitmap = new byte[bufferSize];
             // The data is copied into a managed array before the native buffer is freed, so the
             // returned bytes stay valid after _kRecFree.
-            Marshal.Copy(byteArray, pBitmap, 0, ptrSize);
+            Marshal.Copy(byteArray, pBitmap, 0, bufferSize);
             _kRecFree(byteArray);
             return errcode;
         }
@@ -882,9 +882,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 pBitmap = null;
                 return errcode;
             }
-            int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
-            pBitmap = new byte[ptrSize];
-            Marshal.Copy(byteArray, pBitmap, 0, ptrSize);
+            int bufferSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
+            pBitmap = new byte[bufferSize];
+            Marshal.Copy(byteArray, pBitmap, 0, bufferSize);
             _kRecFree(byteArray);
             return errcode;
         }
@@ -908,9 +908,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 pBitmap = null;
                 return errcode;
             }
-            int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
-            pBitmap = new byte[ptrSize];
-            Marshal.Copy(byteArray, pBitmap, 0, ptrSize);
+            int bufferSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
+            pBitmap = new byte[bufferSize];
+            Marshal.Copy(byteArray, pBitmap, 0, bufferSize);
             _kRecFree(byteArray);
             return errcode;
         }
@@ -933,9 +933,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 pBitmap = null;
                 return errcode;
             }
-            int ptrSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
-            pBitmap = new byte[ptrSize];
-            Marshal.Copy(byteArray, pBitmap, 0, ptrSize);
+            int bufferSize =  (int)(pImg.BytesPerLine * pImg.Size.cy);
+            pBitmap = new byte[bufferSize];
+            Marshal.Copy(byteArray, pBitmap, 0, bufferSize);
             _kRecFree(byteArray);
             return errcode;
         }
@@ -962,7 +962,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 }
                 else
                 {
-                    errcode = unchecked((RECERR)0x8004C40D);
+                    errcode = RECERR.RECERR_UnsupportedBitsPerPixel;
                     bmp = null;
                     return errcode;
                 }
@@ -985,7 +985,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                     format = PixelFormat.Format32bppArgb;
                 else
                 {
-                    errcode = unchecked((RECERR)0x8004C40D);
+                    errcode = RECERR.RECERR_UnsupportedBitsPerPixel;
                     bmp = null;
                     return errcode;
                 }
@@ -1013,7 +1013,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
 
             // The DPI reported by the engine is carried into the Bitmap so that its physical size
             // is kept.
-            bmp.SetResolution((float)pImg.DPI.cx, (float)pImg.DPI.cy);
+            bmp.SetResolution(pImg.DPI.cx, pImg.DPI.cy);
 
             // formatIndex is 0 only for 24-bit and 32-bit images, which have no palette to fill.
             if (formatIndex != 0)
@@ -1070,9 +1070,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
             IMG_LINEORDER LineOrder;
             IMG_PADDING Padding;
             IMG_RGBORDER RGBOrder;
-            RECERR errcode1 = kRecGetImgFormat(sid, out LineOrder, out Padding, out RGBOrder);
+            RECERR formatErr = kRecGetImgFormat(sid, out LineOrder, out Padding, out RGBOrder);
 
-            bool saveSettings = false;
+            bool createdSettings = false;
             int newsid = sid;
             // The conversion below copies rows straight into a GDI+ bitmap, so the engine must
             // produce top-down rows padded to 4-byte boundaries with blue-green-red byte order,
@@ -1083,33 +1083,33 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 RGBOrder == IMG_RGBORDER.COLOR_BGR))
             {
                 newsid = kRecCreateSettingsCollection(sid);
-                saveSettings = true;
+                createdSettings = true;
                 kRecSetImgFormat(newsid, IMG_LINEORDER.TOP_DOWN, IMG_PADDING.PAD_DWORDBOUNDARY, IMG_RGBORDER.COLOR_BGR);
             }
             
-            RECERR errcode2; IntPtr imgBuffer;
+            RECERR areaErr; IntPtr imgBuffer;
             pImg = new IMG_INFO();
             // The single & evaluates both flags; on bools this gives the same result as &&. The
             // four branches choose between passing a structure by ref and passing IntPtr.Zero,
             // which the native side treats as "not given".
             if (hasRect & hasSize)
-                errcode2 = _kRecGetImgArea(newsid, hPage, iiImg, ref pSrcRect, ref pDstSize, pImg, out imgBuffer);
+                areaErr = _kRecGetImgArea(newsid, hPage, iiImg, ref pSrcRect, ref pDstSize, pImg, out imgBuffer);
             else if (hasRect)
-                errcode2 = _kRecGetImgArea(newsid, hPage, iiImg, ref pSrcRect, IntPtr.Zero, pImg, out imgBuffer);
+                areaErr = _kRecGetImgArea(newsid, hPage, iiImg, ref pSrcRect, IntPtr.Zero, pImg, out imgBuffer);
             else if (hasSize)
-                errcode2 =_kRecGetImgArea(newsid, hPage, iiImg, IntPtr.Zero, ref pDstSize, pImg, out imgBuffer);
+                areaErr =_kRecGetImgArea(newsid, hPage, iiImg, IntPtr.Zero, ref pDstSize, pImg, out imgBuffer);
             else
-                errcode2 = _kRecGetImgArea(newsid, hPage, iiImg, IntPtr.Zero, IntPtr.Zero, pImg, out imgBuffer);
+                areaErr = _kRecGetImgArea(newsid, hPage, iiImg, IntPtr.Zero, IntPtr.Zero, pImg, out imgBuffer);
 
             // now we have a BMP buffer with the required info we can (possibly) delete our settings setid
-            RECERR errcode3 = ConvertImg2Bitmap(newsid, hPage, iiImg, pImg, imgBuffer, out bmp);
+            RECERR convertErr = ConvertImg2Bitmap(newsid, hPage, iiImg, pImg, imgBuffer, out bmp);
             // The native buffer is released only after ConvertImg2Bitmap has copied it into the
             // Bitmap. Freeing it earlier would leave the copy reading released memory.
             _kRecFree(imgBuffer);
             // The temporary settings collection is deleted only after conversion, because
             // ConvertImg2Bitmap reads the palette through newsid. It is deleted only when this
             // method created it, so the caller's sid is never removed.
-            if (saveSettings)
+            if (createdSettings)
             {
                 kRecDeleteSettingsCollection(newsid);
             }
@@ -1118,12 +1118,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
             RECERR errcode = RECERR.REC_OK;
             // Each step runs even if an earlier one failed, but only the first failure is
             // reported. For example, a failed format query hides a later conversion error.
-            if (errcode1 != RECERR.REC_OK)
-                errcode = errcode1;
+            if (formatErr != RECERR.REC_OK)
+                errcode = formatErr;
             if (errcode == RECERR.REC_OK)
-                errcode = errcode2;
+                errcode = areaErr;
             if (errcode == RECERR.REC_OK)
-                errcode = errcode3;
+                errcode = convertErr;
             return errcode;
         }
 

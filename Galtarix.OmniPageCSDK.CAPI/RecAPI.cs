@@ -358,7 +358,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// Buffer lengths here are passed in bytes, two per UTF-16 char, hence the * 2.
         /// </summary>
-        public static RECERR kRecGetCodePage(int sid, out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePage(sid, sb, (MAXCPNAMELEN - 1) * 2); pCodePageName = sb.ToString(); return result; }
+        public static RECERR kRecGetCodePage(int sid, out String pCodePageName) { StringBuilder sb = new StringBuilder(MAXCPNAMELEN - 1); RECERR result = _kRecGetCodePage(sid, sb, (MAXCPNAMELEN - 1) * 2); pCodePageName = sb.ToString(); return result; }
 
         /// <summary>
         /// kRecGetCodePageInfo wrapper method.
@@ -366,7 +366,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         [DllImport("kernelapi", EntryPoint="kRecGetCodePageInfo", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
         private static extern RECERR _kRecGetCodePageInfo(string pCodePageName, StringBuilder pDesc, int buflen, out OUTCODEPAGETYPE pCodePageType);
-        public static RECERR kRecGetCodePageInfo(String pCodePageName, out String pDesc, out OUTCODEPAGETYPE pCodePageType) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetCodePageInfo(pCodePageName, sb, (MAXCPNAMELEN - 1) * 2, out pCodePageType); pDesc = sb.ToString(); return result; }
+        public static RECERR kRecGetCodePageInfo(String pCodePageName, out String pDesc, out OUTCODEPAGETYPE pCodePageType) { StringBuilder sb = new StringBuilder(MAXCPNAMELEN - 1); RECERR result = _kRecGetCodePageInfo(pCodePageName, sb, (MAXCPNAMELEN - 1) * 2, out pCodePageType); pDesc = sb.ToString(); return result; }
 
         /// <summary>
         /// kRecCheckCodePage wrapper method.
@@ -385,17 +385,17 @@ namespace Galtarix.OmniPageCSDK.CAPI
         [DllImport("kernelapi", EntryPoint="kRecGetFirstCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
         private static extern RECERR _kRecGetFirstCodePage(StringBuilder pCodePageName, int buflen);
-        public static RECERR kRecGetFirstCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetFirstCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
+        public static RECERR kRecGetFirstCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder(MAXCPNAMELEN - 1); RECERR result = _kRecGetFirstCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
         /// <summary>
         /// kRecGetNextCodePage wrapper method.
         /// </summary>
         [DllImport("kernelapi", EntryPoint="kRecGetNextCodePage", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
         private static extern RECERR _kRecGetNextCodePage(StringBuilder pCodePageName, int buflen);
-        public static RECERR kRecGetNextCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder((int)(MAXCPNAMELEN - 1)); RECERR result = _kRecGetNextCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
+        public static RECERR kRecGetNextCodePage(out String pCodePageName) { StringBuilder sb = new StringBuilder(MAXCPNAMELEN - 1); RECERR result = _kRecGetNextCodePage(sb, sb.Capacity * 2); pCodePageName = sb.ToString(); return result; }
         public static RECERR kRecGetAllCodePages(out String[] codepages)
         {
-            List<String> L = new List<string>();
+            List<String> pages = new List<string>();
             codepages = null;
             String cp;
             RECERR kRecResult = kRecGetFirstCodePage(out cp);
@@ -403,13 +403,13 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 return kRecResult;
             }
-            L.Add(cp.ToString());
+            pages.Add(cp.ToString());
             do
             {
                 kRecResult = kRecGetNextCodePage(out cp);
                 if ((kRecResult == RECERR.NOERROR))
                 {
-                    L.Add(cp.ToString());
+                    pages.Add(cp.ToString());
                 }
             } while (kRecResult == RECERR.NOERROR);
             // The enumeration ends when the engine reports no more code pages; any other error
@@ -418,7 +418,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 return kRecResult;
             }
-            codepages = L.ToArray();
+            codepages = pages.ToArray();
 
             return RECERR.NOERROR;
         }
@@ -435,9 +435,9 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// </summary>
         public static RECERR kRecConvertCodePage2Unicode(int sid, Byte[] pChar, ref UIntPtr pBuffLen, out Char pUniCode)
         {
-            UIntPtr temp1 = (UIntPtr)pChar.Length;
-            RECERR result = _kRecConvertCodePage2Unicode(sid, pChar, ref temp1, out pUniCode);
-            pBuffLen = temp1;
+            UIntPtr buffLen = (UIntPtr)pChar.Length;
+            RECERR result = _kRecConvertCodePage2Unicode(sid, pChar, ref buffLen, out pUniCode);
+            pBuffLen = buffLen;
             return result;
         }
 
@@ -448,16 +448,16 @@ namespace Galtarix.OmniPageCSDK.CAPI
         [SuppressUnmanagedCodeSecurity]
         private static extern RECERR _kRecConvertUnicode2CodePage(int sid, char UniCode, [Out] byte[] pExport, ref UIntPtr pBuffLen);
         /// <summary>
-        /// A single char converts to at most four bytes; temp1 goes in as the buffer size and comes
+        /// A single char converts to at most four bytes; buffLen goes in as the buffer size and comes
         /// back as the bytes written, and only those are copied out.
         /// </summary>
         public static RECERR kRecConvertUnicode2CodePage(int sid, char UniCode, out Byte[] pExport)
         {
-            UIntPtr temp1 = (UIntPtr)4;
+            UIntPtr buffLen = (UIntPtr)4;
             Byte[] buff = new byte[4];
-            RECERR result = _kRecConvertUnicode2CodePage(sid, UniCode, buff, ref temp1);
-            pExport = new byte[(UInt32)temp1];
-            Array.Copy(buff, pExport, (UInt32)temp1);
+            RECERR result = _kRecConvertUnicode2CodePage(sid, UniCode, buff, ref buffLen);
+            pExport = new byte[(UInt32)buffLen];
+            Array.Copy(buff, pExport, (UInt32)buffLen);
             return result;
         }
 
@@ -585,7 +585,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         public static RECERR kRecFindLanguageEx(LANGUAGE_CODE coding, String pLangName, out LANGUAGES pLanguage) { return _kRecFindLanguageEx(coding, pLangName, out pLanguage, IntPtr.Zero); }
         public static RECERR kRecFindLanguageEx(LANGUAGE_CODE coding, String pLangName, out LANGUAGES pLanguage, out LANG_ENA[] pLanguages)
         {
-            pLanguages = new LANG_ENA[(int)_LAST_LANGUAGES_];
+            pLanguages = new LANG_ENA[_LAST_LANGUAGES_];
             return _kRecFindLanguageEx(coding, pLangName, out pLanguage, pLanguages);
         }
 
@@ -597,13 +597,13 @@ namespace Galtarix.OmniPageCSDK.CAPI
         private static extern RECERR _kRecFindLanguages([In] LANGUAGE_INFO pInfo, [Out] LANG_ENA[] pLanguages);
         public static RECERR kRecFindLanguages(LANGUAGE_INFO pInfo, out LANG_ENA[] pLanguages)
         {
-            pLanguages = new LANG_ENA[(int)_LAST_LANGUAGES_];
+            pLanguages = new LANG_ENA[_LAST_LANGUAGES_];
             return _kRecFindLanguages(pInfo, pLanguages);
         }
 
         public static RECERR kRecGetAllSpellLanguages(out LANGUAGES[] spelllangs)
         {
-            List<LANGUAGES> L = new List<LANGUAGES>();
+            List<LANGUAGES> langs = new List<LANGUAGES>();
             spelllangs = null;
             LANGUAGES lng;
             RECERR kRecResult = kRecGetFirstSpellLanguage(out lng);
@@ -611,13 +611,13 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 return kRecResult;
             }
-            L.Add(lng);
+            langs.Add(lng);
             do
             {
                 kRecResult = kRecGetNextSpellLanguage(out lng);
                 if ((kRecResult == RECERR.NOERROR))
                 {
-                    L.Add(lng);
+                    langs.Add(lng);
                 }
             } while (kRecResult == RECERR.NOERROR);
             // Only "language not found" marks a normal end of the list; anything else is returned
@@ -626,7 +626,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 return kRecResult;
             }
-            spelllangs = L.ToArray();
+            spelllangs = langs.ToArray();
 
             return RECERR.NOERROR;
         }
@@ -648,7 +648,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
         public static RECERR kRecGetAllVerticalDicts(out LANGUAGES[] vertdictlangs, out String[] vertdicts)
         {
             List<String> dicts = new List<string>();
-            List<LANGUAGES> L = new List<LANGUAGES>();
+            List<LANGUAGES> langs = new List<LANGUAGES>();
             vertdictlangs = null;
             vertdicts = null;
             String name;
@@ -659,14 +659,14 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 return kRecResult;
             }
             dicts.Add(name);
-            L.Add(lang);
+            langs.Add(lang);
             do
             {
                 kRecResult = kRecGetNextVerticalDict(out lang, out name);
                 if ((kRecResult == RECERR.NOERROR))
                 {
                     dicts.Add(name);
-                    L.Add(lang);
+                    langs.Add(lang);
                 }
             } while (kRecResult == RECERR.NOERROR);
             // Same end marker as the spell language list; on any other error both out arrays stay
@@ -676,7 +676,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 return kRecResult;
             }
             vertdicts = dicts.ToArray();
-            vertdictlangs = L.ToArray();
+            vertdictlangs = langs.ToArray();
 
             return RECERR.NOERROR;
         }

@@ -28,14 +28,14 @@ namespace Galtarix.OmniPageCSDK.CAPI
         /// <summary>
         /// The base settings collection.
         /// </summary>
-        private static Galtarix.OmniPageCSDK.CAPI.Settings baseSID = new Galtarix.OmniPageCSDK.CAPI.Settings();
+        private static Galtarix.OmniPageCSDK.CAPI.Settings baseSettings = new Galtarix.OmniPageCSDK.CAPI.Settings();
 
         /// <summary>
         /// The interface to the settings collection in an externally accessable form.
         /// (This mostly flattens the old kRecSetting* functions into a syntax based
         /// directly on the name of the settings.).
         /// </summary>
-        private static Galtarix.OmniPageCSDK.CAPI.DefaultValues valueArray = new Galtarix.OmniPageCSDK.CAPI.DefaultValues();
+        private static Galtarix.OmniPageCSDK.CAPI.DefaultValues defaultValueTable = new Galtarix.OmniPageCSDK.CAPI.DefaultValues();
 
         /// <summary>
         /// Get the valid flag.
@@ -81,7 +81,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 // This is the same object for the life of the process, with ID 0. Dispose does
                 // nothing on it. Invalidate, however, would make SID throw for every later user,
                 // and nothing in this class sets it valid again.
-                return baseSID;
+                return baseSettings;
             }
         }
 
@@ -95,7 +95,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // This is a single shared instance for the whole process, so all callers read the
                 // same table.
-                return valueArray;
+                return defaultValueTable;
             }
         }
         #endregion
@@ -1305,12 +1305,12 @@ namespace Galtarix.OmniPageCSDK.CAPI
         public static Setting[] GetChildren(Setting setting)
         {
             List<Setting> children = new List<Setting>();
-            IntPtr _setting = setting.Handle;
+            IntPtr settingHandle = setting.Handle;
             IntPtr child = IntPtr.Zero;
             while (true)
             {
                 IntPtr newChild;
-                RECERR rc = RecAPI.kRecSettingGetNextChild(_setting, child, out newChild);
+                RECERR rc = RecAPI.kRecSettingGetNextChild(settingHandle, child, out newChild);
                 if (rc != RECERR.RECERR_OK)
                 {
                     throw new SettingException(rc);
@@ -4520,7 +4520,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                         for (int i = 0; i < dvals.Length; ++i)
                         {
                             // Each int widens to double exactly, so {1, 2} becomes {1.0, 2.0}.
-                            dvals[i] = (double)ivals[i];
+                            dvals[i] = ivals[i];
                         }
                         SetDoubleArray(settingHandle, dvals);
                     }
@@ -5276,7 +5276,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             {
                 // The value goes to the engine as it is. The range rules in the summary are not
                 // enforced by this property.
-                SetInteger(handles[(int)Handles.Brightness], (int)value);
+                SetInteger(handles[(int)Handles.Brightness], value);
             }
             [SecuritySafeCritical]
             get
@@ -5293,7 +5293,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             [SecuritySafeCritical]
             set
             {
-                SetInteger(handles[(int)Handles.Threshold], (int)value);
+                SetInteger(handles[(int)Handles.Threshold], value);
             }
             [SecuritySafeCritical]
             get
@@ -5842,7 +5842,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // There is one slot per bar-code type. Each BAR_TYPE's numeric value is used as the
             // index, so a value outside 0 to 40 throws IndexOutOfRangeException before anything is
             // written.
-            bool[] newarray = new bool[41];
+            bool[] newarray = new bool[RecAPI.BAR_UNKNOWN];
             // A null or empty list turns every type off. A duplicate just sets the same slot
             // again.
             if (barTypes != null)
@@ -6006,7 +6006,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
             // There is one slot per language. A LANGUAGES value outside 0 to 126 throws
             // IndexOutOfRangeException before anything is written. The Languages setter then
             // requires the setting's length to be 127.
-            bool[] newarray = new bool[127];
+            bool[] newarray = new bool[RecAPI._LAST_LANGUAGES_];
             if (langs != null)
             {
                 foreach (LANGUAGES lang in langs)
@@ -7442,11 +7442,11 @@ namespace Galtarix.OmniPageCSDK.CAPI
             [SecuritySafeCritical]
             set
             {
-                bool bscr;
-                RECERR rc = RecAPI.kRecSetScannerSelected(SID, value, out bscr);
+                bool notAvailable;
+                RECERR rc = RecAPI.kRecSetScannerSelected(SID, value, out notAvailable);
                 // The not-available flag is checked before the return code. An unknown scanner
                 // name therefore gives ScannerNotAvailable even if the code also reports an error.
-                if(bscr)
+                if(notAvailable)
                 {
                     throw new ScannerNotAvailable();
                 }
@@ -7470,7 +7470,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 RECERR rc = RecAPI.kRecCheckScannerInterface(SID);
                 // This one return code is reported as false. Any other failure throws
                 // SettingException, and success gives true.
-                if ((int)rc == -2147171045)
+                if (rc == RECERR.RCSCANNER_INTERFACE_NOTREADY)
                 {
                     return false;
                 }
@@ -7495,7 +7495,7 @@ namespace Galtarix.OmniPageCSDK.CAPI
                 RECERR rc = RecAPI.kRecCheckScannerReady(SID);
                 // This one return code is reported as false. Any other failure throws
                 // SettingException, and success gives true.
-                if ((int)rc == -2147170999)
+                if (rc == RECERR.RCSCANNER_NOTREADY)
                 {
                     return false;
                 }

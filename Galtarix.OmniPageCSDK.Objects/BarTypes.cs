@@ -29,7 +29,7 @@ namespace Galtarix.OmniPageCSDK.Objects
             System.Collections.Generic.List<BAR_TYPE> list = new System.Collections.Generic.List<BAR_TYPE>();
             // The bound of 41 must match the size of the enable arrays passed to and from the
             // native calls; changing one without the other drops types or reads past the array.
-            for (int c = 0; c < 41; c++)   //define 41 bartypes
+            for (int c = 0; c < RecAPI.BAR_UNKNOWN; c++)   //define 41 bartypes
                 if (barena[c] == BAR_ENA.Enabled)
                     list.Add((BAR_TYPE)c);
             // The result is in ascending type order, whatever order the types were enabled in.
@@ -47,7 +47,7 @@ namespace Galtarix.OmniPageCSDK.Objects
             // Every entry starts at the enum default, so only the listed types end up marked
             // enabled. A type listed twice is simply marked twice, and a type whose value is 41 or
             // above throws on indexing.
-            BAR_ENA[] ret = new BAR_ENA[41];
+            BAR_ENA[] ret = new BAR_ENA[RecAPI.BAR_UNKNOWN];
             foreach (BAR_TYPE b in bartypes)
                 ret[(int)b] = BAR_ENA.Enabled;
             return ret;
@@ -191,7 +191,7 @@ namespace Galtarix.OmniPageCSDK.Objects
         {
             // The result buffer is sized to the same 41 entries that Convert expects, so the
             // native call can mark changed types in it.
-            BAR_ENA[] r = new BAR_ENA[41];
+            BAR_ENA[] r = new BAR_ENA[RecAPI.BAR_UNKNOWN];
             RECERR ok = RecAPI.kRecCheckBarTypes(Settings.settingID, Convert(check), r, previous == null ? null : Convert(previous));
             // The result is converted before the status is checked, so the out parameter is
             // assigned even when Check then throws.

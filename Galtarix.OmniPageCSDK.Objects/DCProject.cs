@@ -19,7 +19,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal SettingCollection settings;
 
-        private int ck;
+        private int trainingConfidence;
         private bool isCaching;
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             // settings field. The setter replaces null with a new collection, so sid is that
             // collection's id.
             Settings = settings;
-            CSDKException.Check((RECERR)RecAPI.kRecCreateDCProject(sid, projectFile, flags, out hProject), true);
+            CSDKException.Check(RecAPI.kRecCreateDCProject(sid, projectFile, flags, out hProject), true);
         }
         [System.Security.SecuritySafeCritical]
         internal DCProject(IntPtr handle, SettingCollection settings = null) {
@@ -83,7 +83,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             IntPtr hclass;
 
             // A null class is passed to the library as a zero handle.
-            CSDKException.Check((RECERR)RecAPI.kRecEvalDCMatchInfo((int)projectType, hDCPredictedClass == null ? IntPtr.Zero : hDCPredictedClass.hClass, confidenceLevel, hDCTargetClass == null ? IntPtr.Zero : hDCTargetClass.hClass, confidenceThr, out iDCMatchDecision, out hclass));
+            CSDKException.Check(RecAPI.kRecEvalDCMatchInfo((int)projectType, hDCPredictedClass == null ? IntPtr.Zero : hDCPredictedClass.hClass, confidenceLevel, hDCTargetClass == null ? IntPtr.Zero : hDCTargetClass.hClass, confidenceThr, out iDCMatchDecision, out hclass));
 
             try {
                 DCMatchDecision = (DCMatchDecision)iDCMatchDecision;
@@ -103,7 +103,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
 
             // Without settings, the project is opened with setting id 0. The constructor then
             // stores a new collection for later calls.
-            CSDKException.Check((RECERR)RecAPI.kRecOpenDCProject(settings == null ? 0 : settings.settingID, projectFile, out hProject));
+            CSDKException.Check(RecAPI.kRecOpenDCProject(settings == null ? 0 : settings.settingID, projectFile, out hProject));
 
             return new DCProject(hProject, settings);
         }
@@ -117,7 +117,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         public static List<string> GetSupportedExtension(IMF_FORMAT format) {
             string extensions;
 
-            CSDKException.Check((RECERR)RecAPI.kRecGetImgFileExtensions(format, out extensions));
+            CSDKException.Check(RecAPI.kRecGetImgFileExtensions(format, out extensions));
 
             List<string> result = new List<string>();
 
@@ -153,7 +153,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         /// </summary>
         [System.Security.SecuritySafeCritical]
         public void Save() {
-            CSDKException.Check((RECERR)RecAPI.kRecSaveDCProject(sid, hProject));
+            CSDKException.Check(RecAPI.kRecSaveDCProject(sid, hProject));
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         /// <param name="exportFile">File to use in exporting.</param>
         [System.Security.SecuritySafeCritical]
         public void Export(string exportFile) {
-            CSDKException.Check((RECERR)RecAPI.kRecExportDCProject(sid, hProject, exportFile));
+            CSDKException.Check(RecAPI.kRecExportDCProject(sid, hProject, exportFile));
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         [System.Security.SecuritySafeCritical]
         public bool IsChanged() {
             bool changed = false;
-            CSDKException.Check((RECERR)RecAPI.kRecIsDCProjectChanged(hProject, out changed));
+            CSDKException.Check(RecAPI.kRecIsDCProjectChanged(hProject, out changed));
 
             return changed;
         }
@@ -182,7 +182,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         [System.Security.SecuritySafeCritical]
         public bool IsTrained() {
             bool trained = false;
-            CSDKException.Check((RECERR)RecAPI.kRecIsDCProjectTrained(hProject, out trained));
+            CSDKException.Check(RecAPI.kRecIsDCProjectTrained(hProject, out trained));
 
             return trained;
         }
@@ -193,11 +193,11 @@ namespace Galtarix.OmniPageCSDK.Objects {
         public int TrainingConfidence {
             [System.Security.SecuritySafeCritical]
             get {
-                return ck;
+                return trainingConfidence;
             }
             [System.Security.SecuritySafeCritical]
             private set {
-                ck = value;
+                trainingConfidence = value;
             }
         }
 
@@ -206,11 +206,11 @@ namespace Galtarix.OmniPageCSDK.Objects {
         /// </summary>
         [System.Security.SecuritySafeCritical]
         public void Train() {
-            RECERR encReaderror = (RECERR)RecAPI.kRecTrainDCProject(sid, hProject, out ck);
+            RECERR err = RecAPI.kRecTrainDCProject(sid, hProject, out trainingConfidence);
 
-            CSDKException.Check(encReaderror);
+            CSDKException.Check(err);
 
-            CSDKException.Check(encReaderror);
+            CSDKException.Check(err);
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             if(!IsTrained())
                 throw new InvalidOperationException("Project is not trained.");
 
-            CSDKException.Check((RECERR)RecAPI.kRecCalculateBestDCConfidence(settings.settingID, hProject, wMisClassified, wFalseNegative, wFalsePositive, out confidence));
+            CSDKException.Check(RecAPI.kRecCalculateBestDCConfidence(settings.settingID, hProject, wMisClassified, wFalseNegative, wFalsePositive, out confidence));
 
             return confidence;
         }
@@ -238,12 +238,12 @@ namespace Galtarix.OmniPageCSDK.Objects {
             get {
                 // Each read and write goes to the library; no threshold is stored in this object.
                 int confidence = 0;
-                CSDKException.Check((RECERR)RecAPI.kRecGetDCConfidenceThreshold(hProject, out confidence));
+                CSDKException.Check(RecAPI.kRecGetDCConfidenceThreshold(hProject, out confidence));
                 return confidence;
             }
             [System.Security.SecuritySafeCritical]
             set {
-                CSDKException.Check((RECERR)RecAPI.kRecSetDCConfidenceThreshold(hProject, value));
+                CSDKException.Check(RecAPI.kRecSetDCConfidenceThreshold(hProject, value));
             }
         }
 
@@ -257,7 +257,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         public string ProcessedText(string fileName, int page, DCTextProcessorPhase phase) {
             string processedtext = string.Empty;
 
-            CSDKException.Check((RECERR)RecAPI.kRecGetDCTextProcessorResult(hProject, fileName, page, (int)phase, out processedtext));
+            CSDKException.Check(RecAPI.kRecGetDCTextProcessorResult(hProject, fileName, page, (int)phase, out processedtext));
 
             return processedtext;
         }
@@ -285,7 +285,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             // Locking on the Page makes classification calls on the same Page instance through
             // this method wait for each other while the native call uses its handle.
             lock (page) {
-                CSDKException.Check((RECERR)RecAPI.kRecClassifyPage(sid, hProject, page.Handle, out hDCClass, out confidence, out vector, out isConfident));
+                CSDKException.Check(RecAPI.kRecClassifyPage(sid, hProject, page.Handle, out hDCClass, out confidence, out vector, out isConfident));
             }
             // A zero handle means the library picked no best class. It is reported as null rather
             // than as a wrapper around a zero handle.
@@ -313,12 +313,12 @@ namespace Galtarix.OmniPageCSDK.Objects {
             [System.Security.SecuritySafeCritical]
             get {
                 int lType;
-                CSDKException.Check((RECERR)RecAPI.kRecGetDCClassifier(hProject, out lType));
+                CSDKException.Check(RecAPI.kRecGetDCClassifier(hProject, out lType));
                 return (DOCCLASSIFIER)lType;
             }
             [System.Security.SecuritySafeCritical]
             set {
-                CSDKException.Check((RECERR)RecAPI.kRecSetDCClassifier(hProject, (int)value));
+                CSDKException.Check(RecAPI.kRecSetDCClassifier(hProject, (int)value));
             }
         }
 
@@ -336,7 +336,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
                 // last value the library took through this property, starting at false, and never
                 // asks the library.
                 if(isCaching != value) {
-                    CSDKException.Check((RECERR)RecAPI.kRecSetDCCacheMode(hProject, value ? 1 : 0));
+                    CSDKException.Check(RecAPI.kRecSetDCCacheMode(hProject, value ? 1 : 0));
                     isCaching = value;
                 }
             }
@@ -354,7 +354,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             CLASSIFY_INFO[] cla;
             IntPtr hDCClass = IntPtr.Zero;
             confidence = 0;
-            CSDKException.Check((RECERR)RecAPI.kRecClassifyText(sid, hProject, pText, out hDCClass, out confidence, out cla, out isClassified));
+            CSDKException.Check(RecAPI.kRecClassifyText(sid, hProject, pText, out hDCClass, out confidence, out cla, out isClassified));
             // Same rule as ClassifyPage: a zero best-class handle is returned as null.
             if(hDCClass == IntPtr.Zero)
                 bestClass = null;
@@ -385,7 +385,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             IntPtr hDCClass = IntPtr.Zero;
 
             confidence = 0;
-            CSDKException.Check((RECERR)RecAPI.kRecClassifyDocument(sid, hProject, fileName, nPage, out hDCClass, out confidence, out cla, out isConfident));
+            CSDKException.Check(RecAPI.kRecClassifyDocument(sid, hProject, fileName, nPage, out hDCClass, out confidence, out cla, out isConfident));
 
             // Same rule as ClassifyPage: a zero best-class handle is returned as null.
             if(hDCClass == IntPtr.Zero)
@@ -415,7 +415,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         public string GetLogForTestDoc(string fileName, int page) {
             string logFileName = string.Empty;
 
-            CSDKException.Check((RECERR)RecAPI.kRecGetDCLogFileName(hProject, fileName, page, out logFileName));
+            CSDKException.Check(RecAPI.kRecGetDCLogFileName(hProject, fileName, page, out logFileName));
 
             return logFileName;
         }
@@ -441,7 +441,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         public List<DCMetaWord> GetMetaWords(LANGUAGES lang) {
             string list = string.Empty;
 
-            CSDKException.Check((RECERR)RecAPI.kRecGetDCMetaWords(hProject, lang, out list));
+            CSDKException.Check(RecAPI.kRecGetDCMetaWords(hProject, lang, out list));
 
             // Only parsing is guarded. An error code from the native get call still throws, but
             // malformed XML, a missing value or pattern attribute, or any non-element child node
@@ -467,7 +467,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
 
         [System.Security.SecuritySafeCritical]
         public void ClearMetaWords(LANGUAGES lang) {
-            CSDKException.Check((RECERR)RecAPI.kRecClearDCMetaWords(hProject, lang));
+            CSDKException.Check(RecAPI.kRecClearDCMetaWords(hProject, lang));
         }
 
         [System.Security.SecuritySafeCritical]
@@ -478,14 +478,14 @@ namespace Galtarix.OmniPageCSDK.Objects {
             // call is made.
             string xml = DCProject.GetInnerXml(new XElement("MetaWords", list.Select(i => new XElement("MetaWord", new XAttribute("value", i.Value), new XAttribute("pattern", i.Pattern)))));
 
-            CSDKException.Check((RECERR)RecAPI.kRecSetDCMetaWords(hProject, lang, xml));
+            CSDKException.Check(RecAPI.kRecSetDCMetaWords(hProject, lang, xml));
         }
 
         [System.Security.SecuritySafeCritical]
         public List<DCStopWord> GetStopWords(LANGUAGES lang) {
             string list = string.Empty;
 
-            CSDKException.Check((RECERR)RecAPI.kRecGetDCStopWords(hProject, lang, out list));
+            CSDKException.Check(RecAPI.kRecGetDCStopWords(hProject, lang, out list));
 
             // Same rule as GetMetaWords: library errors throw, while any parse failure, missing
             // value attribute or non-element child gives an empty list.
@@ -509,7 +509,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
 
         [System.Security.SecuritySafeCritical]
         public void ClearStopWords(LANGUAGES lang) {
-            CSDKException.Check((RECERR)RecAPI.kRecClearDCStopWords(hProject, lang));
+            CSDKException.Check(RecAPI.kRecClearDCStopWords(hProject, lang));
         }
 
         [System.Security.SecuritySafeCritical]
@@ -518,7 +518,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             // StopWords root. A null Word throws before the native call.
             string xml = DCProject.GetInnerXml(new XElement("StopWords", list.Select(i => new XElement("StopWord", new XAttribute("value", i.Word)))));
 
-            CSDKException.Check((RECERR)RecAPI.kRecSetDCStopWords(hProject, lang, xml));
+            CSDKException.Check(RecAPI.kRecSetDCStopWords(hProject, lang, xml));
         }
 
         internal static XElement GetWordXElement(string xml) {
@@ -547,14 +547,14 @@ namespace Galtarix.OmniPageCSDK.Objects {
                 List<DCClass> result = new List<DCClass>();
                 IntPtr hDCClass = IntPtr.Zero;
 
-                CSDKException.Check((RECERR)RecAPI.kRecGetFirstDCClass(hProject, out hDCClass));
+                CSDKException.Check(RecAPI.kRecGetFirstDCClass(hProject, out hDCClass));
 
                 // Classes form a chain walked from the first handle until the library returns a
                 // zero handle. An empty project gives an empty list, and each read builds new
                 // wrappers.
                 while(hDCClass != IntPtr.Zero) {
                     result.Add(new DCClass(hDCClass));
-                    CSDKException.Check((RECERR)RecAPI.kRecGetNextDCClass(hDCClass, out hDCClass));
+                    CSDKException.Check(RecAPI.kRecGetNextDCClass(hDCClass, out hDCClass));
                 }
 
                 return result;
@@ -568,7 +568,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             [System.Security.SecuritySafeCritical]
             get {
                 IntPtr hDCClass = IntPtr.Zero;
-                CSDKException.Check((RECERR)RecAPI.kRecGetDCAlienClassHandle(hProject, out hDCClass));
+                CSDKException.Check(RecAPI.kRecGetDCAlienClassHandle(hProject, out hDCClass));
                 return new DCClass(hDCClass);
             }
         }
@@ -580,7 +580,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         [System.Security.SecuritySafeCritical]
         public DCClass AddClass(string className) {
             IntPtr hDCClass = IntPtr.Zero;
-            CSDKException.Check((RECERR)RecAPI.kRecAddDCClass(hProject, className, out hDCClass));
+            CSDKException.Check(RecAPI.kRecAddDCClass(hProject, className, out hDCClass));
             return new DCClass(hDCClass);
         }
 
@@ -590,7 +590,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         /// <param name="dcClass">Class to delete.</param>
         [System.Security.SecuritySafeCritical]
         public void DeleteClass(DCClass dcClass) {
-            CSDKException.Check((RECERR)RecAPI.kRecDeleteDCClass(dcClass.hClass));
+            CSDKException.Check(RecAPI.kRecDeleteDCClass(dcClass.hClass));
         }
 
         /// <summary>
@@ -602,7 +602,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         [System.Security.SecuritySafeCritical]
         public DCDocument AddDocument(DCClass toClass, string fileName, int page) {
             IntPtr hDCDocument = IntPtr.Zero;
-            CSDKException.Check((RECERR)RecAPI.kRecAddDCDocument(sid, toClass.hClass, fileName, page, out hDCDocument));
+            CSDKException.Check(RecAPI.kRecAddDCDocument(sid, toClass.hClass, fileName, page, out hDCDocument));
             return new DCDocument(hDCDocument);
         }
 
@@ -613,7 +613,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         /// <param name="toClass">The class to move given document.</param>
         [System.Security.SecuritySafeCritical]
         public void MoveDocument(DCDocument document, DCClass toClass) {
-            CSDKException.Check((RECERR)RecAPI.kRecMoveDCDocument(document.hDocument, toClass.hClass));
+            CSDKException.Check(RecAPI.kRecMoveDCDocument(document.hDocument, toClass.hClass));
         }
 
         /// <summary>
@@ -624,7 +624,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
         public Page CreatePage(DCDocument document) {
             IntPtr hPage = IntPtr.Zero;
 
-            RECERR err = (RECERR)RecAPI.kRecLoadDCImg(sid, document.hDocument, out hPage);
+            RECERR err = RecAPI.kRecLoadDCImg(sid, document.hDocument, out hPage);
             CSDKException.Check(err);
             Page pPage = Page.CreatePage(hPage, settings);
             CSDKException.Check(err);
@@ -639,7 +639,7 @@ namespace Galtarix.OmniPageCSDK.Objects {
             [System.Security.SecuritySafeCritical]
             get {
                 string result = string.Empty;
-                CSDKException.Check((RECERR)RecAPI.kRecGetDCProjectWarnings(hProject, out result));
+                CSDKException.Check(RecAPI.kRecGetDCProjectWarnings(hProject, out result));
                 return result;
             }
         }

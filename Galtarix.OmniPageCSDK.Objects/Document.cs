@@ -35,13 +35,12 @@ namespace Galtarix.OmniPageCSDK.Objects
         [SecuritySafeCritical]
         public Document(string newfilename, DOCOPENMODE mode, SettingCollection settings = null)
         {
-            nint briDocApi = RecAPI.enter_recapiLogO("Objects.Document constructor", newfilename + "," + mode.ToString(), "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 159);
+            nint hLog = RecAPI.enter_recapiLogO("Objects.Document constructor", newfilename + "," + mode.ToString(), "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 159);
             // Settings has to be set before the native call because its settingID is passed in. A
             // null argument becomes a new SettingCollection.
             this.Settings = settings;
-            RECERR err = RecAPIPlus.RecCreateDoc(this.Settings.settingID, newfilename, out this.hdoc, mode);
-            CSDKException.Check(err, true);
-            RecAPI.leave_recapiLogO(briDocApi, "Objects.Document", 0, "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 162);
+            CSDKException.Check(RecAPIPlus.RecCreateDoc(this.Settings.settingID, newfilename, out this.hdoc, mode), true);
+            RecAPI.leave_recapiLogO(hLog, "Objects.Document", 0, "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 162);
         }
 
         /// <summary>
@@ -52,13 +51,12 @@ namespace Galtarix.OmniPageCSDK.Objects
         [SecuritySafeCritical]
         public Document(string existingfilename, SettingCollection settings = null)
         {
-            nint briDocApi = RecAPI.enter_recapiLogO("Objects.Document constructor", existingfilename, "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 173);
+            nint hLog = RecAPI.enter_recapiLogO("Objects.Document constructor", existingfilename, "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 173);
             this.Settings = settings;
             // If Check throws, the constructor ends with no leave_recapiLogO call to match the
             // enter call.
-            RECERR err = RecAPIPlus.RecOpenDoc(this.Settings.settingID, existingfilename, out this.hdoc);
-            CSDKException.Check(err, true);
-            RecAPI.leave_recapiLogO(briDocApi, "Objects.Document", 0, "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 176);
+            CSDKException.Check(RecAPIPlus.RecOpenDoc(this.Settings.settingID, existingfilename, out this.hdoc), true);
+            RecAPI.leave_recapiLogO(hLog, "Objects.Document", 0, "D:\\dailybuild\\CSDKWin22.12\\Release\\Engine\\PInvoke.NET\\OmniPageCSDK.Objects\\Document.cs", 176);
         }
 
         /// <summary>

@@ -66,9 +66,9 @@ namespace Galtarix.OmniPageCSDK.Objects
         {
             this.Settings = settings;
             RECERR rc = 0;
-            nint pBufFilePath = IntPtr.Zero;
+            nint pBlock = IntPtr.Zero;
             nint pFile = IntPtr.Zero;
-            nint pTmpChar = IntPtr.Zero;
+            nint blockSize = IntPtr.Zero;
             uint dwBytesWritten = 0;
 
             // The template is passed to the loader through a temporary engine file whose name
@@ -109,15 +109,15 @@ namespace Galtarix.OmniPageCSDK.Objects
             {
                 if (CSDKException.Check(rc, false))
                 {
-                    rc = Engine.kRecRemoveW(path, out pBufFilePath, out pTmpChar);
+                    rc = Engine.kRecRemoveW(path, out pBlock, out blockSize);
                 }
                 else
                 {
-                    Engine.kRecRemoveW(path, out pBufFilePath, out pTmpChar);
+                    Engine.kRecRemoveW(path, out pBlock, out blockSize);
                 }
 
-                // pBufFilePath is freed even when the remove failed.
-                Engine.kRecFree(pBufFilePath);
+                // pBlock is freed even when the remove failed.
+                Engine.kRecFree(pBlock);
             }
 
             // This is the single point that throws, and it reports the first failing step.

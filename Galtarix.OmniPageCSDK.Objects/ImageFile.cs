@@ -18,7 +18,7 @@ namespace Galtarix.OmniPageCSDK.Objects
         
         
         
-        private string cl;
+        private string fileName;
 
 
         
@@ -33,8 +33,7 @@ namespace Galtarix.OmniPageCSDK.Objects
             // Settings is assigned before the file is opened, so it is set even when the open
             // fails.
             Settings = settings;
-            var r = RecAPI.kRecOpenImgFile(filename, out himagefile, mode, filetype);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecOpenImgFile(filename, out himagefile, mode, filetype), true);
             // FileName is set only after CSDKException.Check has accepted the open result.
             this.FileName = filename;
         }
@@ -89,10 +88,9 @@ namespace Galtarix.OmniPageCSDK.Objects
             [SecuritySafeCritical()]
             get
             {
-                int p;
-                var r = RecAPI.kRecGetImgFilePageCount(himagefile, out p);
-                CSDKException.Check(r, true);
-                return p;
+                int count;
+                CSDKException.Check(RecAPI.kRecGetImgFilePageCount(himagefile, out count), true);
+                return count;
             }
         }
 
@@ -102,10 +100,9 @@ namespace Galtarix.OmniPageCSDK.Objects
             [SecuritySafeCritical()]
             get
             {
-                int p;
-                var r = RecAPI.kRecGetImgFilePageIndex(himagefile, out p);
-                CSDKException.Check(r, true);
-                return p;
+                int index;
+                CSDKException.Check(RecAPI.kRecGetImgFilePageIndex(himagefile, out index), true);
+                return index;
             }
         }
         public string FileName
@@ -114,13 +111,13 @@ namespace Galtarix.OmniPageCSDK.Objects
             [SecuritySafeCritical()]
             get
             {
-                return cl;
+                return fileName;
             }
             
             [SecuritySafeCritical()]
             internal set
             {
-                cl = value;
+                fileName = value;
             }
         }
 
@@ -132,8 +129,7 @@ namespace Galtarix.OmniPageCSDK.Objects
             get
             {
                 ENCRYPT_LEVEL level;
-                var r = RecAPI.kRecGetPDFEncLevel(himagefile, out level);
-                CSDKException.Check(r, true);
+                CSDKException.Check(RecAPI.kRecGetPDFEncLevel(himagefile, out level), true);
                 return level;
             }
         }
@@ -144,8 +140,7 @@ namespace Galtarix.OmniPageCSDK.Objects
             [SecuritySafeCritical()]
             set
             {
-                RECERR r = RecAPI.kRecSetPdfPassword(this.himagefile, value);
-                CSDKException.Check(r, true);
+                CSDKException.Check(RecAPI.kRecSetPdfPassword(this.himagefile, value), true);
             }
         }
 
@@ -153,34 +148,30 @@ namespace Galtarix.OmniPageCSDK.Objects
         [SecuritySafeCritical()]
         public void SetPassword(string password, PDF_PASSWORD_MODE mode)
         {
-            RECERR r = RecAPI.kRecSetPdfPasswordEx(Settings.settingID, this.himagefile, password, mode);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecSetPdfPasswordEx(Settings.settingID, this.himagefile, password, mode), true);
         }
 
 
         [SecuritySafeCritical()]
         public void GetPageInfo(int index, out IMG_INFO info, out IMF_FORMAT format)
         {
-            RECERR r = RecAPI.kRecGetImgFilePageInfo(Settings.settingID, this.himagefile, index, out info, out format);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecGetImgFilePageInfo(Settings.settingID, this.himagefile, index, out info, out format), true);
         }
 
 
         [SecuritySafeCritical()]
         public void DeletePage(int index)
         {
-            RECERR r = RecAPI.kRecDeleteImgFilePage(Settings.settingID, this.himagefile, index);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecDeleteImgFilePage(Settings.settingID, this.himagefile, index), true);
         }
 
 
         [SecuritySafeCritical()]
         public static bool IsMultipageFormat(IMF_FORMAT format)
         {
-            bool flag;
-            RECERR r = RecAPI.kRecIsMultipageImgFileFormat(format, out flag);
-            CSDKException.Check(r, true);
-            return flag;
+            bool multipage;
+            CSDKException.Check(RecAPI.kRecIsMultipageImgFileFormat(format, out multipage), true);
+            return multipage;
         }
 
 
@@ -189,24 +180,21 @@ namespace Galtarix.OmniPageCSDK.Objects
         {
             // sourcefile must be a non-null ImageFile that is still open; a disposed one passes a
             // zero handle.
-            RECERR r = RecAPI.kRecCopyImgFilePage(Settings.settingID, this.himagefile, index, sourcefile.himagefile, sourceindex);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecCopyImgFilePage(Settings.settingID, this.himagefile, index, sourcefile.himagefile, sourceindex), true);
         }
 
 
         [SecuritySafeCritical()]
         public void ReplacePage(int index, ImageFile sourcefile, int sourceindex)
         {
-            RECERR r = RecAPI.kRecReplaceImgFilePage(Settings.settingID, this.himagefile, index, sourcefile.himagefile, sourceindex);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecReplaceImgFilePage(Settings.settingID, this.himagefile, index, sourcefile.himagefile, sourceindex), true);
         }
 
 
         [SecuritySafeCritical()]
         public static void Pack(string filename)
         {
-            RECERR r = RecAPI.kRecPackImgFile(0, filename);
-            CSDKException.Check(r, true);
+            CSDKException.Check(RecAPI.kRecPackImgFile(0, filename), true);
         }
 
 

@@ -168,7 +168,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <param name="datastream">Indicates whether the image being loaded should be stored as a DataStream.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLoadImgF(_kRecSettings, LPCFILENAMEA, LPHIMG, INT32)</unmanaged>
 		/// <unmanaged>kRecLoadImgDataStreamF(_kRecSettings, LPCFILENAMEA, LPHIMG, INT32)</unmanaged>
 		[SecuritySafeCritical]
@@ -207,7 +207,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="imageinfo">IMG_INFO structure.</param>
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLoadImgM(_kRecSettings, LPVOID, LPIMG_INFO, LPHIMG)</unmanaged>
 		[SecuritySafeCritical]
 		public Page( byte[] bitmap, IMG_INFO imageinfo, SettingCollection settings = null )
@@ -232,7 +232,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="imageinfo">IMG_INFO structure.</param>
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecCreateImg(_kRecSettings, INT32, INT32, INT32, INT32, USHORT, LPHIMG)</unmanaged>
 		/// <unmanaged>kRecPutImgArea(_kRecSettings, LPVOID, HIMG, INT32, INT32)</unmanaged>
 		[SecuritySafeCritical]
@@ -263,7 +263,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <param name="datastream">Indicates whether the image being loaded should be stored as a DataStream.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLoadImgMC(_kRecSettings, LPVOID, INT32, LPIMG_INFO, LPHIMG)</unmanaged>
 		/// <unmanaged>kRecLoadImgDataStreamMC(_kRecSettings, LPVOID, INT32, LPIMG_INFO, LPHIMG)</unmanaged>
 		[SecuritySafeCritical]
@@ -298,7 +298,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <param name="datastream">Indicates whether the image being loaded should be stored as a DataStream.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLoadImg( _kRecSettings, HIMGFILE, LPHIMG, INT32)</unmanaged>
 		/// <unmanaged>kRecLoadImgDataStream( _kRecSettings, HIMGFILE, LPHIMG, INT32)</unmanaged>
 		[SecuritySafeCritical]
@@ -329,7 +329,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// </summary>
 		/// <param name="scanner">The scanner to acquire the image from. Its settings are used for this page.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLoadImg( _kRecSettings, HIMGFILE, LPHIMG, INT32 )</unmanaged>
 		[SecuritySafeCritical]
 		public Page( Scanner scanner )
@@ -356,7 +356,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="page">An object that contains the image to duplicate.</param>
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecDuplicateImg( _kRecSettings, HIMG, LPHIMG )</unmanaged>
 		[SecuritySafeCritical]
 		public Page( Page page, SettingCollection settings = null )
@@ -389,7 +389,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="bitsperpixel">The depth of newly created image. Possible values: 1 for binary images and 8 for greyscale or color images.</param>
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecCreateImg( _kRecSettings, INT32, INT32, INT32, INT32, USHORT, LPHIMG )</unmanaged>
 		[SecuritySafeCritical]
 		public Page( int sizex, int sizey, int dpix, int dpiy, ushort bitsperpixel, SettingCollection settings = null )
@@ -416,7 +416,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="lines">The image itself.</param>
 		/// <param name="settings">The SettingCollection, where processing settings are stored. If set as a null, the set of settings will be initialized with default values.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecStartWriteImgEx( _kRecSettings, IMG_INFO, START_CONV, LPVOID, LPHPUTIMG )</unmanaged>
 		/// <unmanaged>kRecWriteImgEx( HPUTIMG, LPVOID )</unmanaged>
 		/// <unmanaged>kRecStopWriteImgEx( HPUTIMG, LPHIMG )</unmanaged>
@@ -451,7 +451,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="flags">START_CONV struct.</param>
 		/// <param name="lines">The image itself.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecStartWriteImgEx( _kRecSettings, IMG_INFO, START_CONV, LPVOID, LPHPUTIMG )</unmanaged>
 		/// <unmanaged>kRecWriteImgEx( HPUTIMG, LPVOID )</unmanaged>
 		/// <unmanaged>kRecStopWriteImgEx( HPUTIMG, LPHIMG )</unmanaged>
@@ -1313,24 +1313,24 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// <param name="mode">Enum. Sets the recognition mode in which the current page is to be processed.</param>
 		/// <param name="UserRect">Rectangle boundary in which the area to be processed is detected or located.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLocateHandwriting( _kRecSettings, HIMG, LOCATEHANDWRITINGMODE, const RECT&amp; )</unmanaged>
 		[SecuritySafeCritical]
 		public void LocateHandwriting( LOCATEHANDWRITINGMODE mode, RECT UserRect )
 		{
-			bool usezoneschanged = false;
+			bool userzoneschanged = false;
 			bool ocrzoneschanged = false;
 			RECERR err = 0;
 			lock( this )
 			{
 				Dirty = true;
 				err = RecAPI.kRecLocateHandwriting( Settings.settingID, Handle, mode, UserRect );
-				usezoneschanged = CollectUserZones( Handle );
+				userzoneschanged = CollectUserZones( Handle );
 				ocrzoneschanged = CollectOCRZones( Handle );
 			}
 			// A user zone rebuild announces all user zones, plus OCR zones if those were rebuilt
 			// too; an OCR-only rebuild announces only OCR zones.
-			if( usezoneschanged )
+			if( userzoneschanged )
 			{
 				FireAllUserZonesInvalid( ocrzoneschanged );
 			}
@@ -2360,7 +2360,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		internal void DeleteAllUserZones()
 		{
-			bool usezoneschanged = false;
+			bool userzoneschanged = false;
 			bool ocrzoneschanged = false;
 			RECERR err = 0;
 			lock( this )
@@ -2368,10 +2368,10 @@ namespace Galtarix.OmniPageCSDK.Objects
 				Dirty = true;
 				IntPtr hpage = this.Handle;
 				err = RecAPI.kRecDeleteAllZones( hpage );
-				usezoneschanged = CollectUserZones( hpage );
+				userzoneschanged = CollectUserZones( hpage );
 				ocrzoneschanged = CollectOCRZones( hpage );
 			}
-			if( usezoneschanged )
+			if( userzoneschanged )
 			{
 				FireAllUserZonesInvalid( ocrzoneschanged );
 			}
@@ -2442,16 +2442,16 @@ namespace Galtarix.OmniPageCSDK.Objects
 		[SecuritySafeCritical]
 		internal void FireImageChanged( Image image )
 		{
-			bool usezoneschanged = false;
+			bool userzoneschanged = false;
 			bool ocrzoneschanged = false;
 			lock( this )
 			{
 				Dirty = true;
 				IntPtr hpage = this.Handle;
-				usezoneschanged = CollectUserZones( hpage );
+				userzoneschanged = CollectUserZones( hpage );
 				ocrzoneschanged = CollectOCRZones( hpage );
 			}
-			if( usezoneschanged )
+			if( userzoneschanged )
 			{
 				FireAllUserZonesInvalid( ocrzoneschanged );
 			}
@@ -3262,7 +3262,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// Obtains the number of frames on current image.
 		/// </summary>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecGetFrameCount( HIMG, LPINT32 )</unmanaged>
 		public int FrameCount
 		{
@@ -3293,7 +3293,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// Obtains the number of rectangular lines detected on current page.
 		/// </summary>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecGetLineCount( HIMG, LPINT32 )</unmanaged>
 		public int LineCount
 		{
@@ -3325,7 +3325,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// </summary>
 		/// <param name="rect">RECT structure, represents the region of page, which is to be processed.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLineRemoval( _kRecSettings, HIMG, const RECT&amp; )</unmanaged>
 		[SecuritySafeCritical]
 		public void RemoveLines( RECT rect )
@@ -3341,7 +3341,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// Removes rectangular lines on the current page.
 		/// </summary>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecLineRemoval( _kRecSettings, HIMG, LPRECT )</unmanaged>
 		[SecuritySafeCritical]
 		public void RemoveLines()
@@ -3357,7 +3357,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// Detects the method of image filling. This is a hint only.
 		/// </summary>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecDetectFillingMethod( _kRecSettings, HIMG, LPFILLINGMETHOD )</unmanaged>
 		[SecuritySafeCritical]
 		public FILLINGMETHOD DetectFillingMethod()
@@ -3378,7 +3378,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// </summary>
 		/// <param name="dpi">SIZE structure that specifies the horisontal and vertical resolutions expressed in dots per inch (dpi).</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecSetImgResolution( HIMG, SIZE dpi )</unmanaged>
 		[SecuritySafeCritical]
 		public void SetResolution( SIZE dpi )
@@ -3409,20 +3409,20 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// the two calls with the same image index.
 		/// </summary>
 		[SecuritySafeCritical]
-		internal void LockBitmap( IMAGEINDEX iamgeindex, bool forwrite, out IMG_INFO info, out IntPtr bitmap )
+		internal void LockBitmap( IMAGEINDEX imageindex, bool forwrite, out IMG_INFO info, out IntPtr bitmap )
 		{
 			lock( this )
 			{
-				CSDKException.Check( RecAPI.kRecLockBitmap( Handle, iamgeindex, forwrite, out info, out bitmap ), true );
+				CSDKException.Check( RecAPI.kRecLockBitmap( Handle, imageindex, forwrite, out info, out bitmap ), true );
 			}
 		}
 
 		[SecuritySafeCritical]
-		internal void UnlockBitmap( IMAGEINDEX iamgeindex )
+		internal void UnlockBitmap( IMAGEINDEX imageindex )
 		{
 			lock( this )
 			{
-				CSDKException.Check( RecAPI.kRecUnlockBitmap( Handle, iamgeindex ), true );
+				CSDKException.Check( RecAPI.kRecUnlockBitmap( Handle, imageindex ), true );
 			}
 		}
 
@@ -3564,7 +3564,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// Invokes the engine to see if whiteboard or non-whiteboard enhancement is to be performed on the current page.
 		/// </summary>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecEnhanceWhiteboardImg( HIMG )</unmanaged>
 		[SecuritySafeCritical]
 		public void EnhanceWhiteboard()
@@ -3800,7 +3800,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// Collects all of the image analysis extracted during preprocessing and zoning to create a form template.
 		/// </summary>
 		/// <exception cref="CSDKException">An error has occurred in engine.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecCreateFormTemplate(_kRecSettings, HIMG)</unmanaged>
 		[SecuritySafeCritical]
 		public void CreateFormTemplate()
@@ -4168,9 +4168,9 @@ namespace Galtarix.OmniPageCSDK.Objects
 				lock( this )
 				{
 					// A fixed buffer of 127 entries is filled by the engine, then converted.
-					LANG_ENA[] libarray = new LANG_ENA[127];
-					CSDKException.Check( RecAPI.kRecGetPageLanguages( Handle, libarray ), true );
-					return Objects.Languages.Convert( libarray );
+					LANG_ENA[] langarray = new LANG_ENA[RecAPI._LAST_LANGUAGES_];
+					CSDKException.Check( RecAPI.kRecGetPageLanguages( Handle, langarray ), true );
+					return Objects.Languages.Convert( langarray );
 				}
 			}
 		}
@@ -4360,7 +4360,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// </summary>
 		/// <param name="zone">A UserZone.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecClearUserZoneFTEState(HIMG, INT32)</unmanaged>
 		[SecuritySafeCritical]
 		internal void ClearUserZoneFTEState( UserZone zone )
@@ -4390,7 +4390,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// </summary>
 		/// <param name="zone">A UserZone.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecGetUserZoneFTEState(HIMG, INT32, PFTE_ZONE_STATE)</unmanaged>
 		[SecuritySafeCritical]
 		internal FTE_ZONE_STATE GetUserZoneFTEState( UserZone zone )
@@ -4408,7 +4408,7 @@ namespace Galtarix.OmniPageCSDK.Objects
 		/// </summary>
 		/// <param name="zone">An OCRZone.</param>
 		/// <exception cref="CSDKException">An error has occurred in the CSDK library.</exception>
-		/// <exception cref="CSException">An error has in Component One library.</exception>
+		/// <exception cref="CSDKException">An error has in Component One library.</exception>
 		/// <unmanaged>kRecGetOCRZoneFTEState(HIMG, INT32, PFTE_ZONE_STATE)</unmanaged>
 		[SecuritySafeCritical]
 		internal FTE_ZONE_STATE GetOCRZoneFTEState( OCRZone zone )

@@ -149,7 +149,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 			{
 				// the defaults: 300 dpi, black and white
 				IMG_INFO info = first[IMAGEINDEX.II_CURRENT].Info;
-				Assert.Equal( new[] { 300, 150, 300, 1 }, new[] { info.Size.cx, info.Size.cy, info.DPI.cx, (int)info.BitsPerPixel } );
+				Assert.Equal( new[] { 300, 150, 300, 1 }, new[] { info.Size.cx, info.Size.cy, info.DPI.cx, info.BitsPerPixel } );
 				Assert.Equal( 450, second[IMAGEINDEX.II_CURRENT].Info.Size.cx );
 			}
 			Assert.Equal( RECERR.RCSCANNER_NOTREADY, Assert.Throws<CSDKException>( () => new Page( scanner ) ).RECERR );
@@ -164,7 +164,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 				using( Page page = new Page( new Scanner( Name ) ) )
 				{
 					IMG_INFO info = page[IMAGEINDEX.II_CURRENT].Info;
-					Assert.Equal( new[] { 200, 200, 8 }, new[] { info.Size.cx, info.DPI.cx, (int)info.BitsPerPixel } );
+					Assert.Equal( new[] { 200, 200, 8 }, new[] { info.Size.cx, info.DPI.cx, info.BitsPerPixel } );
 				}
 			}
 			finally

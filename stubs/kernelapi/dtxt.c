@@ -14,7 +14,7 @@
 /* C# ArgTypes.ONETOUCH_CB.CallBackDelegate: TRUE to go on with the next page. */
 typedef BOOL (*ONETOUCH_CB)(int32_t page, RECERR rc, void *context);
 
-/* Part 1's exports used here. */
+/* Exports used here. */
 RECERR kRecSettingLoadW(int32_t sid, const WCHR *filename);
 int32_t kRecCreateSettingsCollection(int32_t source_sid);
 RECERR kRecDeleteSettingsCollection(int32_t sid);

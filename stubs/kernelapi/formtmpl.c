@@ -326,7 +326,7 @@ static double find_anchor(const ftmpl *t, int k, PIX *bw, POINT *d)
 	PIX *pat = t->patch[k], *win = NULL, *at = NULL;
 	int m = z->x.drift.cx > z->x.drift.cy ? z->x.drift.cx : z->x.drift.cy, x = z->z.rectBBox.left, y = z->z.rectBBox.top;
 	int pw = pixGetWidth(pat), ph = pixGetHeight(pat), bx = 0, by = 0, dx = 0, dy = 0;
-	l_int32 a1 = 0, a2 = 0, *tab = makePixelSumTab8();
+	l_int32 pat_ink = 0, win_ink = 0, *tab = makePixelSumTab8();
 	l_float32 s = 0;
 	RECT r;
 	BOX *box;
@@ -336,8 +336,8 @@ static double find_anchor(const ftmpl *t, int k, PIX *bw, POINT *d)
 	if ((box = kapi_box(bw, &r)) != NULL && (win = pixClipRectangle(bw, box, NULL)) != NULL)
 	{
 		boxGetGeometry(box, &bx, &by, NULL, NULL);
-		pixCountPixels(pat, &a1, tab), pixCountPixels(win, &a2, tab);
-		if (a2 > 0 && pixBestCorrelation(pat, win, a1, a2, bx - x, by - y, m, tab, &dx, &dy, NULL, 0) == 0)
+		pixCountPixels(pat, &pat_ink, tab), pixCountPixels(win, &win_ink, tab);
+		if (win_ink > 0 && pixBestCorrelation(pat, win, pat_ink, win_ink, bx - x, by - y, m, tab, &dx, &dy, NULL, 0) == 0)
 			dx = bx - x - dx, dy = by - y - dy;
 	}
 	boxDestroy(&box);
@@ -346,9 +346,9 @@ static double find_anchor(const ftmpl *t, int k, PIX *bw, POINT *d)
 	{
 		int ax = 0, ay = 0;
 		boxGetGeometry(box, &ax, &ay, NULL, NULL);
-		pixCountPixels(at, &a2, tab);
-		if (a2 > 0)
-			pixCorrelationScoreShifted(pat, at, a1, a2, ax - r.left, ay - r.top, tab, &s);
+		pixCountPixels(at, &win_ink, tab);
+		if (win_ink > 0)
+			pixCorrelationScoreShifted(pat, at, pat_ink, win_ink, ax - r.left, ay - r.top, tab, &s);
 	}
 	*d = (POINT){ dx, dy };
 	boxDestroy(&box), pixDestroy(&win), pixDestroy(&at), lept_free(tab);

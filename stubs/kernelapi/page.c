@@ -150,12 +150,12 @@ void kapi_img_format(int sid, int *lineorder, int *padding, int *rgborder)
    The memory layout of image lines that the session's pixel transfers use. */
 static RECERR get_img_format(int sid, int32_t *lo, int32_t *pad, int32_t *rgb)
 {
-	int a, b, c;
+	int lineorder, padding, rgborder;
 	RECERR rc = kapi_check_sid(sid, "kRecGetImgFormat");
 	if (rc != RECERR_OK)
 		return rc;
-	kapi_img_format(sid, &a, &b, &c);
-	*lo = a, *pad = b, *rgb = c;
+	kapi_img_format(sid, &lineorder, &padding, &rgborder);
+	*lo = lineorder, *pad = padding, *rgb = rgborder;
 	return RECERR_OK;
 }
 

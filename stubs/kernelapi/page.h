@@ -82,7 +82,7 @@ typedef struct kapi_zx
 {
 	RECT *rects;                /* the layout: disjoint rectangles */
 	int32_t nrects;
-	int32_t content, atype, aflags, refpoint, refmode, refs[4], fte, dropout, barzone, barbinary, bars[41];
+	int32_t content, atype, aflags, refpoint, refmode, refs[4], fte, dropout, barzone, barbinary, bars[BAR_UNKNOWN];
 	SIZE drift;
 	WCHR *text, *regexp;        /* anchor text and regular expression */
 	int32_t *xs, *ys, nx, ny;   /* table grid lines */
@@ -92,7 +92,7 @@ typedef struct kapi_zx
 	RECT *combcells;
 } kapi_zx;
 
-/* A user zone or an OCR zone. Later parts add their fields at the end. */
+/* A user zone or an OCR zone. */
 typedef struct kapi_zone
 {
 	_ZONE z;
@@ -125,7 +125,7 @@ typedef struct kapi_page
 	kapi_attrs attrs;           /* page-level template attributes */
 	WCHR *choices;              /* recognition: the alternatives LETTER.ndxChoice points into */
 	int nchoices;
-	unsigned char langs[127];   /* recognition: LANG_ENA of the languages it used */
+	unsigned char langs[KAPI_LAST_LANGUAGES]; /* recognition: LANG_ENA of the languages it used */
 	void *ftmpl;                /* formtmpl.c: the form template created from the page or applied to it */
 } kapi_page;
 
@@ -146,7 +146,7 @@ PIX *kapi_page_image(int sid, void *h, int ii, kapi_page **page, const char *fun
 /* A new handle for pix (takes it), for exports that return a page. */
 RECERR kapi_page_out(PIX *pix, void **out, const char *func);
 
-/* The zone section of a page file; later parts extend it. */
+/* The zone section of a page file. */
 void kapi_write_zones(FILE *f, const kapi_page *p);
 int kapi_read_zones(FILE *f, kapi_page *p);
 /* A whole page (flags, images, zones, letters) as a page file holds it; kapi_read_page gives a

@@ -663,12 +663,12 @@ static const builtin g_builtins[] =
 	{ "Kernel.Ocr.HNR.box_width", STSTYPES_INT, 0, 0, NULL, 0, NULL },
 	{ "Kernel.Ocr.HNR.Spaces", STSTYPES_BOOL, 0, 0, NULL, 0, NULL },
 	{ "Kernel.Imf.JPG.Quality", STSTYPES_INT, 0, 0, NULL, 0, NULL },                  /* 0: best quality */
-	{ "Kernel.OcrMgr.BarTypes", STSTYPES_BOOL_ARRAY, 0, 0, NULL, 41, NULL },          /* BAR_UNKNOWN entries */
+	{ "Kernel.OcrMgr.BarTypes", STSTYPES_BOOL_ARRAY, 0, 0, NULL, BAR_UNKNOWN, NULL }, /* BAR_UNKNOWN entries */
 	{ "Global.UILanguage", STSTYPES_STRING, 0, 0, "ENG", 0, NULL },
 	{ "Kernel.Imf.PDF.UseTagInfo", STSTYPES_BOOL, 0, 0, NULL, 0, NULL },
 	{ "Kernel.Chr.DefaultFilter", STSTYPES_ENUM, 0, 0, NULL, 0, NULL },
 	{ "Kernel.OcrMgr.Training.FileName", STSTYPES_STRING, 0, 0, "", 0, NULL },
-	{ "Kernel.Languages", STSTYPES_BOOL_ARRAY, 0, 0, NULL, 127, NULL },               /* _LAST_LANGUAGES_ entries */
+	{ "Kernel.Languages", STSTYPES_BOOL_ARRAY, 0, 0, NULL, KAPI_LAST_LANGUAGES, NULL }, /* _LAST_LANGUAGES_ entries */
 	{ "Kernel.Chr.LanguagesPlus", STSTYPES_USTRING, 0, 0, "", 0, NULL },
 	{ "Kernel.Chr.FilterPlus", STSTYPES_USTRING, 0, 0, "", 0, NULL },
 	{ "Kernel.Chr.CodePage", STSTYPES_STRING, 0, 0, "Windows-1252", 0, NULL },       /* kRecSetCodePage */

@@ -521,20 +521,20 @@ ZFUNC(kRecMoveCellBorder, (void *h, int32_t ii, int32_t n, int32_t cell, int32_t
    range the line can be moved in. */
 static RECERR drag_border(kapi_page *p, kapi_zx *x, int ii, int cell, int border, POINT *pt[5])
 {
-	int k, v;
+	int k, vertical;
 	RECERR rc = kapi_ii_check(ii, "kRecDragCellBorder");
 	if (rc != RECERR_OK)
 		return rc;
-	if (!border_line(x, cell, border, &k, &v))
+	if (!border_line(x, cell, border, &k, &vertical))
 		return kapi_error(RECERR_InvalidArgument, "kRecDragCellBorder: cell %d has no border %d", cell, border);
 	RECT c = cell_rect(x, &x->cells[cell]);
-	int32_t *g = v ? x->xs : x->ys, *o = v ? x->ys : x->xs, n = v ? x->nx : x->ny, no = v ? x->ny : x->nx;
+	int32_t *g = vertical ? x->xs : x->ys, *o = vertical ? x->ys : x->xs, n = vertical ? x->nx : x->ny, no = vertical ? x->ny : x->nx;
 	int lo = k > 0 ? g[k - 1] + 1 : g[k] - 1000000, hi = k + 1 < n ? g[k + 1] - 1 : g[k] + 1000000;
-	int mid = v ? (c.top + c.bottom) / 2 : (c.left + c.right) / 2;
+	int mid = vertical ? (c.top + c.bottom) / 2 : (c.left + c.right) / 2;
 	int at[5][2] = { { g[k], mid }, { g[k], o[0] }, { g[k], o[no - 1] }, { lo, o[0] }, { hi, o[no - 1] } };
 	for (int i = 0; i < 5; i++)
 	{
-		double fx = v ? at[i][0] : at[i][1], fy = v ? at[i][1] : at[i][0];
+		double fx = vertical ? at[i][0] : at[i][1], fy = vertical ? at[i][1] : at[i][0];
 		kapi_map_point(p, ii, FALSE, &fx, &fy);
 		if (pt[i] != NULL)
 			*pt[i] = (POINT){ (int32_t)fx, (int32_t)fy };

@@ -87,7 +87,7 @@ namespace Galtarix.OmniPageCSDK.Tests
 			Assert.Equal( RECERR.RECERR_InvalidArgument, Assert.Throws<CSDKException>( () => codepages.ConvertUnicodeToCodePage( 'Ж', out byte[] bytes ) ).RECERR );
 			nuint length = 0;
 			Assert.Throws<CSDKException>( () => codepages.ConvertCodePageToUnicode( new byte[] { 0x81 }, ref length, out char unicode ) );
-			bool[] languages = new bool[127];
+			bool[] languages = new bool[RecAPI._LAST_LANGUAGES_];
 			languages[(int)LANGUAGES.DEU] = true;
 			settings["Kernel.Languages"].BoolArrayValue = languages;
 			codepages.CheckCodePage( out string missing );
